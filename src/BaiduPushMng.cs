@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 
 /// <summary>

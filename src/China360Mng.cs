@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 using Newtonsoft.Json;
 using JsonStruct;

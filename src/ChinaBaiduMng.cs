@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Relies entirely on ChinaSocial behaviour; only the auth type differs.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Adds app lifecycle forwarding and role reporting to the shared ChinaSocial flow.

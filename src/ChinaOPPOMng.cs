@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Talks to its own Java manager rather than the shared ChinaSocial bridge.

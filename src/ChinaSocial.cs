@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Shared base for stores that use one common Java bridge. Subclasses change only the type, or

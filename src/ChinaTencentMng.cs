@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Tencent login also handles account switching and wakeup results from the SDK.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Uses the UC Unity SDK directly instead of a Java manager object.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using JalbeRix;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using JalbeRix.Struct;
 
 public class JsonStruct

@@ -1,4 +1,4 @@
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using SupportService;
 using I2.Loc;
 using System.Collections;

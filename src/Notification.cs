@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Registers this device and the game user with the publisher's push server so that pushes can be

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRix.Struct;
 
 public sealed partial class PacketManager

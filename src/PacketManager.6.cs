@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using JalbeRix;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRix.Struct;
 using CodeStage.AntiCheat.ObscuredTypes;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
-using JalbeRix.Enum;
-using JalbeRix.Protocol;
+using static JalbeRix.Enum;
+using static JalbeRix.Protocol;
 using JalbeRix.Struct;
 using BestHTTP.SocketIO;
 

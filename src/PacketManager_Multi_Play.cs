@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JalbeRix.Protocol;
-using JalbeRix.Enum;
+using static JalbeRix.Protocol;
+using static JalbeRix.Enum;
 using I2.Loc;
 
 

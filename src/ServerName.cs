@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using JalbeRix;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// Label that shows the selected server. It redraws only when MAIN_SERVER_ID differs from the last

@@ -1,6 +1,6 @@
 using UnityEngine;
 using JalbeRix;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using I2.Loc;
 
 /// <summary>

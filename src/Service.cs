@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using LitJson;
 using Newtonsoft.Json;
 using I2.Loc;

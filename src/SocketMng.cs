@@ -1,7 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using I2.Loc;
-using JalbeRix.Enum;
-using JalbeRix.Protocol;
+using static JalbeRix.Enum;
+using static JalbeRix.Protocol;
 using Newtonsoft.Json;
 using SupportService;
 using System;

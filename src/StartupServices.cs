@@ -1,5 +1,5 @@
 using ICSharpCode.SharpZipLib.GZip;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using System;

@@ -1,4 +1,4 @@
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using JalbeRix.Struct;
 using System;
 using System.Collections;

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using JalbeRix.Struct;
-using JalbeRix.Protocol;
-using JalbeRix.Enum;
+using static JalbeRix.Protocol;
+using static JalbeRix.Enum;
 
 public class UIAdventureResult : UIBase
 {

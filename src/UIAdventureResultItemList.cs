@@ -1,7 +1,7 @@
 using dnd;
 using I2.Loc;
 using JalbeRix;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRix.Prototype;
 using JalbeRix.Struct;
 using System.Collections.Generic;

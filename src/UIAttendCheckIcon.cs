@@ -1,6 +1,6 @@
 using UnityEngine;
 using JalbeRix.Struct;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 public class UIAttendCheckIcon : MonoBehaviour
 {

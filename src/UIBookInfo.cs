@@ -2,7 +2,7 @@ using UnityEngine;
 using I2.Loc;
 using System.Collections.Generic;
 using JalbeRix;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 
 /// <summary>
 /// One row of the collection-book list; a reusable table cell that shows a set's name, owned count

@@ -1,6 +1,6 @@
 using UnityEngine;
 using JalbeRix;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 
 /// <summary>
 /// Panel in the detail popup listing every entry of one book set.

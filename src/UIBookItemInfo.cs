@@ -1,6 +1,6 @@
 using UnityEngine;
 using JalbeRix;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 
 /// <summary>
 /// One entry in a set panel: icon, owned state, new badge and selection check.

@@ -1,4 +1,4 @@
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRixSchema;
 using UnityEngine;
 

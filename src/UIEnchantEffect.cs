@@ -1,5 +1,5 @@
-using JalbeRix.Enum;
-using JalbeRix.Protocol;
+using static JalbeRix.Enum;
+using static JalbeRix.Protocol;
 using JalbeRix.Struct;
 using System;
 using System.Collections;

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using I2.Loc;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using JalbeRix.Struct;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 
 public class UIEventInfo : MonoBehaviour
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using I2.Loc;
 using JalbeRix;
-using JalbeRix.Protocol;
-using JalbeRix.Table;
+using static JalbeRix.Protocol;
+using static JalbeRix.Table;
 
 
 /// <summary>

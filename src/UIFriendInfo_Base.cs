@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using System.Collections.Generic;
 using I2.Loc;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 
 /// <summary>

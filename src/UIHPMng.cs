@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using ClientCommon;
 using System.Collections.Generic;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRix;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 
 public class UIInstantStageClear : UIBase {
     public UILabel txt_ticket_cur;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRix.Struct;
 
 public class UIInstantStageClearResult : UIBase {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Table;
+using static JalbeRix.Table;
 
 /// <summary>
 /// Hides or shows its own GameObject by the content-limit, stage and schedule tables; the object

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using JalbeRix;
 using JalbeRix.Struct;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using GameDataStruct;
 using Socket.Packet;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// A "new" badge. It turns itself on or off from the checks in its infos, and checks again only

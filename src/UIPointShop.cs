@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Collections		= System.Collections;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using JalbeRixTable;
 
 public class UIPointShop : UIBase

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using JalbeRix;
-using JalbeRix.Table;
+using static JalbeRix.Table;
 
 public class UIRoulette : UIBase {
 	public enum STATE

@@ -7,8 +7,8 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 using System.Linq.Expressions;
-using JalbeRix.Protocol;
-using JalbeRix.Enum;
+using static JalbeRix.Protocol;
+using static JalbeRix.Enum;
 using HighPerfRSACryptoSample;
 using MiniJSON;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using JalbeRix.Struct;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 
 /// <summary>
 /// UI Social icon.

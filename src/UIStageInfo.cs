@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using JalbeRix.Struct;
 using GameDataStruct;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using JalbeRix;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using JalbeRix.Struct;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SERVICE;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 using I2.Loc;
 
 public class UITerritorySelect : UIBase

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JalbeRix.Enum;
-using JalbeRix.Protocol;
+using static JalbeRix.Enum;
+using static JalbeRix.Protocol;
 using Newtonsoft.Json;
 using I2.Loc;
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using JalbeRix.Struct;
-using JalbeRix.Enum;
-using JalbeRix.Protocol;
+using static JalbeRix.Enum;
+using static JalbeRix.Protocol;
 
 /// <summary>
 /// One reusable row in the VIP reward list, filled from the owning popup's quest list by scroll

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JalbeRix.Protocol;
+using static JalbeRix.Protocol;
 
 /// <summary>
 /// VIP point shop listing every shop row in group 22, with the current VIP shop point balance.

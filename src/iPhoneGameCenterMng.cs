@@ -1,5 +1,5 @@
 using ICSharpCode.SharpZipLib.Checksums;
-using JalbeRix.Enum;
+using static JalbeRix.Enum;
 using System;
 using System.IO;
 using UnityEngine;
