@@ -18,6 +18,8 @@ public class CacheEntry : PriorityQueueNode {
 		AudioClip,
 	}
 
+	public enum TYPE { Bunlde, Scene, File, Texture }
+
 	private static readonly object SyncLock = new object();
 	
 	public enum STATE
@@ -239,7 +241,7 @@ public class CacheEntry : PriorityQueueNode {
 		mainBundle = null;
 	}
 	
-	public void Unload(bool unloadAllLoadedObjects)
+	public void Unload(bool unloadAllLoadedObjects = false)
 	{
 		if(AssetBundleManagerOptions.enableLog) 
 			Debug.Log("CacheEntry::Unload() -> " + file.FileName + ", " + ((DateTime.Now.Ticks-ticks)/10000000.0f).ToString("0.00s"));

@@ -4,7 +4,7 @@ using System.Collections;
 using static JalbeRix.Enum;
 
 using Newtonsoft.Json;
-using JsonStruct;
+using static JsonStruct;
 
 /// <summary>
 /// Logs in through the 360 SDK, then fetches the profile over HTTP, so the login listener fires

@@ -128,7 +128,7 @@ public class ChinaTencentMng : MgSocial
 				mb.Type = UIMessagebox.TYPE.BASIC;
 				mb.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
 				mb.strOkFuncName = "OnSwtichFalse";
-				mb.strCancelFuncName = "OnSwitchTrue";
+				mb.strCancelFuncName = "OnSwtichTrue";
 				mb.goTarget = SocketMng.Inst.gameObject;
 				SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(mb);
 

@@ -10,7 +10,7 @@ public class ChinaUCMng : MgSocial
 	private Action<bool> listner_login = null;
 	private Action listner_logout = null;
 
-    public override eAUTHTYPE socialType { get { return eAUTHTYPE.AUTHTYPE_TENCENT; } }
+    public override eAUTHTYPE socialType { get { return eAUTHTYPE.AUTHTYPE_UC; } }
 
     /// <summary>
     /// Builds the SDK parameters from UCConfig in landscape orientation; static, so it runs before

@@ -46,12 +46,12 @@ public static class CoroutineUtils
 	}
 
 	/// <summary>
-	/// Finishes one frame after the socket reaches Closed or Stop.
+	/// Finishes one frame after the socket reaches Closed or None.
 	/// </summary>
 	public static IEnumerator WaitForDiconnect()
 	{
 		while (SocketMng.SocketState.Closed != SingletonBase<SocketMng>.Inst.State
-			&& SocketMng.SocketState.Stop != SingletonBase<SocketMng>.Inst.State)
+			&& SocketMng.SocketState.None != SingletonBase<SocketMng>.Inst.State)
 		{
 			yield return null;
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using JsonStruct;
+using static JsonStruct;
 
 /// <summary>
 /// Holds event schedules from the server, keyed by eventid.

@@ -1,4 +1,3 @@
-using AlriRenTable;
 using System;
 using System.Security;
 using System.Xml.Serialization;

@@ -17,13 +17,13 @@ public class ITableManager : ScriptableObject
     protected static Dictionary<string, Func<Newtonsoft.Json.Linq.JToken, object>> mConveter = new Dictionary<string, Func<Newtonsoft.Json.Linq.JToken, object>>();
 
     /// <summary>
-    /// Returns the first public field in the order Type.GetMembers reports it, or null if the type
-    /// has none. Callers treat this field as the row key and cast it to int.
+    /// Returns the first public instance field, or null if the type has none. Callers treat this
+    /// field as the row key.
     /// </summary>
     public static MemberInfo GetObjectFirstField(object o)
     {
         Type type = o.GetType();
-        MemberInfo[] fields = type.GetMembers();
+        MemberInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
         MemberInfo firstMember = null;
         foreach (var field in fields)
         {

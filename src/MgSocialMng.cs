@@ -35,7 +35,7 @@ public class MgSocialMng : MonoBehaviour
 
         public string   GetTextureUrl()
         {
-            return GetTextureUrl(_socialtype, _AccountID, _tex_url);
+            return MgSocialMng.GetTextureUrl(_socialtype, _AccountID, _tex_url);
         }
 	};
 
@@ -348,6 +348,9 @@ public class MgSocialMng : MonoBehaviour
             case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_JALBERIX:
                 social = gameObject.GetComponent<IDPWMng>();
                 break;
+            case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_GAMECENTER:
+                social = gameObject.GetComponent<iPhoneGameCenterMng>();
+                break;
 			case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_TYPESDK:
 			case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_360:
 			case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_BAIDU:
@@ -406,6 +409,11 @@ public class MgSocialMng : MonoBehaviour
                 social = gameObject.GetComponent<IDPWMng>();
                 if (social == null)
                     social = gameObject.AddComponent<IDPWMng>();
+                break;
+            case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_GAMECENTER:
+                social = gameObject.GetComponent<iPhoneGameCenterMng>();
+                if (social == null)
+                    social = gameObject.AddComponent<iPhoneGameCenterMng>();
                 break;
 			case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_TYPESDK:
 			case JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_360:

@@ -4,9 +4,8 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 
-using JsonStruct;
+using static JsonStruct;
 using Newtonsoft.Json;
-using Extend.LocalizationExt;
 
 /// <summary>
 /// Holds the shop package data fetched from the web API and caches each package image on disk.

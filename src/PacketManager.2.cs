@@ -1,7 +1,6 @@
 using JalbeRix;
 
 using Protocol = JalbeRix.Protocol;
-using MyNetWork = MiniSock.Network;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -98,7 +97,7 @@ public sealed partial class PacketManager
 
 			if( null != player_data )
 			{
-				Struct._AVATAR_DATA avatar_data = player_data.GetAvatar( nSerial );
+				JalbeRix.Struct._AVATAR_DATA avatar_data = player_data.GetAvatar( nSerial );
 
 				if( null != avatar_data )
 				{
@@ -492,7 +491,7 @@ public sealed partial class PacketManager
         {
             position = SingletonBase<GameDataMng>.Inst.multi_play_data.CreateChannelPosition();
 
-            Struct._CHANNEL_PLAYER info = new Struct._CHANNEL_PLAYER();
+            JalbeRix.Struct._CHANNEL_PLAYER info = new JalbeRix.Struct._CHANNEL_PLAYER();
 
             info.dwPlayerID = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
             Util.To_VECTOR3(position, ref info.vPosition);
@@ -765,7 +764,7 @@ public sealed partial class PacketManager
 	// 이벤트 스테이지
 	public void Send_Event_Stage_Data( int nEventStageID )
 	{
-		Protocol._PACKET_CLIENT_SERVER_EVENET_STAGE_DATA packet = CreateSendPacket< Protocol._PACKET_CLIENT_SERVER_EVENET_STAGE_DATA >( );
+		Protocol._PACKET_CLIENT_SERVER_EVENT_STAGE_DATA packet = CreateSendPacket< Protocol._PACKET_CLIENT_SERVER_EVENT_STAGE_DATA >( );
 
 		packet.nEventStageID = nEventStageID;
 

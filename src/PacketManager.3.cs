@@ -113,7 +113,7 @@ public sealed partial class PacketManager
 				Player player = SingletonBase<PlayerRegister>.Inst.GetPlayer(player_id, team_id, i);
 				if (player != null)
 				{
-					Util.To_VECTOR3(player.transform.position, out packet.DungeonPlayer.vPosition[i]);
+					Util.To_VECTOR3(player.transform.position, ref packet.DungeonPlayer.vPosition[i]);
 					packet.DungeonPlayer.nHP[i] = player.character.info.ability.hp;
 				}
 			}
@@ -150,7 +150,7 @@ public sealed partial class PacketManager
 		_PACKET_CLIENT_SERVER_DUNGEON_MOVE packet = this.CreateSendPacket<_PACKET_CLIENT_SERVER_DUNGEON_MOVE>();
 		packet.dwPlayerID = player_id;
 		packet.nSequenceID = sequence_id;
-		Util.To_VECTOR3(vPosition, out packet.vPosition);
+		Util.To_VECTOR3(vPosition, ref packet.vPosition);
 		this.Send(packet.nID, packet, 0, 0);
 	}
 
@@ -182,8 +182,8 @@ public sealed partial class PacketManager
 		packet.dwDeadPlayerID = dwDeadPlayerID;
 		// Both nicknames are looked up by player ID and copied into fixed byte fields through
 		// StringToByte.
-		StringMng.StringToByte(SingletonBase<GameDataMng>.Inst.GetPlayerData(dwPlayerID).nick_name, out packet.szNickName);
-		StringMng.StringToByte(SingletonBase<GameDataMng>.Inst.GetPlayerData(dwDeadPlayerID).nick_name, out packet.szDeadNickName);
+		StringMng.StringToByte(SingletonBase<GameDataMng>.Inst.GetPlayerData(dwPlayerID).nick_name, ref packet.szNickName);
+		StringMng.StringToByte(SingletonBase<GameDataMng>.Inst.GetPlayerData(dwDeadPlayerID).nick_name, ref packet.szDeadNickName);
 		this.Send(packet.nID, packet, 0, 0);
 	}
 
@@ -271,7 +271,7 @@ public sealed partial class PacketManager
 
 	public void Send_Guildwar_GiveToken(int nBuffID, int nBuffIndex, int nTokenCount)
 	{
-		_PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN packet = this.CreateSendPacket<_PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN>();
+		_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN packet = this.CreateSendPacket<_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN>();
 		packet.nBuffID = nBuffID;
 		packet.nBuffIndex = nBuffIndex;
 		packet.nTokenCount = nTokenCount;
@@ -417,8 +417,8 @@ public sealed partial class PacketManager
 	{
 		_PACKET_WARP packet = this.CreateSendPacket<_PACKET_WARP>();
 		Util.To_CHARACTER_INFO(character, packet.character_info);
-		Util.To_VECTOR3(position, out packet.position);
-		Util.To_VECTOR3(forward, out packet.forward);
+		Util.To_VECTOR3(position, ref packet.position);
+		Util.To_VECTOR3(forward, ref packet.forward);
 		packet.on_floor = on_floor;
 		this.Send(packet.nID, packet, 0, 0);
 	}
@@ -438,7 +438,7 @@ public sealed partial class PacketManager
 		packet.character_info.player_id = player_id;
 		packet.character_info.team_id = team_id;
 		packet.character_info.sequence_id = sequence_id;
-		Util.To_VECTOR3(position, out packet.position);
+		Util.To_VECTOR3(position, ref packet.position);
 		packet.ignore_move_command = ignore_move_command;
 		packet.immediate_rotation = immediate_rotation;
 		packet.move_interpolation = move_interpolation;
@@ -451,8 +451,8 @@ public sealed partial class PacketManager
 		// Attacker and target are each written into their own info field of the packet.
 		Util.To_CHARACTER_INFO(attacker, packet.attacker_info);
 		Util.To_CHARACTER_INFO(target, packet.target_info);
-		Util.To_VECTOR3(position, out packet.position);
-		Util.To_VECTOR3(direction, out packet.direction);
+		Util.To_VECTOR3(position, ref packet.position);
+		Util.To_VECTOR3(direction, ref packet.direction);
 		packet.auto_aming = auto_aming;
 		this.Send(packet.nID, packet, 0, 0);
 	}
@@ -462,8 +462,8 @@ public sealed partial class PacketManager
 		_PACKET_SKILL packet = this.CreateSendPacket<_PACKET_SKILL>();
 		Util.To_CHARACTER_INFO(attacker, packet.attacker_info);
 		Util.To_CHARACTER_INFO(target, packet.target_info);
-		Util.To_VECTOR3(position, out packet.position);
-		Util.To_VECTOR3(direction, out packet.direction);
+		Util.To_VECTOR3(position, ref packet.position);
+		Util.To_VECTOR3(direction, ref packet.direction);
 		packet.auto_aming = auto_aming;
 		packet.book_index = book_index;
 		packet.combo_index = combo_index;
@@ -491,8 +491,8 @@ public sealed partial class PacketManager
 	{
 		_PACKET_AVOID packet = this.CreateSendPacket<_PACKET_AVOID>();
 		Util.To_CHARACTER_INFO(character, packet.character_info);
-		Util.To_VECTOR3(position, out packet.position);
-		Util.To_VECTOR3(direction, out packet.direction);
+		Util.To_VECTOR3(position, ref packet.position);
+		Util.To_VECTOR3(direction, ref packet.direction);
 		packet.distance = distance;
 		this.Send(packet.nID, packet, 0, 0);
 	}
@@ -603,7 +603,7 @@ public sealed partial class PacketManager
 	public void Send_Command(string commend)
 	{
 		_PACKET_CLIENT_SERVER_COMMAND packet = this.CreateSendPacket<_PACKET_CLIENT_SERVER_COMMAND>();
-		StringMng.StringToByte(commend, out packet.szCommand);
+		StringMng.StringToByte(commend, ref packet.szCommand);
 		this.Send(packet.nID, packet, 0, 0);
 	}
 

@@ -2,7 +2,7 @@
 /// Maps the message number at the head of each server message to its packet type. A new message
 /// type needs one new case here. An id with no case is dropped, and Parse returns null for it.
 /// </summary>
-public sealed class PacketManager {
+public sealed partial class PacketManager {
     /// <summary>
     /// Sets id before the switch. The caller therefore gets the number even when the result is
     /// null, and can log or skip it. A null buffer, or one shorter than four bytes, makes
@@ -176,7 +176,7 @@ public sealed class PacketManager {
             case 20012: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_GAME_REWARD>(buffer); break;
             // The type name is spelled here exactly as declared. A case copied from this one must
             // keep that spelling or it will not compile.
-            case 20014: ret = Parse<JalbeRix.Protocol._PACEKT_SERVER_CLIENT_CLEARTICKET>(buffer); break;
+            case 20014: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_CLEARTICKET>(buffer); break;
             case 20026: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHANGE_STAGE_RANK>(buffer); break;
             case 20027: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_STAGE_RANK>(buffer); break;
             case 20029: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_EVENT_STAGE_DATA>(buffer); break;
@@ -266,6 +266,7 @@ public sealed class PacketManager {
             case 30406: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_DUNGEON_MASTER>(buffer); break;
             case 30407: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_DUNGEON_BOSS_ITEM>(buffer); break;
             case 30409: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_DUNGEON_KILL_PLAYER>(buffer); break;
+            case 30410: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_DUNGEON_SCORE>(buffer); break;
             // 진화
             case 10146: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_EVOLUTION>(buffer); break;
             case 10142: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_COMBINE_MONSTER>(buffer); break;

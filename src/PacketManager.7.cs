@@ -3,14 +3,12 @@ using System;
 using static JalbeRix.Enum;
 using static JalbeRix.Protocol;
 using JalbeRix.Struct;
-using BestHTTP.SocketIO;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 
 
-using StringUtil;
 
-public sealed partial class PacketManager : MonoBehaviour
+public sealed partial class PacketManager
 {
     #region parse
     /// <summary>
@@ -356,7 +354,7 @@ public sealed partial class PacketManager : MonoBehaviour
 
     private void Parse_Clear_Ticket(System.Object o, ref int nReturnCode)
     {
-        _PACEKT_SERVER_CLIENT_CLEARTICKET read_data = (_PACEKT_SERVER_CLIENT_CLEARTICKET)o;
+        _PACKET_SERVER_CLIENT_CLEARTICKET read_data = (_PACKET_SERVER_CLIENT_CLEARTICKET)o;
 
         nReturnCode = read_data.nReturnCode;
         // The codes -503 and -504 are still handled as success, so the result is shown and the
@@ -605,9 +603,9 @@ public sealed partial class PacketManager : MonoBehaviour
         // When an attendance quest is ready to claim, the attendance popup is reserved for the
         // lobby. Any pending auto-play and queued UI commands are cancelled so the popup is seen
         // first.
-        if (quest != null && quest.nState == (int)eQUEST_STATE.STATE_ACHIEVE)
+        if (quest != null && quest.nState == (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_REWARD)
         {
-            if (SingletonBase<GameDataMng>.Inst.cur_attend_type == eQUESTTABLE.ATTEND)
+            if (SingletonBase<GameDataMng>.Inst.cur_attend_type == (int)JalbeRix.Enum.eQUESTTYPE.QUESTTYPE_ATTEND)
             {
                 SingletonBase<UIMng>.Inst.lobby_popup_reserve = UIMng.UIID.NEW_ATTEND_CHECK;
             }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Protocols;
 using I2.Loc;
 
 [RequireComponent(typeof(PatchManager))]
@@ -40,7 +39,7 @@ public class Patch : MonoBehaviour
 		m_PatchManager = GetComponent<PatchManager>();		
 		m_PatchManager.Setup(m_Service.url, (state, errorCode, progress, totalProgress) =>
 		{
-			if (state == PatchManager.State.Requst)
+			if (state == PatchManager.State.Initialize)
 			{
 				SetProgress(0.0f, ScriptLocalization.Get("PleaseWating"), false);
 			}
@@ -170,7 +169,7 @@ public class Patch : MonoBehaviour
 		if(SingletonBase<OptionMng>.Inst.Bgm != OptionMng.eBGModeType.NONE && !m_IsActiveHistory)
 			SingletonBase<SoundMng>.Inst.PlayBGM("Sound/BGM/JalberixBGM_026", true);
 
-		string table_path = SingletonBase<ResourceManager>.Inst.GetAssetPath ("Table.db");
+		string table_path = "Table";
 		TableManager.Inst.SetupPreLoadTables();
 		TableManager.Inst.ThreadOpen(this, table_path, (progress) =>
 	    {

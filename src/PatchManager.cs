@@ -8,7 +8,6 @@ using ICSharpCode.SharpZipLib.Tar;
 using Newtonsoft.Json;
 using System.Diagnostics;
 using System.Threading;
-using Debug = UnityEngine.Debug;
 
 public class PatchManager : MonoBehaviour
 {
@@ -106,7 +105,7 @@ public class PatchManager : MonoBehaviour
     }
     
     private Mode<PatchManager, State> m_Mode;
-    public State mode_state { get { return (State)((m_Mode == null) ? State.Initialize : m_Mode.Get()); } }
+    public State mode_state { get { return (State)((m_Mode == null) ? (int)State.Initialize : m_Mode.Get()); } }
 
     private const int BufferSize = 1024 * 512;
     private const string VersionTableName = "aVersion";

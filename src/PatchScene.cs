@@ -1,6 +1,4 @@
 using UnityEngine;
-using MNetwork;
-using JalbeRixMsg;
 
 /// <summary>
 /// Empty scene component; its Start and Update do nothing.

@@ -2,7 +2,6 @@ using LitJson;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Component;
 using System;
 using Object = UnityEngine.Object;
 

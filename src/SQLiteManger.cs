@@ -25,7 +25,7 @@ public class JSONManager : ITableManager
 
     /// <summary>
     /// Adds a loader that parses a JSON array of T and inserts each row under its first field. A
-    /// duplicate key makes IDictionary.Add throw, and if that field is not an int the cast throws.
+    /// duplicate key makes IDictionary.Add throw.
     /// </summary>
     public override void AddTable<T>(SQLCache<uint, T> table)
     {
@@ -47,7 +47,7 @@ public class JSONManager : ITableManager
                         if (firstField == null)
                             firstField = ITableManager.GetObjectFirstField(list[0]);
 
-                        var id = (int)((FieldInfo)firstField).GetValue(item);
+                        var id = ((FieldInfo)firstField).GetValue(item);
                         dict.Add(id, item);
                     }
                 });

@@ -1,5 +1,4 @@
 using JalbeRix;
-using JalbeRix.Prototype;
 using JalbeRix.Struct;
 using I2.Loc;
 using UnityEngine;

@@ -1,8 +1,6 @@
-using dnd;
 using I2.Loc;
 using JalbeRix;
 using static JalbeRix.Protocol;
-using JalbeRix.Prototype;
 using JalbeRix.Struct;
 using System.Collections.Generic;
 using UnityEngine;

@@ -25,8 +25,9 @@ public class UIAutoPlayPopup : UIBase
 		}
 	}
 
-	void Start()
+	protected override void Start()
 	{
+		base.Start();
 		if(item_shop_index == null)
 		{
 			return;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CommonUI;
 
 public class UICharacterCreator : UIBase
 {

@@ -1,5 +1,4 @@
 using static JalbeRix.Protocol;
-using JalbeRixSchema;
 using UnityEngine;
 
 public class UIDayStageEnter : UIBase

@@ -1,4 +1,3 @@
-using JalbeRixSchema;
 using UnityEngine;
 
 /// <summary>

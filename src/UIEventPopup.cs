@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using JsonStruct;
+using static JsonStruct;
 
 /// <summary>
 /// Events window. Each main tab stands for one dwGroup, and group N uses toggle N - 1. The sub tabs

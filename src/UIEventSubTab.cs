@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using JsonStruct;
+using static JsonStruct;
 
 /// <summary>
 /// 스케줄 이벤트 탭 설정 

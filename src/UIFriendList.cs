@@ -3,8 +3,7 @@ using System;
 using System.Collections.Generic;
 using static JalbeRix.Enum;
 using Newtonsoft.Json;
-using JalbeRix.MGStatic;
-using JsonStruct;
+using static JsonStruct;
 
 public class UIFriendlist : UIBase
 {

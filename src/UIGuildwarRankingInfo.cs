@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using I2.Loc;
-using ClientCommon;
 using JalbeRix;
 
 /// <summary>

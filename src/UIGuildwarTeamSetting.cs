@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Reuses the siege team screen with is_siege cleared and its own UI id, both set before

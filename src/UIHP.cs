@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 using I2.Loc;
 
 /// <summary>

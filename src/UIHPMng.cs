@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ClientCommon;
 using System.Collections.Generic;
 using static JalbeRix.Protocol;
 using JalbeRix;

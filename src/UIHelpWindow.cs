@@ -25,7 +25,8 @@ public class UIHelpWindow : UIMessagebox
 			base_info.m_UIID = UIMng.UIID.MESSAGEBOX_HELP_WINDOW;
 	}
 	
-	void Start() {
+	protected override void Start() {
+		base.Start();
 		nPage = 0;
 		// userdata must be an array of this nested Sprite type, or the cast throws.
 		Sprite[] sprites = (Sprite[])m_MessageBox.userdata;

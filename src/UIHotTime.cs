@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Shows bonus-gold and bonus-exp icons while the server reports a running event and asks again

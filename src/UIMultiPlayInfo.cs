@@ -3,7 +3,6 @@ using UnityEngine;
 using JalbeRix;
 using JalbeRix.Struct;
 using GameDataStruct;
-using Socket.Packet;
 
 /// <summary>
 /// Party screen: shows members and the party code, and handles leaving the lobby while in a

@@ -4,7 +4,6 @@ using JalbeRix;
 using JalbeRix.Struct;
 using static JalbeRix.Enum;
 using GameDataStruct;
-using Socket.Packet;
 
 /// <summary>
 /// Friend invite list plus sharing the party by invite, SMS or e-mail.

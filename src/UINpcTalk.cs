@@ -53,7 +53,7 @@ public class UINpcTalk : UIBase
 
     void Awake()
     {
-        m_UIID = UIMng.UIID.TALK;
+        m_UIID = UIMng.UIID.NPC_TALK;
     }
 
     protected override void OnEnable()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JalbeRixTable;
 
 /// <summary>
 /// Panel showing up to three cards for allies and three for opponents, refreshed when a player's

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Collections		= System.Collections;
 using static JalbeRix.Protocol;
-using JalbeRixTable;
 
 public class UIPointShop : UIBase
 {

@@ -1,4 +1,3 @@
-using ArabicSupport;
 using I2.Loc;
 using Newtonsoft.Json;
 using System;
@@ -9,8 +8,6 @@ using UnityEngine;
 using System.Linq.Expressions;
 using static JalbeRix.Protocol;
 using static JalbeRix.Enum;
-using HighPerfRSACryptoSample;
-using MiniJSON;
 
 public class UIShopItem : MonoBehaviour
 {

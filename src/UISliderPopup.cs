@@ -68,7 +68,7 @@ public class UISliderPopup : MonoBehaviour {
 				_QUEST_DATA _data = SingletonBase<GameDataMng>.Inst.cur_player.GetQuestData((eQUESTTYPE)_quest.dwType, (int)_quest.dwID);
 				
 				// The trigger goes out only while the quest is waiting to be cleared.
-				if( _data != null && _data.nState == (int)eQUEST_STATE.QUSET_CLEAR_WAITING ){
+				if( _data != null && _data.nState == (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_REWARD ){
 					SingletonBase<SocketMng>.Inst.PacketManager.Send_Quest_Trigger((int)_quest.mission[0].dwClearType); // Quest_Trigger Server 호출
 				}
 			}

@@ -4,7 +4,6 @@ public class UITeamFormationSkillNotice : UISkillNotice
 {
 	void Awake()
 	{
-		// Uses the TEAM_FORMATION id rather than its own.
-		m_UIID = UIMng.UIID.TEAM_FORMATION;
+		m_UIID = UIMng.UIID.TEAM_FORMATION_SKILL_NOTICE;
 	}
 }

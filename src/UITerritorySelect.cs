@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SERVICE;
 using static JalbeRix.Protocol;
 using I2.Loc;
 

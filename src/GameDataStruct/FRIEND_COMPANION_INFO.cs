@@ -1,0 +1,6 @@
+namespace GameDataStruct
+{
+    public class FRIEND_COMPANION_INFO
+    {
+    }
+}

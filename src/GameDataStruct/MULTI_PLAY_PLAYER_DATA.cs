@@ -1,0 +1,6 @@
+namespace GameDataStruct
+{
+    public class MULTI_PLAY_PLAYER_DATA
+    {
+    }
+}

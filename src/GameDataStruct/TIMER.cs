@@ -1,0 +1,6 @@
+namespace GameDataStruct
+{
+    public class TIMER
+    {
+    }
+}

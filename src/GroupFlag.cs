@@ -1,0 +1,5 @@
+public enum GroupFlag
+{
+    None,
+    Prefab,
+}

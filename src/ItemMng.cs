@@ -1,0 +1,3 @@
+public class ItemMng : SingletonBase<ItemMng>
+{
+}

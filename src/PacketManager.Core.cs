@@ -1,0 +1,556 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using I2.Loc;
+using static JalbeRix.Protocol;
+using JalbeRix.Struct;
+
+public sealed partial class PacketManager
+{
+	private Queue<PacketNode> m_RequestPackets = new Queue<PacketNode>();
+
+	public void AddEvent(int nID, Func<object, int> action)
+	{
+		AddEvent(nID, action, false);
+	}
+
+	public void AddEventOnce(int nID, Func<object, int> action)
+	{
+		AddEvent(nID, action, true);
+	}
+
+	private void AddEvent(int nID, Func<object, int> action, bool once)
+	{
+		if (action == null)
+		{
+			return;
+		}
+		List<ResultEvent> eves;
+		if (onEvent.TryGetValue(nID, out eves) == false)
+		{
+			eves = new List<ResultEvent>();
+			onEvent.Add(nID, eves);
+		}
+		ResultEvent node = ResultEventPool.GetObject();
+		node.@event = action;
+		node.onec = once;
+		eves.Add(node);
+	}
+
+	// A handler written again at the call site is a new delegate, so the handlers that the same
+	// class registered for nID are removed along with an equal one.
+	public void RemoveEvent(int nID, Func<object, int> action)
+	{
+		List<ResultEvent> eves;
+		if (action == null || onEvent.TryGetValue(nID, out eves) == false)
+		{
+			return;
+		}
+		Type owner = OwnerOf(action);
+		for (int i = eves.Count - 1; i >= 0; --i)
+		{
+			ResultEvent node = eves[i];
+			if (node.@event == action || OwnerOf(node.@event) == owner)
+			{
+				eves.RemoveAt(i);
+				ResultEventPool.PutObject(node);
+			}
+		}
+	}
+
+	private static Type OwnerOf(Delegate action)
+	{
+		Type type = action.Method.DeclaringType;
+		while (type != null && type.DeclaringType != null)
+		{
+			type = type.DeclaringType;
+		}
+		return type;
+	}
+
+	public void Parse(int id, object o)
+	{
+		RunEvent(id, o);
+
+		int nReturnCode = 0;
+		switch (id)
+		{
+		case _PACKET_SERVER_CLIENT_DUNGEON_ENTER_ID:
+			Parse_Dungeon_Enter(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_LOAD_ID:
+			Parse_Dungeon_Load(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_JOIN_ID:
+			Parse_Dungeon_Join(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_OUT_ID:
+			Parse_Dungeon_Out(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_RESPAWN_ID:
+			Parse_Dungeon_Respawn(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_KILL_ENEMY_ID:
+			Parse_Dungeon_Kill_Enemy(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_MASTER_ID:
+			Parse_Dungeon_Master(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_BOSS_ITEM_ID:
+			Parse_Dungeon_Boss_Item(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_KILL_PLAYER_ID:
+			Parse_Dungeon_Kill_Player(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_DUNGEON_SCORE_ID:
+			Parse_Dungeon_Score(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGEWAR_ID:
+			Parse_Siege_War(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGEWAR_ARRANGE_ID:
+			Parse_Siege_War_Arrange(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGEWAR_COLLECT_ID:
+			Parse_Siege_War_Collect(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGEWAR_HARVEST_ID:
+			Parse_Siege_War_Harvest(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGEWAR_SKILL_ID:
+			Parse_Siege_War_Skill(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGEWAR_SEARCH_ID:
+			Parse_Siege_War_Search(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_EQUIP_MONSTER_ITEM_ID:
+			Parse_Equip_Monster_Item(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_UNEQUIP_MONSTER_ITEM_ID:
+			Parse_UnEquip_Monster_Item(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SWAP_MONSTER_ITEM_ID:
+			Parse_Swap_Monster_Item(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_STATE_ID:
+			Parse_State(o, ref nReturnCode);
+			break;
+		case _PACKET_CREATE_PLAYER_ID:
+			Parse_Broadcast_Create_Player(o, ref nReturnCode);
+			break;
+		case _PACKET_CHANGE_PLAYER_ID:
+			Parse_Broadcast_Change_Player(o, ref nReturnCode);
+			break;
+		case _PACKET_SUMMON_PLAYER_ID:
+			Parse_Broadcast_Summon_Player(o, ref nReturnCode);
+			break;
+		case _PACKET_SUMMON_STOP_PLAYER_ID:
+			Parse_Broadcast_Summon_Stop_Player(o, ref nReturnCode);
+			break;
+		case _PACKET_RIDE_PLAYER_ID:
+			Parse_Broadcast_Ride_Player(o, ref nReturnCode);
+			break;
+		case _PACKET_SET_ACTIVE_ID:
+			Parse_Broadcast_Set_Active(o, ref nReturnCode);
+			break;
+		case _PACKET_WARP_ID:
+			Parse_Broadcast_Warp(o, ref nReturnCode);
+			break;
+		case _PACKET_EMOTION_ID:
+			Parse_Broadcast_Emotion(o, ref nReturnCode);
+			break;
+		case _PACKET_MOVE_ID:
+			Parse_Broadcast_Move(o, ref nReturnCode);
+			break;
+		case _PACKET_ATTACK_ID:
+			Parse_Broadcast_Attack(o, ref nReturnCode);
+			break;
+		case _PACKET_SKILL_ID:
+			Parse_Broadcast_Skill(o, ref nReturnCode);
+			break;
+		case _PACKET_SKILL_END_ID:
+			Parse_Broadcast_Skill_End(o, ref nReturnCode);
+			break;
+		case _PACKET_SKILL_BOOK_OFFSET_ID:
+			Parse_Broadcast_Skill_Book_Offset(o, ref nReturnCode);
+			break;
+		case _PACKET_AVOID_ID:
+			Parse_Broadcast_Avoid(o, ref nReturnCode);
+			break;
+		case _PACKET_SUMMON_ID:
+			Parse_Broadcast_Summon(o, ref nReturnCode);
+			break;
+		case _PACKET_REACTION_ID:
+			Parse_Broadcast_Reaction(o, ref nReturnCode);
+			break;
+		case _PACKET_DIE_ID:
+			Parse_Broadcast_Die(o, ref nReturnCode);
+			break;
+		case _PACKET_REVIVE_ID:
+			Parse_Broadcast_Revive(o, ref nReturnCode);
+			break;
+		case _PACKET_SUB_STAGE_GROUP_CONTECT_ID:
+			Parse_Broadcast_Sub_Stage_Group_Contect(o, ref nReturnCode);
+			break;
+		case _PACKET_SUB_STAGE_NEXT_GROUP_OPEN_ID:
+			Parse_Broadcast_Sub_Stage_Next_Group_Open(o, ref nReturnCode);
+			break;
+		case _PACKET_ON_TRIGGER_ID:
+			Parse_Broadcast_On_Trigger(o, ref nReturnCode);
+			break;
+		case _PACKET_STAGE_READY_ID:
+			Parse_Broadcast_Stage_Ready(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_OPTION_ID:
+			Parse_Option(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_SYSTEM_MESSAGE_ID:
+			Parse_System_Message(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_GAME_START_ID:
+			Parse_Game_Start(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_GAME_END_ID:
+			Parse_Game_End(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_GAME_RETRY_ID:
+			Parse_Game_Retry(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_GAME_REWARD_ID:
+			Parse_Game_Reward(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_CLEARTICKET_ID:
+			Parse_Clear_Ticket(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_CHANGE_STAGE_RANK_ID:
+			Parse_Change_Stage_Rank(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_STAGE_RANK_ID:
+			Parse_Stage_Rank(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_EVENT_STAGE_DATA_ID:
+			Parse_Event_Stage_Data(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_CHALLENGE_MODE_ID:
+			Parse_Challenge_Mode(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_GOTO_LOBBY_ID:
+			Parse_Goto_Lobby(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_MATCH_ID:
+			Parse_Multi_Play_Match(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_AUTO_MATCH_ID:
+			Parse_Multi_Play_Auto_Match(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_WAIT_ID:
+			Parse_Multi_Play_Wait(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_WAIT_CANCEL_ID:
+			Parse_Multi_Play_Wait_Cancel(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_JOIN_ID:
+			Parse_Multi_Play_Join(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_INVITE_FRIEND_ID:
+			Parse_Multi_Play_Invite_Friend(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_INVITE_ID:
+			Parse_Multi_Play_Invite(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_ALLOW_ID:
+			Parse_Multi_Play_Allow(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_KICKOUT_ID:
+			Parse_Multi_Play_KickOut(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_READY_ID:
+			Parse_Multi_Play_Ready(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_KILL_ID:
+			Parse_Multi_Play_Kill(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_ARENA_ID:
+			Parse_Multi_Play_Arena(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_LOAD_ID:
+			Parse_Multi_Play_Load(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_UPDATE_ID:
+			Parse_Multi_Play_Update(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MULTIPLAY_START_ID:
+			Parse_Multi_Play_Start(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_HEART_BEAT_2_ID:
+			Parse_Heart_Beat(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MASTER_BEAT_ID:
+			Parse_Master_Beat(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_REFRESH_ID:
+			Parse_Refresh(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_COMMAND_ID:
+			Parse_Command(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_TEST_ID:
+			Parse_Test(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_CLOSE_ID:
+			Parse_Close(o, ref nReturnCode);
+			break;
+		case _PACKET_NOTICE_ID:
+			Parse_Notice(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_RECV_MAIL_ID:
+			Parse_GetMail(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_RECV_MAIL_ALL_ID:
+			Parse_GetMails(o, ref nReturnCode);
+			break;
+		}
+
+		bool pending;
+		lock (m_SendPackets)
+		{
+			pending = FindSendPacket(id - 1) >= 0;
+		}
+		if (pending)
+		{
+			EndLoading(id - 1);
+		}
+	}
+
+	public void checkErrorCode(int nID, int nReturnCode)
+	{
+		if (nReturnCode >= 0)
+		{
+			return;
+		}
+		_TABLE_ERRORMESSAGE table = TableManager.Inst.m_TABLE_ERRORMESSAGE.Find((uint)(-nReturnCode));
+		string text = table != null ? ScriptLocalization.Get(table.szText) : StringMng.Format("{0} ({1})", ScriptLocalization.Get("Error"), nReturnCode);
+		if (table != null && table.dwShowType == (uint)_TABLE_ERRORMESSAGE.SHOW_TYPE.DEBUG_LOG)
+		{
+			Debug.Log(StringMng.Format("packet {0}: {1}", nID, text));
+			return;
+		}
+		UIMessagebox.MessageBox box = new UIMessagebox.MessageBox();
+		box.strTitle = ScriptLocalization.Get("Error");
+		box.strMessage = text;
+		box.Type = UIMessagebox.TYPE.BASIC;
+		box.ButtonType = UIMessagebox.BUTTON_TYPE.OK;
+		SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(box);
+	}
+
+	// Requests made outside GameProcess wait here until UpdateRequest sends them.
+	private void Push(int nID, object packet, long ticks, int count)
+	{
+		PacketNode node = m_PacketPools.GetObject();
+		node.id = nID;
+		node.packet = packet;
+		node.ticks = ticks;
+		node.count = count;
+		lock (m_RequestPackets)
+		{
+			m_RequestPackets.Enqueue(node);
+		}
+	}
+
+	private void AddSendPacket(int id, object packet, long ticks, int count)
+	{
+		PacketNode node = m_PacketPools.GetObject();
+		node.id = id;
+		node.packet = packet;
+		node.ticks = ticks > 0 ? ticks : DateTime.Now.Ticks;
+		node.count = count;
+		lock (m_SendPackets)
+		{
+			m_SendPackets.Add(node);
+			m_RetransmissionQueue.Enqueue(node, node.ticks + ticksToRetransmission);
+		}
+	}
+
+	private void RemoveSendPacket(int id)
+	{
+		lock (m_SendPackets)
+		{
+			int index;
+			while ((index = FindSendPacket(id)) >= 0)
+			{
+				// The node stays in the retransmission queue until it is due; with no packet it is
+				// only given back to the pool then.
+				m_SendPackets[index].packet = null;
+				m_SendPackets.RemoveAt(index);
+			}
+		}
+	}
+
+	private int FindSendPacket(int id)
+	{
+		for (int i = 0; i < m_SendPackets.Count; ++i)
+		{
+			if (m_SendPackets[i].id == id)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	public bool IsEmptySendPackets()
+	{
+		lock (m_SendPackets)
+		{
+			lock (m_RequestPackets)
+			{
+				return m_SendPackets.Count == 0 && m_RequestPackets.Count == 0;
+			}
+		}
+	}
+
+	// On close, the requests still waiting for a reply go back to the request queue, to be sent
+	// again once the game connection is back; those already sent countOfRetransmission times are
+	// dropped.
+	private void CheckingRetransmission()
+	{
+		lock (m_SendPackets)
+		{
+			for (int i = 0; i < m_SendPackets.Count; ++i)
+			{
+				PacketNode node = m_SendPackets[i];
+				if (node.count < countOfRetransmission)
+				{
+					Push(node.id, node.packet, 0, node.count + 1);
+				}
+				node.packet = null;
+			}
+			m_SendPackets.Clear();
+		}
+	}
+
+	// Resends a request whose reply has not come within ticksToRetransmission, at most
+	// countOfRetransmission times; after that the request is given up.
+	public void UpdateRetransmission()
+	{
+		long now = DateTime.Now.Ticks;
+		List<PacketNode> expired = null;
+		lock (m_SendPackets)
+		{
+			while (m_RetransmissionQueue.Count > 0 && m_RetransmissionQueue.First.Priority <= now)
+			{
+				PacketNode node = m_RetransmissionQueue.Dequeue();
+				if (node.packet == null)
+				{
+					m_PacketPools.PutObject(node);
+				}
+				else if (node.count < countOfRetransmission)
+				{
+					node.count++;
+					node.ticks = now;
+					if (Socket != null)
+					{
+						Socket.Send(node.packet);
+					}
+					m_RetransmissionQueue.Enqueue(node, now + ticksToRetransmission);
+				}
+				else
+				{
+					if (expired == null)
+					{
+						expired = new List<PacketNode>();
+					}
+					expired.Add(node);
+				}
+			}
+		}
+		if (expired != null)
+		{
+			for (int i = 0; i < expired.Count; ++i)
+			{
+				EndLoading(expired[i].id);
+			}
+		}
+	}
+
+	public void UpdateRequest()
+	{
+		while (SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess)
+		{
+			PacketNode node;
+			lock (m_RequestPackets)
+			{
+				if (m_RequestPackets.Count == 0)
+				{
+					return;
+				}
+				node = m_RequestPackets.Dequeue();
+			}
+			int id = node.id;
+			object packet = node.packet;
+			long ticks = node.ticks;
+			int count = node.count;
+			m_PacketPools.PutObject(node);
+			Send(id, packet, ticks, count);
+		}
+	}
+
+	private string DungeonLog(_DUNGEON_ENEMY enemy)
+	{
+		return StringMng.Format("enemy creature:{0} sequence:{1} hp:{2}\n", enemy.dwCreatureID, enemy.nSequenceID, enemy.nHP);
+	}
+
+	private string DungeonLog(_DUNGEON_PLAYER player)
+	{
+		return StringMng.Format("player id:{0} team:{1} battle:{2} sequence:{3}\n", player.dwPlayerID, player.nTeam, player.nBattleID, player.nCurSequenceID);
+	}
+
+	private void DungeonEnemyCreate(_DUNGEON_ENEMY[] enemies)
+	{
+		for (int i = 0; i < enemies.Length; ++i)
+		{
+			DungeonEnemyCreate(enemies[i]);
+		}
+	}
+
+	private void DungeonEnemyCreate(_DUNGEON_ENEMY enemy)
+	{
+		if (enemy != null)
+		{
+			SingletonBase<EnemyMng>.Inst.CreateEnemy(enemy);
+		}
+	}
+
+	private void DungeonPlayerCreate(_DUNGEON_PLAYER[] players, _MULTIPLAY_PLAYER_DATA[] datas)
+	{
+		for (int i = 0; i < players.Length; ++i)
+		{
+			DungeonPlayerCreate(players[i], i < datas.Length ? datas[i] : null);
+		}
+	}
+
+	// The own player is already in the field; others get their data stored and are spawned.
+	private void DungeonPlayerCreate(_DUNGEON_PLAYER player, _MULTIPLAY_PLAYER_DATA data)
+	{
+		if (player == null || player.dwPlayerID == 0)
+		{
+			return;
+		}
+		GameDataMng game = SingletonBase<GameDataMng>.Inst;
+		if (data != null && data.dwPlayerID == player.dwPlayerID)
+		{
+			game.Add_USER_DATA(data, true);
+		}
+		game.multi_play_data.Add(player);
+		if (player.dwPlayerID != (uint)game.cur_player_id)
+		{
+			SingletonBase<PlayerRegister>.Inst.CreatePlayer(player.nBattleID, player.dwPlayerID, player.nTeam);
+		}
+	}
+
+	private void DungeonPlayerRemove(uint player_id)
+	{
+		SingletonBase<PlayerRegister>.Inst.Remove(player_id);
+		SingletonBase<GameDataMng>.Inst.multi_play_data.Disconnect(player_id);
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+public class ResultEvent
+{
+    public Func<object, int> @event;
+    public bool onec;
+}

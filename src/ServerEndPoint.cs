@@ -1,0 +1,5 @@
+public enum ServerEndPoint
+{
+    LOBBY = 0,
+    WEB = 1,
+}

@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Skill_List
+{
+    public struct BOOK_COMBO_INDEX
+    {
+        public int book;
+        public int combo;
+
+        public BOOK_COMBO_INDEX(int _book, int _combo) { book = _book; combo = _combo; }
+    }
+
+    public delegate void CancelHandler();
+    public delegate void OffsetChangeHandler(int offset);
+
+    public const int SLOT_PER_BOOK = 5;
+    const float COMBO_KEEP_TIME = 1.5f;
+
+    public CancelHandler On_Cancel;
+    public CancelHandler On_CoolTimeInit;
+    public OffsetChangeHandler On_BookComboIndexOffsetChange;
+    public Skill fired_skill;
+    public int skill_sequence_index;
+
+    Character character;
+    Skill[] basic = new Skill[0];
+    int basic_next;
+    float basic_time;
+    List<Skill[]> chains = new List<Skill[]>();
+    List<int> chain_next = new List<int>();
+    List<float> chain_time = new List<float>();
+    int slot_index_offset;
+    Dictionary<int, Skill> skills = new Dictionary<int, Skill>();
+
+    public int skill_slot_max { get { return chains.Count; } }
+
+    public Skill_List(Character _character)
+    {
+        character = _character;
+        _TABLE_CREATURE tb_creature = character == null ? null : character.info.tb_creature;
+        if (tb_creature == null) return;
+        basic = CreateChain(tb_creature.dwBasicSkill_index, -1, 0);
+        for (int i = 0; i < tb_creature.dwSkill_index.Length; i++)
+        {
+            chains.Add(CreateChain(tb_creature.dwSkill_index[i], i / SLOT_PER_BOOK, i % SLOT_PER_BOOK));
+            chain_next.Add(0);
+            chain_time.Add(0f);
+        }
+    }
+
+    Skill[] CreateChain(uint index, int book, int combo)
+    {
+        List<Skill> list = new List<Skill>();
+        _TABLE_SKILL_COMBO tb_combo = index == 0 ? null : TableManager.Inst.m_TABLE_SKILL_COMBO.Find(index);
+        if (tb_combo != null)
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(tb_combo.GetSkillTableIndex(i));
+                if (tb_skill != null) list.Add(new Skill(tb_skill, book, combo, list.Count));
+            }
+        }
+        else if (index != 0)
+        {
+            _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(index);
+            if (tb_skill != null) list.Add(new Skill(tb_skill, book, combo, 0));
+        }
+        for (int i = 0; i < list.Count; i++) skills[list[i].key] = list[i];
+        return list.ToArray();
+    }
+
+    int Slot(int book, int combo) { return book * SLOT_PER_BOOK + combo; }
+    bool IsSlot(int slot) { return slot >= 0 && slot < chains.Count && chains[slot].Length > 0; }
+
+    public int GetSlot(int book, int combo) { return Slot(book, combo) - slot_index_offset; }
+    public int GetSlotIndexOffset() { return slot_index_offset; }
+    public int CalcBookIndex(int offset, int slot) { return (offset + slot) / SLOT_PER_BOOK; }
+    public int CalcComboIndex(int offset, int slot) { return (offset + slot) % SLOT_PER_BOOK; }
+    public int GetSlotBundleIndex() { return slot_index_offset / SLOT_PER_BOOK; }
+    public bool IsLastSlotBundle() { return slot_index_offset + SLOT_PER_BOOK >= chains.Count; }
+
+    public void SetSlotIndexOffset(int offset)
+    {
+        if (offset < 0 || offset >= Mathf.Max(chains.Count, 1)) offset = 0;
+        slot_index_offset = offset;
+        if (On_BookComboIndexOffsetChange != null) On_BookComboIndexOffsetChange(offset);
+    }
+
+    public Skill Get(int key)
+    {
+        Skill skill;
+        return skills.TryGetValue(key, out skill) ? skill : null;
+    }
+
+    public Skill GetBasicSkill()
+    {
+        if (basic.Length == 0) return null;
+        if (Time.time - basic_time > COMBO_KEEP_TIME) basic_next = 0;
+        return basic[basic_next % basic.Length];
+    }
+
+    public Skill GetFiredSkill() { return fired_skill; }
+
+    public Skill GetFirstSkill(int book, int combo)
+    {
+        int slot = Slot(book, combo);
+        return IsSlot(slot) ? chains[slot][0] : null;
+    }
+
+    public Skill GetNextSkill(int book, int combo)
+    {
+        int slot = Slot(book, combo);
+        if (!IsSlot(slot)) return null;
+        if (chain_next[slot] != 0 && Time.time - chain_time[slot] > COMBO_KEEP_TIME) chain_next[slot] = 0;
+        return chains[slot][chain_next[slot] % chains[slot].Length];
+    }
+
+    public Skill GetSelectedFirstSkill(int slot)
+    {
+        return GetFirstSkill(CalcBookIndex(slot_index_offset, slot), CalcComboIndex(slot_index_offset, slot));
+    }
+
+    public Skill GetSelectedNextSkill(int slot)
+    {
+        return GetNextSkill(CalcBookIndex(slot_index_offset, slot), CalcComboIndex(slot_index_offset, slot));
+    }
+
+    public int GetComboRemain(Skill skill)
+    {
+        if (skill == null) return 0;
+        int slot = Slot(skill.book, skill.combo);
+        return IsSlot(slot) ? chains[slot].Length - skill.index - 1 : 0;
+    }
+
+    public void Advance(Skill skill)
+    {
+        skill_sequence_index++;
+        if (skill.book < 0)
+        {
+            basic_next = (skill.index + 1) % Mathf.Max(basic.Length, 1);
+            basic_time = Time.time;
+            return;
+        }
+        int slot = Slot(skill.book, skill.combo);
+        if (!IsSlot(slot)) return;
+        chain_next[slot] = (skill.index + 1) % chains[slot].Length;
+        chain_time[slot] = Time.time;
+    }
+
+    public void Cancel()
+    {
+        for (int i = 0; i < chain_next.Count; i++) chain_next[i] = 0;
+        basic_next = 0;
+        if (On_Cancel != null) On_Cancel();
+    }
+
+    public void CoolTimeInit()
+    {
+        foreach (Skill skill in skills.Values) skill.CoolTimeInit();
+        if (On_CoolTimeInit != null) On_CoolTimeInit();
+    }
+
+    public void PassiveApply()
+    {
+        foreach (Skill skill in skills.Values)
+            if (skill.IsPassive()) character.AuraApply(character, skill.tb_skill.dwID, 0, false);
+    }
+
+    public void PassiveUnApply()
+    {
+        foreach (Skill skill in skills.Values)
+            if (skill.IsPassive()) character.AuraUnApply(character, skill.tb_skill.dwID, false);
+    }
+}

@@ -1,0 +1,8 @@
+public enum StartupFlag
+{
+    NOTIFICATION,
+    POPUP,
+    STORE,
+    COUPON,
+    REBOOT,
+}

@@ -1,0 +1,9 @@
+namespace SupportService
+{
+    public enum ReturnCode
+    {
+        OK,
+        NetworkError,
+        InvalidData,
+    }
+}

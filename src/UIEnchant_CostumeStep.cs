@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class UIEnchant_CostumeStep : MonoBehaviour
+{
+}

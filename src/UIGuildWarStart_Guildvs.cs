@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class UIGuildWarStart_Guildvs : MonoBehaviour
+{
+}

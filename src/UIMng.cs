@@ -1,0 +1,929 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using static JalbeRix.Protocol;
+
+public class UIMng : SingletonBase<UIMng>
+{
+	public enum UIID
+	{
+		NONE,
+		DEFAULT = NONE,
+		ADVECTURE_RESULT,
+		ADVENTURE_OTHER_REWARD,
+		AGORA,
+		ARENA_LIST,
+		ARENA_PVP_INTRO,
+		ARENA_PVP_LOG,
+		ARENA_RANK,
+		ARENA_RANK_DETAIL,
+		ARENA_RANK_HELP,
+		ARENA_RANK_REWARD,
+		ARROW,
+		ARROW_2,
+		ATTEND_CHECK,
+		AUTO_PLAY_CANCEL,
+		AUTO_PLAY_POPUP_1_1,
+		AUTO_PLAY_POPUP_3_3,
+		BANNER,
+		BOSS_CUT_SCENE,
+		CHALLENGE_STAGE_LIST,
+		CHARACTER_CREATOR,
+		CHARACTER_INFO,
+		CHAT,
+		CHAT_MINI,
+		CHAT_NOTIFICATION,
+		CHECK_RECOVER,
+		COMPOSE,
+		CONTROL_STOP,
+		COSTUME_SHOP,
+		CREDITS,
+		DAY_STAGE_ENTER,
+		DAY_STAGE_LIST,
+		DEBUG,
+		ENCHANT,
+		ENCHANT_EFFECT,
+		EVENT_POPUP,
+		EVENT_STAGE,
+		EVENT_STAGE_LIST,
+		EVOLVE,
+		FIRST_CHARGE,
+		FRIEND_COMPANION,
+		FRIEND_INFO,
+		FRIEND_INFO_PERMITION,
+		FRIEND_INFO_RECOMMEND,
+		FRIEND_LIST,
+		GAME_ITEM_SHOP,
+		GAME_TOP,
+		GIFT_FRIEND_LIST,
+		GUILDWAR_BUFF,
+		GUILDWAR_START,
+		GUILDWAR_START_BATTLERESULTINFO,
+		GUILDWAR_TEAM_SETTING,
+		GUILD_SKILL_POPUP,
+		INPUT_CUSTOMIZE,
+		INSTANT_STAGE_CLEAR,
+		INSTANT_STAGE_CLEAR_RESULT,
+		INVENTORY,
+		INVENTORY_ITEM_INFO,
+		ITEM_MAKE,
+		ITEM_MIX,
+		LOBBY,
+		LOBBY_CHARACTER,
+		LOBBY_HELP_WINDOW,
+		LOBBY_TOP,
+		MAIL_LIST,
+		MESSAGEBOX_HELP_WINDOW,
+		MESSAGEBOX_SELECT_CHANNEL,
+		MESSAGEBOX_TIME_OUT,
+		MESSAGE_SIMPLE,
+		MONSTERBOOK,
+		MONSTER_EVOLUTIONSELECT,
+		MONSTER_MIX,
+		MONSTER_MIX_HELP_INFO,
+		MONSTER_WAKE,
+		MOVIE,
+		MULTI_PLAY_INFO,
+		MULTI_PLAY_INVITE,
+		NETWORK_STATE,
+		NEW_ATTEND_CHECK,
+		NOTICE,
+		NPC_TALK,
+		PARTY_STAGE_LIST,
+		PLAYER_OTHERS,
+		POINT_SHOP,
+		QUEST,
+		REVIEW,
+		ROULETTE,
+		SCREEN_SHOOT,
+		SECTION_START,
+		SELECT_PACKAGE,
+		SERVER_SELECT,
+		SETTING,
+		SETTINGS_LANGUAGE,
+		SHOP,
+		SHOP_MINI,
+		SIEGE_SEARCH_RESULT,
+		SIEGE_SETTING,
+		SIEGE_SKILL_LIST,
+		SKILL_COMBO_INFO,
+		SKILL_LIST,
+		SKILL_NOTICE,
+		SPECIAL_PACKAGE,
+		STAGE_CLEAR,
+		STAGE_EXIT_DELAY,
+		STAGE_ITEM,
+		STAGE_LIST,
+		STAGE_RANK,
+		STAGE_RETRY,
+		STAGE_START,
+		STAGE_WARNING,
+		TALK,
+		TEAM_FORMATION,
+		TEAM_FORMATION_SKILL_NOTICE,
+		TERRITORY_SELECT,
+		TEXTVIEWER,
+		TICKET_USE,
+		TRIGGER_SKIP,
+		UPGRADE,
+		USER_FACE_POPUP,
+		VIP,
+		WEB_PACKAGE,
+		WEB_VIEW,
+	}
+
+	public enum FriendTabType { FTT_GAME, FTT_FOLLOW, FTT_INVITE }
+
+	public enum FriendSortType { FST_NAME, FST_LASTTIME }
+
+	// A command replayed once the lobby has loaded: open a screen, call a method on it, or switch the lobby tab.
+	public class UI_COMMAND
+	{
+		public UIID id;
+		public bool is_popup;
+		public string method;
+		public bool is_lobby_state;
+		public UILobbyTop.LOBBY_STATE lobby_state;
+
+		public UI_COMMAND(UIID _id, bool _is_popup) { id = _id; is_popup = _is_popup; }
+		public UI_COMMAND(UIID _id, string _method) { id = _id; method = _method; }
+		public UI_COMMAND(UILobbyTop.LOBBY_STATE _state) { is_lobby_state = true; lobby_state = _state; }
+	}
+
+	// Each screen: "<folder under UI/Prefab>/<class>"; the prefab is named after the class.
+	static readonly string[] screen_list =
+	{
+		"Game ADVECTURE_RESULT=UIAdventureResult ADVENTURE_OTHER_REWARD=UIAdventureOtherReward ARENA_PVP_INTRO=UIArena_PVP_Intro ARENA_PVP_LOG=UIArena_PVP_Log ARROW=UIArrow ARROW_2=UIArrow AUTO_PLAY_CANCEL=UIAutoPlayCancel BOSS_CUT_SCENE=UIBossCutScene CONTROL_STOP=UIControlStop GAME_TOP=UIGameTop PLAYER_OTHERS=UIPlayerOthers SECTION_START=UISectionStart SKILL_NOTICE=UISkillNotice STAGE_CLEAR=UIStageClear STAGE_EXIT_DELAY=UIStageExitDelay STAGE_ITEM=UIStageItem STAGE_RETRY=UIStageRetry STAGE_START=UIStageStart STAGE_WARNING=UIStageWarning TALK=UITalk NPC_TALK=UINpcTalk TICKET_USE=UITicketUse TRIGGER_SKIP=UITriggerSkip INSTANT_STAGE_CLEAR_RESULT=UIInstantStageClearResult SIEGE_SEARCH_RESULT=UISiegeSearchResult",
+		"Chat CHAT=UIChat CHAT_MINI=UIChat_mini CHAT_NOTIFICATION=UIChatNotification",
+		"Messagebox MESSAGE_SIMPLE=UIMessageSimple",
+		"Lobby AGORA=UIAgora ARENA_RANK=UIArenaRank ARENA_RANK_DETAIL=UIArenaRankDetail ARENA_RANK_HELP=UIArenaRankHelp ARENA_RANK_REWARD=UIArenaRankReward ATTEND_CHECK=UIAttendCheck NEW_ATTEND_CHECK=UIAttendCheck AUTO_PLAY_POPUP_1_1=UIAutoPlayPopup AUTO_PLAY_POPUP_3_3=UIAutoPlayPopup BANNER=UIPopupBanner CHALLENGE_STAGE_LIST=UIChallengeStageList CHARACTER_CREATOR=UICharacterCreator CHARACTER_INFO=UICharacterInfo COMPOSE=UIComposeBox COSTUME_SHOP=UICostumeShop CREDITS=UICredits DAY_STAGE_ENTER=UIDayStageEnter DAY_STAGE_LIST=UIDayStageList DEBUG=UIDebug ENCHANT=UIEnchant ENCHANT_EFFECT=UIEnchantEffect EVENT_POPUP=UIEventPopup EVENT_STAGE=UIEventStage EVENT_STAGE_LIST=UIEventStageList EVOLVE=UIEvolveBox FRIEND_COMPANION=UIFriendCompanion FRIEND_INFO=UIFriendInfo FRIEND_INFO_PERMITION=UIFriendInfo_Permition FRIEND_INFO_RECOMMEND=UIFriendInfo_Recommend FRIEND_LIST=UIFriendlist GAME_ITEM_SHOP=UIGameItemShop GIFT_FRIEND_LIST=UIGiftFriendList GUILDWAR_BUFF=UIGuildWar_Buff GUILDWAR_START=UIGuildWar_Start GUILDWAR_START_BATTLERESULTINFO=UIGuildWarStartBattleResultInfo GUILDWAR_TEAM_SETTING=UIGuildwarTeamSetting GUILD_SKILL_POPUP=UISkillGuildPopup INPUT_CUSTOMIZE=UIInputCustomize INSTANT_STAGE_CLEAR=UIInstantStageClear INVENTORY=UIInventory INVENTORY_ITEM_INFO=UIInventoryItemInfo ITEM_MAKE=UIItemMake ITEM_MIX=UIItemMix LOBBY=UILobby LOBBY_CHARACTER=UILobbyCharacter LOBBY_HELP_WINDOW=UILobbyHelpWindow LOBBY_TOP=UILobbyTop MAIL_LIST=UIMailList MONSTERBOOK=UIMonsterBook MONSTER_EVOLUTIONSELECT=UIMonsterEvolutionSelect MONSTER_MIX=UIMix MONSTER_MIX_HELP_INFO=UIMixHelpInfo MONSTER_WAKE=UIWake MOVIE=UIMovie MULTI_PLAY_INFO=UIMultiPlayInfo MULTI_PLAY_INVITE=UIMultiPlayInvite NETWORK_STATE=UINetworkState NOTICE=UINotice PARTY_STAGE_LIST=UIPartyStageList POINT_SHOP=UIPointShop QUEST=UIQuest REVIEW=UIReview ROULETTE=UIRoulette SCREEN_SHOOT=UIScreenShotToTexture SELECT_PACKAGE=UISelectPackage SERVER_SELECT=UIServerSelect SETTING=UISetting SETTINGS_LANGUAGE=UISettingsLanguage SHOP=UIShop SHOP_MINI=UIShopMini SIEGE_SETTING=UISiegeSetting SIEGE_SKILL_LIST=UISiegeSkillList SKILL_COMBO_INFO=UISkillComboInfo SKILL_LIST=UINewSkillList SPECIAL_PACKAGE=UISpecialPackage STAGE_LIST=UINewStageList STAGE_RANK=UIStageRank TEAM_FORMATION=UITeamFormation TEAM_FORMATION_SKILL_NOTICE=UITeamFormationSkillNotice TERRITORY_SELECT=UITerritorySelect TEXTVIEWER=UITextViewer UPGRADE=UIUpgradeBox USER_FACE_POPUP=UIUserFacePopup VIP=UIVIPPopup WEB_PACKAGE=UIShopPackage WEB_VIEW=UIWebView",
+	};
+	static Dictionary<UIID, string> screens;
+
+	const string ROOT_PATH = "UI/Prefab/Root/UI Root.prefab";
+	const string TUTORIAL_CREATOR_PATH = "UI/Prefab/Tutorial/UITutorialCharacterCreator.prefab";
+	const float BASE_WIDTH = 1280f;
+	const float BASE_HEIGHT = 720f;
+
+	// Called right after a screen object is created (before it is activated), so a host can fill what the prefab would hold.
+	public static Action<GameObject, Component> OnScreenCreated;
+
+	static Vector2 screen_size;
+
+	Dictionary<UIID, UIBase> uis = new Dictionary<UIID, UIBase>();
+	List<UIBase> hud_uis = new List<UIBase>();
+	List<UIBase> popup_uis = new List<UIBase>();
+
+	public UIID lobby_popup_reserve = UIID.NONE;
+	public Queue<UI_COMMAND> ui_command_reserve = new Queue<UI_COMMAND>();
+	public FriendTabType mFriendTabType = FriendTabType.FTT_GAME;
+	public FriendSortType mSortType = FriendSortType.FST_NAME;
+	public bool ChatNewImage;
+	public GameObject ui_root;
+	public Camera mainCamera;
+
+	int agora_stage_number;
+
+	#region screen size
+	public static void SetResolution()
+	{
+		screen_size = new Vector2(Screen.width, Screen.height);
+	}
+
+	public Vector2 ScreenSize
+	{
+		get
+		{
+			if (screen_size.x <= 0f || screen_size.y <= 0f)
+				SetResolution();
+			return screen_size;
+		}
+	}
+
+	// Factor that turns a touch delta in pixels into the reference 1280x720 space.
+	public Vector2 ScreenOffset
+	{
+		get
+		{
+			Vector2 size = ScreenSize;
+			return new Vector2(size.x > 0f ? BASE_WIDTH / size.x : 1f, size.y > 0f ? BASE_HEIGHT / size.y : 1f);
+		}
+	}
+	#endregion
+
+	#region creation
+	static Dictionary<UIID, string> Screens
+	{
+		get
+		{
+			if (screens == null)
+			{
+				screens = new Dictionary<UIID, string>();
+				foreach (string line in screen_list)
+				{
+					string[] parts = line.Split(' ');
+					for (int i = 1; i < parts.Length; ++i)
+					{
+						string[] pair = parts[i].Split('=');
+						screens[(UIID)Enum.Parse(typeof(UIID), pair[0])] = parts[0] + "/" + pair[1];
+					}
+				}
+			}
+			return screens;
+		}
+	}
+
+	public static string GetPrefabPath(UIID id, Type type)
+	{
+		string entry;
+		if (Screens.TryGetValue(id, out entry))
+			return "UI/Prefab/" + entry + ".prefab";
+		return "UI/Prefab/Lobby/" + type.Name + ".prefab";
+	}
+
+	public static Type GetScreenType(UIID id)
+	{
+		string entry;
+		if (!Screens.TryGetValue(id, out entry))
+			return null;
+		return typeof(UIMng).Assembly.GetType(entry.Substring(entry.IndexOf('/') + 1));
+	}
+
+	// The one rule that makes a screen: load the prefab at its path through ResourceManager and instantiate it; when the
+	// object lacks the screen's component (an art-only placeholder), add it. The object stays inactive until the hook ran.
+	public static Component CreateScreen(string path, Type type, UIID id)
+	{
+		GameObject prefab = SingletonBase<ResourceManager>.Inst.Load<GameObject>(path, false);
+		GameObject go = prefab ? (GameObject)UnityEngine.Object.Instantiate(prefab) : new GameObject(type.Name);
+		go.name = type.Name;
+		Component comp = go.GetComponent(type);
+		if (comp == null)
+		{
+			go.SetActive(false);
+			comp = go.AddComponent(type);
+		}
+		UIBase ui = comp as UIBase;
+		if (ui != null && id != UIID.NONE)
+			ui.m_UIID = id;
+		if (OnScreenCreated != null)
+			OnScreenCreated(go, comp);
+		return comp;
+	}
+
+	public static T InstantiateUI<T>(string path) where T : Component
+	{
+		return (T)CreateScreen(path, typeof(T), UIID.NONE);
+	}
+
+	T Create<T>(UIID id, bool is_popup, bool is_parent) where T : Component
+	{
+		Type type = typeof(T);
+		Type mapped = GetScreenType(id);
+		if (mapped != null && type.IsAssignableFrom(mapped))
+			type = mapped;
+		else if (type == typeof(UIBase))
+		{
+			Debug.LogWarning("UIMng : no screen class for " + id);
+			return null;
+		}
+		Component comp = CreateScreen(GetPrefabPath(id, type), type, id);
+		if (is_parent)
+			ParentSet(comp.gameObject, is_popup);
+		UIBase ui = comp as UIBase;
+		if (ui != null && id != UIID.NONE)
+			uis[id] = ui;
+		return comp as T;
+	}
+	#endregion
+
+	#region registration
+	public void RegistrationUI(UIID id, UIBase ui)
+	{
+		if (id == UIID.NONE || ui == null)
+			return;
+		uis[id] = ui;
+	}
+
+	public void UnRegistrationtUI(UIID id)
+	{
+		uis.Remove(id);
+	}
+
+	public void RegistrationHudUI(UIBase ui)
+	{
+		if (ui != null && !hud_uis.Contains(ui))
+			hud_uis.Add(ui);
+	}
+
+	public void UnRegistrationHudUI(UIBase ui)
+	{
+		hud_uis.Remove(ui);
+	}
+
+	public void OpenedPopupUI(UIBase ui)
+	{
+		popup_uis.Remove(ui);
+		popup_uis.Add(ui);
+	}
+
+	public void ClosedPopupUI(UIBase ui)
+	{
+		popup_uis.Remove(ui);
+	}
+
+	// Closes the popup opened last that is still up.
+	public void ClosePopupUI()
+	{
+		popup_uis.RemoveAll(p => p == null || !p.gameObject.activeInHierarchy);
+		if (popup_uis.Count > 0)
+			popup_uis[popup_uis.Count - 1].OnClickClose();
+	}
+
+	// The back key closes the message box, else the last popup, else steps back a lobby tab, else asks to quit.
+	void Update()
+	{
+		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+		UIMessageboxMng boxes = SingletonBase<UIMessageboxMng>.Get;
+		if (boxes != null && boxes.IsOpen())
+		{
+			if (boxes.IsEscape())
+				boxes.CloseMessageBox();
+			return;
+		}
+		popup_uis.RemoveAll(p => p == null || !p.gameObject.activeInHierarchy);
+		if (popup_uis.Count > 0)
+		{
+			ClosePopupUI();
+			return;
+		}
+		UILobbyTop top = GetUI<UILobbyTop>(UIID.LOBBY_TOP);
+		if (top != null && top.gameObject.activeInHierarchy && top.lobby_state_curr != UILobbyTop.LOBBY_STATE.LOBBY)
+		{
+			top.OnClickPrev();
+			return;
+		}
+		UIMessagebox.MessageBox box = new UIMessagebox.MessageBox();
+		box.strTitle = I2.Loc.ScriptLocalization.Get("Message");
+		box.strMessage = I2.Loc.ScriptLocalization.Get("ExitGame");
+		box.Type = UIMessagebox.TYPE.EXIT_GAME;
+		box.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
+		box.strOkFuncName = "OnExitGame";
+		box.goTarget = gameObject;
+		SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(box);
+	}
+
+	void OnExitGame()
+	{
+		Application.Quit();
+	}
+	#endregion
+
+	#region open / close
+	public T GetUI<T>(UIID id) where T : Component
+	{
+		UIBase ui;
+		if (!uis.TryGetValue(id, out ui))
+			return null;
+		if (ui == null)
+		{
+			uis.Remove(id);
+			return null;
+		}
+		T result = ui as T;
+		return result != null ? result : ui.GetComponent<T>();
+	}
+
+	public UIBase GetUI(UIID id)
+	{
+		return GetUI<UIBase>(id);
+	}
+
+	public bool IsOpenUI<T>(UIID id) where T : Component
+	{
+		T ui = GetUI<T>(id);
+		return ui != null && ui.gameObject.activeInHierarchy;
+	}
+
+	// is_popup puts the screen on the popup layer; is_parent hangs a new screen under the UI root.
+	public T OpenUI<T>(UIID id, bool is_popup = false, bool is_parent = true) where T : Component
+	{
+		T ui = GetUI<T>(id);
+		if (ui == null)
+			ui = Create<T>(id, is_popup, is_parent);
+		if (ui != null)
+			ui.gameObject.SetActive(true);
+		return ui;
+	}
+
+	public UIBase OpenUI(UIID id, bool is_popup = false)
+	{
+		return OpenUI<UIBase>(id, is_popup, true);
+	}
+
+	// Like OpenUI, but a new screen comes up on the popup layer on top of the others.
+	public T AddUI<T>(UIID id) where T : Component
+	{
+		return OpenUI<T>(id, true, true);
+	}
+
+	public void CloseUI<T>(UIID id) where T : Component
+	{
+		T ui = GetUI<T>(id);
+		if (ui == null)
+			return;
+		UIBase ui_base = ui as UIBase;
+		if (ui_base != null)
+			ui_base.OnClickClose();
+		else
+			ui.gameObject.SetActive(false);
+	}
+
+	public T SetActiveUI<T>(UIID id, bool active, bool is_parent = true) where T : Component
+	{
+		if (active)
+			return OpenUI<T>(id, false, is_parent);
+		CloseUI<T>(id);
+		return GetUI<T>(id);
+	}
+
+	public void ParentSet(GameObject go, bool is_popup)
+	{
+		if (go == null)
+			return;
+		Init();
+		ParentSet(go, mainCamera ? mainCamera.gameObject : ui_root, true);
+		int layer = is_popup ? SingletonBase<LayerMaskNumber>.Inst.UI_2D_Popup : SingletonBase<LayerMaskNumber>.Inst.UI_2D;
+		foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+			t.gameObject.layer = layer;
+	}
+
+	public void ParentSet(GameObject go, GameObject parent)
+	{
+		ParentSet(go, parent, true);
+	}
+
+	// reset_transform puts the child at the parent's origin with unit scale, as a new child would be.
+	public void ParentSet(GameObject go, GameObject parent, bool reset_transform)
+	{
+		if (go == null)
+			return;
+		Transform t = go.transform;
+		Vector3 pos = t.localPosition;
+		Quaternion rot = t.localRotation;
+		Vector3 scale = t.localScale;
+		t.parent = parent ? parent.transform : null;
+		if (reset_transform)
+		{
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = Vector3.one;
+		}
+		else
+		{
+			t.localPosition = pos;
+			t.localRotation = rot;
+			t.localScale = scale;
+		}
+		if (parent)
+			go.layer = parent.layer;
+	}
+
+	// Important requests lock the screens that take input until the reply arrives.
+	public void OnImportantEnable(bool enabled)
+	{
+		foreach (UIBase ui in new List<UIBase>(uis.Values))
+		{
+			if (ui != null)
+				ui.OnImportantEnable(enabled);
+		}
+	}
+
+	public void ChatminiSetVisible(bool visible)
+	{
+		UIBase ui = GetUI<UIBase>(UIID.CHAT_MINI);
+		if (ui != null)
+			ui.gameObject.SetActive(visible);
+	}
+
+	public bool isNoficationAlarm()
+	{
+		// The option keeps the index of the checked toggle; the first one is "on".
+		return SingletonBase<OptionMng>.Inst.Chat_Notification == 0;
+	}
+
+	public void RemoveTouchAll()
+	{
+		UICamera.RemoveTouchAll();
+	}
+	#endregion
+
+	#region scenes
+	public void Init()
+	{
+		if (ui_root != null)
+			return;
+		ui_root = CreateScreen(ROOT_PATH, typeof(Transform), UIID.NONE).gameObject;
+		ui_root.name = "UI Root";
+		DontDestroyOnLoad(ui_root);
+		mainCamera = ui_root.GetComponentInChildren<Camera>();
+		if (mainCamera == null)
+		{
+			GameObject cam = new GameObject("Camera");
+			cam.transform.parent = ui_root.transform;
+			mainCamera = cam.AddComponent<Camera>();
+		}
+		ui_root.SetActive(true);
+	}
+
+	public int GetAgoraStageNumber()
+	{
+		return agora_stage_number;
+	}
+
+	// Destroys every screen but the message boxes, which UIMessageboxMng keeps across scenes.
+	public void UnloadUI()
+	{
+		foreach (UIBase ui in new List<UIBase>(uis.Values))
+		{
+			if (ui != null && ui.ui_type != UIBase.UI_TYPE.MESSAGEBOX)
+				Destroy(ui.gameObject);
+		}
+		uis.Clear();
+		hud_uis.Clear();
+		popup_uis.Clear();
+	}
+
+	public void LoadLobby(bool reload)
+	{
+		GameDataMng.game_state = GameDataMng.GAME_STATE.NONE;
+		string lobby = SceneChanger.Scene_Number.Lobby.ToString();
+		if (!reload && Application.loadedLevelName == lobby)
+		{
+			LoadLobbyAfter(0);
+			return;
+		}
+		UnloadUI();
+		SingletonBase<UILoading>.Inst.Clear_EndLoadingProgress_Delegate();
+		SingletonBase<UILoading>.Inst.Add_EndLoadingProgress_Delegate(new UILoading.EndLoadingProgress_Message_Info(gameObject, "LoadLobbyAfter", 0));
+		SingletonBase<UILoading>.Inst.StartLoadingProgress(lobby);
+	}
+
+	void LoadLobbyAfter(int index)
+	{
+		LoadLobbyUI();
+		SingletonBase<TutorialMng>.Inst.CheckTutorialInLobby();
+		ProcessReserve();
+	}
+
+	void LoadLobbyUI()
+	{
+		OpenUI<UILobbyCharacter>(UIID.LOBBY_CHARACTER, false, true);
+		OpenUI<UILobby>(UIID.LOBBY, false, true);
+		OpenUI<UILobbyTop>(UIID.LOBBY_TOP, false, true);
+		UILobbyTop.UpdateUserInfo();
+	}
+
+	// Replays what was reserved for the lobby: first the queued commands, then the reserved popup.
+	void ProcessReserve()
+	{
+		while (ui_command_reserve.Count > 0)
+		{
+			UI_COMMAND cmd = ui_command_reserve.Dequeue();
+			if (cmd.is_lobby_state)
+			{
+				UILobbyTop.OnClickLobbyTopUI(cmd.lobby_state);
+			}
+			else if (!string.IsNullOrEmpty(cmd.method))
+			{
+				UIBase ui = GetUI<UIBase>(cmd.id);
+				if (ui != null)
+					ui.SendMessage(cmd.method, SendMessageOptions.DontRequireReceiver);
+			}
+			else
+			{
+				OpenUI(cmd.id, cmd.is_popup);
+			}
+		}
+		if (lobby_popup_reserve != UIID.NONE)
+		{
+			UIID id = lobby_popup_reserve;
+			lobby_popup_reserve = UIID.NONE;
+			OpenUI(id, true);
+		}
+	}
+
+	public void LoadStageUI()
+	{
+		if (SingletonBase<UIDamageNumberMng>.Get == null)
+			SingletonBase<UIDamageNumberMng>.Create();
+		OpenUI<UIGameTop>(UIID.GAME_TOP, false, true);
+	}
+
+	public void LoadAgoraUI(int stage_table_index)
+	{
+		agora_stage_number = stage_table_index;
+		LoadLobbyUI();
+		ProcessReserve();
+	}
+
+	public void ReadyTutorialCharacterCreate()
+	{
+		TutorialMng tutorial = SingletonBase<TutorialMng>.Inst;
+		if (tutorial.ui_character_creator == null)
+		{
+			tutorial.ui_character_creator = InstantiateUI<UITutorialCharacterCreator>(TUTORIAL_CREATOR_PATH);
+			ParentSet(tutorial.ui_character_creator.gameObject, false);
+		}
+		tutorial.ui_character_creator.gameObject.SetActive(false);
+	}
+
+	public void LoadCharacterCreatorUI(int class_index)
+	{
+		UITutorialCharacterCreator creator = SingletonBase<TutorialMng>.Inst.ui_character_creator;
+		if (creator == null)
+			return;
+		creator.gameObject.SetActive(true);
+		creator.Init();
+		if (creator.toggle_tab_class != null)
+			creator.toggle_tab_class.SetUIToggleCheck(class_index, true);
+	}
+
+	public void PlayTutorial()
+	{
+		uint stage = (uint)SingletonBase<TutorialMng>.Inst.tutorial_table_index;
+		SingletonBase<GameDataMng>.Inst.stage_table_index = stage;
+		SingletonBase<StageMng>.Inst.LoadStage(stage, true);
+	}
+	#endregion
+
+	#region checks
+	void ShowLack(string key)
+	{
+		SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(I2.Loc.ScriptLocalization.Get(key));
+	}
+
+	bool Check(long have, int price, bool show_message, string key)
+	{
+		if (have >= price)
+			return true;
+		if (show_message)
+			ShowLack(key);
+		return false;
+	}
+
+	public bool CheckGold(int price, bool show_message = true)
+	{
+		return Check(SingletonBase<GameDataMng>.Inst.cur_player.gold, price, show_message, "NotEnoughGold");
+	}
+
+	public bool CheckCash(int price, bool show_message = true)
+	{
+		if (Check(SingletonBase<GameDataMng>.Inst.cur_player.cash, price, false, null))
+			return true;
+		if (show_message)
+		{
+			UIMessagebox.MessageBox box = new UIMessagebox.MessageBox();
+			box.strTitle = I2.Loc.ScriptLocalization.Get("Message");
+			box.strMessage = I2.Loc.ScriptLocalization.Get("NotCash");
+			box.Type = UIMessagebox.TYPE.BASIC;
+			box.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
+			box.strOkFuncName = "UIOpenMiniShop";
+			box.goTarget = gameObject;
+			SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(box);
+		}
+		return false;
+	}
+
+	public bool CheckSocial(int price, bool show_message = true)
+	{
+		return Check(SingletonBase<GameDataMng>.Inst.cur_player.social, price, show_message, "NotEnoughSocial");
+	}
+
+	public bool CheckJewel(int price, bool show_message = true)
+	{
+		return Check(SingletonBase<GameDataMng>.Inst.cur_player.jewel, price, show_message, "NotEnoughJewel");
+	}
+
+	public bool CheckVIPPoint(int price, bool show_message = true)
+	{
+		return Check(SingletonBase<GameDataMng>.Inst.cur_player.user_data.nVipShopPoint, price, show_message, "NotEnoughVIPPoint");
+	}
+
+	public bool CheckRecomposePoint(int price, bool show_message = true)
+	{
+		return Check(SingletonBase<GameDataMng>.Inst.cur_player.user_data.nRecomposePoint, price, show_message, "NotEnoughRecomposePoint");
+	}
+
+	// A negative remaining count means the content has no limit.
+	public bool CheckLimitCount(int limit_count_index)
+	{
+		return limit_count_index == 0 || SingletonBase<GameDataMng>.Inst.cur_player.GetLimitCount(limit_count_index) != 0;
+	}
+
+	public bool CheckShopLimitCount(int shop_id, bool show_message = true)
+	{
+		_TABLE_SHOP shop = TableManager.Inst.m_TABLE_SHOP.Find(shop_id);
+		if (shop == null || CheckLimitCount((int)shop.dwLimitCount_index))
+			return true;
+		if (show_message)
+			ShowLack("LimitCountPurchaseFail");
+		return false;
+	}
+
+	// The leader pays dwLeaderTicketCount, the others dwTicketCount; a PvP stage checked with check_arena_ticket uses the
+	// arena tickets. A party member is checked when he readies, not when the room is made.
+	public bool Check_Game_Start(int stage_table_index, bool check_arena_ticket = false, bool is_master = true, bool is_ready = false)
+	{
+		_TABLE_STAGE tb_stage = TableManager.Inst.m_TABLE_STAGE.Find(stage_table_index);
+		if (tb_stage == null)
+			return true;
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		if (tb_stage.dwLevelMin > 0 && player.cur_avatar_level < tb_stage.dwLevelMin)
+		{
+			ShowLack("LimitLowerLevel");
+			return false;
+		}
+		if (!is_master && !is_ready)
+			return true;
+		if (ItemFull())
+			return false;
+		int need = (int)tb_stage.GetTicketCount(is_master);
+		if (check_arena_ticket && _TABLE_STAGE.IsPvPStage((uint)stage_table_index))
+			return Check(player.cur_arena_data.nToken, need, true, "NotEnoughTicket");
+		return Check(player.ticket, need, true, "NotEnoughTicket");
+	}
+
+	bool ItemFull()
+	{
+		GameDataMng data = SingletonBase<GameDataMng>.Inst;
+		uint player_id = (uint)data.my_player_id;
+		if (SingletonBase<ItemMng>.Inst.GetMonsterCount(player_id) >= data.my_monster_max)
+		{
+			AddMonsterSlot();
+			return true;
+		}
+		if (SingletonBase<ItemMng>.Inst.UnEquipItemCount(player_id) >= data.my_item_max)
+		{
+			AddItemSlot();
+			return true;
+		}
+		return false;
+	}
+
+	// A sweep uses dwClearTicketCount clear tickets and the leader's entry tickets per run, within the day's clear limit.
+	public bool CheckClearTicket(int stage_table_index, int count)
+	{
+		_TABLE_STAGE tb_stage = TableManager.Inst.m_TABLE_STAGE.Find(stage_table_index);
+		if (tb_stage == null)
+			return false;
+		if (count > SingletonBase<GameDataMng>.Inst.cur_player.clear_limit)
+		{
+			ShowLack("LimitCount");
+			return false;
+		}
+		return Check((long)tb_stage.GetCurClearTicketCount(), (int)tb_stage.dwClearTicketCount * count, true, "NotEnoughMaterial")
+			&& Check(SingletonBase<GameDataMng>.Inst.cur_player.ticket, (int)tb_stage.dwLeaderTicketCount * count, true, "NotEnoughTicket");
+	}
+
+	public void AddMonsterSlot()
+	{
+		AskSlot("NotEnoughStorageSpace");
+	}
+
+	public void AddItemSlot()
+	{
+		AskSlot("NotEnoughStorageSpace");
+	}
+
+	void AskSlot(string key)
+	{
+		UIMessagebox.MessageBox box = new UIMessagebox.MessageBox();
+		box.strTitle = I2.Loc.ScriptLocalization.Get("Message");
+		box.strMessage = I2.Loc.ScriptLocalization.Get(key);
+		box.Type = UIMessagebox.TYPE.BASIC;
+		box.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
+		box.strOkFuncName = "UIOpenMiniShop";
+		box.goTarget = gameObject;
+		SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(box);
+	}
+
+	public void UIOpenMiniShop()
+	{
+		if (GameDataMng.game_state == GameDataMng.GAME_STATE.NONE)
+			UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.SHOP);
+		else
+			OpenUI<UIBase>(UIID.SHOP_MINI, true, true);
+	}
+
+	// Going into a match puts the player back on his own party team.
+	public void TeamAutoChange(uint stage_table_index)
+	{
+		if (!_TABLE_STAGE.IsPvPStage(stage_table_index) && !_TABLE_STAGE.IsPartyStage(stage_table_index) && !_TABLE_STAGE.IsDaysStage(stage_table_index))
+			return;
+		GameDataMng data = SingletonBase<GameDataMng>.Inst;
+		if (data.cur_org_team_id != data.cur_player.cur_team_id)
+			SingletonBase<SocketMng>.Inst.PacketManager.Send_Select_Team(data.cur_org_team_id);
+	}
+	#endregion
+
+	#region friends
+	public void OtherUserLobby(string title, string nick_name, uint player_id)
+	{
+		UIMessagebox.MessageBox box = new UIMessagebox.MessageBox();
+		box.strTitle = title;
+		box.strMessage = StringMng.Format(I2.Loc.ScriptLocalization.Get("VisitMessage"), nick_name);
+		box.Type = UIMessagebox.TYPE.BASIC;
+		box.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
+		box.strOkFuncName = "OnOtherUserLobby";
+		box.objParam = player_id;
+		box.goTarget = gameObject;
+		SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(box);
+	}
+
+	void OnOtherUserLobby(object player_id)
+	{
+		OtherUserLobby((uint)player_id);
+	}
+
+	public void OtherUserLobby(uint player_id)
+	{
+		SingletonBase<JsProtocol>.Inst.RequestOtherUserLobby(player_id, (int)SingletonBase<GameDataMng>.Inst.stage_table_index);
+	}
+
+	// The visited player's data goes to the character screen, which shows it.
+	public void OtherUserLobby(JsonStruct._data data)
+	{
+		UIBase ui = OpenUI<UIBase>(UIID.CHARACTER_INFO, true, true);
+		if (ui != null)
+			ui.SendMessage("Set", data, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public string FriendHeartExpireTime(uint player_id)
+	{
+		JsonStruct.GiifInfo gift = SingletonBase<GameDataMng>.Inst.GetPlayerGiftInfo(player_id, JalbeRix.Enum.eGIFTTYPE.GIFTTYPE_SOCIAL);
+		DateTime end;
+		if (gift == null || !DateTime.TryParse(gift.gifttime, out end))
+			return string.Empty;
+		TimeSpan left = end - DateTime.Now;
+		if (left.TotalSeconds <= 0)
+			return string.Empty;
+		return string.Format("{0:00}:{1:00}:{2:00}", (int)left.TotalHours, left.Minutes, left.Seconds);
+	}
+
+	public void SendHeart(string nick_name, uint player_id)
+	{
+		SingletonBase<SocketMng>.Inst.PacketManager.Send_Gift(player_id, JalbeRix.Enum.eGIFTTYPE.GIFTTYPE_SOCIAL, 0);
+		SingletonBase<UIMessageboxMng>.Inst.AddMessageBoxSimple(StringMng.Format(I2.Loc.ScriptLocalization.Get("SendHeartText"), nick_name), 1f, UIMessageSimple.MessageType.Lobby_Message);
+	}
+
+	// Friend id 0 sends a heart to every game friend at once.
+	public void SendFriendHeart(int friend_id)
+	{
+		SingletonBase<SocketMng>.Inst.PacketManager.Send_Gift((uint)friend_id, JalbeRix.Enum.eGIFTTYPE.GIFTTYPE_SOCIAL, 0);
+	}
+
+	public void SendInvite(string nick_name, uint player_id, JsProtocol.Func_jsResponse_arg callback)
+	{
+		Dictionary<string, object> body = new Dictionary<string, object>();
+		body.Add("playerid", (uint)SingletonBase<GameDataMng>.Inst.my_player_id);
+		body.Add("friendid", player_id);
+		if (callback == null)
+		{
+			callback = delegate (object result)
+			{
+				if (JsProtocol.JsReturn((string)result).returncode == 1)
+					SingletonBase<UIMessageboxMng>.Inst.AddMessageBoxSimple(StringMng.Format(I2.Loc.ScriptLocalization.Get("SendInviteText"), nick_name), 1f, UIMessageSimple.MessageType.Lobby_Message);
+			};
+		}
+		SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestFriendInvite(body, callback));
+	}
+	#endregion
+
+	#region message box answers (goTarget is this object)
+	void OnPartyInviteOk(object param)
+	{
+		AnswerPartyInvite(param, 1);
+	}
+
+	void OnPartyInviteCancel(object param)
+	{
+		AnswerPartyInvite(param, 0);
+	}
+
+	void AnswerPartyInvite(object param, int allow)
+	{
+		_PACKET_SERVER_CLIENT_MULTIPLAY_INVITE packet = param as _PACKET_SERVER_CLIENT_MULTIPLAY_INVITE;
+		if (packet == null)
+			return;
+		SingletonBase<SocketMng>.Inst.PacketManager.Send_Multi_Play_Allow(packet.dwPlayerID, packet.nStageID, allow, SingletonBase<OptionMng>.Inst.Party_Invite);
+	}
+
+	void Send_Change_Stage_Rank(object param)
+	{
+		int[] values = param as int[];
+		if (values != null && values.Length >= 2)
+			SingletonBase<SocketMng>.Inst.PacketManager.Send_Change_Stage_Rank(values[0], values[1]);
+	}
+	#endregion
+}

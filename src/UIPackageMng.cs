@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class UIPackageMng : SingletonBase<UIPackageMng>
+{
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+// The stage (or section) start banner; when the stage banner is over, the loading is reported done.
+public class UIStageStart : UIStageTitle
+{
+	public enum TYPE
+	{
+		STAGE_START,
+		SECTION_START,
+	}
+
+	[HideInInspector] public TYPE type = TYPE.STAGE_START;
+
+	void Awake()
+	{
+		m_UIID = UIMng.UIID.STAGE_START;
+	}
+
+	protected override void OnFinished()
+	{
+		base.OnFinished();
+		PlayerSyncMng sync = SingletonBase<PlayerSyncMng>.Get;
+		if (type == TYPE.STAGE_START && sync != null && sync.enabled)
+			sync.OnLoadComplete(true, (uint)SingletonBase<GameDataMng>.Inst.cur_player_id);
+	}
+}

@@ -1,0 +1,6 @@
+public enum aBuildType
+{
+    None,
+    AssetBundle,
+    Raw,
+}

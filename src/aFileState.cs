@@ -1,0 +1,7 @@
+public enum aFileState
+{
+    Normal,
+    Add,
+    Modify,
+    Delete,
+}

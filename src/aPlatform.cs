@@ -1,0 +1,6 @@
+public enum aPlatform
+{
+    Android,
+    iOS,
+    Windows,
+}

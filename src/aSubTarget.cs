@@ -1,0 +1,10 @@
+public enum aSubTarget
+{
+    Generic,
+    DXT,
+    PVRTC,
+    ATC,
+    ETC,
+    ETC2,
+    ASTC,
+}

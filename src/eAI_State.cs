@@ -1,0 +1,9 @@
+public enum eAI_State
+{
+    IDLE,
+    MOVE,
+    PATROLL,
+    ATTACK,
+    CHASING,
+    RETURN,
+}

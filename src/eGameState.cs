@@ -1,0 +1,7 @@
+public enum eGameState
+{
+    normal,
+    action,
+    auto,
+    download,
+}

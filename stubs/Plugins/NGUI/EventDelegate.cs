@@ -1,0 +1,296 @@
+// Stand-in for NGUI: EventDelegate, a callback or a method called by name (through reflection) on a target behaviour.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+[Serializable]
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    // One argument of the method: a fixed value, or read from a field/property of obj (obj itself when there is none).
+    [Serializable]
+    public class Parameter
+    {
+        public Object obj;
+        public string field;
+        public Type expectedType = typeof(void);
+        object mValue;
+        bool mHasValue;
+
+        public Parameter() { }
+        public Parameter(Object obj, string field) { this.obj = obj; this.field = field; }
+        public Parameter(object val) { value = val; }
+
+        public object value
+        {
+            get
+            {
+                if (mHasValue) return mValue;
+                if (obj == null) return null;
+                if (!string.IsNullOrEmpty(this.field))
+                {
+                    Type t = obj.GetType();
+                    PropertyInfo pi = t.GetProperty(this.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (pi != null && pi.CanRead) return pi.GetValue(obj, null);
+                    FieldInfo fi = t.GetField(this.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (fi != null) return fi.GetValue(obj);
+                }
+                return obj;
+            }
+            set { mValue = value; mHasValue = true; }
+        }
+
+        public Type type { get { return mHasValue && mValue != null ? mValue.GetType() : obj != null ? obj.GetType() : typeof(void); } }
+    }
+
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
+    [SerializeField] Parameter[] mParameters;
+    public bool oneShot;
+    Callback mCachedCallback;
+    MethodInfo mMethod;
+    MonoBehaviour mMethodTarget;
+    string mMethodFor;
+
+    public EventDelegate() { }
+    public EventDelegate(Callback call) { Set(call); }
+    public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
+
+    public MonoBehaviour target { get { return mTarget; } set { mTarget = value; ClearCache(); } }
+    public string methodName { get { return mMethodName; } set { mMethodName = value; ClearCache(); } }
+
+    // One slot per argument of the method, made when the method is known.
+    public Parameter[] parameters
+    {
+        get
+        {
+            if (mParameters == null)
+            {
+                MethodInfo m = GetMethod();
+                int n = m != null ? m.GetParameters().Length : 0;
+                mParameters = new Parameter[n];
+                for (int i = 0; i < n; i++) mParameters[i] = new Parameter { expectedType = m.GetParameters()[i].ParameterType };
+            }
+            return mParameters;
+        }
+    }
+
+    public bool isValid
+    {
+        get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
+    }
+
+    public bool isEnabled
+    {
+        get
+        {
+            if (mCachedCallback != null) return true;
+            if (mTarget == null) return false;
+            return mTarget.enabled;
+        }
+    }
+
+    void ClearCache()
+    {
+        mMethod = null;
+        mMethodFor = null;
+        mMethodTarget = null;
+        mParameters = null;
+    }
+
+    public void Set(Callback call)
+    {
+        Clear();
+        if (call == null) return;
+        mCachedCallback = call;
+        mTarget = call.Target as MonoBehaviour;
+        mMethodName = call.Method.Name;
+    }
+
+    public void Set(MonoBehaviour target, string methodName)
+    {
+        Clear();
+        mTarget = target;
+        mMethodName = methodName;
+    }
+
+    public void Clear()
+    {
+        mTarget = null;
+        mMethodName = null;
+        mCachedCallback = null;
+        ClearCache();
+    }
+
+    MethodInfo GetMethod()
+    {
+        if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return null;
+        if (mMethod != null && ReferenceEquals(mMethodTarget, mTarget) && mMethodFor == mMethodName) return mMethod;
+        mMethod = null;
+        for (Type t = mTarget.GetType(); t != null && mMethod == null; t = t.BaseType)
+        {
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (m.Name != mMethodName || m.IsGenericMethodDefinition) continue;
+                if (mMethod == null || m.GetParameters().Length < mMethod.GetParameters().Length) mMethod = m;
+            }
+        }
+        mMethodTarget = mTarget;
+        mMethodFor = mMethodName;
+        return mMethod;
+    }
+
+    static object Convert(object value, Type type)
+    {
+        if (value == null || type == null || type == typeof(void) || type.IsInstanceOfType(value)) return value;
+        if (value is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+        if (value is Component c)
+        {
+            if (type == typeof(GameObject)) return c.gameObject;
+            if (typeof(Component).IsAssignableFrom(type)) return c.GetComponent(type);
+        }
+        if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type)) return System.Convert.ChangeType(value, type);
+        return value;
+    }
+
+    // Runs the callback, or calls the method by name on the target with the parameters' values.
+    public bool Execute()
+    {
+        if (mCachedCallback != null)
+        {
+            mCachedCallback();
+            return true;
+        }
+        MethodInfo m = GetMethod();
+        if (m == null) return false;
+        ParameterInfo[] ps = m.GetParameters();
+        object[] args = null;
+        if (ps.Length > 0)
+        {
+            args = new object[ps.Length];
+            Parameter[] pars = parameters;
+            for (int i = 0; i < ps.Length; i++)
+            {
+                object v = i < pars.Length && pars[i] != null ? Convert(pars[i].value, ps[i].ParameterType) : null;
+                if (v == null && ps[i].ParameterType.IsValueType) v = Activator.CreateInstance(ps[i].ParameterType);
+                args[i] = v;
+            }
+        }
+        try { m.Invoke(mTarget, args); }
+        catch (TargetInvocationException ex) when (ex.InnerException != null)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+        }
+        return true;
+    }
+
+    public override bool Equals(object obj)
+    {
+        if (obj == null) return !isValid;
+        if (obj is Callback cb) return cb.Equals(mCachedCallback) || (mCachedCallback == null && mTarget != null && ReferenceEquals(cb.Target, mTarget) && cb.Method.Name == mMethodName);
+        if (obj is EventDelegate d)
+        {
+            if (mCachedCallback != null || d.mCachedCallback != null) return Equals(mCachedCallback, d.mCachedCallback);
+            return mTarget == d.mTarget && mMethodName == d.mMethodName;
+        }
+        return false;
+    }
+
+    public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
+
+    public override string ToString()
+    {
+        if (mTarget == null) return mCachedCallback != null ? "[delegate]" : null;
+        return mTarget.GetType().Name + "/" + mMethodName;
+    }
+
+    // Runs every valid entry of the list in order; one-shot entries are removed after running.
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null) return;
+        for (int i = 0; i < list.Count;)
+        {
+            EventDelegate del = list[i];
+            if (del != null && del.isValid)
+            {
+                del.Execute();
+                if (i >= list.Count) break;
+                if (list[i] != del) continue;
+                if (del.oneShot) { list.RemoveAt(i); continue; }
+            }
+            i++;
+        }
+    }
+
+    public static bool IsValid(List<EventDelegate> list)
+    {
+        if (list != null)
+            foreach (EventDelegate del in list)
+                if (del != null && del.isValid) return true;
+        return false;
+    }
+
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return null;
+        EventDelegate del = new EventDelegate(callback);
+        list.Clear();
+        list.Add(del);
+        return del;
+    }
+
+    public static void Set(List<EventDelegate> list, EventDelegate del)
+    {
+        if (list == null) return;
+        list.Clear();
+        list.Add(del);
+    }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    {
+        if (list == null) return null;
+        foreach (EventDelegate d in list)
+            if (d != null && d.Equals(callback)) return d;
+        EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
+        list.Add(del);
+        return del;
+    }
+
+    public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
+
+    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    {
+        if (list == null || ev == null) return;
+        foreach (EventDelegate d in list)
+            if (d != null && d.Equals(ev)) return;
+        if (ev.oneShot != oneShot)
+        {
+            EventDelegate copy = ev.mCachedCallback != null ? new EventDelegate(ev.mCachedCallback) : new EventDelegate(ev.mTarget, ev.mMethodName);
+            copy.mParameters = ev.mParameters;
+            copy.oneShot = oneShot;
+            ev = copy;
+        }
+        list.Add(ev);
+    }
+
+    public static bool Remove(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return false;
+        for (int i = 0; i < list.Count; i++)
+            if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
+        return false;
+    }
+
+    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
+    {
+        if (list == null) return false;
+        for (int i = 0; i < list.Count; i++)
+            if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
+        return false;
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine: Profiler (memory figures from the .NET runtime; samples are not recorded).
+namespace UnityEngine
+{
+    public static class Profiler
+    {
+        public static bool enabled { get; set; }
+        public static uint usedHeapSize { get { return (uint)System.Math.Min(uint.MaxValue, System.GC.GetTotalMemory(false)); } }
+        public static uint GetMonoHeapSize() { return usedHeapSize; }
+        public static uint GetMonoUsedSize() { return usedHeapSize; }
+        public static void BeginSample(string name) { }
+        public static void EndSample() { }
+    }
+}
