@@ -97,7 +97,7 @@ public class Character : MonoBehaviour
 
         public string GetUserName()
         {
-            GameDataStruct.MULTI_PLAY_PLAYER_DATA data = SingletonBase<GameDataMng>.Inst.GetMultiPlayPlayerData((int)player_id);
+            GameDataStruct._PLAYER_DATA data = is_player ? SingletonBase<GameDataMng>.Inst.GetPlayerData(player_id) : null;
             if (data != null && !StringMng.IsEmpty(data.NickName)) return data.NickName;
             return GetCharacterName(player_id);
         }
