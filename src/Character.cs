@@ -40,6 +40,7 @@ public class Character : MonoBehaviour
         public Ability ability;
         public Aura_List aura_list;
         public Skill_List skill_list;
+        public Skill_Option_List skill_option_list;
         public _TABLE_CREATURE tb_creature;
         public _AVATAR_DATA avatar_data;
         public int avatar_serial;
@@ -890,12 +891,18 @@ public class Character : MonoBehaviour
 
     public float GetSkillOptionAbilityValue(_TABLE_ITEM_SKILL_OPTION.TYPE type)
     {
-        return info.skill_option_list == null ? 0f : info.skill_option_list.GetAbilityValue(type);
+        return info.skill_option_list == null ? 0f : info.skill_option_list.GetValue(FiredSkillIndex(), (uint)type);
     }
 
     public AuraInfo GetSkillOptionAuraInfo(_TABLE_ITEM_SKILL_OPTION.TYPE type)
     {
-        return info.skill_option_list == null ? null : info.skill_option_list.GetAuraInfo(type);
+        return info.skill_option_list == null ? null : info.skill_option_list.GetAuraInfo(FiredSkillIndex(), (uint)type);
+    }
+
+    uint FiredSkillIndex()
+    {
+        Skill skill = info.skill_list == null ? null : info.skill_list.fired_skill;
+        return skill == null || skill.tb_skill == null ? 0 : skill.tb_skill.dwID;
     }
 
     public void ApplyRimUnusableState(RimEffectInfo rim, bool enable)

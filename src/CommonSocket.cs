@@ -64,7 +64,8 @@ public class CommonSocket
         {
             try
             {
-                TcpClientSession session = new AsyncTcpSession(endPoint, receiveBufferSize);
+                TcpClientSession session = new AsyncTcpSession();
+                session.ReceiveBufferSize = receiveBufferSize;
 
                 session.Connected += client_Connected;
                 session.Closed += client_Closed;
@@ -72,7 +73,7 @@ public class CommonSocket
                 session.Error += client_Error;
 
                 Client = session;
-                Client.Connect();
+                Client.Connect(endPoint);
             }
             catch ( SocketException )
             {

@@ -38,6 +38,12 @@ public class Skill
         fNextTime = fLastTime + (tb_skill == null ? 0f : tb_skill.fCoolTime);
     }
 
+    public void WarmUp()
+    {
+        fLastTime = Time.time;
+        fNextTime = fLastTime + (tb_skill == null ? 0f : tb_skill.fWarmTime);
+    }
+
     public void CoolTimeInit()
     {
         fLastTime = 0f;

@@ -161,14 +161,25 @@ public class Skill_List
         if (On_CoolTimeInit != null) On_CoolTimeInit();
     }
 
+    public void WarmUp()
+    {
+        foreach (Skill skill in skills.Values) skill.WarmUp();
+    }
+
     public void PassiveApply()
     {
+        _TABLE_CREATURE tb_creature = character.info.tb_creature;
+        if (tb_creature != null)
+            foreach (uint index in tb_creature.dwPassive_Skill_index) if (index != 0) character.AuraApply(character, index, 0, false);
         foreach (Skill skill in skills.Values)
             if (skill.IsPassive()) character.AuraApply(character, skill.tb_skill.dwID, 0, false);
     }
 
     public void PassiveUnApply()
     {
+        _TABLE_CREATURE tb_creature = character.info.tb_creature;
+        if (tb_creature != null)
+            foreach (uint index in tb_creature.dwPassive_Skill_index) if (index != 0) character.AuraUnApply(character, index, false);
         foreach (Skill skill in skills.Values)
             if (skill.IsPassive()) character.AuraUnApply(character, skill.tb_skill.dwID, false);
     }
