@@ -787,7 +787,7 @@ public class Character : MonoBehaviour
             if (tb_aura == null || aura_info == null) continue;
             if (reaction.tb_skill != null && reaction.tb_skill.IsAuraBackAttack() && attacker != null
                 && Vector3.Dot(cached_transform.forward, cached_transform.position - attacker.cached_transform.position) <= 0f) continue;
-            result.aura_apply[i] = Util.IsRandomSuccess(aura_info.fRate <= 0f ? 1f : aura_info.fRate) && Util.IsRandomSuccess(1f - defence.GetAuraImmune((Aura_List.Type)tb_aura.dwType));
+            result.aura_apply[i] = aura_info.dwIndex != 0 && Util.IsRandomSuccess(1f - defence.GetAuraImmune((Aura_List.Type)tb_aura.dwType));
         }
 
         if (info.aura_list != null && info.aura_list.IsInAura(Aura_List.Type.DAMAGE_TO_HP))
@@ -864,28 +864,26 @@ public class Character : MonoBehaviour
         if (info.ability.hp <= 0) Die(caster, string.Empty);
     }
 
-    public void AuraApply(Character caster, uint skill_index, int skill_sequence_index, bool ui_show)
+    public void AuraApply(Character caster, _TABLE_SKILL tb_skill, int skill_sequence_index, bool ui_show)
     {
-        _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(skill_index);
         if (tb_skill == null || info.aura_list == null) return;
         for (int i = 0; i < tb_skill.aura_infos.Length; i++)
         {
             AuraInfo aura_info = tb_skill.aura_infos[i];
             if (aura_info == null || aura_info.dwIndex == 0) continue;
-            info.aura_list.Add(caster, aura_info.dwIndex, aura_info.fValue, aura_info.fTime, (int)skill_index, skill_sequence_index);
+            info.aura_list.Add(caster, aura_info.dwIndex, aura_info.fValue, aura_info.fTime, (int)tb_skill.dwID, skill_sequence_index);
         }
     }
 
-    public void AuraUnApply(Character caster, uint skill_index, bool ui_show)
+    public void AuraUnApply(Character caster, _TABLE_SKILL tb_skill, bool ui_show)
     {
-        _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(skill_index);
         if (tb_skill == null || info.aura_list == null) return;
         for (int i = 0; i < tb_skill.aura_infos.Length; i++)
         {
             AuraInfo aura_info = tb_skill.aura_infos[i];
             if (aura_info == null || aura_info.dwIndex == 0) continue;
             _TABLE_AURA tb_aura = TableManager.Inst.m_TABLE_AURA.Find(aura_info.dwIndex);
-            if (tb_aura != null) info.aura_list.Remove(caster, (Aura_List.Type)tb_aura.dwType, aura_info.fValue, aura_info.fTime, (int)skill_index, 0);
+            if (tb_aura != null) info.aura_list.Remove(caster, (Aura_List.Type)tb_aura.dwType, aura_info.fValue, aura_info.fTime, (int)tb_skill.dwID, 0);
         }
     }
 
@@ -980,29 +978,34 @@ public class Character : MonoBehaviour
 
     public void CameraZoom(float _zoom, float duration, bool enabled_spring)
     {
-        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.Zoom(_zoom, duration, enabled_spring);
+        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.ZoomChange(_zoom, duration, enabled_spring);
     }
 
     public void CameraZoomInit()
     {
-        if (IsCameraOwner() && SingletonBase<PlayerControllerMng>.Get != null && SingletonBase<PlayerControllerMng>.Get.cur != null)
-            SingletonBase<CameraMng>.Inst.controller.Zoom(SingletonBase<PlayerControllerMng>.Get.cur.CalcBattleCameraZoom(), 0.3f, true);
+        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.ZoomChangeInit();
     }
 
-    public void CameraAngle(float angle, float duration, bool enabled_spring)
+    public void CameraAngle(Vector3 angle, float duration, bool enabled_spring)
     {
-        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.Angle(angle, duration, enabled_spring);
+        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.AngleChange(angle, duration, enabled_spring);
     }
 
     public void CameraAtPosOffset(Vector3 offset, float duration, bool enabled_spring)
     {
-        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.AtPosOffset(offset, duration, enabled_spring);
+        if (IsCameraOwner()) SingletonBase<CameraMng>.Inst.controller.PosOffsetChange(offset, duration, enabled_spring);
     }
 
     public void CameraShaking(int count, float speed, float decrease, float power, Vector3 direction)
     {
-        if (SingletonBase<CameraMng>.Get != null && SingletonBase<CameraMng>.Inst.controller != null)
-            SingletonBase<CameraMng>.Inst.controller.Shake(count, speed, decrease, power, direction);
+        if (SingletonBase<CameraMng>.Get == null || SingletonBase<CameraMng>.Get.shake == null) return;
+        CameraShake shake = SingletonBase<CameraMng>.Get.shake;
+        shake.shakeCount = count;
+        shake.shakeSpeed = speed;
+        shake.decreasePercentage = decrease;
+        shake.startingPower = power;
+        shake.startingShakeDirection = direction;
+        shake.bShake = true;
     }
     #endregion
 }

@@ -2,4 +2,6 @@ using UnityEngine;
 
 public class CreateTransforms : MonoBehaviour
 {
+    public Transform[] transforms = new Transform[0];
+    public AIPatrol.WayPoints[] patrolWayPoints = new AIPatrol.WayPoints[0];
 }

@@ -614,8 +614,8 @@ public sealed partial class PacketManager
 				if( ui  &&  ui.gameObject.activeSelf )	ui.SendMessage("ReSet");
 
 				// 신규표시 추가
-				SingletonBase<NewImageMng>.Inst.pushNewInven( NewImageMng.INVENTYPE.ITEM, packet.ItemData.nSerial );
-				SingletonBase<NewImageMng>.Inst.pushNewBook( NewImageMng.BOOKTYPE.ITEM, packet.ItemData.nItemID );
+				SingletonBase<NewImageMng>.Inst.pushNewInven( NewImageMng.INVENTYPE.ITEM, packet.ItemData.nSerial, true );
+				SingletonBase<NewImageMng>.Inst.pushNewBook( NewImageMng.BOOKTYPE.ITEM, packet.ItemData.nItemID, true );
 
 				if( top ) 		top.OnClickEnchantEffect(UIEnchantEffect.Type.ITEM, UIEnchantEffect.State.PICK, null, null, null, SingletonBase<ItemMng>.Inst.GetItem(playerID, packet.ItemData.nSerial), true );
 			}
@@ -626,15 +626,15 @@ public sealed partial class PacketManager
 				if( ui  &&  ui.gameObject.activeSelf )	ui.SendMessage("ReSet");
 				
 				// 신규표시 추가
-				SingletonBase<NewImageMng>.Inst.pushNewInven( NewImageMng.INVENTYPE.MONSTER_ITEM, packet.MonsterItemData.nSerial );
+				SingletonBase<NewImageMng>.Inst.pushNewInven( NewImageMng.INVENTYPE.MONSTER_ITEM, packet.MonsterItemData.nSerial, true );
 
 				if( top ) 		top.OnClickEnchantEffect(UIEnchantEffect.Type.ITEM, UIEnchantEffect.State.PICK, null, null, null, SingletonBase<ItemMng>.Inst.GetMonsterItem(playerID, packet.MonsterItemData.nSerial), true );
 			}
 			else if( packet.MonsterData.nSerial > 0 )
 			{
 				// 신규표시 추가 
-				SingletonBase<NewImageMng>.Inst.pushNewInven( NewImageMng.INVENTYPE.MONSTER, packet.MonsterData.nSerial );
-				SingletonBase<NewImageMng>.Inst.pushNewBook( NewImageMng.BOOKTYPE.MONSTER, packet.MonsterData.nMonsterID );
+				SingletonBase<NewImageMng>.Inst.pushNewInven( NewImageMng.INVENTYPE.MONSTER, packet.MonsterData.nSerial, true );
+				SingletonBase<NewImageMng>.Inst.pushNewBook( NewImageMng.BOOKTYPE.MONSTER, packet.MonsterData.nMonsterID, true );
 
 				SingletonBase<GameDataMng>.Inst.cur_player.Add_Monster_Data( packet.MonsterData );
 				SingletonBase<ItemMng>.Inst.AddMonster(playerID, packet.MonsterData);

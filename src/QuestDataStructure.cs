@@ -424,12 +424,9 @@ using System.Collections.Generic;
 			return (uint)this.dwClearTicketCount * nCount;
 		}
 
-        /// <summary>
-        /// Always returns 0 whatever the arguments.
-        /// </summary>
         public static int GetStageTableIndex(int type, int grade, int zone, int stage)
         {
-            return 0;
+            return UINewStageList.GetStageTableIndex(type, grade, zone, stage);
         }
 
 		/// <summary>

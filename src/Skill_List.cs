@@ -170,17 +170,17 @@ public class Skill_List
     {
         _TABLE_CREATURE tb_creature = character.info.tb_creature;
         if (tb_creature != null)
-            foreach (uint index in tb_creature.dwPassive_Skill_index) if (index != 0) character.AuraApply(character, index, 0, false);
+            foreach (uint index in tb_creature.dwPassive_Skill_index) if (index != 0) character.AuraApply(character, TableManager.Inst.m_TABLE_SKILL.Find(index), 0, false);
         foreach (Skill skill in skills.Values)
-            if (skill.IsPassive()) character.AuraApply(character, skill.tb_skill.dwID, 0, false);
+            if (skill.IsPassive()) character.AuraApply(character, skill.tb_skill, 0, false);
     }
 
     public void PassiveUnApply()
     {
         _TABLE_CREATURE tb_creature = character.info.tb_creature;
         if (tb_creature != null)
-            foreach (uint index in tb_creature.dwPassive_Skill_index) if (index != 0) character.AuraUnApply(character, index, false);
+            foreach (uint index in tb_creature.dwPassive_Skill_index) if (index != 0) character.AuraUnApply(character, TableManager.Inst.m_TABLE_SKILL.Find(index), false);
         foreach (Skill skill in skills.Values)
-            if (skill.IsPassive()) character.AuraUnApply(character, skill.tb_skill.dwID, false);
+            if (skill.IsPassive()) character.AuraUnApply(character, skill.tb_skill, false);
     }
 }

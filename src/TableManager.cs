@@ -39,6 +39,7 @@ public class TableManager : JSONManager
     public SQLCache<uint, _TABLE_FORMATION> m_TABLE_FORMATION = new SQLCache<uint, _TABLE_FORMATION>("TABLE_FORMATION");
     public SQLCache<uint, _TABLE_FORMATION_SKILL> m_TABLE_FORMATION_SKILL = new SQLCache<uint, _TABLE_FORMATION_SKILL>("TABLE_FORMATION_SKILL");
     public SQLCache<uint, _TABLE_FX> m_TABLE_FX = new SQLCache<uint, _TABLE_FX>("TABLE_FX");
+    public SQLCache<uint, _TABLE_FX_PRELOAD> m_TABLE_FX_PRELOAD = new SQLCache<uint, _TABLE_FX_PRELOAD>("TABLE_FX_PRELOAD");
     public SQLCache<uint, _TABLE_GAME_ITEM> m_TABLE_GAME_ITEM = new SQLCache<uint, _TABLE_GAME_ITEM>("TABLE_GAME_ITEM");
     public SQLCache<uint, _TABLE_GUILD_BUFF> m_TABLE_GUILD_BUFF = new SQLCache<uint, _TABLE_GUILD_BUFF>("TABLE_GUILD_BUFF");
     public SQLCache<uint, _TABLE_SIEGE_DEPLOY> m_TABLE_GUILD_DEPLOY = new SQLCache<uint, _TABLE_SIEGE_DEPLOY>("TABLE_GUILD_DEPLOY");
@@ -50,6 +51,7 @@ public class TableManager : JSONManager
     public SQLCache<uint, _TABLE_ITEM_ABILITY> m_TABLE_ITEM_ABILITY = new SQLCache<uint, _TABLE_ITEM_ABILITY>("TABLE_ITEM_ABILITY");
     public SQLCache<uint, _TABLE_ITEM_EFFECT> m_TABLE_ITEM_EFFECT = new SQLCache<uint, _TABLE_ITEM_EFFECT>("TABLE_ITEM_EFFECT");
     public SQLCache<uint, _TABLE_ITEM_MIX> m_TABLE_ITEM_MIX = new SQLCache<uint, _TABLE_ITEM_MIX>("TABLE_ITEM_MIX");
+    public SQLCache<uint, _TABLE_ITEM_RANDOM_ABILITY> m_TABLE_ITEM_RANDOM_ABILITY = new SQLCache<uint, _TABLE_ITEM_RANDOM_ABILITY>("TABLE_ITEM_RANDOM_ABILITY");
     public SQLCache<uint, _TABLE_ITEM_SKILL_OPTION> m_TABLE_ITEM_SKILL_OPTION = new SQLCache<uint, _TABLE_ITEM_SKILL_OPTION>("TABLE_ITEM_SKILL_OPTION");
     public SQLCache<uint, _TABLE_KNOCKBACK> m_TABLE_KNOCKBACK = new SQLCache<uint, _TABLE_KNOCKBACK>("TABLE_KNOCKBACK");
     public SQLCache<uint, _TABLE_MINI_MAP> m_TABLE_MINI_MAP = new SQLCache<uint, _TABLE_MINI_MAP>("TABLE_MINI_MAP");
@@ -112,6 +114,7 @@ public class TableManager : JSONManager
         AddTable(m_TABLE_FORMATION);
         AddTable(m_TABLE_FORMATION_SKILL);
         AddTable(m_TABLE_FX);
+        AddTable(m_TABLE_FX_PRELOAD);
         AddTable(m_TABLE_GAME_ITEM);
         AddTable(m_TABLE_GUILD_BUFF);
         AddTable(m_TABLE_GUILD_DEPLOY);
@@ -123,6 +126,7 @@ public class TableManager : JSONManager
         AddTable(m_TABLE_ITEM_ABILITY);
         AddTable(m_TABLE_ITEM_EFFECT);
         AddTable(m_TABLE_ITEM_MIX);
+        AddTable(m_TABLE_ITEM_RANDOM_ABILITY);
         AddTable(m_TABLE_ITEM_SKILL_OPTION);
         AddTable(m_TABLE_KNOCKBACK);
         AddTable(m_TABLE_MINI_MAP);

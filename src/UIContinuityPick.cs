@@ -65,7 +65,7 @@ public class UIContinuityPick : MonoBehaviour {
     /// Data index i maps to slot i; entries beyond the slot arrays are skipped inside SetIcon, and
     /// items not found by serial leave their slot unchanged.
     /// </summary>
-    public void Set( Struct._ITEM_DATA[] items_data ) {
+    public void Set( JalbeRix.Struct._ITEM_DATA[] items_data ) {
         if( items_data == null ) return;
         Initialize();
 
@@ -76,7 +76,7 @@ public class UIContinuityPick : MonoBehaviour {
         }
     }
 
-    public void Set( Struct._MONSTER_DATA[] monsters_data ) {
+    public void Set( JalbeRix.Struct._MONSTER_DATA[] monsters_data ) {
         if( monsters_data == null ) return;
         Initialize();
 

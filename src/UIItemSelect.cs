@@ -40,7 +40,7 @@ public class UIItemSelect : MonoBehaviour
 	/// <summary>
 	/// A null reward leaves the box showing whatever was set before.
 	/// </summary>
-	public void SetItem(Struct._REWARD reward)
+	public void SetItem(JalbeRix.Struct._REWARD reward)
 	{
 		if (null == reward) return;
 		SetItem(reward.nItemID, reward.nCount);

@@ -1,5 +1,8 @@
 using UnityEngine;
 
-public class csFxAnimator<T> : MonoBehaviour
+public abstract class csFxAnimator<T> : MonoBehaviour
 {
+    public abstract void INIT(T InitialSetting);
+    public abstract void RESET();
+    public abstract void UPDATEANIMATION(float DeltaTime);
 }

@@ -1,3 +1,7 @@
 public interface iCsFxInterface
 {
+    void RESET();
+    void PLAY();
+    void STOP();
+    void SCALE(float ScaleAdjustmentValue);
 }

@@ -3038,7 +3038,7 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
-            public int nCompensationCount;
+            public int[] nCompensationCount = new int[3];
 
             public _PACKET_SERVER_CLIENT_TIME_COMPENSATION_REQUEST()
             {

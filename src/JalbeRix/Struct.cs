@@ -95,6 +95,7 @@ namespace JalbeRix.Struct
         public int[] nCostumeShow = new int[3];
         public int nSkillMax;
         public _SKILL_COMBO[] SkillCombo = new _SKILL_COMBO[25];
+        public int nStageCount;
         public _STAGE_DATA[] StageData = new _STAGE_DATA[300];
 
         public _AVATAR_DATA()
@@ -112,6 +113,7 @@ namespace JalbeRix.Struct
         public int nLevel;
         public int nExp;
         public int nEnchant;
+        public int nEnchantPoint;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -363,13 +365,13 @@ namespace JalbeRix.Struct
         public int nVipShopPoint;
         public int nVipFirst;
         public int nTodayUseClearTicket;
-        public int nCompensation;
-        public int nCombine;
+        public int[] nCompensation = new int[3];
+        public int[] nCombine = new int[3];
         public int nCombineDay;
-        public int[] nCombineList = new int[31];
+        public int[] nCombineList = new int[3];
         public int[] nTutorial = new int[50];
         public int[] nUtility = new int[3];
-        public int[] nRandomUtility = new int[3];
+        public int nRandomUtility;
         public int[] nMonsterBook = new int[1000];
         public int[] nItemBook = new int[15000];
         public _GUILD_DATA GuildData = new _GUILD_DATA();
@@ -409,7 +411,7 @@ namespace JalbeRix.Struct
         public byte[] szNickName = new byte[25];
         public int nTeam;
         public int[] nUtility = new int[3];
-        public int[] nRandomUtility = new int[3];
+        public int nRandomUtility;
         public _TEAM_DATA TeamData = new _TEAM_DATA();
         public _AVATAR_DATA AvatarData = new _AVATAR_DATA();
         public _MONSTER_DATA[] MonsterData = new _MONSTER_DATA[2];

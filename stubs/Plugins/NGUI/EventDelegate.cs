@@ -42,8 +42,6 @@ public class EventDelegate
             }
             set { mValue = value; mHasValue = true; }
         }
-
-        public Type type { get { return mHasValue && mValue != null ? mValue.GetType() : obj != null ? obj.GetType() : typeof(void); } }
     }
 
     [SerializeField] MonoBehaviour mTarget;
@@ -81,16 +79,6 @@ public class EventDelegate
     public bool isValid
     {
         get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-    }
-
-    public bool isEnabled
-    {
-        get
-        {
-            if (mCachedCallback != null) return true;
-            if (mTarget == null) return false;
-            return mTarget.enabled;
-        }
     }
 
     void ClearCache()
@@ -189,23 +177,13 @@ public class EventDelegate
 
     public override bool Equals(object obj)
     {
-        if (obj == null) return !isValid;
-        if (obj is Callback cb) return cb.Equals(mCachedCallback) || (mCachedCallback == null && mTarget != null && ReferenceEquals(cb.Target, mTarget) && cb.Method.Name == mMethodName);
-        if (obj is EventDelegate d)
-        {
-            if (mCachedCallback != null || d.mCachedCallback != null) return Equals(mCachedCallback, d.mCachedCallback);
-            return mTarget == d.mTarget && mMethodName == d.mMethodName;
-        }
-        return false;
+        EventDelegate d = obj as EventDelegate;
+        if (d == null) return false;
+        if (mCachedCallback != null || d.mCachedCallback != null) return Equals(mCachedCallback, d.mCachedCallback);
+        return mTarget == d.mTarget && mMethodName == d.mMethodName;
     }
 
     public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
-
-    public override string ToString()
-    {
-        if (mTarget == null) return mCachedCallback != null ? "[delegate]" : null;
-        return mTarget.GetType().Name + "/" + mMethodName;
-    }
 
     // Runs every valid entry of the list in order; one-shot entries are removed after running.
     public static void Execute(List<EventDelegate> list)
@@ -225,23 +203,6 @@ public class EventDelegate
         }
     }
 
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        if (list != null)
-            foreach (EventDelegate del in list)
-                if (del != null && del.isValid) return true;
-        return false;
-    }
-
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return null;
-        EventDelegate del = new EventDelegate(callback);
-        list.Clear();
-        list.Add(del);
-        return del;
-    }
-
     public static void Set(List<EventDelegate> list, EventDelegate del)
     {
         if (list == null) return;
@@ -249,48 +210,14 @@ public class EventDelegate
         list.Add(del);
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+    public static void Add(List<EventDelegate> list, Callback callback) { Add(list, new EventDelegate(callback)); }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-    {
-        if (list == null) return null;
-        foreach (EventDelegate d in list)
-            if (d != null && d.Equals(callback)) return d;
-        EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
-        list.Add(del);
-        return del;
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    // Adds the delegate unless the list already holds one for the same method.
+    public static void Add(List<EventDelegate> list, EventDelegate ev)
     {
         if (list == null || ev == null) return;
         foreach (EventDelegate d in list)
             if (d != null && d.Equals(ev)) return;
-        if (ev.oneShot != oneShot)
-        {
-            EventDelegate copy = ev.mCachedCallback != null ? new EventDelegate(ev.mCachedCallback) : new EventDelegate(ev.mTarget, ev.mMethodName);
-            copy.mParameters = ev.mParameters;
-            copy.oneShot = oneShot;
-            ev = copy;
-        }
         list.Add(ev);
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-        return false;
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-        return false;
     }
 }

@@ -4,19 +4,12 @@ using UnityEngine;
 
 public static class NGUITools
 {
-    public static float soundVolume = 1f;
-
     public static Vector2 screenSize { get { return new Vector2(Screen.width, Screen.height); } }
     public static Vector2 screenSizeReal { get { return new Vector2(Screen.width, Screen.height); } }
     public static Rect safeArea { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 
     // No sound is played here.
-    public static AudioSource PlaySound(AudioClip clip) { return PlaySound(clip, 1f, 1f); }
-    public static AudioSource PlaySound(AudioClip clip, float volume) { return PlaySound(clip, volume, 1f); }
     public static AudioSource PlaySound(AudioClip clip, float volume, float pitch) { return null; }
-
-    public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
-    public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
     public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
     public static void SetActive(GameObject go, bool state, bool compatibilityMode)
@@ -29,27 +22,12 @@ public static class NGUITools
         if (go != null && go.activeSelf != state) go.SetActive(state);
     }
 
-    public static void SetActiveChildren(GameObject go, bool state)
-    {
-        Transform t = go.transform;
-        for (int i = 0; i < t.childCount; i++) SetActive(t.GetChild(i).gameObject, state);
-    }
-
     public static void SetLayer(GameObject go, int layer)
     {
         if (go == null) return;
         go.layer = layer;
         Transform t = go.transform;
         for (int i = 0; i < t.childCount; i++) SetLayer(t.GetChild(i).gameObject, layer);
-    }
-
-    public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
-
-    public static GameObject AddChild(GameObject parent, bool undo)
-    {
-        GameObject go = new GameObject();
-        Attach(parent, go, true);
-        return go;
     }
 
     // Instantiates the prefab under parent at the parent's origin, with scale one and the parent's layer.
@@ -60,27 +38,6 @@ public static class NGUITools
         go.name = prefab.name;
         Attach(parent, go, true);
         return go;
-    }
-
-    public static T AddChild<T>(GameObject parent) where T : Component
-    {
-        GameObject go = AddChild(parent);
-        go.name = typeof(T).Name;
-        return go.AddComponent<T>();
-    }
-
-    public static T AddWidget<T>(GameObject go) where T : UIWidget
-    {
-        T w = AddChild<T>(go);
-        w.depth = CalculateNextDepth(go);
-        return w;
-    }
-
-    public static int CalculateNextDepth(GameObject go)
-    {
-        int depth = -1;
-        foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true)) depth = Mathf.Max(depth, w.depth);
-        return depth + 1;
     }
 
     // Moves child under parent at the parent's origin, keeping the child's own scale.
@@ -108,21 +65,6 @@ public static class NGUITools
     {
         T comp = go.GetComponent<T>();
         return comp != null ? comp : go.AddComponent<T>();
-    }
-
-    public static T FindInParents<T>(GameObject go) where T : Component
-    {
-        return go != null ? FindInParents<T>(go.transform) : null;
-    }
-
-    public static T FindInParents<T>(Transform trans) where T : Component
-    {
-        for (Transform t = trans; t != null; t = t.parent)
-        {
-            T comp = t.GetComponent<T>();
-            if (comp != null) return comp;
-        }
-        return null;
     }
 
     public static GameObject GetRoot(GameObject go)
@@ -162,32 +104,10 @@ public static class NGUITools
         if (go != null) go.transform.parent = null;
         Object.Destroy(obj);
     }
-
-    public static void DestroyImmediate(Object obj)
-    {
-        if (obj != null) Object.DestroyImmediate(obj);
-    }
 }
 
 public static class NGUIMath
 {
-    public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
-    {
-        bool found = false;
-        Bounds b = new Bounds();
-        foreach (UIWidget w in trans.GetComponentsInChildren<UIWidget>())
-        {
-            if (!w.enabled) continue;
-            foreach (Vector3 c in w.worldCorners)
-            {
-                if (!found) { b = new Bounds(c, Vector3.zero); found = true; }
-                else b.Encapsulate(c);
-            }
-        }
-        return found ? b : new Bounds(trans.position, Vector3.zero);
-    }
-
-    public static Bounds CalculateRelativeWidgetBounds(Transform trans) { return CalculateRelativeWidgetBounds(trans, trans, false); }
     public static Bounds CalculateRelativeWidgetBounds(Transform trans, bool considerInactive) { return CalculateRelativeWidgetBounds(trans, trans, considerInactive); }
     public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return CalculateRelativeWidgetBounds(relativeTo, content, false); }
 
@@ -218,35 +138,16 @@ public class UICamera : MonoBehaviour
     public class MouseOrTouch
     {
         public Vector2 pos;
-        public Vector2 lastPos;
         public Vector2 delta;
-        public Vector2 totalDelta;
-        public GameObject last;
         public GameObject current;
         public GameObject pressed;
-        public GameObject dragged;
-        public float clickTime;
-        public bool touchBegan = true;
-        public bool pressStarted;
-        public bool dragStarted;
     }
 
-    public static List<UICamera> list = new List<UICamera>();
     public static Camera currentCamera;
     public static UICamera current;
     public static MouseOrTouch currentTouch;
     public static int currentTouchID = -100;
-    public static GameObject hoveredObject;
-    public static GameObject selectedObject;
-    public static Vector2 lastTouchPosition = Vector2.zero;
     static readonly Dictionary<int, MouseOrTouch> s_Touches = new Dictionary<int, MouseOrTouch>();
-
-    public bool useMouse = true;
-    public bool useTouch = true;
-    public LayerMask eventReceiverMask = -1;
-
-    public static bool isOverUI { get { return hoveredObject != null; } }
-    public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
     public static MouseOrTouch GetTouch(int id)
     {
@@ -258,8 +159,6 @@ public class UICamera : MonoBehaviour
         }
         return touch;
     }
-
-    public static void RemoveTouch(int id) { s_Touches.Remove(id); }
 
     public static void RemoveTouchAll()
     {
@@ -278,13 +177,12 @@ public class UICamera : MonoBehaviour
     protected virtual void Awake()
     {
         if (currentCamera == null) currentCamera = GetComponent<Camera>();
+        if (current == null) current = this;
     }
 
-    protected virtual void OnEnable() { list.Add(this); }
-
-    protected virtual void OnDisable()
+    protected virtual void OnDestroy()
     {
-        list.Remove(this);
-        if (currentCamera != null && currentCamera == GetComponent<Camera>()) currentCamera = list.Count > 0 ? list[0].cachedCamera : null;
+        if (current == this) current = null;
+        if (currentCamera != null && currentCamera == GetComponent<Camera>()) currentCamera = null;
     }
 }

@@ -10,18 +10,11 @@ public class UIButtonColor : MonoBehaviour
     public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
     public Color disabledColor = Color.grey;
-    public float duration = 0.2f;
     protected Color mDefaultColor;
     protected bool mInitDone;
     protected State mState = State.Normal;
 
-    public State state { get { return mState; } set { SetState(value, false); } }
-
-    public Color defaultColor
-    {
-        get { Init(); return mDefaultColor; }
-        set { Init(); mDefaultColor = value; }
-    }
+    public State state { get { return mState; } }
 
     public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
@@ -57,11 +50,6 @@ public class UIButton : UIButtonColor
 {
     public static UIButton current;
     public List<EventDelegate> onClick = new List<EventDelegate>();
-    public bool dragHighlight;
-    public string normalSprite;
-    public string hoverSprite;
-    public string pressedSprite;
-    public string disabledSprite;
 
     public override bool isEnabled
     {
@@ -79,16 +67,6 @@ public class UIButton : UIButtonColor
             else enabled = value;
             SetState(value ? State.Normal : State.Disabled, false);
         }
-    }
-
-    public override void SetState(State state, bool instant)
-    {
-        base.SetState(state, instant);
-        UISprite sprite = tweenTarget != null ? tweenTarget.GetComponent<UISprite>() : null;
-        if (sprite == null) return;
-        if (string.IsNullOrEmpty(normalSprite)) normalSprite = sprite.spriteName;
-        string name = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : normalSprite;
-        sprite.spriteName = string.IsNullOrEmpty(name) ? normalSprite : name;
     }
 
     // The click message (the host sends "OnClick" to click a button): runs onClick with current set to this button.
@@ -110,7 +88,6 @@ public class UIToggle : MonoBehaviour
     public UIWidget activeSprite;
     public bool startsActive;
     public bool optionCanBeNone;
-    public bool instantTween;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     bool mIsActive;
     bool mStarted;
@@ -123,11 +100,6 @@ public class UIToggle : MonoBehaviour
             if (!mStarted) startsActive = value;
             else if (group == 0 || value || optionCanBeNone) Set(value);
         }
-    }
-
-    public bool isColliderEnabled
-    {
-        get { Collider c = GetComponent<Collider>(); return c == null || c.enabled; }
     }
 
     public static UIToggle GetActiveToggle(int group)
@@ -150,7 +122,8 @@ public class UIToggle : MonoBehaviour
 
     public void OnClick()
     {
-        if (enabled && isColliderEnabled) value = !value;
+        Collider c = GetComponent<Collider>();
+        if (enabled && (c == null || c.enabled)) value = !value;
     }
 
     // Turns the toggle on or off; turning one on turns the others of its group off. onChange runs with current set.
@@ -205,10 +178,7 @@ public class UIToggledObjects : MonoBehaviour
 
 public class UIPlaySound : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, Custom, OnEnable, OnDisable }
-
     public AudioClip audioClip;
-    public Trigger trigger = Trigger.OnClick;
     public float volume = 1f;
     public float pitch = 1f;
 

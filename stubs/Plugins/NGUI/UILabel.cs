@@ -2,17 +2,11 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-public class UIFont : MonoBehaviour
-{
-    public Font dynamicFont;
-    public int defaultSize = 16;
-}
+public class UIFont : MonoBehaviour { }
 
 public class UILabel : UIWidget
 {
-    public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-    public enum Crispness { Never, OnDesktop, Always }
 
     static readonly Regex s_Symbols = new Regex(@"\[(?:[0-9a-fA-F]{6}|[0-9a-fA-F]{8}|-|/?[biusBIUS]|/?sub|/?sup|/?url(?:=[^\]]*)?)\]");
 
@@ -20,16 +14,9 @@ public class UILabel : UIWidget
     [SerializeField] int mFontSize = 16;
     [SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
     [SerializeField] Object mFont;
-    public Effect effectStyle = Effect.None;
-    public Color effectColor = Color.black;
-    public Vector2 effectDistance = Vector2.one;
     public FontStyle fontStyle = FontStyle.Normal;
     public bool supportEncoding = true;
     public int maxLineCount;
-    public int spacingX;
-    public int spacingY;
-    public bool multiLine = true;
-    public Crispness keepCrispWhenShrunk = Crispness.OnDesktop;
 
     public string text
     {
@@ -46,7 +33,6 @@ public class UILabel : UIWidget
     public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; ProcessText(); } }
     public Object ambigiousFont { get { return mFont; } set { mFont = value; isChanged = true; } }
     public Font trueTypeFont { get { return mFont as Font; } set { mFont = value; } }
-    public UIFont bitmapFont { get { return mFont as UIFont; } set { mFont = value; } }
 
     // The text as shown: colour and style symbols removed when encoding is on, lines capped by maxLineCount.
     public string processedText
@@ -70,15 +56,15 @@ public class UILabel : UIWidget
             string[] lines = processedText.Split('\n');
             int longest = 0;
             foreach (string l in lines) longest = Mathf.Max(longest, l.Length);
-            float glyph = mFontSize * 0.5f + spacingX;
+            float glyph = mFontSize * 0.5f;
             if (mOverflow != Overflow.ResizeFreely && glyph > 0f && mWidth > 0)
             {
                 int perLine = Mathf.Max(1, (int)(mWidth / glyph));
                 int count = 0;
                 foreach (string l in lines) count += Mathf.Max(1, (l.Length + perLine - 1) / perLine);
-                return new Vector2(Mathf.Min(longest, perLine) * glyph, count * (mFontSize + spacingY));
+                return new Vector2(Mathf.Min(longest, perLine) * glyph, count * mFontSize);
             }
-            return new Vector2(longest * glyph, lines.Length * (mFontSize + spacingY));
+            return new Vector2(longest * glyph, lines.Length * mFontSize);
         }
     }
 
@@ -98,7 +84,6 @@ public class UILabel : UIWidget
 
     public void SetWidth(int w) { mWidth = Mathf.Max(0, w); isChanged = true; }
     public void SetColor(Color32 c) { color = c; }
-    public void UpdateNGUIText() { ProcessText(); }
 
     public override void MakePixelPerfect()
     {

@@ -9,7 +9,6 @@ public class UIProgressBar : MonoBehaviour
     public static UIProgressBar current;
     public UIWidget foregroundWidget;
     public UIWidget backgroundWidget;
-    public Transform thumb;
     public FillDirection fillDirection = FillDirection.LeftToRight;
     public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -38,16 +37,6 @@ public class UIProgressBar : MonoBehaviour
         }
     }
 
-    public float alpha
-    {
-        get { return foregroundWidget != null ? foregroundWidget.alpha : 1f; }
-        set
-        {
-            if (foregroundWidget != null) foregroundWidget.alpha = value;
-            if (backgroundWidget != null) backgroundWidget.alpha = value;
-        }
-    }
-
     // Shows the value on the foreground: the fill of a filled sprite, otherwise the drawn part of the widget.
     public virtual void ForceUpdate()
     {
@@ -65,16 +54,12 @@ public class UIProgressBar : MonoBehaviour
     }
 }
 
-public class UISlider : UIProgressBar
-{
-    public float sliderValue { get { return value; } set { this.value = value; } }
-}
+public class UISlider : UIProgressBar { }
 
 public class UIScrollBar : UIProgressBar
 {
     [SerializeField] float mSize = 1f;
     public float barSize { get { return mSize; } set { mSize = Mathf.Clamp01(value); ForceUpdate(); } }
-    public float scrollValue { get { return value; } set { this.value = value; } }
 
     public override void ForceUpdate()
     {
@@ -87,24 +72,13 @@ public class UIScrollBar : UIProgressBar
 
 public class UIInput : MonoBehaviour
 {
-    public enum InputType { Standard, AutoCorrect, Password }
-    public enum Validation { None, Integer, Float, Alphanumeric, Username, Name, Filename }
-    public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-    public enum OnReturnKey { Default, Submit, NewLine }
-
     public delegate void AddKeyBoardMessage(bool bOpen);
     public event AddKeyBoardMessage On_AddKeyBoardMessage;
 
     public static UIInput current;
     public static UIInput selection;
     public UILabel label;
-    public InputType inputType = InputType.Standard;
-    public Validation validation = Validation.None;
-    public KeyboardType keyboardType = KeyboardType.Default;
-    public OnReturnKey onReturnKey = OnReturnKey.Default;
     public int characterLimit;
-    public string savedAs;
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] string mValue = "";
     [SerializeField] string mDefaultText = "";
@@ -120,11 +94,15 @@ public class UIInput : MonoBehaviour
         get { return mValue; }
         set
         {
-            string v = Validate(value ?? "");
+            string v = value ?? "";
+            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
             if (v == mValue) { UpdateLabel(); return; }
             mValue = v;
             UpdateLabel();
-            Execute(onChange);
+            if (current != null) return;
+            current = this;
+            try { EventDelegate.Execute(onChange); }
+            finally { current = null; }
         }
     }
 
@@ -139,31 +117,10 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    string Validate(string s)
-    {
-        if (validation == Validation.Integer)
-        {
-            var sb = new System.Text.StringBuilder();
-            foreach (char c in s) if (char.IsDigit(c) || (c == '-' && sb.Length == 0)) sb.Append(c);
-            s = sb.ToString();
-        }
-        if (characterLimit > 0 && s.Length > characterLimit) s = s.Substring(0, characterLimit);
-        return s;
-    }
-
     void UpdateLabel()
     {
         if (label == null) return;
-        string shown = string.IsNullOrEmpty(mValue) ? mDefaultText : inputType == InputType.Password ? new string('*', mValue.Length) : mValue;
-        label.text = shown;
-    }
-
-    void Execute(List<EventDelegate> list)
-    {
-        if (current != null) return;
-        current = this;
-        try { EventDelegate.Execute(list); }
-        finally { current = null; }
+        label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
     }
 
     protected virtual void Awake()
@@ -173,15 +130,12 @@ public class UIInput : MonoBehaviour
     }
 
     public void OnSelect(bool isSelected) { this.isSelected = isSelected; }
-    public void Submit() { Execute(onSubmit); }
-    public void RemoveFocus() { isSelected = false; }
 }
 
 public class UIPopupList : MonoBehaviour
 {
     public static UIPopupList current;
     public List<string> items = new List<string>();
-    public List<object> itemData = new List<object>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] string mSelected;
 
@@ -199,13 +153,6 @@ public class UIPopupList : MonoBehaviour
         }
     }
 
-    public object data
-    {
-        get { int i = items.IndexOf(mSelected); return i >= 0 && i < itemData.Count ? itemData[i] : null; }
-    }
-
-    public void AddItem(string text) { items.Add(text); itemData.Add(null); }
-    public void AddItem(string text, object data) { items.Add(text); itemData.Add(data); }
-    public void RemoveItem(string text) { int i = items.IndexOf(text); if (i < 0) return; items.RemoveAt(i); if (i < itemData.Count) itemData.RemoveAt(i); }
-    public void Clear() { items.Clear(); itemData.Clear(); }
+    public void AddItem(string text) { items.Add(text); }
+    public void Clear() { items.Clear(); }
 }

@@ -6,15 +6,9 @@ using UnityEngine;
 public abstract class UIBasicSprite : UIWidget
 {
     public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-    public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-    public enum Flip { Nothing, Horizontally, Vertically, Both }
 
     [SerializeField] protected float mFillAmount = 1f;
     public Type type = Type.Simple;
-    public FillDirection fillDirection = FillDirection.Radial360;
-    public bool invert;
-    public Flip flip = Flip.Nothing;
-    public bool centerType = true;
 
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); isChanged = true; } }
     public virtual Texture mainTexture { get; set; }
@@ -34,7 +28,6 @@ public class UIAtlas : MonoBehaviour
 {
     public List<UISpriteData> spriteList = new List<UISpriteData>();
     public Material spriteMaterial;
-    public float pixelSize = 1f;
     public Texture texture { get { return spriteMaterial != null ? spriteMaterial.mainTexture : null; } }
 
     public UISpriteData GetSprite(string name)
@@ -47,12 +40,6 @@ public class UIAtlas : MonoBehaviour
     {
         return spriteList.ConvertAll(s => s.name);
     }
-
-    public List<string> GetListOfSprites(string match)
-    {
-        List<string> names = GetListOfSprites();
-        return string.IsNullOrEmpty(match) ? names : names.FindAll(n => n.IndexOf(match, StringComparison.OrdinalIgnoreCase) >= 0);
-    }
 }
 
 public class UISprite : UIBasicSprite
@@ -62,7 +49,6 @@ public class UISprite : UIBasicSprite
 
     public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; isChanged = true; } }
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value; isChanged = true; } }
-    public bool isValid { get { return GetAtlasSprite() != null; } }
     public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } set { } }
     public override Texture mainTexture { get { return mAtlas != null ? mAtlas.texture : null; } set { } }
 
@@ -81,8 +67,6 @@ public class UITexture : UIBasicSprite
 {
     [SerializeField] Texture mTexture;
     [SerializeField] Material mMat;
-    public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
-    public Shader shader;
 
     public override Texture mainTexture
     {
@@ -96,7 +80,7 @@ public class UITexture : UIBasicSprite
     {
         base.MakePixelPerfect();
         Texture tex = mainTexture;
-        if (tex != null) SetDimensions(Mathf.RoundToInt(tex.width * uvRect.width), Mathf.RoundToInt(tex.height * uvRect.height));
+        if (tex != null) SetDimensions(tex.width, tex.height);
     }
 }
 
@@ -114,7 +98,6 @@ public class UISpriteAnimation : MonoBehaviour
     protected bool mActive = true;
 
     public int frames { get { return mSpriteNames.Count; } }
-    public bool isPlaying { get { return mActive; } }
 
     protected virtual void Start() { RebuildSpriteList(); }
 
@@ -154,9 +137,6 @@ public class UISpriteAnimation : MonoBehaviour
         if (mSprite != null && mIndex >= 0 && mIndex < mSpriteNames.Count) mSprite.spriteName = mSpriteNames[mIndex];
     }
 
-    public void Play() { mActive = true; }
-    public void Pause() { mActive = false; }
-
     public void Stop(int frame)
     {
         mActive = false;
@@ -165,13 +145,12 @@ public class UISpriteAnimation : MonoBehaviour
         ShowFrame();
     }
 
-    public void ResetToBeginning()
+    // Plays again from the first frame (the last one when rewinding).
+    public void Reset()
     {
         mActive = true;
         mDelta = 0f;
         mIndex = rewind ? Mathf.Max(0, mSpriteNames.Count - 1) : 0;
         ShowFrame();
     }
-
-    public void Reset() { ResetToBeginning(); }
 }

@@ -15,7 +15,6 @@ public class UITable : MonoBehaviour
     public Direction direction = Direction.Down;
     public Sorting sorting = Sorting.None;
     public bool hideInactive = true;
-    public bool keepWithinPanel;
     public Vector2 padding = Vector2.zero;
     public OnReposition onReposition;
     public Comparison<Transform> onCustomSort;
@@ -113,54 +112,18 @@ public class UITable : MonoBehaviour
 // panel's clipOffset the other, so the content scrolls under a fixed view.
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-    public enum DragEffect { None, Momentum, MomentumAndSpring }
-    public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
-    public delegate void OnDragNotification();
+    public enum Movement { Horizontal, Vertical, Unrestricted }
 
-    public static List<UIScrollView> list = new List<UIScrollView>();
     public Movement movement = Movement.Horizontal;
-    public DragEffect dragEffect = DragEffect.MomentumAndSpring;
     public bool restrictWithinPanel = true;
-    public bool disableDragIfFits;
-    public float scrollWheelFactor = 0.25f;
-    public float momentumAmount = 35f;
     public UIProgressBar horizontalScrollBar;
     public UIProgressBar verticalScrollBar;
-    public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
-    public Vector2 customMovement = new Vector2(1f, 0f);
-    public OnDragNotification onDragStarted;
-    public OnDragNotification onDragFinished;
-    public OnDragNotification onMomentumMove;
-    public OnDragNotification onStoppedMoving;
     protected bool mPressed;
-    protected bool mDragStarted;
 
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-    public bool isDragging { get { return mPressed && mDragStarted; } }
     public virtual Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); } }
-
-    public bool canMoveHorizontally
-    {
-        get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); }
-    }
-
-    public bool canMoveVertically
-    {
-        get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-    }
-
-    public virtual bool shouldMoveHorizontally
-    {
-        get
-        {
-            UIPanel p = panel;
-            if (p == null) return false;
-            float view = p.finalClipRegion.z;
-            if (p.clipping == UIPanel.Clipping.SoftClip) view -= p.clipSoftness.x * 2f;
-            return bounds.size.x > view;
-        }
-    }
+    public bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
+    public bool canMoveVertically { get { return movement != Movement.Horizontal; } }
 
     public virtual bool shouldMoveVertically
     {
@@ -174,9 +137,6 @@ public class UIScrollView : MonoBehaviour
         }
     }
 
-    protected virtual void OnEnable() { list.Add(this); }
-    protected virtual void OnDisable() { list.Remove(this); }
-
     // Bounds are measured on every read, so there is no cached value to drop.
     public void InvalidateBounds() { }
 
@@ -185,14 +145,6 @@ public class UIScrollView : MonoBehaviour
         transform.localPosition += relative;
         UIPanel p = panel;
         if (p != null) p.clipOffset = new Vector2(p.clipOffset.x - relative.x, p.clipOffset.y - relative.y);
-        UpdateScrollbars();
-    }
-
-    public void MoveAbsolute(Vector3 absolute)
-    {
-        Vector3 a = transform.InverseTransformPoint(absolute);
-        Vector3 b = transform.InverseTransformPoint(Vector3.zero);
-        MoveRelative(a - b);
     }
 
     // x: 0 = left edge, 1 = right edge; y: 0 = top edge, 1 = bottom edge of the content shown in the view.
@@ -203,57 +155,32 @@ public class UIScrollView : MonoBehaviour
         Bounds b = bounds;
         if (b.min.x == b.max.x || b.min.y == b.max.y) return;
         Vector4 clip = p.finalClipRegion;
-        float hx = clip.z * 0.5f, hy = clip.w * 0.5f;
-        float left = b.min.x + hx, right = b.max.x - hx, bottom = b.min.y + hy, top = b.max.y - hy;
-        if (p.clipping == UIPanel.Clipping.SoftClip)
-        {
-            left -= p.clipSoftness.x; right += p.clipSoftness.x; bottom -= p.clipSoftness.y; top += p.clipSoftness.y;
-        }
-        float ox = Mathf.Lerp(left, right, x), oy = Mathf.Lerp(top, bottom, y);
+        Vector2 soft = p.clipping == UIPanel.Clipping.SoftClip ? p.clipSoftness : Vector2.zero;
+        float left = b.min.x + clip.z * 0.5f - soft.x, right = b.max.x - clip.z * 0.5f + soft.x;
+        float bottom = b.min.y + clip.w * 0.5f - soft.y, top = b.max.y - clip.w * 0.5f + soft.y;
         Vector3 rel = Vector3.zero;
-        if (canMoveHorizontally) rel.x = clip.x - ox;
-        if (canMoveVertically) rel.y = clip.y - oy;
-        transform.localPosition += rel;
-        p.clipOffset = new Vector2(p.clipOffset.x - rel.x, p.clipOffset.y - rel.y);
+        if (canMoveHorizontally) rel.x = clip.x - Mathf.Lerp(left, right, x);
+        if (canMoveVertically) rel.y = clip.y - Mathf.Lerp(top, bottom, y);
+        MoveRelative(rel);
         if (updateScrollbars) UpdateScrollbars();
     }
 
-    public void ResetPosition()
-    {
-        InvalidateBounds();
-        SetDragAmount(0f, 0f, false);
-        SetDragAmount(0f, 0f, true);
-    }
-
-    public void EndPosition()
-    {
-        InvalidateBounds();
-        SetDragAmount(1f, 1f, false);
-        SetDragAmount(1f, 1f, true);
-    }
-
-    public void UpdatePosition()
-    {
-        SetDragAmount(horizontalScrollBar != null ? horizontalScrollBar.value : 0f, verticalScrollBar != null ? verticalScrollBar.value : 0f, false);
-    }
+    public void ResetPosition() { SetDragAmount(0f, 0f, true); }
+    public void EndPosition() { SetDragAmount(1f, 1f, true); }
 
     // Moves the content back inside the view when it has been pulled past an edge; returns whether it moved.
     public bool RestrictWithinBounds(bool instant)
-    {
-        return RestrictWithinBounds(instant, true, true);
-    }
-
-    public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
     {
         UIPanel p = panel;
         if (p == null) return false;
         Bounds b = bounds;
         Vector4 clip = p.finalClipRegion;
         Vector3 rel = Vector3.zero;
-        if (horizontal && canMoveHorizontally) rel.x = Offset(b.min.x, b.max.x, clip.x - clip.z * 0.5f, clip.x + clip.z * 0.5f, false);
-        if (vertical && canMoveVertically) rel.y = Offset(b.min.y, b.max.y, clip.y - clip.w * 0.5f, clip.y + clip.w * 0.5f, true);
+        if (canMoveHorizontally) rel.x = Offset(b.min.x, b.max.x, clip.x - clip.z * 0.5f, clip.x + clip.z * 0.5f, false);
+        if (canMoveVertically) rel.y = Offset(b.min.y, b.max.y, clip.y - clip.w * 0.5f, clip.y + clip.w * 0.5f, true);
         if (rel.sqrMagnitude <= 0.001f) return false;
         MoveRelative(rel);
+        UpdateScrollbars();
         return true;
     }
 
@@ -265,9 +192,7 @@ public class UIScrollView : MonoBehaviour
         return 0f;
     }
 
-    public void UpdateScrollbars() { UpdateScrollbars(true); }
-
-    public virtual void UpdateScrollbars(bool recalculateBounds)
+    public void UpdateScrollbars()
     {
         UIPanel p = panel;
         if (p == null) return;
@@ -279,63 +204,27 @@ public class UIScrollView : MonoBehaviour
             verticalScrollBar.value = Mathf.Clamp01((b.max.y - (clip.y + clip.w * 0.5f)) / (b.size.y - clip.w));
     }
 
-    public void Scroll(float delta)
-    {
-        if (!enabled || delta == 0f) return;
-        float step = delta * scrollWheelFactor * 100f;
-        MoveRelative(canMoveVertically ? new Vector3(0f, -step, 0f) : new Vector3(step, 0f, 0f));
-        if (restrictWithinPanel) RestrictWithinBounds(true);
-    }
-
-    // A press starts a drag; a release ends it, pulls the content back inside the view and reports it.
+    // Releasing a press pulls the content back inside the view.
     public void Press(bool pressed)
     {
         if (mPressed == pressed) return;
         mPressed = pressed;
-        if (pressed)
-        {
-            mDragStarted = false;
-            return;
-        }
-        if (restrictWithinPanel) RestrictWithinBounds(dragEffect == DragEffect.None);
-        if (mDragStarted && onDragFinished != null) onDragFinished();
-        mDragStarted = false;
-        if (onStoppedMoving != null) onStoppedMoving();
-    }
-
-    public void Drag(Vector2 delta)
-    {
-        if (!mPressed || !enabled) return;
-        if (!mDragStarted) { mDragStarted = true; if (onDragStarted != null) onDragStarted(); }
-        Vector3 rel = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
-        if (movement == Movement.Custom) rel = new Vector3(delta.x * customMovement.x, delta.y * customMovement.y, 0f);
-        MoveRelative(rel);
+        if (!pressed && restrictWithinPanel) RestrictWithinBounds(false);
     }
 }
 
 // Keeps the last paragraphHistory paragraphs and shows them, newest last, in its label.
 public class UITextList : MonoBehaviour
 {
-    public enum Style { Text, Chat }
-
     public UILabel textLabel;
-    public UIProgressBar scrollBar;
-    public Style style = Style.Text;
     public int paragraphHistory = 100;
     protected List<string> mParagraphs = new List<string>();
     protected float mScroll;
 
-    public bool isValid { get { return textLabel != null; } }
-    public int paragraphCount { get { return mParagraphs.Count; } }
-
     public float scrollValue
     {
         get { return mScroll; }
-        set
-        {
-            mScroll = Mathf.Clamp01(value);
-            if (scrollBar != null) scrollBar.value = mScroll;
-        }
+        set { mScroll = Mathf.Clamp01(value); }
     }
 
     protected virtual void Awake()

@@ -16,17 +16,12 @@ public abstract class UITweener : MonoBehaviour
     public bool ignoreTimeScale = true;
     public float delay;
     public float duration = 1f;
-    public bool steeperCurves;
-    public int tweenGroup;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
-    public GameObject eventReceiver;
-    public string callWhenFinished;
 
     protected bool mStarted;
     protected float mDelayLeft;
     protected float mAmountPerDelta = 1000f;
     protected float mFactor;
-    List<EventDelegate> mTemp;
 
     public float amountPerDelta
     {
@@ -38,8 +33,6 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); Sample(mFactor, false); } }
-    public bool isForward { get { return amountPerDelta >= 0f; } }
 
     protected virtual void Update()
     {
@@ -94,34 +87,12 @@ public abstract class UITweener : MonoBehaviour
     {
         if (current != null) return;
         current = this;
-        try
-        {
-            if (onFinished != null)
-            {
-                mTemp = onFinished;
-                onFinished = new List<EventDelegate>();
-                EventDelegate.Execute(mTemp);
-                // Delegates added while running are kept after the ones that were there.
-                foreach (EventDelegate ed in onFinished)
-                    if (ed != null && !mTemp.Contains(ed)) mTemp.Add(ed);
-                onFinished = mTemp;
-                mTemp = null;
-            }
-            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-                eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-        }
+        try { EventDelegate.Execute(onFinished); }
         finally { current = null; }
     }
 
-    public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
     public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
-    public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
     public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-    public void RemoveOnFinished(EventDelegate del)
-    {
-        if (onFinished != null) onFinished.Remove(del);
-        if (mTemp != null) mTemp.Remove(del);
-    }
 
     // Applies the eased factor to the target.
     public void Sample(float factor, bool isFinished)
@@ -129,25 +100,9 @@ public abstract class UITweener : MonoBehaviour
         float val = Mathf.Clamp01(factor);
         switch (method)
         {
-            case Method.EaseIn:
-                val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-                if (steeperCurves) val *= val;
-                break;
-            case Method.EaseOut:
-                val = Mathf.Sin(0.5f * Mathf.PI * val);
-                if (steeperCurves) { val = 1f - val; val = 1f - val * val; }
-                break;
-            case Method.EaseInOut:
-                val = val - Mathf.Sin(2f * Mathf.PI * val) / (2f * Mathf.PI);
-                if (steeperCurves)
-                {
-                    val = val * 2f - 1f;
-                    float sign = Mathf.Sign(val);
-                    val = 1f - Mathf.Abs(val);
-                    val = 1f - val * val;
-                    val = sign * val * 0.5f + 0.5f;
-                }
-                break;
+            case Method.EaseIn: val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val)); break;
+            case Method.EaseOut: val = Mathf.Sin(0.5f * Mathf.PI * val); break;
+            case Method.EaseInOut: val = val - Mathf.Sin(2f * Mathf.PI * val) / (2f * Mathf.PI); break;
             case Method.BounceIn: val = 1f - Bounce(1f - val); break;
             case Method.BounceOut: val = Bounce(val); break;
         }
@@ -163,7 +118,6 @@ public abstract class UITweener : MonoBehaviour
         return 7.5625f * val * val + 0.984375f;
     }
 
-    public void Play() { Play(true); }
     public void PlayForward() { Play(true); }
     public void PlayReverse() { Play(false); }
 
@@ -171,13 +125,6 @@ public abstract class UITweener : MonoBehaviour
     {
         mAmountPerDelta = Mathf.Abs(amountPerDelta);
         if (!forward) mAmountPerDelta = -mAmountPerDelta;
-        enabled = true;
-    }
-
-    public void Toggle()
-    {
-        if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-        else mAmountPerDelta = Mathf.Abs(amountPerDelta);
         enabled = true;
     }
 
@@ -190,27 +137,17 @@ public abstract class UITweener : MonoBehaviour
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
-    public virtual void SetStartToCurrentValue() { }
-    public virtual void SetEndToCurrentValue() { }
 
     // Finds or adds the tween on the object, restarts it forward from factor 0 and enables it.
     public static T Begin<T>(GameObject go, float duration) where T : UITweener
     {
         T comp = go.GetComponent<T>();
-        if (comp != null && comp.tweenGroup != 0)
-        {
-            comp = null;
-            foreach (T t in go.GetComponents<T>())
-                if (t != null && t.tweenGroup == 0) { comp = t; break; }
-        }
         if (comp == null) comp = go.AddComponent<T>();
         comp.mStarted = false;
         comp.duration = duration;
         comp.mFactor = 0f;
         comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
         comp.style = Style.Once;
-        comp.eventReceiver = null;
-        comp.callWhenFinished = null;
         comp.onFinished.Clear();
         comp.enabled = true;
         return comp;
@@ -248,27 +185,18 @@ public class TweenPosition : UITweener
         return comp;
     }
 
-    public override void SetStartToCurrentValue() { from = value; }
-    public override void SetEndToCurrentValue() { to = value; }
+    public void SetStartToCurrentValue() { from = value; }
+    public void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenScale : UITweener
 {
     public Vector3 from = Vector3.one;
     public Vector3 to = Vector3.one;
-    public bool updateTable;
 
     public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        value = from * (1f - factor) + to * factor;
-        if (updateTable)
-        {
-            UITable table = NGUITools.FindInParents<UITable>(gameObject);
-            if (table != null) table.repositionNow = true;
-        }
-    }
+    protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
 
     public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
@@ -278,9 +206,6 @@ public class TweenScale : UITweener
         EndAtOnce(comp, duration);
         return comp;
     }
-
-    public override void SetStartToCurrentValue() { from = value; }
-    public override void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenRotation : UITweener
@@ -294,18 +219,6 @@ public class TweenRotation : UITweener
     {
         value = Quaternion.Euler(new Vector3(Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
     }
-
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.value.eulerAngles;
-        comp.to = rot.eulerAngles;
-        EndAtOnce(comp, duration);
-        return comp;
-    }
-
-    public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-    public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }
 
 // Fades the UIRect (widget or panel) on the object, or the first one below it.
@@ -344,9 +257,6 @@ public class TweenAlpha : UITweener
         EndAtOnce(comp, duration);
         return comp;
     }
-
-    public override void SetStartToCurrentValue() { from = value; }
-    public override void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenColor : UITweener
@@ -375,16 +285,4 @@ public class TweenColor : UITweener
     }
 
     protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
-
-    public static TweenColor Begin(GameObject go, float duration, Color color)
-    {
-        TweenColor comp = Begin<TweenColor>(go, duration);
-        comp.from = comp.value;
-        comp.to = color;
-        EndAtOnce(comp, duration);
-        return comp;
-    }
-
-    public override void SetStartToCurrentValue() { from = value; }
-    public override void SetEndToCurrentValue() { to = value; }
 }

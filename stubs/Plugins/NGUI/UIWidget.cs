@@ -1,5 +1,4 @@
 // Stand-in for NGUI: the widget base classes (UIRect, UIWidget) and the panel/root/anchor containers.
-using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -37,7 +36,6 @@ public class UIWidget : UIRect
     public int depth { get { return mDepth; } set { mDepth = value; isChanged = true; } }
     public virtual int width { get { return mWidth; } set { SetDimensions(value, mHeight); } }
     public virtual int height { get { return mHeight; } set { SetDimensions(mWidth, value); } }
-    public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
     public bool hasBoxCollider { get { return GetComponent<BoxCollider>() != null; } }
 
     public Vector2 pivotOffset
@@ -92,8 +90,6 @@ public class UIWidget : UIRect
         Vector3 pos = transform.localPosition;
         transform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));
     }
-
-    public void MarkAsChanged() { isChanged = true; }
 }
 
 public class UIPanel : UIRect
@@ -102,7 +98,6 @@ public class UIPanel : UIRect
 
     [SerializeField] float mAlpha = 1f;
     public int depth;
-    public int sortingOrder;
     public Clipping clipping = Clipping.None;
     public Vector4 baseClipRegion;
     public Vector2 clipOffset;
@@ -122,15 +117,12 @@ public class UIPanel : UIRect
 
     public float width { get { return finalClipRegion.z; } }
     public float height { get { return finalClipRegion.w; } }
-    public Vector2 GetViewSize() { Vector4 r = finalClipRegion; return new Vector2(r.z, r.w); }
-    public void Refresh() { Invalidate(true); }
 }
 
 public class UIRoot : MonoBehaviour
 {
     public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
 
-    public static List<UIRoot> list = new List<UIRoot>();
     public Scaling scalingStyle = Scaling.Flexible;
     public int manualWidth = 1280;
     public int manualHeight = 720;
@@ -150,21 +142,9 @@ public class UIRoot : MonoBehaviour
             return manualHeight;
         }
     }
-
-    public float pixelSizeAdjustment { get { return activeHeight / (float)Mathf.Max(2, Screen.height); } }
-
-    protected virtual void OnEnable() { list.Add(this); }
-    protected virtual void OnDisable() { list.Remove(this); }
 }
 
 public class UIAnchor : MonoBehaviour
 {
-    public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
-
     public Camera uiCamera;
-    public GameObject container;
-    public Side side = Side.Center;
-    public bool runOnlyOnce = true;
-    public Vector2 relativeOffset;
-    public Vector2 pixelOffset;
 }

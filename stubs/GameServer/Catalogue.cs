@@ -1,0 +1,171 @@
+// Stand-in for the game's CDN: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (no packs), and the shop prices read from the game's table rows.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Linq;
+using static JalbeRix.Enum;
+
+namespace GameServer
+{
+    public sealed class Catalogue
+    {
+        public const string StartupPath = "/Game/Startup/startup.bson";
+        public const string PatchPath = "/patch/";
+        public const int Version = 1;
+
+        readonly Server m_Server;
+        readonly string m_TablesDir;
+        readonly Dictionary<string, byte[]> m_Databases = new Dictionary<string, byte[]>();
+        JArray m_Shop;
+
+        public byte[] Startup { get; private set; }
+
+        public Catalogue(Server server, string tablesDir)
+        {
+            m_Server = server;
+            m_TablesDir = tablesDir;
+            Startup = Gzip(Bson(Services()));
+            Database(string.Format("AssetDataBase.{0}.{1}.db.gz", (int)aPlatform.Android, (int)aSubTarget.Generic));
+        }
+
+        string Local(int port) { return "http://127.0.0.1:" + port; }
+
+        StartupServices.Services Services()
+        {
+            var s = new StartupServices.Services();
+            var markets = (eMARKETTYPE[])System.Enum.GetValues(typeof(eMARKETTYPE));
+            s.services = new Service[0];
+            s.defaults = markets.Select(MakeService).ToArray();
+            string support = Local(m_Server.ControlPort) + "/support/";
+            s.urls[(int)StartupServices.URL_TYPE.COMMUNITY] = support + "community";
+            s.urls[(int)StartupServices.URL_TYPE.CUSTOMER_CENTER] = support + "customer?playerid={0}&os={1}";
+            s.urls[(int)StartupServices.URL_TYPE.EVENT] = support + "event?playerid={0}";
+            s.urls[(int)StartupServices.URL_TYPE.FAQ] = support + "faq";
+            s.urls[(int)StartupServices.URL_TYPE.OPERATIONAL_POLICY] = support + "policy";
+            s.urls[(int)StartupServices.URL_TYPE.SHARE] = support + "share";
+            s.urls[(int)StartupServices.URL_TYPE.USER_GUIDE] = support + "guide";
+            return s;
+        }
+
+        Service MakeService(eMARKETTYPE store)
+        {
+            var server = new global::Server { id = 1, name = "Stand-in" };
+            server.points[(int)ServerEndPoint.LOBBY] = new EndPoint("127.0.0.1", m_Server.SessionPort);
+            server.points[(int)ServerEndPoint.WEB] = new EndPoint("127.0.0.1", m_Server.WebPort);
+            return new Service
+            {
+                version = new CurrentBundleVersion().version,
+                url = Local(m_Server.ControlPort) + PatchPath,
+                appUrl = Local(m_Server.ControlPort) + "/store",
+                control_server = new EndPoint("127.0.0.1", m_Server.ControlPort),
+                servers_from_control_server = true,
+                store = store,
+                servers = new[] { server },
+            };
+        }
+
+        public JsonStruct.Server[] LobbyServers()
+        {
+            return new[]
+            {
+                new JsonStruct.Server
+                {
+                    serverid = 1, name = "Stand-in", lobbyip = "127.0.0.1", lobbyport = m_Server.SessionPort,
+                    webip = "127.0.0.1", webport = m_Server.WebPort, use = 1,
+                },
+            };
+        }
+
+        static byte[] Bson(object value)
+        {
+            var ms = new MemoryStream();
+            using (var writer = new BsonDataWriter(ms)) new JsonSerializer().Serialize(writer, value);
+            return ms.ToArray();
+        }
+
+        static byte[] Gzip(byte[] data)
+        {
+            var ms = new MemoryStream();
+            using (var gz = new GZipStream(ms, CompressionLevel.Optimal)) gz.Write(data, 0, data.Length);
+            return ms.ToArray();
+        }
+
+        // AssetDataBase.<platform>.<subtarget>.db.gz: the aVersion row of that platform, and empty file, patch and package tables.
+        public byte[] Database(string fileName)
+        {
+            string[] parts = fileName.Split('.');
+            int platform, subTarget;
+            if (parts.Length != 5 || parts[0] != "AssetDataBase" || parts[3] != "db" || parts[4] != "gz"
+                || !int.TryParse(parts[1], out platform) || !int.TryParse(parts[2], out subTarget)) return null;
+            lock (m_Databases)
+            {
+                byte[] data;
+                if (!m_Databases.TryGetValue(fileName, out data)) m_Databases[fileName] = data = Gzip(MakeDatabase(platform, subTarget));
+                return data;
+            }
+        }
+
+        static byte[] MakeDatabase(int platform, int subTarget)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N") + ".db");
+            try
+            {
+                using (var db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false }.ToString()))
+                {
+                    db.Open();
+                    Execute(db, Table("aVersion", typeof(aVersion)));
+                    Execute(db, Table("aSource", typeof(aFile)));
+                    Execute(db, Table("aPatch", typeof(aData)));
+                    Execute(db, Table("aPackage", typeof(aData)));
+                    Execute(db, "INSERT INTO `aVersion` (`Id`, `Name`, `Platform`, `SubTarget`, `Version`, `MiniVersion`, `AppVersion`, `Count`) VALUES (1, $name, $platform, $subtarget, $version, 0, $app, 0)",
+                        ("$name", "stand-in"), ("$platform", platform), ("$subtarget", subTarget), ("$version", Version), ("$app", new CurrentBundleVersion().version));
+                }
+                return File.ReadAllBytes(file);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // Columns after the public fields of the game's row class: text for strings, integer for the rest.
+        static string Table(string name, Type row)
+        {
+            IEnumerable<string> columns = row.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f =>
+                "`" + f.Name + "` " + (f.FieldType == typeof(string) ? "TEXT" : "INTEGER") + (f.Name == "Id" ? " PRIMARY KEY" : ""));
+            return "CREATE TABLE `" + name + "` (" + string.Join(", ", columns) + ")";
+        }
+
+        static void Execute(SqliteConnection db, string sql, params (string, object)[] args)
+        {
+            using (SqliteCommand cmd = db.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                foreach ((string name, object value) in args) cmd.Parameters.AddWithValue(name, value);
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        // The price of a shop row in the game's table (Table/TABLE_SHOP.json): its money type and value.
+        public bool ShopPrice(int shopId, out int moneyType, out int price)
+        {
+            moneyType = price = 0;
+            if (m_Shop == null)
+            {
+                string file = Path.Combine(m_TablesDir ?? "", "TABLE_SHOP.json");
+                m_Shop = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+            }
+            JToken row = m_Shop.FirstOrDefault(r => (long?)r["dwShopID"] == shopId);
+            if (row == null) return false;
+            moneyType = (int?)row["dwPriceType"] ?? 0;
+            price = (int)((float?)row["fPriceValue"] ?? 0f);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,334 @@
+// Stand-in for the game's HTTP servers on 127.0.0.1: the CDN (start-up config, patch catalogue), the control server (/users/lobbyserver), the support service (/support/...) and the JSON API (/users/...), each answer computed from the request and the store.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using JalbeRix;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public sealed class Http
+    {
+        sealed class Reply
+        {
+            public int Status = 200;
+            public string Type = "application/json; charset=utf-8";
+            public byte[] Body;
+
+            public static Reply Json(object value) { return new Reply { Body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value)) }; }
+            public static Reply Data(byte[] data) { return data == null ? NotFound : new Reply { Type = "application/octet-stream", Body = data }; }
+            public static Reply Text(string text) { return new Reply { Type = "text/plain; charset=utf-8", Body = Encoding.UTF8.GetBytes(text) }; }
+            public static Reply NotFound { get { return new Reply { Status = 404, Type = "text/plain", Body = Encoding.ASCII.GetBytes("not found") }; } }
+        }
+
+        readonly Server m_Server;
+        readonly TcpListener m_Listener;
+        public readonly int Port;
+
+        public Http(Server server, int port)
+        {
+            m_Server = server;
+            m_Listener = new TcpListener(IPAddress.Loopback, port);
+            m_Listener.Start();
+            Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
+        }
+
+        Store Store { get { return m_Server.Store; } }
+
+        public void Run()
+        {
+            new Thread(Accept) { IsBackground = true, Name = "http " + Port }.Start();
+        }
+
+        public void Stop() { m_Listener.Stop(); }
+
+        void Accept()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = m_Listener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+        }
+
+        // One request per connection: the head up to the blank line, a body of Content-Length bytes.
+        void Serve(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.ReadTimeout = 30000;
+                    var head = new List<byte>();
+                    while (head.Count < 4 || head[head.Count - 4] != '\r' || head[head.Count - 3] != '\n' || head[head.Count - 2] != '\r' || head[head.Count - 1] != '\n')
+                    {
+                        int b = stream.ReadByte();
+                        if (b < 0 || head.Count > 65536) return;
+                        head.Add((byte)b);
+                    }
+                    string[] lines = Encoding.ASCII.GetString(head.ToArray()).Split("\r\n");
+                    string[] start = lines[0].Split(' ');
+                    if (start.Length < 2) return;
+                    int length = 0;
+                    foreach (string line in lines.Skip(1))
+                    {
+                        int colon = line.IndexOf(':');
+                        if (colon > 0 && line.Substring(0, colon).Trim().Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
+                            length = int.Parse(line.Substring(colon + 1).Trim(), CultureInfo.InvariantCulture);
+                    }
+                    var body = new byte[length];
+                    for (int read = 0, n; read < length; read += n)
+                        if ((n = stream.Read(body, read, length - read)) <= 0) return;
+
+                    string target = start[1];
+                    int q = target.IndexOf('?');
+                    string path = Uri.UnescapeDataString(q < 0 ? target : target.Substring(0, q));
+                    Dictionary<string, string> query = (q < 0 ? "" : target.Substring(q + 1)).Split('&', StringSplitOptions.RemoveEmptyEntries)
+                        .Select(p => p.Split('=', 2)).GroupBy(p => Uri.UnescapeDataString(p[0]))
+                        .ToDictionary(g => g.Key, g => g.First().Length > 1 ? Uri.UnescapeDataString(g.First()[1].Replace('+', ' ')) : "");
+
+                    Reply reply;
+                    try { reply = Route(path, query, Encoding.UTF8.GetString(body)); }
+                    catch (JsonException) { reply = new Reply { Status = 400, Type = "text/plain", Body = Encoding.ASCII.GetBytes("bad json") }; }
+                    string status = reply.Status == 200 ? "200 OK" : reply.Status == 404 ? "404 Not Found" : reply.Status + " Bad Request";
+                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + reply.Type + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\n\r\n");
+                    stream.Write(header, 0, header.Length);
+                    stream.Write(reply.Body, 0, reply.Body.Length);
+                }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
+        }
+
+        Reply Route(string path, Dictionary<string, string> query, string body)
+        {
+            Catalogue catalogue = m_Server.Catalogue;
+            if (path == Catalogue.StartupPath) return Reply.Data(catalogue.Startup);
+            // Only the catalogue is served: it lists no packs or patches.
+            if (path.StartsWith(Catalogue.PatchPath)) return Reply.Data(catalogue.Database(path.Substring(Catalogue.PatchPath.Length)));
+            if (path == "/users/lobbyserver") return Reply.Json(new { servers = catalogue.LobbyServers() });
+            if (path.StartsWith("/support/"))
+            {
+                string lang;
+                query.TryGetValue("lang", out lang);
+                return Support(path.Substring("/support/".Length), lang ?? "");
+            }
+            if (path.StartsWith("/users/"))
+            {
+                JObject json = string.IsNullOrWhiteSpace(body) ? null : JToken.Parse(body) as JObject;
+                lock (Store.Lock)
+                {
+                    Reply reply = Users(path.Substring("/users/".Length), json ?? new JObject());
+                    Store.Save();
+                    return reply;
+                }
+            }
+            return Reply.NotFound;
+        }
+
+        Reply Support(string service, string lang)
+        {
+            lock (Store.Lock)
+            {
+                switch (service)
+                {
+                    case "notice":
+                        SupportService.Notice notice;
+                        return Reply.Json(Store.Notices.TryGetValue(lang, out notice) || Store.Notices.TryGetValue("", out notice) ? notice : new SupportService.Notice());
+                    case "popups": return Reply.Json(Store.Popups);
+                    case "ends": return Reply.Json(new { ends = Store.Ends });
+                    default: return Reply.Text("Stand-in support page: " + service + " (" + lang + ")");
+                }
+            }
+        }
+
+        static object Ok(int code = common.SUCCESS) { return new JsProtocol.JsReturnCode { returncode = code }; }
+
+        Reply Users(string name, JObject q)
+        {
+            PlayerRecord me = Store.Find((uint?)q["playerid"] ?? 0);
+            PlayerRecord friend = Store.Find((uint?)q["friendid"] ?? 0);
+            switch (name)
+            {
+                case "nickname2":
+                {
+                    string nickname = ((string)q["nickname"] ?? "").Trim();
+                    return Reply.Json(new JsonStruct.nickinfo { returncode = Store.NicknameFree(nickname) ? common.SUCCESS : ErrorCode.ERROR_REGIST_NICKNAME, nickname = nickname });
+                }
+                case "auth":
+                {
+                    if (me == null) return Reply.Json(Ok(ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER));
+                    string key = Store.AccountKey((int?)q["authtype"] ?? 0, (string)q["account"] ?? "");
+                    PlayerRecord owner = Store.FindAccount(key);
+                    if (owner != null && owner != me) return Reply.Json(Ok(-1005));
+                    if (owner == null) me.Accounts.Add(key);
+                    return Reply.Json(Ok());
+                }
+                case "logout":
+                    if (me != null && q["authtype"] != null && me.Accounts.Count > 1)
+                        me.Accounts.RemoveAll(a => a.StartsWith((int)q["authtype"] + ":"));
+                    return Reply.Json(Ok());
+                case "block":
+                    return Reply.Json(new { returncode = me == null ? null : new { nickname = me.Nickname, reason = "" } });
+                case "gifts":
+                    return Reply.Json(new { gifts = me == null ? new List<JsonStruct.GiifInfo>() : me.Gifts });
+                case "gift":
+                {
+                    if (me == null || friend == null) return Reply.Json(new { gifts = new object[0] });
+                    var gift = new JsonStruct.GiifInfo { playerid = me.Id, friendid = friend.Id, gifttype = (int)JalbeRix.Enum.eGIFTTYPE.GIFTTYPE_FRIEND, gifttime = Now() };
+                    me.Gifts.Add(gift);
+                    return Reply.Json(new { gifts = new[] { gift } });
+                }
+                case "mails":
+                    return Reply.Json(new JsonStruct.Mails { mails = me == null ? new JsonStruct.Mail[0] : me.Mails.ToArray() });
+                case "invitefriend":
+                case "allowfriend":
+                case "kickoutfriend":
+                    return Reply.Json(Ok(Friends(name, me, friend)));
+                case "friends":
+                case "simplesocial":
+                case "leaderboard":
+                    return Reply.Json(new { friends = me == null ? new List<JsonStruct.FriendInfo>() : FriendList(me) });
+                case "profile":
+                {
+                    PlayerRecord who = friend ?? me;
+                    return Reply.Json(who == null ? new Dictionary<string, JsonStruct._data>() : new Dictionary<string, JsonStruct._data> { { "returncode", Profile(who) } });
+                }
+                case "guild":
+                {
+                    GuildRecord g;
+                    Store.Guilds.TryGetValue(me == null ? 0 : me.GuildId, out g);
+                    return Reply.Json(new { returncode = g == null ? 0 : common.SUCCESS, guild = g == null ? null : g.Info, members = g == null ? null : Members(g) });
+                }
+                case "guilds":
+                case "findguilds":
+                {
+                    string find = ((string)q["name"] ?? (string)q["guildname"] ?? "").Trim();
+                    return Reply.Json(new { guilds = Store.Guilds.Values.Select(g => g.Info).Where(g => find == "" || g.name.IndexOf(find, StringComparison.OrdinalIgnoreCase) >= 0).ToList() });
+                }
+                case "simpleguildmembers":
+                {
+                    GuildRecord g;
+                    Store.Guilds.TryGetValue((uint?)q["guildid"] ?? (me == null ? 0 : me.GuildId), out g);
+                    return Reply.Json(new { members = g == null ? new List<JsonStruct.SimpleGuildMemberInfo>() : Members(g) });
+                }
+                case "multiplayers":
+                case "tutorialplayers":
+                    return Reply.Json(new { returncode = new JsonStruct._multiplaydatas() });
+                case "packagetables":
+                case "packages":
+                case "loadtoolpackagetable2":
+                case "shoppackage":
+                    return Reply.Json(new { invites = new object[0], package = new object[0] });
+                case "getpackagecount":
+                    return Reply.Json(new JsonStruct.Count { returncode = common.SUCCESS });
+                case "packageboard":
+                {
+                    uint id = me == null ? 0 : me.Id;
+                    return Reply.Json(new JsonStruct.DailyReward { coupon = new JsonStruct.RewardInfo { playerid = id }, package = new JsonStruct.RewardInfo { playerid = id }, package2 = new JsonStruct.RewardInfo { playerid = id } });
+                }
+                case "rankingversion":
+                    return Reply.Json(1);
+                case "getstagerank":
+                    return Reply.Json(StageRank((int?)q["stageid"] ?? 0));
+                case "arenas":
+                    return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = new List<JsonStruct._arena>() } });
+                case "siegewarrecord":
+                    return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = new List<JsonStruct._siege_record>(), defencerecord = new List<JsonStruct._siege_record>() } });
+                case "simplestage":
+                    return Reply.Json(new { friendstages = new object[0] });
+                case "eventschedule":
+                    return Reply.Json(new { event_schedule = new object[0] });
+                case "dungeonranking":
+                    return Reply.Json(new { dungeon_ranking = new object[0] });
+                default:
+                    return Reply.Json(Ok(me == null && q["playerid"] != null ? ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER : common.SUCCESS));
+            }
+        }
+
+        static string Now() { return DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+
+        // An invitation waits in the friend's list until the friend allows it; a kick-out ends both sides.
+        static int Friends(string action, PlayerRecord me, PlayerRecord friend)
+        {
+            if (me == null || friend == null || me == friend) return ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER;
+            switch (action)
+            {
+                case "invitefriend":
+                    if (!me.Friends.Contains(friend.Id) && !friend.Invites.Contains(me.Id)) friend.Invites.Add(me.Id);
+                    break;
+                case "allowfriend":
+                    if (!me.Invites.Remove(friend.Id)) return common.FAIL;
+                    me.Friends.Add(friend.Id);
+                    friend.Friends.Add(me.Id);
+                    break;
+                default:
+                    me.Friends.Remove(friend.Id);
+                    friend.Friends.Remove(me.Id);
+                    me.Invites.Remove(friend.Id);
+                    break;
+            }
+            return common.SUCCESS;
+        }
+
+        List<JsonStruct.FriendInfo> FriendList(PlayerRecord me)
+        {
+            return me.Friends.Select(id => Friend(id, 1)).Concat(me.Invites.Select(id => Friend(id, 0))).Where(f => f != null).ToList();
+        }
+
+        JsonStruct.FriendInfo Friend(uint id, uint state)
+        {
+            PlayerRecord p = Store.Find(id);
+            if (p == null) return null;
+            string[] account = p.Accounts.First().Split(':', 2);
+            return new JsonStruct.FriendInfo { authtype = uint.Parse(account[0]), account = account[1], state = state, data = Profile(p) };
+        }
+
+        JsonStruct._data Profile(PlayerRecord p)
+        {
+            var data = new JsonStruct._data { playerid = p.Id, nickname = p.Nickname, team = p.Data.nTeam };
+            GuildRecord g;
+            if (Store.Guilds.TryGetValue(p.GuildId, out g))
+                data.guild = new JsonStruct._guild { guildid = g.Info.guildid, name = g.Info.name, mark = g.Info.mark, guildskillvalue = p.Data.GuildData.nGuildSkillValue.ToList() };
+            return data;
+        }
+
+        List<JsonStruct.SimpleGuildMemberInfo> Members(GuildRecord g)
+        {
+            return g.Members.Select(Store.Find).Where(p => p != null).Select(p =>
+            {
+                string[] account = p.Accounts.First().Split(':', 2);
+                return new JsonStruct.SimpleGuildMemberInfo { playerid = p.Id, guildid = g.Info.guildid, nickname = p.Nickname, authtype = uint.Parse(account[0]), account = account[1] };
+            }).ToList();
+        }
+
+        // The players' best clear times of a stage, fastest first.
+        JsonStruct.StageDatas StageRank(int stageId)
+        {
+            var rank = new JsonStruct.StageDatas { stageid = stageId };
+            foreach (PlayerRecord p in Store.Players.Values)
+            {
+                var best = p.Data.AvatarData.Where(a => a.nSerial != 0).SelectMany(a => a.StageData.Where(s => s.nStageID == stageId && s.nClearTime > 0).Select(s => new { a, s }))
+                    .OrderBy(x => x.s.nClearTime).FirstOrDefault();
+                if (best != null)
+                    rank.data.Add(new JsonStruct.StageData { playerid = (int)p.Id, nickname = p.Nickname, cleartime = best.s.nClearTime, avatarid = best.a.nAvatarID, monsterid = best.s.nMonsterID.ToList() });
+            }
+            rank.data = rank.data.OrderBy(d => d.cleartime).ToList();
+            for (int i = 0; i < rank.data.Count; i++) rank.data[i].ranking = i + 1;
+            return rank;
+        }
+    }
+}

@@ -1,0 +1,440 @@
+// Stand-in for the game's session and game servers: TCP on 127.0.0.1 with the game's own framing (ProtocolProcessor) and packets (JalbeRix.Protocol, JalbeRix.Struct, CMarshal); each reply is filled from the request and the store.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using JalbeRix;
+using JalbeRix.Struct;
+using static JalbeRix.Protocol;
+using Enum = JalbeRix.Enum;
+
+namespace GameServer
+{
+    public sealed class Sockets
+    {
+        // Packet classes by nID: what the client sends (requests) and what it reads (replies).
+        static readonly Dictionary<int, Type> Requests = new Dictionary<int, Type>();
+        static readonly Dictionary<int, Type> Replies = new Dictionary<int, Type>();
+
+        // Reply fields that always carry the player's current value from the store.
+        static readonly HashSet<string> Balances = new HashSet<string>
+        {
+            "nCash", "nGold", "nJewel", "nSocial", "nTicket", "nTicketMax", "nTicketTime", "nExpTime", "nItemMax", "nMonsterMax",
+            "nMaxItemSlot", "nMaxMonsterSlot", "nMaxHeroTicket", "nMaxTeamTicket", "nRecomposePoint", "nVipPoint", "nVipShopPoint",
+        };
+
+        static Sockets()
+        {
+            foreach (Type t in typeof(Protocol).GetNestedTypes().Where(t => t.IsClass && t.GetConstructor(Type.EmptyTypes) != null))
+            {
+                FieldInfo idField = t.GetField("nID");
+                if (idField == null || idField.FieldType != typeof(int)) continue;
+                int id = (int)idField.GetValue(Activator.CreateInstance(t));
+                if (id == 0) continue;
+                bool reply = !t.Name.Contains("CLIENT_SERVER") && t.Name.Contains("SERVER_CL");
+                Dictionary<int, Type> map = reply ? Replies : Requests;
+                if (!map.ContainsKey(id) || t.Name.StartsWith("_PACKET_")) map[id] = t;
+            }
+        }
+
+        sealed class Connection
+        {
+            public TcpClient Client;
+            public Stream Stream;
+            public PlayerRecord Player;
+        }
+
+        readonly Server m_Server;
+        readonly bool m_Game;
+        readonly TcpListener m_Listener;
+        readonly List<Connection> m_Connections = new List<Connection>();
+        public readonly int Port;
+
+        public Sockets(Server server, int port, bool game)
+        {
+            m_Server = server;
+            m_Game = game;
+            m_Listener = new TcpListener(IPAddress.Loopback, port);
+            m_Listener.Start();
+            Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
+        }
+
+        Store Store { get { return m_Server.Store; } }
+
+        public void Run()
+        {
+            new Thread(Accept) { IsBackground = true, Name = (m_Game ? "game" : "session") + " server" }.Start();
+        }
+
+        public void Stop()
+        {
+            m_Listener.Stop();
+            lock (m_Connections)
+            {
+                foreach (Connection c in m_Connections) c.Client.Close();
+                m_Connections.Clear();
+            }
+        }
+
+        void Accept()
+        {
+            try
+            {
+                while (true)
+                {
+                    var c = new Connection { Client = m_Listener.AcceptTcpClient() };
+                    c.Client.NoDelay = true;
+                    c.Stream = c.Client.GetStream();
+                    lock (m_Connections) m_Connections.Add(c);
+                    new Thread(() => Serve(c)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+        }
+
+        void Serve(Connection c)
+        {
+            var framing = new ProtocolProcessor();
+            var buffer = new byte[16384];
+            try
+            {
+                int n;
+                while ((n = c.Stream.Read(buffer, 0, buffer.Length)) > 0)
+                    framing.Parse(buffer, 0, n, body => Receive(c, body));
+            }
+            catch (IOException) { }
+            catch (ObjectDisposedException) { }
+            finally
+            {
+                lock (m_Connections) m_Connections.Remove(c);
+                c.Client.Close();
+            }
+        }
+
+        void Receive(Connection c, byte[] body)
+        {
+            if (body.Length < sizeof(int)) return;
+            int id = BitConverter.ToInt32(body, 0);
+            Type type;
+            if (!Requests.TryGetValue(id, out type)) return;
+            object request = Activator.CreateInstance(type);
+            CMarshal.getClassFromByte(request, body, 0);
+
+            object reply;
+            lock (Store.Lock) reply = Answer(c, id, request);
+            if (reply == null) return;
+            Complete(reply);
+            byte[] frame = ProtocolProcessor.Pack(reply);
+            lock (c) c.Stream.Write(frame, 0, frame.Length);
+            if (id != _PACKET_CLIENT_SERVER_HEART_BEAT_2_ID && id != _PACKET_CLIENT_SERVER_STATE_ID) Store.Save();
+        }
+
+        // Only a packet named as sent by the client gets the reply that follows its id; peer broadcasts get none.
+        static object CreateReply(int id, object request)
+        {
+            Type type;
+            if (!request.GetType().Name.Contains("CLIENT_SERVER") || !Replies.TryGetValue(id + 1, out type)) return null;
+            return Activator.CreateInstance(type);
+        }
+
+        object Answer(Connection c, int id, object request)
+        {
+            switch (id)
+            {
+                case _PACKET_CLIENT_SERVER_VERSION_2_ID:
+                {
+                    var p = (_PACKET_CLIENT_SERVER_VERSION_2)request;
+                    var r = new _PACKET_SERVER_CLIENT_VERSION_2();
+                    PlayerRecord player = Store.FindAccount(Store.AccountKey((int)p.eAuthType, StringMng.ByteToString(p.szAccountID)));
+                    r.nReturnCode = player == null ? ErrorCode.ERROR_VERSION_REGIST : common.SUCCESS;
+                    if (player != null)
+                    {
+                        r.dwPlayerID = player.Id;
+                        StringMng.StringToByte(IPAddress.Loopback.ToString(), ref r.szIP);
+                        r.nPort = m_Server.GamePort;
+                    }
+                    return r;
+                }
+                case _PACKET_CLIENT_SERVER_REGIST_ID:
+                {
+                    var p = (_PACKET_CLIENT_SERVER_REGIST)request;
+                    var r = new _PACKET_SERVER_CLIENT_REGIST();
+                    PlayerRecord player = Store.Register(Store.AccountKey((int)p.eAuthType, StringMng.ByteToString(p.szAccountID)),
+                                                         StringMng.ByteToString(p.szNickName), out r.nReturnCode);
+                    if (player != null) r.nPlayerID = (int)player.Id;
+                    return r;
+                }
+                case _PACKET_CLIENT_SERVER_LOGIN_2_ID:
+                {
+                    var p = (_PACKET_CLIENT_SERVER_LOGIN_2)request;
+                    var r = new _PACKET_SERVER_CLIENT_LOGIN_2();
+                    c.Player = m_Game ? Store.Find(p.dwPlayerID) : null;
+                    r.nReturnCode = c.Player == null ? ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER : common.SUCCESS;
+                    if (c.Player != null) r.UserData = c.Player.Data;
+                    return r;
+                }
+            }
+
+            object reply = CreateReply(id, request);
+            if (reply == null) return null;
+            if (c.Player == null)
+            {
+                SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER);
+                return reply;
+            }
+            Keep(c.Player, id, request, reply);
+            Fill(reply, request, c.Player);
+            return reply;
+        }
+
+        // The bookkeeping that the replies need; the rest of a reply is filled by Fill.
+        void Keep(PlayerRecord p, int id, object request, object reply)
+        {
+            _USER_DATA d = p.Data;
+            switch (id)
+            {
+                case _PACKET_CLIENT_SERVER_STATE_ID:
+                {
+                    var r = (_PACKET_SERVER_CLIENT_STATE)reply;
+                    r.PlayData.nStageID = p.StageId;
+                    r.PlayData.dwPlayKey = p.PlayKey;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GAME_START_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_GAME_START)request;
+                    var r = (_PACKET_SERVER_CLIENT_GAME_START)reply;
+                    p.StageId = q.nStageID;
+                    p.PlayKey = (uint)Random.Shared.Next(1, int.MaxValue);
+                    r.dwPlayKey = p.PlayKey;
+                    r.nGuildSkillValue = d.GuildData.nGuildSkillValue;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GAME_END_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_GAME_END)request;
+                    var r = (_PACKET_SERVER_CLIENT_GAME_END)reply;
+                    d.nGold += q.nGold;
+                    _AVATAR_DATA avatar = CurrentAvatar(d);
+                    if (avatar != null)
+                    {
+                        avatar.nExp += q.nExp;
+                        r.nTotalExp[0, 0] = avatar.nExp;
+                    }
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_BUY_ITEM_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_BUY_ITEM)request;
+                    int type, price;
+                    if (m_Server.Catalogue.ShopPrice(q.nShopID, out type, out price)) Pay(d, type, price);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_REGIST_AVATAR)request;
+                    _AVATAR_DATA slot = d.AvatarData.FirstOrDefault(a => a.nSerial == 0);
+                    if (slot == null) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    slot.nSerial = p.NextSerial++;
+                    slot.nAvatarID = q.nAvatarID;
+                    slot.nLevel = 1;
+                    if (d.TeamData[d.nTeam].nAvatar == 0) d.TeamData[d.nTeam].nAvatar = slot.nSerial;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_SELECT_TEAM_ID:
+                    d.nTeam = Math.Clamp(((_PACKET_CLIENT_SERVER_SELECT_TEAM)request).nTeam, 0, d.TeamData.Length - 1);
+                    break;
+                case _PACKET_CLIENT_SERVER_RECV_MAIL_ID:
+                    ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID);
+                    break;
+                case _PACKET_CLIENT_SERVER_RECV_MAIL_ALL_ID:
+                    foreach (uint mail in ((_PACKET_CLIENT_SERVER_RECV_MAIL_ALL)request).dwMailID.Where(m => m != 0)) ReceiveMail(p, mail);
+                    break;
+                case _PACKET_CLIENT_SERVER_SEND_GIFT_ID:
+                {
+                    PlayerRecord friend = Store.Find(((_PACKET_CLIENT_SERVER_SEND_GIFT)request).dwFriendID);
+                    if (friend == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
+                    friend.Gifts.Add(new JsonStruct.GiifInfo { playerid = friend.Id, friendid = p.Id, gifttype = (int)Enum.eGIFTTYPE.GIFTTYPE_FRIEND, gifttime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_REGIST_GUILD_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_REGIST_GUILD)request;
+                    var g = new GuildRecord();
+                    g.Info.guildid = Store.Guilds.Count == 0 ? 1 : Store.Guilds.Keys.Max() + 1;
+                    g.Info.name = StringMng.ByteToString(q.szGuildName);
+                    g.Info.mark = StringMng.ByteToString(q.szMark);
+                    g.Info.message = StringMng.ByteToString(q.szMessage);
+                    g.Info.notice = StringMng.ByteToString(q.szNotice);
+                    g.Info.level = 1;
+                    g.Info.guildmaster = p.Nickname;
+                    g.Info.registtime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+                    Store.Guilds.Add(g.Info.guildid, g);
+                    JoinGuild(p, g);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_JOINGUILD_ID:
+                {
+                    GuildRecord g;
+                    if (!Store.Guilds.TryGetValue((uint)((_PACKET_CLIENT_SERVER_JOINGUILD)request).nGuildID, out g)) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    JoinGuild(p, g);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_UNREGISTGUILD_ID:
+                    LeaveGuild(p);
+                    break;
+            }
+        }
+
+        static _AVATAR_DATA CurrentAvatar(_USER_DATA d)
+        {
+            int serial = d.TeamData[Math.Clamp(d.nTeam, 0, d.TeamData.Length - 1)].nAvatar;
+            return d.AvatarData.FirstOrDefault(a => a.nSerial != 0 && (a.nSerial == serial || serial == 0));
+        }
+
+        static void Pay(_USER_DATA d, int moneyType, int price)
+        {
+            switch ((Enum.eMONEYTYPE)moneyType)
+            {
+                case Enum.eMONEYTYPE.MONEYTYPE_CASH: d.nCash -= price; break;
+                case Enum.eMONEYTYPE.MONEYTYPE_SOCIAL: d.nSocial -= price; break;
+                case Enum.eMONEYTYPE.MONEYTYPE_GOLD: d.nGold -= price; break;
+                case Enum.eMONEYTYPE.MONEYTYPE_JEWEL: d.nJewel -= price; break;
+                case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: d.nVipShopPoint -= price; break;
+                case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: d.nRecomposePoint -= price; break;
+            }
+        }
+
+        // A received mail is taken from the store; the currencies it holds go to the player.
+        static void ReceiveMail(PlayerRecord p, uint mailId)
+        {
+            JsonStruct.Mail mail = p.Mails.FirstOrDefault(m => m.mailid == mailId);
+            if (mail == null) return;
+            p.Mails.Remove(mail);
+            _USER_DATA d = p.Data;
+            switch (mail.mailtype)
+            {
+                case Enum.eMAILTYPE.MAILTYPE_TICKET: d.nTicket += mail.count; break;
+                case Enum.eMAILTYPE.MAILTYPE_SOCIAL: d.nSocial += mail.count; break;
+                case Enum.eMAILTYPE.MAILTYPE_GOLD: d.nGold += mail.count; break;
+                case Enum.eMAILTYPE.MAILTYPE_CASH: d.nCash += mail.count; break;
+                case Enum.eMAILTYPE.MAILTYPE_JEWEL: d.nJewel += mail.count; break;
+                case Enum.eMAILTYPE.MAILTYPE_RECOMPOSE: d.nRecomposePoint += mail.count; break;
+            }
+        }
+
+        void JoinGuild(PlayerRecord p, GuildRecord g)
+        {
+            LeaveGuild(p);
+            g.Members.Add(p.Id);
+            g.Info.membercount = (uint)g.Members.Count;
+            p.GuildId = g.Info.guildid;
+            p.Data.GuildData.dwGuildID = g.Info.guildid;
+            StringMng.StringToByte(g.Info.name, ref p.Data.GuildData.szGuildName);
+            StringMng.StringToByte(g.Info.mark, ref p.Data.GuildData.szMark);
+        }
+
+        void LeaveGuild(PlayerRecord p)
+        {
+            GuildRecord g;
+            if (Store.Guilds.TryGetValue(p.GuildId, out g))
+            {
+                g.Members.Remove(p.Id);
+                g.Info.membercount = (uint)g.Members.Count;
+                if (g.Members.Count == 0) Store.Guilds.Remove(p.GuildId);
+            }
+            p.GuildId = 0;
+            p.Data.GuildData = new _GUILD_DATA();
+        }
+
+        // nReturnCode success; a field that the request also has takes the request's value, a balance the
+        // player's, a _USER_DATA the player's data.
+        static void Fill(object reply, object request, PlayerRecord p)
+        {
+            foreach (FieldInfo f in reply.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.Name == "nID") continue;
+                if (f.Name == "nReturnCode")
+                {
+                    if ((int)f.GetValue(reply) == 0) f.SetValue(reply, common.SUCCESS);
+                    continue;
+                }
+                FieldInfo balance = typeof(_USER_DATA).GetField(f.Name);
+                if (f.FieldType == typeof(_USER_DATA)) f.SetValue(reply, p.Data);
+                else if (balance != null && balance.FieldType == f.FieldType && Balances.Contains(f.Name)) f.SetValue(reply, balance.GetValue(p.Data));
+                else
+                {
+                    FieldInfo from = request.GetType().GetField(f.Name);
+                    if (from != null && from.FieldType == f.FieldType && !IsSet(f.GetValue(reply))) Copy(from.GetValue(request), f, reply);
+                }
+            }
+        }
+
+        static bool IsSet(object value)
+        {
+            return value is int i ? i != 0 : value is uint u && u != 0;
+        }
+
+        static void Copy(object value, FieldInfo to, object owner)
+        {
+            var source = value as Array;
+            var target = to.GetValue(owner) as Array;
+            if (source != null && target != null && source.Rank == 1 && target.Rank == 1 && source.Length != target.Length)
+                Array.Copy(source, target, Math.Min(source.Length, target.Length));
+            else
+                to.SetValue(owner, value);
+        }
+
+        static void SetField(object o, string name, object value)
+        {
+            FieldInfo f = o.GetType().GetField(name);
+            if (f != null) f.SetValue(o, value);
+        }
+
+        // CMarshal writes every element inline, so no class field or array element may stay null.
+        static void Complete(object o)
+        {
+            foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type t = f.FieldType;
+                if (t.IsArray)
+                {
+                    var a = (Array)f.GetValue(o);
+                    Type e = t.GetElementType();
+                    if (a == null || !e.IsClass || e == typeof(string)) continue;
+                    foreach (int[] index in Indexes(a))
+                    {
+                        object v = a.GetValue(index);
+                        if (v == null) a.SetValue(v = Activator.CreateInstance(e), index);
+                        Complete(v);
+                    }
+                }
+                else if (t.IsClass && t != typeof(string))
+                {
+                    object v = f.GetValue(o);
+                    if (v == null) f.SetValue(o, v = Activator.CreateInstance(t));
+                    Complete(v);
+                }
+            }
+        }
+
+        static IEnumerable<int[]> Indexes(Array a)
+        {
+            var index = new int[a.Rank];
+            if (a.Length == 0) yield break;
+            while (true)
+            {
+                yield return (int[])index.Clone();
+                int d = a.Rank - 1;
+                while (d >= 0 && ++index[d] == a.GetLength(d)) index[d--] = 0;
+                if (d < 0) yield break;
+            }
+        }
+    }
+}

@@ -1,0 +1,121 @@
+// Stand-in for the game's servers: the small store behind the stand-in's answers (players registered by nickname with their _USER_DATA, mails, friends, gifts, guilds; the support service's notice and popups), in memory and saved to the data folder when one is given.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using JalbeRix.Struct;
+using Newtonsoft.Json;
+
+namespace GameServer
+{
+    public sealed class PlayerRecord
+    {
+        public uint Id;
+        public string Nickname;
+        // Linked sign-in accounts, "authtype:account".
+        public List<string> Accounts = new List<string>();
+        public _USER_DATA Data = new _USER_DATA();
+        public List<JsonStruct.Mail> Mails = new List<JsonStruct.Mail>();
+        public List<uint> Friends = new List<uint>();
+        public List<JsonStruct.GiifInfo> Gifts = new List<JsonStruct.GiifInfo>();
+        public uint GuildId;
+        public int StageId;
+        public uint PlayKey;
+        public int NextSerial = 1;
+    }
+
+    public sealed class GuildRecord
+    {
+        public JsonStruct.GuildInfo Info = new JsonStruct.GuildInfo();
+        public List<uint> Members = new List<uint>();
+    }
+
+    public sealed class Store
+    {
+        public const uint FirstPlayerId = 1001;
+
+        [JsonIgnore] public readonly object Lock = new object();
+        public Dictionary<uint, PlayerRecord> Players = new Dictionary<uint, PlayerRecord>();
+        public Dictionary<uint, GuildRecord> Guilds = new Dictionary<uint, GuildRecord>();
+        public SupportService.Notice Notice = new SupportService.Notice();
+        public SupportService.Popups Popups = new SupportService.Popups();
+        public List<int> Ends = new List<int>();
+        public uint NextMailId = 1;
+
+        readonly string m_File;
+
+        public Store(string dataDir)
+        {
+            if (string.IsNullOrEmpty(dataDir)) return;
+            Directory.CreateDirectory(dataDir);
+            m_File = Path.Combine(dataDir, "store.json");
+            if (File.Exists(m_File)) JsonConvert.PopulateObject(File.ReadAllText(m_File), this, Settings);
+        }
+
+        static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+
+        public void Save()
+        {
+            if (m_File == null) return;
+            lock (Lock) File.WriteAllText(m_File, JsonConvert.SerializeObject(this, Settings));
+        }
+
+        public static string AccountKey(int authType, string account) { return authType + ":" + account; }
+
+        public PlayerRecord Find(uint id)
+        {
+            lock (Lock) return Players.TryGetValue(id, out PlayerRecord p) ? p : null;
+        }
+
+        public PlayerRecord FindAccount(string key)
+        {
+            lock (Lock) return Players.Values.FirstOrDefault(p => p.Accounts.Contains(key));
+        }
+
+        public PlayerRecord FindNickname(string nickname)
+        {
+            lock (Lock) return Players.Values.FirstOrDefault(p => string.Equals(p.Nickname, nickname, StringComparison.OrdinalIgnoreCase));
+        }
+
+        // A nickname fits the packets' 25-byte field with its terminator, and no one has it yet.
+        public bool NicknameFree(string nickname)
+        {
+            return !string.IsNullOrWhiteSpace(nickname) && Encoding.UTF8.GetByteCount(nickname) <= JalbeRix.common.NICKNAME_LEN
+                && FindNickname(nickname) == null;
+        }
+
+        public PlayerRecord Register(string accountKey, string nickname, out int returnCode)
+        {
+            lock (Lock)
+            {
+                returnCode = JalbeRix.ErrorCode.ERROR_REGIST_ACCOUT;
+                if (FindAccount(accountKey) != null) return null;
+                returnCode = JalbeRix.ErrorCode.ERROR_REGIST_NICKNAME;
+                if (!NicknameFree(nickname)) return null;
+                var p = new PlayerRecord { Id = Players.Count == 0 ? FirstPlayerId : Players.Keys.Max() + 1, Nickname = nickname };
+                p.Accounts.Add(accountKey);
+                p.Data.dwPlayerID = p.Id;
+                StringMng.StringToByte(nickname, ref p.Data.szNickName);
+                // Capacities as large as the packet arrays hold; no other starting values.
+                p.Data.nTeamMax = p.Data.TeamData.Length;
+                p.Data.nItemMax = p.Data.ItemData.Length;
+                p.Data.nMonsterMax = p.Data.MonsterData.Length;
+                Players.Add(p.Id, p);
+                returnCode = JalbeRix.common.SUCCESS;
+                return p;
+            }
+        }
+
+        public JsonStruct.Mail AddMail(PlayerRecord to, JsonStruct.Mail mail)
+        {
+            lock (Lock)
+            {
+                mail.playerid = to.Id;
+                mail.mailid = NextMailId++;
+                to.Mails.Add(mail);
+                return mail;
+            }
+        }
+    }
+}
