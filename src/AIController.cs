@@ -13,6 +13,7 @@ public class AIController : MonoBehaviour
     AIBase[] ais = new AIBase[0];
     Character character;
     bool target_ai_enabled = true;
+    Vector3 chase_goal;
 
     public AIBase[] Pri_AI
     {
@@ -88,7 +89,11 @@ public class AIController : MonoBehaviour
         if (Character.GetDistanceWithoutDefenderRadius(character, target) > range)
         {
             Vector3 goal = target.cached_transform.position - (target.cached_transform.position - character.cached_transform.position).normalized * (target.radius + character.radius);
-            if (!character.IsMove() || (goal - character.cached_transform.position).sqrMagnitude > 0.01f) character.Move(goal);
+            if (!character.IsMove() || (goal - chase_goal).sqrMagnitude > 0.25f)
+            {
+                chase_goal = goal;
+                character.Move(goal);
+            }
         }
         else
         {

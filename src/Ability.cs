@@ -2,7 +2,14 @@ using System.Collections.Generic;
 
 public class Ability
 {
+    public class SetItemInfo
+    {
+        public uint[] ids = new uint[(int)_TABLE_ITEM.SLOT.NECKLACE];
+    }
+
     public delegate void ChangeHandler(Ability ability);
+
+    public const float ENCHANT_RATE = 0.1f;
 
     public _TABLE_ABILITY_INFO info = new _TABLE_ABILITY_INFO();
     public _TABLE_ABILITY_INFO aura_ability_info = new _TABLE_ABILITY_INFO();
@@ -22,7 +29,7 @@ public class Ability
     public float damage { get { return total.Get(_TABLE_ABILITY_HELPER.Attack); } }
     public float defence { get { return total.Get(_TABLE_ABILITY_HELPER.Defence); } }
     public float attack_accelerate_rate { get { return total.Get(_TABLE_ABILITY_HELPER.AttackAccelerateRate); } }
-    public float move_accelerate_rate { get { float v = total.Get(_TABLE_ABILITY_HELPER.MoveAccelerateRate); return v <= 0f ? 1f : v; } }
+    public float move_accelerate_rate { get { return total.value[_TABLE_ABILITY_HELPER.MoveAccelerateRate] <= 0f ? 1f : total.Get(_TABLE_ABILITY_HELPER.MoveAccelerateRate); } }
 
     public Ability() { }
 
@@ -57,12 +64,29 @@ public class Ability
 
     public void SetAuraImmune(Aura_List.Type type, float value) { aura_immune[type] = value; }
 
-    public static void CalcAbility(ref _TABLE_ABILITY_INFO result, _TABLE_CREATURE tb_creature, _TABLE_ABILITY tb_ability, uint level, int enchant, _TABLE_ABILITY_INFO random_ability)
+    public static void CalcAbility(ref _TABLE_ABILITY_INFO result, _TABLE_CREATURE tb_creature, _TABLE_ABILITY tb_ability, uint level, int enchant, int[] random_ability)
     {
         if (result == null) result = new _TABLE_ABILITY_INFO();
         result.Init_0();
         if (tb_ability != null) result.Copy(tb_ability.info);
-        if (random_ability != null) result.Add(random_ability);
+        ItemEnchantAbilityApply(ref result, enchant);
+        if (random_ability == null) return;
+        foreach (int id in random_ability) result.Add(TableManager.Inst.m_TABLE_ITEM_RANDOM_ABILITY.Find(id));
+    }
+
+    public static void ItemEnchantAbilityApply(ref _TABLE_ABILITY_INFO info, int enchant)
+    {
+        if (info == null || enchant <= 0) return;
+        for (int i = 0; i < info.value.Length; i++) info.value[i] *= 1f + enchant * ENCHANT_RATE;
+    }
+
+    public static bool GetSetAbility(ref _TABLE_ABILITY_INFO info, uint key, SetItemInfo set_item_info)
+    {
+        System.Collections.IDictionary table = ITableManager.GetTable("TABLE_SETITEM");
+        _TABLE_SETITEM tb_set_item = table == null ? null : table[key] as _TABLE_SETITEM;
+        if (tb_set_item == null || set_item_info == null || info == null) return false;
+        info.Copy(tb_set_item.info);
+        return true;
     }
 
     public static float CalcFinalAttackSpeed(_TABLE_ABILITY_INFO info)

@@ -49,6 +49,7 @@ public class CameraVariable : MonoBehaviour
         Toggle_Rotate,
 
         Max,
+        Rotate_Zoom,
     }
     CAMERA_CONTROL_MODE m_Camera_Control_Mode;
     public CAMERA_CONTROL_MODE cameraControlMode {

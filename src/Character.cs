@@ -79,9 +79,9 @@ public class Character : MonoBehaviour
         public AnimatorStateInfo next_stateInfo;
         public AnimationInfo[] cur_animationInfos;
         public AnimationInfo[] next_animationInfos;
-        public float duration;
-        public float duration_cost;
-        public float duration_max;
+        public int duration;
+        public uint duration_cost;
+        public uint duration_max;
         public float cool_time_start;
         public float cool_time_end;
         public float use_time_start;
@@ -118,7 +118,7 @@ public class Character : MonoBehaviour
 
         public bool IsCoolTime() { return Time.time < cool_time_end; }
         public bool IsUseTime() { return Time.time < use_time_end; }
-        public bool IsDurationCostPossible() { return duration_max <= 0f || duration >= duration_cost; }
+        public bool IsDurationCostPossible() { return duration_max == 0 || duration >= duration_cost; }
         public bool IsUsePossible() { return !IsCoolTime() && IsDurationCostPossible() && ability != null && ability.hp > 0; }
 
         public void AddExp(int add) { exp += add; }
@@ -194,17 +194,17 @@ public class Character : MonoBehaviour
     public Light bg_point_light;
     public bool Initialized;
 
+    internal Character ride_vehicle;
+    internal bool summoned;
+    const float AVOID_DISTANCE = 3f;
     STATE state = STATE.IDLE;
     float state_end_time;
     Vector3 move_target;
     Vector3 move_direction;
     bool is_goal = true;
-    bool is_stun;
-    bool is_freezing;
-    bool is_stone;
     bool is_super_jump_start;
-    Character last_attacker;
     Skill cur_skill;
+    float skill_min_end;
     int cur_slot = -1;
     CharacterAttach attach;
     Vector3 attach_velocity;
@@ -241,7 +241,7 @@ public class Character : MonoBehaviour
     public void Init()
     {
         if (cached_transform == null) cached_transform = transform;
-        slots.Init(cached_transform);
+        if (slots.Count == 0) slots.Init(cached_transform);
         if (info.ability != null && info.aura_list == null) info.aura_list = new Aura_List(this, info.ability);
         if (info.tb_creature != null)
         {
@@ -252,8 +252,8 @@ public class Character : MonoBehaviour
             long_zoom = info.tb_creature.fLongZoom;
             if (info.move_speed_origin <= 0f) info.move_speed_origin = info.tb_creature.fMoveSpeed;
         }
-        info.move_speed = info.move_speed_origin * (info.ability == null ? 1f : info.ability.move_accelerate_rate);
-        if (nav_agent) { nav_agent.speed = info.move_speed; nav_agent.radius = radius; }
+        UpdateMoveSpeed();
+        if (nav_agent) nav_agent.radius = radius;
         if (info.skill_list != null) info.skill_list.PassiveApply();
         InitState(true, false);
         Initialized = true;
@@ -273,12 +273,13 @@ public class Character : MonoBehaviour
     {
         if (info.aura_list != null) info.aura_list.Update();
         if (IsDie()) return;
+        if (info.is_move_speed_update) UpdateMoveSpeed();
         float dt = Time.deltaTime;
         if (state_end_time > 0f && Time.time >= state_end_time)
         {
             state_end_time = 0f;
             if (state == STATE.SKILL) SkillFinish(false);
-            else if (state != STATE.MOVE && state != STATE.MOVE_DIRECTION) state = STATE.IDLE;
+            else if (state != STATE.MOVE && state != STATE.MOVE_DIRECTION) { state = STATE.IDLE; LoopFxCollection(); }
         }
         if (attach != null)
         {
@@ -335,8 +336,8 @@ public class Character : MonoBehaviour
     public bool IsChangeType() { return info.tb_creature != null && info.tb_creature.IsChangeType(); }
     public bool IsRideType() { return info.tb_creature != null && info.tb_creature.IsRideType(); }
     public bool IsSummonType() { return info.tb_creature != null && info.tb_creature.IsSummonType(); }
-    public bool IsRide() { return info.is_player && IsRideType() && gameObject.activeInHierarchy; }
-    public bool IsSummon() { return info.is_player && info.sequence_id != 0 && IsSummonType(); }
+    public bool IsRide() { return ride_vehicle != null; }
+    public bool IsSummon() { return summoned; }
     public bool IsSyncPossible() { return Initialized && !IsDie() && gameObject.activeInHierarchy; }
 
     public bool IsMissileAttacker()
@@ -388,7 +389,7 @@ public class Character : MonoBehaviour
         if (skill == null || skill.tb_skill == null || skill.tb_skill.IsPassive() || IsDie()) return false;
         if (ignore_possible) return true;
         if (!info.is_do_possible || IsBlocked(Aura_List.Unusual_State.SKILL) || !skill.IsCoolTimePossible()) return false;
-        if (state == STATE.SKILL && cur_skill != null && (cur_skill.book != skill.book || cur_skill.combo != skill.combo)) return false;
+        if (state == STATE.SKILL && cur_skill != null && (cur_skill.book != skill.book || cur_skill.combo != skill.combo || Time.time < skill_min_end)) return false;
         if (state == STATE.ATTACK && !info.is_attack_cancel) return false;
         if (state == STATE.HIT) return skill.tb_skill.IsReqStateNormalHurt() || skill.tb_skill.IsReqStateNormalHurtKnockbackRise();
         if (state == STATE.DOWN || state == STATE.WAKE_UP) return skill.tb_skill.IsReqStateNormalHurtKnockbackRise();
@@ -397,7 +398,7 @@ public class Character : MonoBehaviour
 
     public bool IsHitPossible()
     {
-        return Initialized && !IsDie() && gameObject.activeInHierarchy && !info.is_die_process;
+        return !IsDie() && gameObject.activeInHierarchy && !info.is_die_process;
     }
 
     public bool IsHitPossible(_TABLE_SKILL.TARGET_TYPE target_type, int attacker_party_id)
@@ -461,12 +462,17 @@ public class Character : MonoBehaviour
         else { move_target = position; is_goal = false; if (!IsMove()) state = STATE.MOVE; }
     }
 
-    public void SetMoveSpeed(float speed, float weight, bool update, bool origin)
+    public void SetMoveSpeed(float speed, float weight, bool nav_update, bool origin)
     {
         info.move_speed = speed;
         if (origin) info.move_speed_origin = speed;
-        info.is_move_speed_update = update;
-        if (nav_agent) nav_agent.speed = speed;
+        if (nav_update && nav_agent) nav_agent.speed = speed;
+    }
+
+    void UpdateMoveSpeed()
+    {
+        info.move_speed = info.move_speed_origin * (info.ability == null ? 1f : info.ability.move_accelerate_rate);
+        if (nav_agent) nav_agent.speed = info.move_speed;
     }
 
     public void Rotation(Vector3 direction) { Rotation(direction, false, false); }
@@ -553,13 +559,15 @@ public class Character : MonoBehaviour
 
     public void Attack_Q(bool ignore_possible)
     {
-        if (info.skill_list == null || info.tb_creature == null) return;
-        Avoid(cached_transform.forward, 3f);
+        if (info.tb_creature == null || (!ignore_possible && info.tb_creature.dwCanAvoid == 0)) return;
+        _TABLE_SKILL tb_avoid = TableManager.Inst.m_TABLE_SKILL.Find(info.tb_creature.dwAvoid_Skill_Index);
+        float distance = tb_avoid != null && tb_avoid.fDashMaxDistance > 0f ? tb_avoid.fDashMaxDistance : AVOID_DISTANCE;
+        if (ignore_possible || IsMovePossible(cached_transform.forward) || state == STATE.HIT) Avoid(cached_transform.forward, distance);
     }
 
     public void Avoid(Vector3 direction, float distance)
     {
-        if (IsDie() || (!IsMovePossible(direction) && state != STATE.HIT)) return;
+        if (IsDie()) return;
         Rotation(direction, true, true);
         cached_transform.position = GetWarpPosition(cached_transform.position + direction.normalized * distance, direction);
         state = STATE.IDLE;
@@ -567,7 +575,7 @@ public class Character : MonoBehaviour
 
     public void AttackStop()
     {
-        if (state == STATE.ATTACK) { state = STATE.IDLE; state_end_time = 0f; }
+        if (state == STATE.ATTACK) { state = STATE.IDLE; state_end_time = 0f; LoopFxCollection(); }
     }
 
     float AttackSpeed() { return info.ability == null ? 1f : Mathf.Max(info.ability.attack_accelerate_rate, 0.01f); }
@@ -599,6 +607,7 @@ public class Character : MonoBehaviour
         cur_slot = slot;
         state = STATE.SKILL;
         state_end_time = Time.time + Mathf.Max(skill.tb_skill.fSkill_MaxTime, skill.tb_skill.fSkill_MinTime, 0.3f) / AttackSpeed();
+        skill_min_end = Time.time + skill.tb_skill.fSkill_MinTime / AttackSpeed();
         if (sight != null && sight.Target != null && info.is_auto_aming) Rotation(sight.Target.cached_transform.position - cached_transform.position, false, true);
         skill.Fire();
         info.skill_list.fired_skill = skill;
@@ -619,6 +628,7 @@ public class Character : MonoBehaviour
         cur_slot = -1;
         state = STATE.IDLE;
         state_end_time = 0f;
+        LoopFxCollection();
         if (skill == null) return;
         if (stop) { if (On_SkillStop != null) On_SkillStop(this, slot, skill.book, skill.combo, skill.index); }
         else if (On_SkillEnd != null) On_SkillEnd(this, slot, skill.book, skill.combo, skill.index);
@@ -659,8 +669,10 @@ public class Character : MonoBehaviour
         if (skill.tb_skill.IsTargetAlly()) target = this;
         if (target == null || !skill.IsPossibleDistance(this, target)) return;
         ReactionInfo.PARAM param = SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.GetObject();
+        param.OnReset();
         param.Set(this, null, skill.AuraInfos(), 0, skill.tb_skill.dwID, skill.tb_skill.dwDamageFX_index, skill.tb_skill.fDamage > 0f ? skill.tb_skill.fDamage : 1f, type);
         ReactionInfo reaction = SingletonBase<ObjectPoolsMng>.Inst.reaction_info.GetObject();
+        reaction.OnReset();
         reaction.Init(ref param);
         reaction.Defender = target;
         reaction.AttackDir = (target.cached_transform.position - cached_transform.position).normalized;
@@ -668,6 +680,8 @@ public class Character : MonoBehaviour
         reaction.DefenceDir = target.cached_transform.forward;
         reaction.KnockbackDir = reaction.AttackDir;
         reaction.Broadcast(true);
+        reaction.OnDestroy();
+        param.OnDestroy();
         SingletonBase<ObjectPoolsMng>.Inst.reaction_info.PutObject(ref reaction);
         SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.PutObject(ref param);
     }
@@ -687,23 +701,23 @@ public class Character : MonoBehaviour
 
     public void Stun()
     {
-        is_stun = true;
         if (state == STATE.SKILL) SkillFinish(true);
         else if (!IsDie()) state = STATE.IDLE;
     }
 
-    public void StunStop() { is_stun = false; }
+    public void StunStop()
+    {
+        if (!IsDie() && state == STATE.IDLE) Idle();
+    }
 
     public void FreezingEffect(bool enable)
     {
-        is_freezing = enable;
         if (animator) animator.speed = enable ? 0f : 1f;
         if (parts != null) parts.Illumination(enable ? 1f : 0f);
     }
 
     public void StoneEffect(bool enable)
     {
-        is_stone = enable;
         if (animator) animator.speed = enable ? 0f : 1f;
         if (parts != null) parts.Illumination(enable ? 0.5f : 0f);
     }
@@ -713,14 +727,11 @@ public class Character : MonoBehaviour
         if (state == STATE.DIE) return;
         if (cur_skill != null) SkillFinish(true);
         info.is_die_process = true;
+        LoopFxCollection();
         state = STATE.DIE;
         state_end_time = 0f;
         if (info.ability != null) info.ability.hp = 0;
-        if (attacker != null && attacker != this)
-        {
-            if (attacker.On_Kill != null) attacker.On_Kill(attacker, this);
-            if (attacker.info.is_player && !info.is_player && SingletonBase<GameRuleMng>.Get != null) SingletonBase<GameRuleMng>.Inst.MonsterKill(attacker, this);
-        }
+        if (attacker != null && attacker != this && attacker.On_Kill != null) attacker.On_Kill(attacker, this);
         if (On_Die != null) On_Die(this, attacker);
     }
 
@@ -771,6 +782,8 @@ public class Character : MonoBehaviour
         if (attack != null)
         {
             damage += attack.Get(_TABLE_ABILITY_HELPER.AddDamage);
+            for (int i = 0; i < 4; i++)
+                damage += Mathf.Max(0f, attack.Get(_TABLE_ABILITY_HELPER.FireDamage + i) - defence.Get(_TABLE_ABILITY_HELPER.FireDefence + i));
             float crit_rate = attack.Get(_TABLE_ABILITY_HELPER.CriticalHitRate) + attack.critical_hit_rate_offset - defence.Get(_TABLE_ABILITY_HELPER.CriticalDefence);
             if (Util.IsRandomSuccess(crit_rate))
             {
@@ -808,7 +821,6 @@ public class Character : MonoBehaviour
     {
         Character attacker = reaction.Attacker;
         if (info.ability == null || IsDie()) return;
-        if (attacker != null) last_attacker = attacker;
 
         if (!result.miss && !result.invincible)
         {
@@ -827,8 +839,6 @@ public class Character : MonoBehaviour
                     state = STATE.HIT;
                     state_end_time = Time.time + Mathf.Max(reaction.GetDefenderStiffenTime(), 0.1f);
                 }
-                if (attacker != null && attacker.info.is_cur_player && !info.is_player && SingletonBase<GameRuleMng>.Get != null)
-                    SingletonBase<GameRuleMng>.Inst.MonsterHit(reaction, result);
                 DamageApply(attacker, total);
                 if (uiDamageNumberAgent != null && info.is_camera_in && SingletonBase<UIDamageNumberMng>.Get != null)
                 {
@@ -943,12 +953,24 @@ public class Character : MonoBehaviour
         loop_fxs[group].Add(fx_pack);
     }
 
+    void LoopFxCollection()
+    {
+        foreach (List<csFxPack> packs in loop_fxs.Values)
+            foreach (csFxPack pack in packs) if (pack) pack.Collection();
+        loop_fxs.Clear();
+    }
+
     public void WeaponReset()
     {
         if (parts == null || info.tb_creature == null) return;
         _TABLE_CREATURE.CLASS c = (_TABLE_CREATURE.CLASS)info.tb_creature.dwClass;
-        parts.ParentChange(CharacterParts.PART_TYPE.WEAPON_R, slots.GetWeaponEquipParent_R());
-        parts.ParentChange(CharacterParts.PART_TYPE.WEAPON_L, slots.GetWeaponEquipParent_L());
+        bool equip = SingletonBase<GameDataMng>.Inst.game_in;
+        Transform right = equip ? slots.GetWeaponEquipParent_R() : slots.GetWeaponUnEquipParent_R(c);
+        Transform left = equip ? slots.GetWeaponEquipParent_L() : slots.GetWeaponUnEquipParent_L(c);
+        parts.ParentChange(CharacterParts.PART_TYPE.WEAPON_R, right);
+        parts.ParentChange(CharacterParts.PART_TYPE.COSTUME_WEAPON_R, right);
+        parts.ParentChange(CharacterParts.PART_TYPE.WEAPON_L, left);
+        parts.ParentChange(CharacterParts.PART_TYPE.COSTUME_WEAPON_L, left);
     }
 
     public void AnimatorCloakChange()
@@ -965,6 +987,11 @@ public class Character : MonoBehaviour
     public void DistortionEffect(float time, float from, float to)
     {
         if (parts != null) parts.SetDistortionShaders(from);
+    }
+
+    public void SetDefaultShaders()
+    {
+        if (parts != null) parts.SetDefaultShaders();
     }
 
     public void SetDistortionShaders()

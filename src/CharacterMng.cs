@@ -81,6 +81,9 @@ public class CharacterMng : SingletonBase<CharacterMng>
         info.is_cur_party = player && (info.is_cur_player || IsCurParty(party_id));
         info.is_one_part_enable = harshness;
         info.is_camera_in = m_all_camera_in;
+        info.duration = (int)tb_creature.dwDurability;
+        info.duration_cost = tb_creature.dwDurabilityCost;
+        info.duration_max = tb_creature.dwDurability;
         info.move_speed_origin = tb_creature.fMoveSpeed;
         info.move_speed = tb_creature.fMoveSpeed;
         _TABLE_ABILITY tb_ability = TableManager.Inst.m_TABLE_ABILITY.Find(tb_creature.dwAbility_index);
@@ -112,6 +115,7 @@ public class CharacterMng : SingletonBase<CharacterMng>
 
         character.ai_controller = CreateAIController(character, player ? tb_creature.szPlayerAIControllerPath : tb_creature.szMonsterAIControllerPath);
 
+        character.slots.Init(go.transform);
         character.parts = new CharacterParts();
         character.parts.dwPartsBasic_index = tb_creature.dwPartsBasic_index;
         character.parts.Init(character);
@@ -281,6 +285,11 @@ public class CharacterMng : SingletonBase<CharacterMng>
             return c;
         }
         return null;
+    }
+
+    public void AnimatorSetting(Character character, RuntimeAnimatorController controller)
+    {
+        if (character != null) AnimatorSetting(character.animator, controller, true);
     }
 
     public void AnimatorSetting(Animator animator, RuntimeAnimatorController controller)

@@ -70,7 +70,7 @@ public class Enemy : MonoBehaviour
 
 		// boss is recomputed from the creature table type only here. Until the first Register it
 		// keeps the inspector value, which OnEnable reads.
-		boss = character.info.tb_creature.dwType == (uint)JalbeRix.Enum.eType.BOSS;
+		boss = character.info.tb_creature.IsStageBossMonster();
 		is_regist = true;
 		SingletonBase<EnemyMng>.Inst.Regist(this);
     }

@@ -145,7 +145,7 @@ public class EnemyMng : SingletonBase<EnemyMng>
 		create.creature_table_index = index;
 		create.sequence_id = enemy_info.nSequenceID;
 		create.hp = enemy_info.nHP;
-		create.Create();
+		create.Create(false);
 	}
 
 	public void Regist(Enemy enemy)

@@ -17,12 +17,13 @@ public class FriendInfoMng : MonoBehaviour
         FT_MAX,
     }
 
-    // SimpleFriendInfo.state of an entry in the player's own list.
+    // SimpleFriendInfo.state of an entry in the player's own list: an invitation waiting for
+    // this player's answer, a friend, or this player's own invitation.
     public enum FriendState
     {
-        REQUEST = 0,
-        PERMIT = 1,
-        FRIEND = 2,
+        PERMIT = 0,
+        FRIEND = 1,
+        REQUEST = 2,
     }
 
     public delegate void Func_Response(bool bReset);

@@ -304,7 +304,7 @@ public class GameRuleMng : SingletonBase<GameRuleMng>
         if (is_boss)
             yield return new WaitForSeconds(2.5f);
 
-        if (reward != null && SingletonBase<GameDataMng>.Inst.my_player.tutorial_type != TUTORIAL_TYPE.BeginnerMessage)
+        if (reward != null && SingletonBase<GameDataMng>.Inst.my_player.tutorial_type != TutorialMng.eTUTORIAL.HEROES_COMBAT)
         {
             UIStageItem ui = SingletonBase<UIMng>.Inst.OpenUI<UIStageItem>(UIMng.UIID.STAGE_ITEM);
             if(ui)

@@ -29,8 +29,8 @@ public class _TABLE_AURA
     /// not listed here.
     /// </summary>
     public bool IsTransition() { return !(IsReactionToHurtBreak() || IsReactionIgnoreBreak()); }
-    public bool IsReactionToHurtBreak() { return (dwType == (uint)Aura_List.Type.REACTION_TO_HURT_BREAK_AURA); }
-    public bool IsReactionIgnoreBreak() { return (dwType == (uint)Aura_List.Type.REACTION_IGNORE_BREAK_AURA); }
+    public bool IsReactionToHurtBreak() { return (dwType == (uint)Aura_List.Type.REACTION_TO_HURT_BREAK); }
+    public bool IsReactionIgnoreBreak() { return (dwType == (uint)Aura_List.Type.REACTION_IGNORE_BREAK); }
 	public float GetFxScale(Character character)
 	{
 		return GetFxScale(character, dwFXScaleType);
@@ -88,13 +88,10 @@ public class _TABLE_AURA
             case Aura_List.Type.ABILITY_ADD_WIND_DEFENCE:
             case Aura_List.Type.ABILITY_ADD_GROUND_DEFENCE:
 				{
-					// This maps the ADD block onto the ability table. The offset is ABILITY_START
-					// minus ABILITY_ADD_START, then dwType minus ABILITY_ADD_START is added back.
-					// The result is ABILITY_START plus the entry's position in the block, so
-					// ABILITY_ADD_START itself lands on ABILITY_START. Each block must list its
-					// abilities in the same order as the ABILITY block.
-					table_index = (int)Aura_List.Type.ABILITY_START - (int)Aura_List.Type.ABILITY_ADD_START;
-					table_index = (int)dwType - (int)Aura_List.Type.ABILITY_ADD_START + table_index;
+					// This maps the ADD block onto the ability table: the entry's position in the
+					// block is the ability index, so ABILITY_ADD_START lands on index 0. Each block
+					// must list its abilities in the ability table's order.
+					table_index = (int)dwType - (int)Aura_List.Type.ABILITY_ADD_START;
 
 					strAura = _TABLE_ABILITY_INFO.ToString(table_index, (float)value);
 				}
@@ -127,8 +124,7 @@ public class _TABLE_AURA
 				{
                     // Same rebasing as the ADD block. MUL entries must keep the ABILITY block's
                     // order so that each one lands on the matching ability.
-                    table_index = (int)Aura_List.Type.ABILITY_START - (int)Aura_List.Type.ABILITY_MUL_START;
-					table_index = (int)dwType - (int)Aura_List.Type.ABILITY_MUL_START + table_index;
+                    table_index = (int)dwType - (int)Aura_List.Type.ABILITY_MUL_START;
 
 					strAura = _TABLE_ABILITY_INFO.ToString(table_index, (float)value);
 				}
@@ -161,8 +157,7 @@ public class _TABLE_AURA
 				{
                     // Same rebasing for the SUB block. Reordering or inserting into Aura_List.Type
                     // here shifts every index after the change.
-                    table_index = (int)Aura_List.Type.ABILITY_START - (int)Aura_List.Type.ABILITY_SUB_START;
-					table_index = (int)dwType - (int)Aura_List.Type.ABILITY_SUB_START + table_index;
+                    table_index = (int)dwType - (int)Aura_List.Type.ABILITY_SUB_START;
 
 					strAura = _TABLE_ABILITY_INFO.ToString(table_index, (float)value);
 				}
@@ -195,8 +190,7 @@ public class _TABLE_AURA
 				{
                     // Same rebasing for the DIV block. The value is passed through unchanged, so
                     // any division is left to the formatter or the data.
-                    table_index = (int)Aura_List.Type.ABILITY_START - (int)Aura_List.Type.ABILITY_DIV_START;
-					table_index = (int)dwType - (int)Aura_List.Type.ABILITY_DIV_START + table_index;
+                    table_index = (int)dwType - (int)Aura_List.Type.ABILITY_DIV_START;
 
 					strAura = _TABLE_ABILITY_INFO.ToString(table_index, (float)value);
 				}
@@ -229,8 +223,7 @@ public class _TABLE_AURA
 				{
 					// Same rebasing for the stage MUL block, which shares the ability rows with
 					// the other blocks.
-					table_index = (int)Aura_List.Type.ABILITY_START - (int)Aura_List.Type.STAGE_ABILITY_MUL_START;
-					table_index = (int)dwType - (int)Aura_List.Type.STAGE_ABILITY_MUL_START + table_index;
+					table_index = (int)dwType - (int)Aura_List.Type.STAGE_ABILITY_MUL_START;
 
 					strAura = _TABLE_ABILITY_INFO.ToString(table_index, (float)value);
 				}

@@ -7,9 +7,10 @@ using JalbeRix.Struct;
 // unit, with its table rows and the widgets that show it.
 public class Item
 {
-    // Where it is worn: on an avatar slot, or on a monster for monster items.
+    // Whose it is, and where it is worn: on an avatar slot, or on a monster for monster items.
     public class EQUIP_INFO
     {
+        public uint dwPlayerID;
         public int nAvatarSerial;
         public int nMonsterSerial;
         public int nEquip_slot;
@@ -22,8 +23,8 @@ public class Item
         }
     }
 
-    public uint player_id;
     public EQUIP_INFO info = new EQUIP_INFO();
+    public uint player_id { get { return info.dwPlayerID; } }
 
     public _ITEM_DATA item_data;
     public _MONSTER_DATA monster_data;
@@ -43,7 +44,7 @@ public class Item
     public _TABLE_ITEM_ABILITY tb_item_ability;
     public List<_TABLE_SKILL> tb_skills = new List<_TABLE_SKILL>();
     public List<_TABLE_ITEM_SKILL_OPTION> tb_item_skill_option_list = new List<_TABLE_ITEM_SKILL_OPTION>();
-    public _TABLE_ABILITY_INFO random_ability = new _TABLE_ABILITY_INFO();
+    public int[] random_ability = new int[0];
     public _TABLE_ABILITY_INFO total_ability_info = new _TABLE_ABILITY_INFO();
 
     public GameDataStruct.UPGRADE_TIME upgrade_time = new GameDataStruct.UPGRADE_TIME();
@@ -53,16 +54,16 @@ public class Item
 
     private readonly Dictionary<UIMng.UIID, UIItem> m_UIs = new Dictionary<UIMng.UIID, UIItem>();
 
-    public Item(uint player_id, _ITEM_DATA data) { this.player_id = player_id; item_data = data; SetItem(data.nItemID, data.nRandomAbil, data.nRandomSkill); }
-    public Item(uint player_id, _MONSTER_ITEM_DATA data) { this.player_id = player_id; monster_item_data = data; SetItem(data.nItemID, null, null); }
-    public Item(uint player_id, _COSTUME_DATA data) { this.player_id = player_id; costume_data = data; SetItem(data.nCostumeID, data.nRandomAbil, null); }
-    public Item(uint player_id, _MATERIAL_DATA data) { this.player_id = player_id; material_data = data; SetItem(data.nItemID, null, null); }
-    public Item(uint player_id, _MONSTER_DATA data) { this.player_id = player_id; monster_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _AVATAR_DATA data) { this.player_id = player_id; avatar_data = data; SetCreature(data.nAvatarID); }
-    public Item(uint player_id, _SIEGE_TRAP_DATA data) { this.player_id = player_id; siege_trap_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _SIEGE_GUARD_DATA data) { this.player_id = player_id; siege_guard_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _SIEGE_ORDNANCE_DATA data) { this.player_id = player_id; siege_ordnance_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _SIEGE_SERVANT_DATA data) { this.player_id = player_id; siege_servant_data = data; SetCreature(data.nMonsterID); }
+    public Item(uint player_id, _ITEM_DATA data) { info.dwPlayerID = player_id; item_data = data; SetItem(data.nItemID, data.nRandomAbil, data.nRandomSkill); }
+    public Item(uint player_id, _MONSTER_ITEM_DATA data) { info.dwPlayerID = player_id; monster_item_data = data; SetItem(data.nItemID, null, null); }
+    public Item(uint player_id, _COSTUME_DATA data) { info.dwPlayerID = player_id; costume_data = data; SetItem(data.nCostumeID, data.nRandomAbil, null); }
+    public Item(uint player_id, _MATERIAL_DATA data) { info.dwPlayerID = player_id; material_data = data; SetItem(data.nItemID, null, null); }
+    public Item(uint player_id, _MONSTER_DATA data) { info.dwPlayerID = player_id; monster_data = data; SetCreature(data.nMonsterID); }
+    public Item(uint player_id, _AVATAR_DATA data) { info.dwPlayerID = player_id; avatar_data = data; SetCreature(data.nAvatarID); }
+    public Item(uint player_id, _SIEGE_TRAP_DATA data) { info.dwPlayerID = player_id; siege_trap_data = data; SetCreature(data.nMonsterID); }
+    public Item(uint player_id, _SIEGE_GUARD_DATA data) { info.dwPlayerID = player_id; siege_guard_data = data; SetCreature(data.nMonsterID); }
+    public Item(uint player_id, _SIEGE_ORDNANCE_DATA data) { info.dwPlayerID = player_id; siege_ordnance_data = data; SetCreature(data.nMonsterID); }
+    public Item(uint player_id, _SIEGE_SERVANT_DATA data) { info.dwPlayerID = player_id; siege_servant_data = data; SetCreature(data.nMonsterID); }
 
     private void SetItem(int item_id, int[] random_abilities, int[] random_skills)
     {
@@ -75,15 +76,7 @@ public class Item
         if (tb_skill != null)
             tb_skills.Add(tb_skill);
 
-        random_ability.Init_0();
-        if (random_abilities != null)
-        {
-            foreach (int id in random_abilities)
-            {
-                _TABLE_ITEM_RANDOM_ABILITY tb_random = TableManager.Inst.m_TABLE_ITEM_RANDOM_ABILITY.Find(id);
-                if (tb_random != null) random_ability.Add(tb_random);
-            }
-        }
+        if (random_abilities != null) random_ability = random_abilities;
         if (random_skills != null)
         {
             foreach (int id in random_skills)
@@ -107,21 +100,20 @@ public class Item
             _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(skill);
             if (tb_skill != null) tb_skills.Add(tb_skill);
         }
-        random_ability.Init_0();
         CalcAbility();
     }
 
+    // Base (creature or item) ability with the enchant and the random abilities added.
     public void CalcAbility()
     {
         total_ability_info.Init_0();
-        if (tb_creature != null && tb_ability != null)
+        if (tb_ability != null) total_ability_info.Copy(tb_ability.info);
+        else if (tb_item_ability != null) total_ability_info.Copy(tb_item_ability.info);
+        Ability.ItemEnchantAbilityApply(ref total_ability_info, enchant);
+        foreach (int id in random_ability)
         {
-            Ability.CalcAbility(ref total_ability_info, tb_creature, tb_ability, (uint)level, enchant, random_ability);
-        }
-        else if (tb_item_ability != null)
-        {
-            total_ability_info.Copy(tb_item_ability.info);
-            total_ability_info.Add(random_ability);
+            _TABLE_ITEM_RANDOM_ABILITY tb_random = TableManager.Inst.m_TABLE_ITEM_RANDOM_ABILITY.Find(id);
+            if (tb_random != null) total_ability_info.Add(tb_random);
         }
     }
 
@@ -169,6 +161,14 @@ public class Item
             if (siege_trap_data != null) return siege_trap_data.nEnchant;
             if (siege_guard_data != null) return siege_guard_data.nEnchant;
             return 0;
+        }
+        set
+        {
+            if (item_data != null) item_data.nEnchant = value;
+            if (monster_data != null) monster_data.nEnchant = value;
+            if (monster_item_data != null) monster_item_data.nEnchant = value;
+            if (siege_trap_data != null) siege_trap_data.nEnchant = value;
+            if (siege_guard_data != null) siege_guard_data.nEnchant = value;
         }
     }
 

@@ -104,6 +104,12 @@ public class ItemMng : SingletonBase<ItemMng>
 
     #region Whole players
 
+    // A manager made after the login still starts with the current player's inventory.
+    void Awake()
+    {
+        if (SingletonBase<GameDataMng>.Get != null) Init();
+    }
+
     public void Init()
     {
         GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
@@ -116,6 +122,9 @@ public class ItemMng : SingletonBase<ItemMng>
         if (user_data == null) return;
         uint pid = user_data.dwPlayerID;
         Del_USER_DATA(user_data);
+        foreach (var list in all_lists) Of(list, pid);
+        avatar_slot_items[pid] = new Dictionary<int, Dictionary<int, int>>();
+        avatar_slot_costumes[pid] = new Dictionary<int, Dictionary<int, int>>();
 
         foreach (_ITEM_DATA data in user_data.ItemData) if (data != null && data.nSerial != 0) Of(items, pid)[data.nSerial] = new Item(pid, data);
         foreach (_MONSTER_DATA data in user_data.MonsterData) if (data != null && data.nSerial != 0) Of(monsters, pid)[data.nSerial] = new Item(pid, data);

@@ -52,8 +52,6 @@ public class MsgCommit : Msg
                             var memoryStream = new MemoryStream();
                             using (var bsonWriter = new Newtonsoft.Json.Bson.BsonWriter(memoryStream))
                             {
-                                // Table keys are int, but id is uint, so this looks up a boxed
-                                // uint key.
                                 var model = table[id];
 
                                 var serializer = new Newtonsoft.Json.JsonSerializer();
@@ -128,7 +126,7 @@ public class MsgUpdate : Msg
                                     if (firstField == null)
                                         firstField = ITableManager.GetObjectFirstField(model);
 
-                                    int id = (int)((FieldInfo)firstField).GetValue(model);
+                                    object id = ((FieldInfo)firstField).GetValue(model);
                                     
                                     if (table.Contains(id))
                                     {

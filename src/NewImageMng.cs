@@ -132,7 +132,7 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 			// 이미 보상한 도감이면 스킵
 			if(SingletonBase<GameDataMng>.Inst.cur_player.book_reward.Contains((int)table_book.dwID)) continue;
 			// 클레스 정보 없다면 스킵
-			if(table_book.dwBookType == (uint)ITEM_INDEX_BOOK_TYPE.ITEM
+			if(table_book.dwBookType == (uint)BOOKTYPE.ITEM
 			   && SingletonBase<GameDataMng>.Inst.cur_avatar_class != (int)table_book.dwClass) continue;
 
 			// Count is matched against dwCount, so a book is claimable only when every one of its
@@ -144,11 +144,11 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 				int nTableID = (int)table_book.dwItemID[j];
 				if(SingletonBase<GameDataMng>.Get != null)
 				{
-					if(table_book.dwBookType == (int)ITEM_INDEX_BOOK_TYPE.MONSTER)
+					if(table_book.dwBookType == (int)BOOKTYPE.MONSTER)
 					{
 						 check = SingletonBase<GameDataMng>.Get.cur_player.monster_book.Contains (nTableID);
 					}
-					else if(table_book.dwBookType == (int)ITEM_INDEX_BOOK_TYPE.ITEM)
+					else if(table_book.dwBookType == (int)BOOKTYPE.ITEM)
 					{
 						check = SingletonBase<GameDataMng>.Get.cur_player.item_book.Contains (nTableID);
 					}else
@@ -168,14 +168,14 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 			// never adds an entry twice.
 			if(Count >= table_book.dwCount)
 			{
-				if(table_book.dwBookType ==  (int)ITEM_INDEX_BOOK_TYPE.MONSTER)
+				if(table_book.dwBookType ==  (int)BOOKTYPE.MONSTER)
 				{
 					if(!book_Monster_Reward_Info.Contains ((int)table_book.dwCategoryID))
 					{
 						book_Monster_Reward_Info.Add ((int)table_book.dwCategoryID);
 					}
 
-				}else if(table_book.dwBookType ==  (int)ITEM_INDEX_BOOK_TYPE.ITEM)
+				}else if(table_book.dwBookType ==  (int)BOOKTYPE.ITEM)
 				{
 					if(!book_Item_Reward_Info.Contains ((int)table_book.dwCategoryID))
 					{
@@ -211,7 +211,7 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 		// TOTAL_MAILTYPE in the list makes every mail slot count, whatever else the list holds.
 		bool bTotal =  mail_type.Contains (JalbeRix.Enum.eMAILTYPE.TOTAL_MAILTYPE); 
 		List<JsonStruct.Mail>[] mList = SingletonBase<GameDataMng>.Inst.m_Mails;
-		for (int i=0;i<(int)JalbeRix.Enum.eMAILTYPE.MAX;i++) {
+		for (int i=0;i<(int)JalbeRix.Enum.eMAILTYPE.TOTAL_MAILTYPE;i++) {
 			if (bTotal || mail_type.Contains ((JalbeRix.Enum.eMAILTYPE)i)) {
 				if (mList [i] != null && mList [i].Count > 0) {
 					return true;
@@ -227,7 +227,7 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 	{
 		// QUESTTYPE_NONE in the list acts as "all quest types".
 		bool bAll = eQuestTypeList.Contains (JalbeRix.Enum.eQUESTTYPE.QUESTTYPE_NONE);
-		for (int i=0;i<(int)JalbeRix.Enum.eQUESTTYPE.MAX;i++) 
+		for (int i=0;i<(int)JalbeRix.Enum.eQUESTTYPE.TOTAL_QUESTTYPE;i++) 
 		{
 			if(bAll || eQuestTypeList.Contains ((JalbeRix.Enum.eQUESTTYPE)i))
 			{
@@ -790,9 +790,9 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 		{
 			foreach(JalbeRix.Struct._QUEST_DATA data in quest_datas.Values)
 			{
-				// Only quests in QUESTSTATE_COMPLETE_MOVE that still exist in the quest table
+				// Only quests in QUESTSTATE_REWARD that still exist in the quest table
 				// count.
-				if(data != null && data.nState == (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_COMPLETE_MOVE 
+				if(data != null && data.nState == (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_REWARD 
 				   && TableManager.Inst.m_TABLE_QUEST.Find (data.nQuestID) != null)
 				{
 					return true;

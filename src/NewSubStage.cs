@@ -45,8 +45,7 @@ public class NewSubStage : MonoBehaviour
 
     public void OpenGroup(int group_index)
     {
-        if (Util.IsOutOfIndex(groups.Length, group_index) || !open_groups.Add(group_index)) return;
-        if (groups[group_index] != null) groups[group_index].ContectProcess(false);
+        open_groups.Add(group_index);
     }
 
     public void AllDieEnemy(int group_index)

@@ -4,25 +4,34 @@ using System.Collections.Generic;
 public class ObjectPool<T> where T : class, new()
 {
     private readonly Stack<T> m_Objects = new Stack<T>();
-    private readonly Func<T> m_Create;
+    private readonly Action<T> m_Get;
     private readonly Action<T> m_Reset;
 
-    public ObjectPool(Func<T> create, Action<T> reset)
+    public ObjectPool(Action<T> get, Action<T> reset)
     {
-        m_Create = create;
+        m_Get = get;
         m_Reset = reset;
     }
 
     public T GetObject()
     {
+        T item = null;
         lock (m_Objects)
         {
             if (m_Objects.Count > 0)
             {
-                return m_Objects.Pop();
+                item = m_Objects.Pop();
             }
         }
-        return m_Create != null ? m_Create() : new T();
+        if (item == null)
+        {
+            item = new T();
+        }
+        if (m_Get != null)
+        {
+            m_Get(item);
+        }
+        return item;
     }
 
     public void PutObject(T item)

@@ -79,7 +79,7 @@ public class PlayerController : PlayerControllerBase
 
         Init();
 
-        GameDataStruct.MULTI_PLAY_PLAYER_DATA player_data = SingletonBase<GameDataMng>.Inst.GetMultiPlayPlayerData((int)cur_player_id);
+        GameDataStruct.MULTI_PLAY_PLAYER_DATA player_data = SingletonBase<GameDataMng>.Inst.GetMultiPlayPlayerData(cur_player_id);
 
         if (player_data != null)
         {
@@ -266,7 +266,7 @@ public class PlayerController : PlayerControllerBase
             {
                 BattleCameraChange();
 
-                SingletonBase<CameraMng>.Inst.WorldEnable();
+                SingletonBase<CameraMng>.Inst.WorldEnable(true);
             }
             if (SingletonBase<PlayerControllerMng>.Inst.info && (bool)SingletonBase<PlayerControllerMng>.Inst.info.skillMng)
             {
@@ -1033,7 +1033,7 @@ public class PlayerController : PlayerControllerBase
 
         BattleCameraChange();
 
-        SingletonBase<CameraMng>.Inst.WorldEnable();
+        SingletonBase<CameraMng>.Inst.WorldEnable(true);
 
         PlayerControllerInfo info = SingletonBase<PlayerControllerMng>.Inst.info;
 
@@ -1431,7 +1431,7 @@ public class PlayerController : PlayerControllerBase
         if (controller != null && controller.targets_info.enabled == false && controller.Target == player.gameObject)
         {
             controller.AngleChangeInit();
-            controller.AngleChange(controller.m_vAngle_Origin, 0.3f);
+            controller.AngleChange(controller.m_vAngle_Origin, 0.3f, true);
         }
     }
 

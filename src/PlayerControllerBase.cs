@@ -83,6 +83,7 @@ public class PlayerControllerBase : MonoBehaviour
             }
             prev.gameObject.SetActive(false);
         }
+        if (!ignore_possible && next.character.info.duration_cost > 0) next.character.info.duration -= (int)next.character.info.duration_cost;
         next.gameObject.SetActive(true);
         player = next;
         if (!isRide) rider_sequence_id = -1;
@@ -99,6 +100,8 @@ public class PlayerControllerBase : MonoBehaviour
         int rider = player == null ? -1 : player.sequence_id;
         if (!Change(sequence_id, isMine, true, ignore_possible)) return false;
         rider_sequence_id = rider;
+        Player rider_player = GetPlayer(rider);
+        if (rider_player != null && rider_player != vehicle && rider_player.character != null) rider_player.character.ride_vehicle = vehicle.character;
         vehicle.character.info.use_time_start = Time.time;
         vehicle.character.info.use_time_end = Time.time + vehicle.character.info.tb_creature.dwUseTime;
         if (On_Ride != null) On_Ride(cur_player_id, cur_team_id, sequence_id, rider);
@@ -111,6 +114,8 @@ public class PlayerControllerBase : MonoBehaviour
         int vehicle = player.sequence_id;
         int rider = rider_sequence_id < 0 ? 0 : rider_sequence_id;
         rider_sequence_id = -1;
+        Player rider_player = GetPlayer(rider);
+        if (rider_player != null && rider_player.character != null) rider_player.character.ride_vehicle = null;
         if (!Change(rider, isMine, false, true)) return;
         if (On_RideStop != null) On_RideStop(cur_player_id, cur_team_id, vehicle, rider);
     }
@@ -127,6 +132,8 @@ public class PlayerControllerBase : MonoBehaviour
         next.gameObject.SetActive(true);
         next.character.info.use_time_start = Time.time;
         next.character.info.use_time_end = Time.time + next.character.info.tb_creature.dwUseTime;
+        if (prev != null && prev.character != null) prev.character.summoned = false;
+        next.character.summoned = true;
         player_support = next;
         SetDelegateSummon(prev, next, isMine);
         if (next.ai_controller != null) next.ai_controller.enabled = true;
@@ -141,6 +148,7 @@ public class PlayerControllerBase : MonoBehaviour
         player_support = null;
         if (prev.character != null)
         {
+            prev.character.summoned = false;
             prev.character.info.cool_time_start = Time.time;
             prev.character.info.cool_time_end = Time.time + prev.character.info.tb_creature.dwCoolTime;
         }
@@ -151,7 +159,7 @@ public class PlayerControllerBase : MonoBehaviour
 
     public void SummonStop() { SummonStop(is_cur); }
 
-    protected virtual void Update()
+    protected virtual void LateUpdate()
     {
         if (player_support != null && player_support.character != null && player_support.character.info.use_time_end > 0f && !player_support.character.info.IsUseTime())
             SummonStop(is_cur);
@@ -172,6 +180,7 @@ public class PlayerControllerBase : MonoBehaviour
     void ApplyAuto(Player p)
     {
         if (p == null || p.ai_controller == null) return;
+        if (p.gameObject.activeSelf) p.ai_controller.gameObject.SetActive(true);
         p.ai_controller.enabled = auto_enabled || !is_cur_team;
         foreach (AISkill ai in p.ai_controller.GetComponents<AISkill>()) ai.enabled = auto_skill_enabled || !is_cur_team;
     }
@@ -264,9 +273,15 @@ public class PlayerControllerBase : MonoBehaviour
     protected virtual void SetDelegateSummon(Player prev_player_support, Player new_player_support, bool isMine)
     {
         if (prev_player_support != null && prev_player_support.character != null)
+        {
             prev_player_support.character.On_Die -= On_DieSupport;
+            prev_player_support.character.On_Kill -= On_Kill;
+        }
         if (new_player_support != null && new_player_support.character != null)
+        {
             new_player_support.character.On_Die += On_DieSupport;
+            new_player_support.character.On_Kill += On_Kill;
+        }
     }
 
     void On_DieSupport(Character defender, Character attacker)
@@ -279,7 +294,12 @@ public class PlayerControllerBase : MonoBehaviour
     protected virtual void On_MoveStop(Character character, Vector3 targetPos, bool is_direction) { }
     protected virtual void On_Attack(Character character) { }
     protected virtual void On_Skill(Character character, int slot, int book, int combo, int index) { }
-    protected virtual void On_Kill(Character attacker, Character defender) { }
+    protected virtual void On_Kill(Character attacker, Character defender)
+    {
+        if (attacker == null || defender == null || SingletonBase<GameRuleMng>.Get == null) return;
+        if (!defender.info.is_player) SingletonBase<GameRuleMng>.Inst.MonsterKill(attacker, defender);
+        else if (defender.player != null) SingletonBase<GameRuleMng>.Inst.PlayerKill(attacker.info.player_id, defender.player);
+    }
 
     protected virtual void On_Die(Character defender, Character attacker)
     {

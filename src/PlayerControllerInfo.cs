@@ -135,7 +135,7 @@ public class PlayerControllerInfo : MonoBehaviour
 
         if (cur)
         {
-            cur.ChangeAfter(reissue: true);
+            cur.ChangeAfter(true);
         }
 
         if (SingletonBase<UICharacterChangeMng>.Get)
@@ -195,7 +195,7 @@ public class PlayerControllerInfo : MonoBehaviour
         if (cur == null)
             return false;
 
-        Player entity = SingletonBase<PlayerRegister>.Inst.GetPlayer(cur.cur_player_id, cur.cur_team_id);
+        Player entity = SingletonBase<PlayerRegister>.Inst.GetPlayer(cur.cur_player_id, cur.cur_team_id, 0);
 
         // Auto skill is available when the hero has the AUTO_SKILL aura or the stage enables it.
         bool bAuraList = (entity != null && entity.character != null && entity.character.info.aura_list != null && entity.character.info.aura_list.IsInAura(Aura_List.Type.AUTO_SKILL));

@@ -282,7 +282,7 @@ public class PlayerRegister : SingletonBase<PlayerRegister>
 
 	public List<Player> GetPlayers() { return list_players; }
 
-	public Player GetPlayer(uint id, int team_id, int sequence_id)
+	public Player GetPlayer(uint id, int team_id, int sequence_id = 0)
 	{
 		if(players.ContainsKey(id) && players[id].ContainsKey(team_id) && players[id][team_id].ContainsKey(sequence_id))
 		{
@@ -772,11 +772,12 @@ public class PlayerRegister : SingletonBase<PlayerRegister>
 		public Vector3 forward;
 		public Transform[] patrolWayPoints;
 		public bool isMine;
+		public bool useEquip;
 
 		public int owner_team_id;
 		public SupportPlayerController.TYPE support_type;
 
-		public CreatePlayerInfo(int _creature_table_index, int _party_id, uint _player_id, int _team_id, int _sequence_id, int _serial, bool _isMine = true, int _owner_team_id = 0, SupportPlayerController.TYPE _support_type = SupportPlayerController.TYPE.DEFAULT)
+		public CreatePlayerInfo(int _creature_table_index, int _party_id, uint _player_id, int _team_id, int _sequence_id, int _serial, bool _isMine = true, int _owner_team_id = 0, SupportPlayerController.TYPE _support_type = SupportPlayerController.TYPE.DEFAULT, bool useEquip = false)
 		{
 			creature_table_index = _creature_table_index;
 			party_id = _party_id;
@@ -788,6 +789,7 @@ public class PlayerRegister : SingletonBase<PlayerRegister>
 			forward = Vector3.forward;
 
 			isMine = _isMine;
+			this.useEquip = useEquip;
 
 			owner_team_id = _owner_team_id;
 			support_type = _support_type;

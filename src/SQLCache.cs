@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
-public class SQLCache<K, T> : IDictionary where T : class
+public class SQLCache<K, T> : IDictionary
 {
     private readonly SortedDictionary<K, T> m_Rows = new SortedDictionary<K, T>();
     private readonly object m_Lock = new object();
@@ -31,7 +31,7 @@ public class SQLCache<K, T> : IDictionary where T : class
 
     public T Find(int id)
     {
-        return id < 0 ? null : Find(ToKey(id));
+        return id < 0 ? default(T) : Find(ToKey(id));
     }
 
     public bool TryGetValue(K id, out T row)

@@ -19,7 +19,9 @@ public class Skill
         index = _index;
     }
 
-    public static int Key(int book, int combo, int index) { return book * 10000 + combo * 100 + index; }
+    public static int Key(int book, int combo, int index) { return (book + 1) * 10000 + combo * 100 + index; }
+    public static int KeyBook(int key) { return key / 10000 - 1; }
+    public static int KeyCombo(int key) { return key / 100 % 100; }
 
     public static float GetMaxDistance(Skill skill)
     {
@@ -57,5 +59,11 @@ public class Skill
         return Character.GetDistanceWithoutDefenderRadius(attacker, target) <= tb_skill.fMaxAttackDistance * attacker.cached_transform.localScale.x;
     }
 
-    public AuraInfo[] AuraInfos() { return tb_skill == null ? null : tb_skill.aura_infos; }
+    public AuraInfo[] AuraInfos()
+    {
+        if (tb_skill == null || tb_skill.aura_infos == null) return null;
+        for (int i = 0; i < tb_skill.aura_infos.Length; i++)
+            if (tb_skill.aura_infos[i] == null) tb_skill.aura_infos[i] = new AuraInfo();
+        return tb_skill.aura_infos;
+    }
 }

@@ -3,12 +3,24 @@ using UnityEngine;
 
 public class Skill_List
 {
-    public struct BOOK_COMBO_INDEX
+    public class BOOK_COMBO_INDEX
     {
         public int book;
         public int combo;
+        public int key;
 
-        public BOOK_COMBO_INDEX(int _book, int _combo) { book = _book; combo = _combo; }
+        public void Init(int _key)
+        {
+            key = _key;
+            book = Skill.KeyBook(_key);
+            combo = Skill.KeyCombo(_key);
+        }
+    }
+
+    public class SKILL_BOOK
+    {
+        public _TABLE_SKILL_BOOK tb_skill_book;
+        public int book_level;
     }
 
     public delegate void CancelHandler();
@@ -22,6 +34,7 @@ public class Skill_List
     public OffsetChangeHandler On_BookComboIndexOffsetChange;
     public Skill fired_skill;
     public int skill_sequence_index;
+    public SKILL_BOOK[] skill_books = new SKILL_BOOK[0];
 
     Character character;
     Skill[] basic = new Skill[0];
@@ -46,6 +59,14 @@ public class Skill_List
             chains.Add(CreateChain(tb_creature.dwSkill_index[i], i / SLOT_PER_BOOK, i % SLOT_PER_BOOK));
             chain_next.Add(0);
             chain_time.Add(0f);
+        }
+        _TABLE_SKILL_BOOK tb_skill_book = TableManager.Inst.m_TABLE_SKILL_BOOK.Find(tb_creature.dwID);
+        skill_books = new SKILL_BOOK[(chains.Count + SLOT_PER_BOOK - 1) / SLOT_PER_BOOK];
+        for (int i = 0; i < skill_books.Length; i++)
+        {
+            skill_books[i] = new SKILL_BOOK();
+            skill_books[i].tb_skill_book = tb_skill_book;
+            skill_books[i].book_level = i + 1;
         }
     }
 
@@ -114,6 +135,13 @@ public class Skill_List
         if (!IsSlot(slot)) return null;
         if (chain_next[slot] != 0 && Time.time - chain_time[slot] > COMBO_KEEP_TIME) chain_next[slot] = 0;
         return chains[slot][chain_next[slot] % chains[slot].Length];
+    }
+
+    public Skill GetNextSkill(Skill skill)
+    {
+        if (skill == null) return null;
+        Skill[] chain = skill.book < 0 ? basic : (IsSlot(Slot(skill.book, skill.combo)) ? chains[Slot(skill.book, skill.combo)] : null);
+        return chain == null || skill.index + 1 >= chain.Length ? null : chain[skill.index + 1];
     }
 
     public Skill GetSelectedFirstSkill(int slot)

@@ -346,8 +346,6 @@ public class Slots
 		case _TABLE_CREATURE.CLASS.A:			// 어세신
 			ret = this[Type.WT_DA_Spine2_R];
 			break;
-		case _TABLE_CREATURE.CLASS.R:			// 레인저
-			break;
 		}
 		
 		return ret;

@@ -123,7 +123,7 @@ public class StageMng : SingletonBase<StageMng>
         list_floor.Clear();
     }
 
-    public bool LoadPossible(uint stage_table_index, bool messagebox)
+    public bool LoadPossible(uint stage_table_index, bool messagebox = false)
     {
         // Only a second request for the same index is rejected while a load is running; a request
         // for a different index passes this check.

@@ -4,7 +4,7 @@ using I2.Loc;
 
 public static partial class StringMng
 {
-    public static bool IsEmpty(string str)
+    public static bool IsEmpty(this string str)
     {
         return string.IsNullOrEmpty(str);
     }
@@ -74,7 +74,7 @@ public static partial class StringMng
         return Format("{0}+", GetPointString(point));
     }
 
-    public static string GetXCountString(long count)
+    public static string GetXCountString(double count)
     {
         return Format("x{0}", count.ToString("N0"));
     }
@@ -119,6 +119,12 @@ public static partial class StringMng
         return Format("{0}/{1}", cur, max);
     }
 
+    // Unranked (0) shows as "-".
+    public static string GetRankString(int rank)
+    {
+        return rank > 0 ? rank.ToString("N0") : "-";
+    }
+
     public static string GetRankString(int min, int max)
     {
         return min == max ? Format("{0}", min) : Format("{0}~{1}", min, max);
@@ -130,7 +136,7 @@ public static partial class StringMng
         return Format("{0}W {1}L ({2}%)", win, total - win, rate);
     }
 
-    public static string GetFileSizeString(long size, long unit)
+    public static string GetFileSizeString(ulong size, ulong unit)
     {
         string[] names = { "B", "KB", "MB", "GB" };
         double value = size;

@@ -18,9 +18,9 @@ public class SupportPlayerController : PlayerControllerBase
         Follow();
     }
 
-    protected override void Update()
+    protected override void LateUpdate()
     {
-        base.Update();
+        base.LateUpdate();
         if (player == null) Change_0();
         Follow();
     }

@@ -70,8 +70,10 @@ public class TableManager : JSONManager
     public SQLCache<uint, _TABLE_SKILL_BOOK> m_TABLE_SKILL_BOOK = new SQLCache<uint, _TABLE_SKILL_BOOK>("TABLE_SKILL_BOOK");
     public SQLCache<uint, _TABLE_SKILL_COMBO> m_TABLE_SKILL_COMBO = new SQLCache<uint, _TABLE_SKILL_COMBO>("TABLE_SKILL_COMBO");
     public SQLCache<uint, _TABLE_SKILL_POINT> m_TABLE_SKILL_POINT = new SQLCache<uint, _TABLE_SKILL_POINT>("TABLE_SKILL_POINT");
+    public SQLCache<uint, _TABLE_SLIDE_POPUP> m_TABLE_SLIDE_POPUP = new SQLCache<uint, _TABLE_SLIDE_POPUP>("TABLE_SLIDE_POPUP");
     public SQLCache<uint, _TABLE_SOUND> m_TABLE_SOUND = new SQLCache<uint, _TABLE_SOUND>("TABLE_SOUND");
     public SQLCache<uint, _TABLE_STAGE> m_TABLE_STAGE = new SQLCache<uint, _TABLE_STAGE>("TABLE_STAGE");
+    public SQLCache<uint, _TABLE_STAGE_WARNING> m_TABLE_STAGE_WARNING = new SQLCache<uint, _TABLE_STAGE_WARNING>("TABLE_STAGE_WARNING");
     public SQLCache<uint, _TABLE_STRING> m_TABLE_STRING = new SQLCache<uint, _TABLE_STRING>("TABLE_STRING");
     public SQLCache<uint, _TABLE_TALK> m_TABLE_TALK = new SQLCache<uint, _TABLE_TALK>("TABLE_TALK");
     public SQLCache<uint, _TABLE_TIME_COMPENSATION> m_TABLE_TIME_COMPENSATION = new SQLCache<uint, _TABLE_TIME_COMPENSATION>("TABLE_TIME_COMPENSATION");
@@ -145,8 +147,10 @@ public class TableManager : JSONManager
         AddTable(m_TABLE_SKILL_BOOK);
         AddTable(m_TABLE_SKILL_COMBO);
         AddTable(m_TABLE_SKILL_POINT);
+        AddTable(m_TABLE_SLIDE_POPUP);
         AddTable(m_TABLE_SOUND);
         AddTable(m_TABLE_STAGE);
+        AddTable(m_TABLE_STAGE_WARNING);
         AddTable(m_TABLE_STRING);
         AddTable(m_TABLE_TALK);
         AddTable(m_TABLE_TIME_COMPENSATION);

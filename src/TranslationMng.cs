@@ -79,7 +79,7 @@ public class TranslationMng : SingletonBase<TranslationMng>
     }
 
     public bool IsInTranslation(string text) {
-        return translations.ContainsKey(text);
+        return translations.ContainsKey(TRANSLATION.Key(I2.Loc.LocalizationManager.CurrentLanguageCode, text));
     }
 
     public void Translation(string text, TRANSLATION.OnSuccess On_Success, TRANSLATION.OnError On_Error) {

@@ -165,7 +165,7 @@ public class UIAccountControl : MonoBehaviour
                     // social.
                     if (packet.nReturnCode > 0)
                     {
-                        SingletonBase<GameDataMng>.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE);
+                        SingletonBase<GameDataMng>.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, null);
                         SingletonBase<GameDataMng>.Inst.Reentrance(Social);
                     }
 

@@ -575,7 +575,7 @@ public class UIAdventureResult : UIBase
             // 인트로 / 튜토리얼 스테이지인 경우 온 무대가 깨지는 경우가 있음
             yield return StartCoroutine("SlowTimeScale", 2.5f);
             if (SingletonBase<GameDataMng>.Inst.intro_stage_in || 
-                (SingletonBase<GameDataMng>.Inst.my_player.tutorial_type == GAME_TUTORIAL.ORDINARY && SingletonBase<GameDataMng>.Inst.my_player.tutorial_begin != 0))
+                (SingletonBase<GameDataMng>.Inst.my_player.tutorial_type == TutorialMng.eTUTORIAL.HEROES_COMBAT && SingletonBase<GameDataMng>.Inst.my_player.tutorial_begin != 0))
                 yield break;
 
             yield return StartCoroutine("ShowSuccess");
@@ -596,7 +596,7 @@ public class UIAdventureResult : UIBase
             yield return new WaitForSeconds(3f);
             // 인트로 / 튜토리얼 스테이지인 경우 온 무대가 깨지는 경우가 있음
             if (SingletonBase<GameDataMng>.Inst.intro_stage_in ||
-                (SingletonBase<GameDataMng>.Inst.my_player.tutorial_begin != 0 && SingletonBase<GameDataMng>.Inst.my_player.tutorial_type == GAME_TUTORIAL.ORDINARY))
+                (SingletonBase<GameDataMng>.Inst.my_player.tutorial_begin != 0 && SingletonBase<GameDataMng>.Inst.my_player.tutorial_type == TutorialMng.eTUTORIAL.HEROES_COMBAT))
                 yield break;
 
             yield return StartCoroutine("ShowRetry");
@@ -1610,7 +1610,7 @@ public class UIAdventureResult : UIBase
     {
         // The same reward request serves both paths; only the money type tells the server whether
         // gems or an ad pay for it.
-        eMONEYTYPE eMoneyType = is_ad ? eMONEYTYPE.MONEY_AD : eMONEYTYPE.MONEY_GEM;
+        eMONEYTYPE eMoneyType = is_ad ? eMONEYTYPE.MONEYTYPE_VIDEOREWARD : eMONEYTYPE.MONEYTYPE_CASH;
         SingletonBase<SocketMng>.Inst.PacketManager.Send_Game_Reward(0, eMoneyType);
     }
 

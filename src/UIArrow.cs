@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using static TriggerControlledTutorialArrow;
 
 public class UIArrow : UIBase
 {

@@ -18,7 +18,7 @@ public class UIAttendCheck : UIBase
 
 		// Awake picks the window id from the current attendance type, so this prefab registers
 		// under a different id for the new-user board.
-		if(SingletonBase<GameDataMng>.Inst.cur_attend_type == (int)_TABLE_QUEST.QuestType.NEW_ATTEND_CHECK) m_UIID = UIMng.UIID.NEW_ATTEND_CHECK;
+		if(SingletonBase<GameDataMng>.Inst.cur_attend_type == (int)JalbeRix.Enum.eQUESTTYPE.QUESTTYPE_NEWUSER_ATTEND) m_UIID = UIMng.UIID.NEW_ATTEND_CHECK;
 	}
 
 	protected override void Start ()
@@ -35,13 +35,13 @@ public class UIAttendCheck : UIBase
 		// 일반 or 뉴인경우
 		if (obj_attend_type.Length > 0 && obj_attend_type [0] != null)
 		{
-			obj_attend_type [0].SetActive ((cur_attend_type == (int)_TABLE_QUEST.QuestType.ATTEND_CHECK || cur_attend_type == (int)_TABLE_QUEST.QuestType.NEW_ATTEND_CHECK));
+			obj_attend_type [0].SetActive ((cur_attend_type == (int)JalbeRix.Enum.eQUESTTYPE.QUESTTYPE_ATTEND || cur_attend_type == (int)JalbeRix.Enum.eQUESTTYPE.QUESTTYPE_NEWUSER_ATTEND));
 		}
 
 		// 프리미엄인경우
 		if (obj_attend_type.Length > 1 && obj_attend_type [1] != null)
 		{
-			obj_attend_type [1].SetActive (cur_attend_type == (int)_TABLE_QUEST.QuestType.ATTEND_CHECK2);
+			obj_attend_type [1].SetActive (cur_attend_type == (int)JalbeRix.Enum.eQUESTTYPE.QUESTTYPE_RETURNUSER_ATTEND);
 		}
 		
 		// Quests are taken from the id range 100000 to 199999 whose dwType equals the current

@@ -1,5 +1,6 @@
 using UnityEngine;
 using I2.Loc;
+using JalbeRix;
 
 /// <summary>
 /// One bar of character buttons for one player and team pair. Each slot shows the character whose

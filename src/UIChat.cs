@@ -335,7 +335,7 @@ public class UIChat : UIBase {
 			{
 				if(strColor.CompareTo(SingletonBase< GameDataMng >.Inst.cur_player.NickName) == 0)
 				{
-					SingletonBase< GameDataMng >.Inst.mChatInfoMng.AddMessage(JalbeRix.Enum.eCHATTYPE.CHATTYPE_NOTICE, "System", I2.Loc.ScriptLocalization.Get("WhisperItToMe"));
+					SingletonBase< GameDataMng >.Inst.mChatInfoMng.AddMessage(JalbeRix.Enum.eCHATTYPE.CHATTYPE_NOTICE, "System", I2.Loc.ScriptLocalization.Get("WhisperItToMe"), ChatInfoMng.LOCALIZE.NONE, string.Empty);
 				}
 				else
 					SingletonBase<SocketMng>.Inst.PacketManager.Send_Chat_Message( JalbeRix.Enum.eCHATTYPE.CHATTYPE_WHISPER, strColor, strText );
@@ -385,7 +385,7 @@ public class UIChat : UIBase {
 			// The number is kept so that SendPassWord, called later by name from the dialog, knows
 			// which channel to join.
 			nSaveChannel = nChannel;
-			SingletonBase<SocketMng>.Inst.PacketManager.Send_Channel(JalbeRix.Enum.eCHANNELTYPE.CHANNELTYPE_PUBLIC, nChannel);
+			SingletonBase<SocketMng>.Inst.PacketManager.Send_Channel(JalbeRix.Enum.eCHANNELTYPE.CHANNELTYPE_PUBLIC, nChannel, string.Empty);
 		}
 		// 비공개. 비밀번호가 필요하다.
 		else if( nChannel > 100 && nChannel < 201 ) {

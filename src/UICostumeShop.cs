@@ -8,9 +8,9 @@ using UnityEngine;
 public class UICostumeShop : UIShop {
     void Awake() {
         m_UIID = UIMng.UIID.COSTUME_SHOP;
-        AddShopItems( ( int )ShopItemType.CHARACTER, SERVER_DATA_TB._eTB.cash_shop_right_character_costume );
-        AddShopItems( ( int )ShopItemType.ENEMY, SERVER_DATA_TB._eTB.cash_shop_right_enemy_costume );
-        AddShopItems( ( int )ShopItemType.BOSS, SERVER_DATA_TB._eTB.cash_shop_right_boss_costume );
+        AddShopItems( 0, ( int )_TABLE_SHOP.SHOP_TYPE.COSTUME_WEAPONS );
+        AddShopItems( 1, ( int )_TABLE_SHOP.SHOP_TYPE.COSTUME_CLOTHES );
+        AddShopItems( 2, ( int )_TABLE_SHOP.SHOP_TYPE.COSTUME_WINGS );
     }
     IEnumerator StartDelay() {
         yield return null;

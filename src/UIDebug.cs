@@ -405,7 +405,7 @@ public class UIDebug : UIBase {
         // The HUD is toggled on its own here, in addition to the UIRoot children above.
         if(PlayerControllerMng.Get && PlayerControllerMng.Get.info)
         {
-            UIGameHUD game_hud = PlayerControllerMng.Get.info.game_hud;
+            GameObject game_hud = PlayerControllerMng.Get.info.game_hud;
             game_hud.gameObject.SetActive(m_bUIShow);
         }
         
@@ -445,7 +445,7 @@ public class UIDebug : UIBase {
             }
             else
             {
-                PlayerControllerMng.Get.cur.TargetFXDisable();
+                PlayerControllerMng.Get.cur.TargetFXDisable(null);
             }
         }
 

@@ -38,7 +38,7 @@ public class UIEvent : MonoBehaviour
 
 		// The quest list is requested from the server first, and the view is filled only when the
 		// reply arrives. null == this catches a destroyed component.
-		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(Protocol.QUEST_LIST_10702, (o) =>
+		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_QUEST_ID, (o) =>
 		{
 			if (null == this)
 				return 0;

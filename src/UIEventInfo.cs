@@ -137,7 +137,7 @@ public class UIEventInfo : MonoBehaviour
 	{
 		// The reply handler is registered before sending so the response is not missed. A positive
 		// return code means success, which refreshes the button and the lobby user info.
-		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(Protocol.QUEST_REWARD_10704, (o) =>
+		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(_PACKET_SERVER_CLIENT_QUEST_REWARD_ID, (o) =>
 		{
 			_PACKET_SERVER_CLIENT_QUEST_REWARD data = (_PACKET_SERVER_CLIENT_QUEST_REWARD)o;
 			// The return code is passed back even if this row was destroyed meanwhile.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 // Lists the event stages, one stage panel each, with their remaining entries.
 public class UIEventStageList : UIBase
@@ -15,14 +16,14 @@ public class UIEventStageList : UIBase
 		base.OnEnable();
 		if (ui_stage_infos == null)
 			return;
+		List<_TABLE_STAGE> stages = UINewStageList.Stages((uint)TableConstant.STAGE_TYPE.EVENT);
 		for (int i = 0; i < ui_stage_infos.Length; ++i)
 		{
 			if (ui_stage_infos[i] == null)
 				continue;
-			int stage = UINewStageList.GetStageTableIndex((int)TableConstant.STAGE_TYPE.EVENT - 1, -1, -1, i);
-			ui_stage_infos[i].gameObject.SetActive(stage != 0);
-			if (stage != 0)
-				ui_stage_infos[i].Set(stage, false);
+			ui_stage_infos[i].gameObject.SetActive(i < stages.Count);
+			if (i < stages.Count)
+				ui_stage_infos[i].Set((int)stages[i].dwID, false);
 		}
 	}
 

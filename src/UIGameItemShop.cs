@@ -82,6 +82,8 @@ public class UIGameItemShop : UIBase
 		is_master = _is_master;
 		is_player_ready = player_ready;
 		bool solo = state != GameDataMng.GAME_STATE.STAGE_PARTY;
+		if (!solo)
+			CancelInvoke("OnClickStart");
 		if (btn_start)
 			btn_start.isEnabled = solo || (is_master ? all_ready && !less_user : !player_ready);
 		if (txt_start)

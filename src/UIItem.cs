@@ -126,7 +126,7 @@ public class UIItem : MonoBehaviour
 	/// Table rows come from the parameter first, then from the bound item. A creature row on the
 	/// item wins over a lookup through the item's dwCreature_index.
 	/// </summary>
-	public void Init(_TABLE_ITEM _tb_item, int count)
+	public void Init(_TABLE_ITEM _tb_item = null, int count = 0)
 	{
 		_TABLE_ITEM tb_item = null;
 		_TABLE_CREATURE tb_creature = null;

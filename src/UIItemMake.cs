@@ -965,8 +965,8 @@ public class UIItemMake : UIBase
 
 	private void MakeOK(bool is_ad = false)
 	{
-		// An ad-paid request is sent with eMT_END as its money type.
-		JalbeRix.Enum.eMONEYTYPE money_type = (is_ad ? JalbeRix.Enum.eMONEYTYPE.eMT_END : JalbeRix.Enum.eMONEYTYPE.eMT_GOLD_P);
+		// An ad-paid request is sent with MONEYTYPE_VIDEOREWARD as its money type.
+		JalbeRix.Enum.eMONEYTYPE money_type = (is_ad ? JalbeRix.Enum.eMONEYTYPE.MONEYTYPE_VIDEOREWARD : JalbeRix.Enum.eMONEYTYPE.MONEYTYPE_GOLD);
 
 		// During the refining tutorial the request is sent at once, skipping the material and
 		// full-slot checks.

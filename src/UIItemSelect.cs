@@ -48,7 +48,7 @@ public class UIItemSelect : MonoBehaviour
 
 	public void SetItem(int nItemID, int count)
 	{
-        _TABLE_ITEM table = SingletonBase<TableManager>.Inst.m_TABLE_ITEM.Find(nItemID);
+        _TABLE_ITEM table = TableManager.Inst.m_TABLE_ITEM.Find(nItemID);
 
 		if (null == ui_item)
 		{
@@ -105,7 +105,7 @@ public class UIItemSelect : MonoBehaviour
 				}
 				else if (table.dwItem_Ability_index > 0)
 				{
-					_TABLE_ITEM_ABILITY _item_ability = SingletonBase<TableManager>.Inst.m_TABLE_ITEM_ABILITY.Find(table.dwItem_Ability_index);
+					_TABLE_ITEM_ABILITY _item_ability = TableManager.Inst.m_TABLE_ITEM_ABILITY.Find(table.dwItem_Ability_index);
 					_TABLE_ABILITY_UI _ability_ui = UIItem.GetAbilityUITable(table);
 					if (null != _item_ability && null != _ability_ui)
 					{

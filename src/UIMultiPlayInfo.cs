@@ -186,7 +186,7 @@ public class UIMultiPlayInfo : UIBase
 
 
 	/// <summary>
-	/// True when at least one slot is in NONE or INVITE state.
+	/// True when at least one slot is in OPEN or INVITE state.
 	/// </summary>
 	public bool IsMatching()
 	{
@@ -194,7 +194,7 @@ public class UIMultiPlayInfo : UIBase
 
 		foreach( UIMultiPlayPlayerInfo p in list_party_player_info )			
 		{
-			if( p.state == UIMultiPlayPlayerInfo.STATE.NONE || p.state == UIMultiPlayPlayerInfo.STATE.INVITE )
+			if( p.state == UIMultiPlayPlayerInfo.STATE.OPEN || p.state == UIMultiPlayPlayerInfo.STATE.INVITE )
 			{
 				player_count += 1;
 			}

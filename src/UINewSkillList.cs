@@ -97,7 +97,7 @@ public class UINewSkillList : UIBase
         int total_skill_point   = 0;
         if  (SingletonBase<GameDataMng>.Inst.cur_avatar != null) {
             remain_skill_point = SingletonBase<GameDataMng>.Inst.cur_avatar.nSkillPoint;
-            JalbeRix.Struct._TABLE_EXP table_exp = TableManager.Inst.m_TABLE_EXP.Find(SingletonBase<GameDataMng>.Inst.cur_avatar.nLevel);
+            _TABLE_EXP table_exp = TableManager.Inst.m_TABLE_EXP.Find(SingletonBase<GameDataMng>.Inst.cur_avatar.nLevel);
             if  (table_exp != null) {
                 // Total equals the table skill points for the current level plus the points bought
                 // so far (nSkillPointMax).

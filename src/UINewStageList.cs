@@ -52,7 +52,8 @@ public class UINewStageList : UIBase
 			ui_stage_info.OnClickStart();
 	}
 
-	static List<_TABLE_STAGE> Stages(uint stage_type)
+	// Every stage of a stage type, in id order.
+	public static List<_TABLE_STAGE> Stages(uint stage_type)
 	{
 		List<_TABLE_STAGE> list = TableManager.Inst.m_TABLE_STAGE.All().FindAll(x => x != null && _TABLE_STAGE.GetStageType(x.dwID) == stage_type);
 		list.Sort((a, b) => a.dwID.CompareTo(b.dwID));

@@ -170,7 +170,7 @@ public class UIRoulette : UIBase {
 	/// A null table hides the wheel. Sections whose table entry is null keep the reward from the
 	/// previous open.
 	/// </summary>
-	public void OpenRoulette(_TABLE_ROULETTE data_roulette, int count)
+	public void OpenRoulette(JalbeRix.Table._TABLE_ROULETTE data_roulette, int count)
 	{
 		if(data_roulette == null)
 		{

@@ -674,7 +674,7 @@ public class UISetting : UIBase
 	void OnRegist(string value)
 	{
 		// Empty input asks the user to retry without sending a request.
-		if (value.IsEmpty() == true)
+		if (StringMng.IsEmpty(value) == true)
 		{
 			UIMessageboxMng.Inst.AddMessageBox(ScriptLocalization.Get("RetryInsert"));
 			return;
@@ -849,7 +849,7 @@ public class UISetting : UIBase
 		GoogleAnalytics.Inst.LogEvent("계정관리", "게임탈퇴", string.Empty, 1);
 		// The one-shot reply handler is registered before sending, so the reply cannot arrive
 		// unhandled.
-		SocketMng.Inst.PacketManager.AddEventOnce((int)MsgID._SERVER_CLIENT_UNREGIST, (o) =>
+		SocketMng.Inst.PacketManager.AddEventOnce(Protocol._PACKET_SERVER_CLIENT_UNREGIST_ID, (o) =>
 		{
 			JalbeRix.Protocol._PACKET_SERVER_CLIENT_UNREGIST item = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_UNREGIST)o;
 

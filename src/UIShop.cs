@@ -82,7 +82,7 @@ public class UIShop : UIBase
 		}
 
 		//버프득 소유 현황
-		SingletonBase<SocketMng>.Inst.PacketManager.AddEvent( (int)PacketType._PACKET_SERVER_CLIENT_BUY_ITEM, (o) =>
+		SingletonBase<SocketMng>.Inst.PacketManager.AddEvent( JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_ITEM_ID, (o) =>
 		{
 			//상점관련 아이템 클라이언트 패킷 o값으로 _PACKET_SERVER_CLIENT_BUY_ITEM 클래스에 대입
 			JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_ITEM product = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_ITEM)o;
@@ -261,7 +261,7 @@ public class UIShop : UIBase
 		if( SingletonBase<SocketMng>.Get )
 		{
 			//상점 관련 아이템 처리하는 메소드 제거
-			SingletonBase<SocketMng>.Get.PacketManager.RemoveEvent((int)PacketType._PACKET_SERVER_CLIENT_BUY_ITEM, (o) =>
+			SingletonBase<SocketMng>.Get.PacketManager.RemoveEvent(JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_ITEM_ID, (o) =>
 			{
 				return 0;
 			});
@@ -281,7 +281,7 @@ public class UIShop : UIBase
 		foreach( KeyValuePair<uint, JsonStruct.PackageInfo> element in SingletonBase<GameDataMng>.Inst.mPackageInfoMng.m_PackageInfoList )
 		{
 			//상점 패키지 리스트 컨테이너에 존재하는 상점 리스트가 주문형 상점일 경우
-			if ( element.Value.packagetype == (int)JsonStruct.PackageInfo.eType.ORDER)
+			if ( element.Value.packagetype == (int)JsonStruct.PackageInfo.PACKAGE_TYPE.SPECIAL_PACKAGE)
 			{
 				//열려있는 패키지이면
 				if (SingletonBase<GameDataMng>.Inst.mPackageInfoMng.isOpenPackage( element.Value ) == true)
@@ -655,7 +655,7 @@ public class UIShop : UIBase
 				if(_tb_shop.dwOSType == 0) continue;
 
 				//그룹 선물 아이템은 제외
-				if(_tb_shop.dwBuyType == (int)JsonStruct.ePURCHASE_TYPE.GROUP_PRESENT) continue;
+				if(_tb_shop.dwBuyType == (int)JalbeRix.Enum.eSHOPTYPE.SHOPTYPE_GIFTCASH) continue;
 			}//if( _service != null && _service.IsFlag( StartupFlag.STORE ) )..
 			else
 			{
@@ -664,7 +664,7 @@ public class UIShop : UIBase
 			}//else..
 
 			//그룹 선물 부분 처리
-			if( _tb_shop.dwBuyType == (int)JsonStruct.ePURCHASE_TYPE.GROUP_PRESENT)
+			if( _tb_shop.dwBuyType == (int)JalbeRix.Enum.eSHOPTYPE.SHOPTYPE_GIFTCASH)
 			{
 				//상점 아이템 UIShopItem prefab 으로 인스턴스 생성하기
 				AddItem( items, tables[table_index], _tb_shop, UIShopItem.GAIN_TYPE.PRESENT );

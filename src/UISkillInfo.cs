@@ -24,7 +24,7 @@ public class UISkillInfo : MonoBehaviour
     /// <summary>
     /// Overloads take either index type, and both go through the table lookup.
     /// </summary>
-    public void Set(uint skill_index, bool bEffect)
+    public void Set(uint skill_index, bool bEffect = false)
     {
         _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(skill_index);
 
@@ -32,7 +32,7 @@ public class UISkillInfo : MonoBehaviour
     }
 
     // 스킬 인덱스로 스킬 UI 셋팅
-    public void Set(int skill_index, bool bEffect)
+    public void Set(int skill_index, bool bEffect = false)
     {
         _TABLE_SKILL tb_skill = TableManager.Inst.m_TABLE_SKILL.Find(skill_index);
 

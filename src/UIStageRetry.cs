@@ -46,8 +46,11 @@ public class UIStageRetry : UIBase
 		base.OnClickClose();
 	}
 
+	// Answers "no" only while the offer is still up.
 	public void OnClickCancel()
 	{
+		if (!gameObject.activeSelf)
+			return;
 		UIAdventureResult result = SingletonBase<UIMng>.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT);
 		if (result)
 			result.SelectRetryCancel();

@@ -42,7 +42,7 @@ public class UITeamFormationIcon : MonoBehaviour
 					{
 						if(monster.Value.Is_Monster)
 						{
-							if(_TABLE_FORMATION.IsTeam(creature_index, monster.Value.creature_table_index))
+							if(_TABLE_FORMATION.IsTeam(creature_index, (int)monster.Value.creature_table_index))
 							{
 								state = STATE.INVEN;
 								break;

@@ -653,15 +653,15 @@ public class UITutorialCharacterCreator : UIBase {
 		}
 
 		if ( txt_attack ) {
-			txt_attack.text = StringMng.Format( I2.Loc.ScriptLocalization.Get( "nAttackPower" ), tb_ability.info.value[(int)(AbilityType.PHYSICS_ATTACK_MIN)] );
+			txt_attack.text = StringMng.Format( I2.Loc.ScriptLocalization.Get( "nAttackPower" ), tb_ability.info.value[_TABLE_ABILITY_HELPER.Attack] );
 		}
 
 		if ( txt_defence ) {
-			txt_defence.text = StringMng.Format( I2.Loc.ScriptLocalization.Get( "nDefensePower" ), tb_ability.info.value[(int)(AbilityType.DEFENCE_POWER)] );
+			txt_defence.text = StringMng.Format( I2.Loc.ScriptLocalization.Get( "nDefensePower" ), tb_ability.info.value[_TABLE_ABILITY_HELPER.Defence] );
 		}
 
 		if ( txt_hp ) {
-			txt_hp.text = StringMng.Format( I2.Loc.ScriptLocalization.Get( "nHP" ), tb_ability.info.value[(int)(AbilityType.MAX_HP)] );
+			txt_hp.text = StringMng.Format( I2.Loc.ScriptLocalization.Get( "nHP" ), tb_ability.info.value[_TABLE_ABILITY_HELPER.HP] );
 		}
 
 		if ( txt_dps ) {
@@ -684,11 +684,11 @@ public class UITutorialCharacterCreator : UIBase {
 			// HP, move speed, attack speed.
 			float[] values = new float[6];
 
-			values[0] = Util.Percentage( tb_ability.info.value[(int)(AbilityType.PHYSICS_ATTACK_MIN)], 0, tb_ability_max.info.value[(int)(AbilityType.PHYSICS_ATTACK_MIN)] );
-			values[1] = Util.Percentage( tb_ability.info.value[(int)(AbilityType.BLOCK_CHANCE)], 0, tb_ability_max.info.value[(int)(AbilityType.BLOCK_CHANCE)] );
-			values[2] = Util.Percentage( tb_ability.info.value[(int)(AbilityType.DEFENCE_POWER)], 0, tb_ability_max.info.value[(int)(AbilityType.DEFENCE_POWER)] );
-			values[3] = Util.Percentage( tb_ability.info.value[(int)(AbilityType.MAX_HP)], 0, tb_ability_max.info.value[(int)(AbilityType.MAX_HP)] );
-			values[4] = Util.Percentage( tb_ability.info.value[(int)(AbilityType.MOVE_SPEED)], 0, tb_ability_max.info.value[(int)(AbilityType.MOVE_SPEED)] );
+			values[0] = Util.Percentage( tb_ability.info.value[_TABLE_ABILITY_HELPER.Attack], 0, tb_ability_max.info.value[_TABLE_ABILITY_HELPER.Attack] );
+			values[1] = Util.Percentage( tb_ability.info.value[_TABLE_ABILITY_HELPER.MissRate], 0, tb_ability_max.info.value[_TABLE_ABILITY_HELPER.MissRate] );
+			values[2] = Util.Percentage( tb_ability.info.value[_TABLE_ABILITY_HELPER.Defence], 0, tb_ability_max.info.value[_TABLE_ABILITY_HELPER.Defence] );
+			values[3] = Util.Percentage( tb_ability.info.value[_TABLE_ABILITY_HELPER.HP], 0, tb_ability_max.info.value[_TABLE_ABILITY_HELPER.HP] );
+			values[4] = Util.Percentage( tb_ability.info.value[_TABLE_ABILITY_HELPER.MoveAccelerateRate], 0, tb_ability_max.info.value[_TABLE_ABILITY_HELPER.MoveAccelerateRate] );
 			values[5] = Util.Percentage( current_attack_speed, 0, max_attack_speed );
 
 			polygon_ability.Set( values );

@@ -40,7 +40,7 @@ public class UIUpgradeBox : UIBase
 		{
 			if ( m_UpgradeBox.item != null)
 			{
-				item.Init( m_UpgradeBox.item, (int)Item_Info.Flag.NULL );
+				item.Init( m_UpgradeBox.item, 0 );
 			}
 
 			item.SetSize(140);

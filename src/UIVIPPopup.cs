@@ -267,7 +267,7 @@ public class UIVIPPopup : UIBase
 		messagebox.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
 		// Purchase always uses the first shop row, so tb_shops must hold at least one entry before
 		// buying.
-		if (tb_shops[0].dwBuyType == (uint)eITEM_BUY_TYPE.IAB)
+		if (tb_shops[0].dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_PURCHASE)
 		{
 			messagebox.strOkFuncName = "PurchaseIAB";
 		}
@@ -287,7 +287,7 @@ public class UIVIPPopup : UIBase
 		{
 			// A one-time handler: after a successful purchase the button is disabled so the
 			// package can't be bought again from this screen.
-			SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce ((int)Protocol.BUY_ITEM, o => {
+			SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce (_PACKET_SERVER_CLIENT_BUY_ITEM_ID, o => {
 				var data = (_PACKET_SERVER_CLIENT_BUY_ITEM)o;
 				if (data.nReturnCode > 0 && ui_button)
 				{

@@ -124,9 +124,9 @@ public class UIVIPResultInfo : MonoBehaviour
 
 		switch(_quest.nState)
 		{
-		case (int)Protocol.QUEST_SERVER_UPDATE_QUEST:
+		case (int)eQUESTSTATE.QUESTSTATE_REGIST:
 			break;
-		case (int)Protocol.QUEST_ATTAINMENT_COMPLETE:
+		case (int)eQUESTSTATE.QUESTSTATE_REWARD:
 			// Index 0 means a reward that can be claimed and index 1 means one already received;
 			// other states show neither.
 			if(obj_state[0])
@@ -134,7 +134,7 @@ public class UIVIPResultInfo : MonoBehaviour
 				obj_state[0].SetActive(true);
 			}
 			break;
-		case (int)Protocol.QUEST_ATTAINMENT_REWARD:
+		case (int)eQUESTSTATE.QUESTSTATE_COMPLETE:
 			if(obj_state[1])
 			{
 				obj_state[1].SetActive(true);
@@ -146,11 +146,11 @@ public class UIVIPResultInfo : MonoBehaviour
 	public void OnClickReward()
 	{
 		//! VIP패키지 검사
-		for(int i = 0; i < (int)(Protocol.ITEM_SERVER_EQUIP1+1); i++)
+		for(int i = 0; i < tb_quest.reward.Length; i++)
 		{
 			//! 캐쉬, 골드이면 VIP상점 오픈 예약
-			if(tb_quest.reward[i].dwType == (int)eREWARD_TYPE.REWARD_TYPE_VIP_POINT ||
-				tb_quest.reward[i].dwType == (int)eREWARD_TYPE.REWARD_TYPE_CASH_POINT)
+			if(tb_quest.reward[i].dwType == (int)eQUESTREWARD.QUESTREWARD_VIP ||
+				tb_quest.reward[i].dwType == (int)eQUESTREWARD.QUESTREWARD_CASH)
 			{
 				// A VIP or cash point reward changes the balances, so the VIP screen is booked to
 				// reopen.

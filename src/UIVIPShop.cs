@@ -17,7 +17,7 @@ public class UIVIPShop : MonoBehaviour
 	void Awake ()
 	{
 		AddVIPShop ();
-		SingletonBase<SocketMng>.Inst.PacketManager.AddEvent ((int)Protocol.BUY_ITEM, o => {
+		SingletonBase<SocketMng>.Inst.PacketManager.AddEvent (_PACKET_SERVER_CLIENT_BUY_ITEM_ID, o => {
 			var data = (_PACKET_SERVER_CLIENT_BUY_ITEM)o;
 			// The handler stays registered after destruction, so it checks for a destroyed object
 			// and still passes the return code on.
@@ -35,7 +35,7 @@ public class UIVIPShop : MonoBehaviour
 	void OnDestroy()
 	{
 		if (SingletonBase<SocketMng>.Get)
-			SingletonBase<SocketMng>.Get.PacketManager.RemoveEvent ((int)Protocol.BUY_ITEM, o => 0);
+			SingletonBase<SocketMng>.Get.PacketManager.RemoveEvent (_PACKET_SERVER_CLIENT_BUY_ITEM_ID, o => 0);
 	}
 
 	void OnEnable()

@@ -16,7 +16,7 @@ public class UIWakeInventory : UIBase
     void Awake()
     {
         // Must be set before any item is added, because AddUI receives this id.
-        m_UIID = UIMng.UIID.INVENTORY;
+        m_UIID = UIMng.UIID.MONSTER_WAKE_INVENTORY;
 
         // init materials
         if (SingletonBase<ItemMng>.Inst.materials.ContainsKey((uint)SingletonBase<GameDataMng>.Inst.cur_player_id))

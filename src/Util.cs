@@ -25,7 +25,7 @@ public static partial class Util
 
     public static float BasisPoint(float value, float min, float max)
     {
-        return BasisPoint(Mathf.Clamp(value, min, max));
+        return Mathf.Clamp(BasisPoint(value), min, max);
     }
 
     // rate is a fraction, 1 always succeeds and 0 never.

@@ -99,6 +99,17 @@ public class _TABLE_ITEM
         CLOAK               = 2,
     }
 
+    /// <summary>
+    /// Price kinds of a shop row's dwPriceType, numbered as _TABLE_SHOP.GetPriceSpriteName shows them.
+    /// </summary>
+    public enum TYPE
+    {
+        GOLD                = 1,
+        GEM                 = 2,
+        SP                  = 3,
+        TP                  = 4,
+    }
+
     public uint dwID;
     public string szItemName;
     public uint dwItemType;

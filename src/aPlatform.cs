@@ -2,5 +2,4 @@ public enum aPlatform
 {
     Android,
     iOS,
-    Windows,
 }

@@ -1,10 +1,4 @@
 public enum aSubTarget
 {
     Generic,
-    DXT,
-    PVRTC,
-    ATC,
-    ETC,
-    ETC2,
-    ASTC,
 }

@@ -96,10 +96,11 @@ namespace GameDataStruct
             return player_datas.ContainsKey(player_id);
         }
 
-        public bool IsOnline(uint player_id)
+        // unknown: the answer for a player who is not in the room.
+        public bool IsOnline(uint player_id, bool unknown)
         {
             MULTI_PLAY_PLAYER_DATA data;
-            return player_datas.TryGetValue(player_id, out data) && data.is_online;
+            return player_datas.TryGetValue(player_id, out data) ? data.is_online : unknown;
         }
 
         public bool IsAlone()

@@ -14,10 +14,10 @@ namespace GameDataStruct
         public int org_team_id;
         public bool is_gm;
 
-        public HashSet<int> monster_book = new HashSet<int>();
-        public HashSet<int> item_book = new HashSet<int>();
-        public HashSet<int> book_reward = new HashSet<int>();
-        public HashSet<int> communion_reward = new HashSet<int>();
+        public List<int> monster_book = new List<int>();
+        public List<int> item_book = new List<int>();
+        public List<int> book_reward = new List<int>();
+        public List<int> communion_reward = new List<int>();
 
         public Dictionary<int, Dictionary<int, int>> avatar_skill_combo_levels = new Dictionary<int, Dictionary<int, int>>();
         public Dictionary<uint, UPGRADE_TIME> formation_upgrade_time = new Dictionary<uint, UPGRADE_TIME>();
@@ -34,8 +34,8 @@ namespace GameDataStruct
 
         public void Init()
         {
-            monster_book = ToSet(user_data.nMonsterBook);
-            item_book = ToSet(user_data.nItemBook);
+            monster_book = ToList(user_data.nMonsterBook);
+            item_book = ToList(user_data.nItemBook);
 
             avatar_skill_combo_levels.Clear();
             foreach (_AVATAR_DATA avatar in user_data.AvatarData)
@@ -65,14 +65,14 @@ namespace GameDataStruct
             InitTime();
         }
 
-        private static HashSet<int> ToSet(int[] ids)
+        private static List<int> ToList(int[] ids)
         {
-            HashSet<int> set = new HashSet<int>();
+            List<int> list = new List<int>();
             foreach (int id in ids)
             {
-                if (id != 0) set.Add(id);
+                if (id != 0) list.Add(id);
             }
-            return set;
+            return list;
         }
 
         // The server sends remaining seconds; they become points in time here.
@@ -187,7 +187,7 @@ namespace GameDataStruct
 
         public void Addcommunion(int creature_id)
         {
-            if (creature_id != 0) communion_reward.Add(creature_id);
+            if (creature_id != 0 && !communion_reward.Contains(creature_id)) communion_reward.Add(creature_id);
         }
 
         #endregion

@@ -6,6 +6,7 @@ namespace JalbeRix
     /// </summary>
     public class Define
     {
+        public enum CHARACter_CHANGE { CUR, SUB1, SUB2, SUB3, MAX }
         public const int VIP_SHOP_COUNT_MAX = 5;
 
         public const int MAX_DUNGEON_PLAYER_ALL = 10;

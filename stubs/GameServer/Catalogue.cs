@@ -1,4 +1,4 @@
-// Stand-in for the game's CDN: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (no packs), and the shop prices read from the game's table rows.
+// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (no packs), and the shop prices read from the game's table rows.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the game's HTTP servers on 127.0.0.1: the CDN (start-up config, patch catalogue), the control server (/users/lobbyserver), the support service (/support/...) and the JSON API (/users/...), each answer computed from the request and the store.
+// Stand-in for the game's servers, the HTTP side on 127.0.0.1: the CDN (start-up config, patch catalogue), the control server (/users/lobbyserver), the support service (/support/...) and the JSON API (/users/...), each answer computed from the request and the store.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using JalbeRix;
+using JalbeRix.Struct;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -102,7 +103,10 @@ namespace GameServer
 
                     Reply reply;
                     try { reply = Route(path, query, Encoding.UTF8.GetString(body)); }
-                    catch (JsonException) { reply = new Reply { Status = 400, Type = "text/plain", Body = Encoding.ASCII.GetBytes("bad json") }; }
+                    catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
+                    {
+                        reply = new Reply { Status = 400, Type = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) };
+                    }
                     string status = reply.Status == 200 ? "200 OK" : reply.Status == 404 ? "404 Not Found" : reply.Status + " Bad Request";
                     byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + reply.Type + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\n\r\n");
                     stream.Write(header, 0, header.Length);
@@ -110,6 +114,7 @@ namespace GameServer
                 }
                 catch (IOException) { }
                 catch (ObjectDisposedException) { }
+                catch (Exception e) { Console.Error.WriteLine("http: " + e); }
             }
         }
 
@@ -178,9 +183,12 @@ namespace GameServer
                     return Reply.Json(Ok());
                 }
                 case "logout":
-                    if (me != null && q["authtype"] != null && me.Accounts.Count > 1)
-                        me.Accounts.RemoveAll(a => a.StartsWith((int)q["authtype"] + ":"));
+                {
+                    // A linked account is unlinked; the last one stays, as the player signs in with it.
+                    string key = Store.AccountKey((int?)q["authtype"] ?? 0, (string)q["account"] ?? "");
+                    if (me != null && me.Accounts.Count > 1) me.Accounts.Remove(key);
                     return Reply.Json(Ok());
+                }
                 case "block":
                     return Reply.Json(new { returncode = me == null ? null : new { nickname = me.Nickname, reason = "" } });
                 case "gifts":
@@ -198,19 +206,30 @@ namespace GameServer
                 case "allowfriend":
                 case "kickoutfriend":
                     return Reply.Json(Ok(Friends(name, me, friend)));
-                case "friends":
+                case "simpleprofile":
+                    return Reply.Json(new JsonStruct.FriendFind { friends = me == null ? new List<JsonStruct.SimpleFriendInfo>() : FriendList(me) });
+                case "randomsimpleprofile":
+                case "findsimpleprofile":
                 case "simplesocial":
-                case "leaderboard":
-                    return Reply.Json(new { friends = me == null ? new List<JsonStruct.FriendInfo>() : FriendList(me) });
-                case "profile":
                 {
-                    PlayerRecord who = friend ?? me;
-                    return Reply.Json(who == null ? new Dictionary<string, JsonStruct._data>() : new Dictionary<string, JsonStruct._data> { { "returncode", Profile(who) } });
+                    string nickname = (string)q["nickname"];
+                    var accounts = new HashSet<string>((q["accounts"] as JArray ?? new JArray()).Select(a => Store.AccountKey((int?)q["authtype"] ?? 0, (string)a)));
+                    IEnumerable<PlayerRecord> found = Store.Players.Values.Where(p => p != me);
+                    if (name == "randomsimpleprofile") found = found.Where(p => me == null || !me.Friends.Contains(p.Id)).OrderBy(p => Guid.NewGuid()).Take(20);
+                    else if (name == "findsimpleprofile") found = found.Where(p => !string.IsNullOrEmpty(nickname) && p.Nickname.IndexOf(nickname, StringComparison.OrdinalIgnoreCase) >= 0);
+                    else found = found.Where(p => p.Accounts.Any(accounts.Contains));
+                    return Reply.Json(new JsonStruct.FriendFind { friends = found.Select(p => Simple(p, me != null && me.Friends.Contains(p.Id) ? 1u : 0u)).ToList() });
                 }
+                case "invitesocial":
+                    if (me == null) return Reply.Json(Ok(ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER));
+                    me.SocialInvites.Add(new JsonStruct.InvatedFriend { playerid = me.Id, account = (string)q["account"] ?? "", type = (uint?)q["type"] ?? 0, expiretime = DateTime.UtcNow.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) });
+                    return Reply.Json(Ok());
+                case "invites":
+                    return Reply.Json(new JsonStruct.InviteRequestSocialFriend { invites = me == null ? new List<JsonStruct.InvatedFriend>() : me.SocialInvites });
                 case "guild":
                 {
                     GuildRecord g;
-                    Store.Guilds.TryGetValue(me == null ? 0 : me.GuildId, out g);
+                    Store.Guilds.TryGetValue((uint?)q["guildid"] ?? (me == null ? 0 : me.GuildId), out g);
                     return Reply.Json(new { returncode = g == null ? 0 : common.SUCCESS, guild = g == null ? null : g.Info, members = g == null ? null : Members(g) });
                 }
                 case "guilds":
@@ -284,26 +303,27 @@ namespace GameServer
             return common.SUCCESS;
         }
 
-        List<JsonStruct.FriendInfo> FriendList(PlayerRecord me)
+        // Friends (state 1), invitations waiting for this player's answer (0) and this player's own invitations (2).
+        List<JsonStruct.SimpleFriendInfo> FriendList(PlayerRecord me)
         {
-            return me.Friends.Select(id => Friend(id, 1)).Concat(me.Invites.Select(id => Friend(id, 0))).Where(f => f != null).ToList();
+            return me.Friends.Select(id => Simple(Store.Find(id), 1)).Concat(me.Invites.Select(id => Simple(Store.Find(id), 0)))
+                .Concat(Store.Players.Values.Where(p => p.Invites.Contains(me.Id)).Select(p => Simple(p, 2))).Where(f => f != null).ToList();
         }
 
-        JsonStruct.FriendInfo Friend(uint id, uint state)
+        JsonStruct.SimpleFriendInfo Simple(PlayerRecord p, uint state)
         {
-            PlayerRecord p = Store.Find(id);
             if (p == null) return null;
             string[] account = p.Accounts.First().Split(':', 2);
-            return new JsonStruct.FriendInfo { authtype = uint.Parse(account[0]), account = account[1], state = state, data = Profile(p) };
-        }
-
-        JsonStruct._data Profile(PlayerRecord p)
-        {
-            var data = new JsonStruct._data { playerid = p.Id, nickname = p.Nickname, team = p.Data.nTeam };
+            var info = new JsonStruct.SimpleFriendInfo { authtype = uint.Parse(account[0]), account = account[1], state = state, playerid = p.Id, nickname = p.Nickname };
             GuildRecord g;
-            if (Store.Guilds.TryGetValue(p.GuildId, out g))
-                data.guild = new JsonStruct._guild { guildid = g.Info.guildid, name = g.Info.name, mark = g.Info.mark, guildskillvalue = p.Data.GuildData.nGuildSkillValue.ToList() };
-            return data;
+            if (Store.Guilds.TryGetValue(p.GuildId, out g)) info.guildname = g.Info.name;
+            _AVATAR_DATA avatar = Sockets.CurrentAvatar(p.Data);
+            if (avatar != null)
+            {
+                info.avatarid = (uint)avatar.nAvatarID;
+                info.avatarlevel = (uint)avatar.nLevel;
+            }
+            return info;
         }
 
         List<JsonStruct.SimpleGuildMemberInfo> Members(GuildRecord g)

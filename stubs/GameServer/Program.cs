@@ -24,6 +24,7 @@ namespace GameServer
             var o = new Options();
             for (int i = 0; i < args.Length; i++)
             {
+                if (args[i] == "--help" || args[i] == "-h") throw new ArgumentException(Usage);
                 string name = args[i], value = i + 1 < args.Length ? args[i + 1] : null;
                 if (value == null) throw new ArgumentException("missing value after " + name + "\n" + Usage);
                 switch (name)

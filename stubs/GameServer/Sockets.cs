@@ -1,4 +1,4 @@
-// Stand-in for the game's session and game servers: TCP on 127.0.0.1 with the game's own framing (ProtocolProcessor) and packets (JalbeRix.Protocol, JalbeRix.Struct, CMarshal); each reply is filled from the request and the store.
+// Stand-in for the game's servers, the session and game servers: TCP on 127.0.0.1 with the game's own framing (ProtocolProcessor) and packets (JalbeRix.Protocol, JalbeRix.Struct, CMarshal); each reply is filled from the request and the store.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -106,7 +106,11 @@ namespace GameServer
             {
                 int n;
                 while ((n = c.Stream.Read(buffer, 0, buffer.Length)) > 0)
-                    framing.Parse(buffer, 0, n, body => Receive(c, body));
+                    framing.Parse(buffer, 0, n, body =>
+                    {
+                        try { Receive(c, body); }
+                        catch (Exception e) when (!(e is IOException || e is ObjectDisposedException)) { Console.Error.WriteLine("packet " + BitConverter.ToInt32(body, 0) + ": " + e); }
+                    });
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
@@ -126,20 +130,24 @@ namespace GameServer
             object request = Activator.CreateInstance(type);
             CMarshal.getClassFromByte(request, body, 0);
 
-            object reply;
-            lock (Store.Lock) reply = Answer(c, id, request);
-            if (reply == null) return;
-            Complete(reply);
-            byte[] frame = ProtocolProcessor.Pack(reply);
+            byte[] frame;
+            lock (Store.Lock)
+            {
+                object reply = Answer(c, id, request);
+                if (reply == null) return;
+                Complete(reply);
+                frame = ProtocolProcessor.Pack(reply);
+            }
             lock (c) c.Stream.Write(frame, 0, frame.Length);
             if (id != _PACKET_CLIENT_SERVER_HEART_BEAT_2_ID && id != _PACKET_CLIENT_SERVER_STATE_ID) Store.Save();
         }
 
-        // Only a packet named as sent by the client gets the reply that follows its id; peer broadcasts get none.
+        // Only a packet named as sent by the client gets the reply that follows its id; peer broadcasts (relayed to
+        // the other players of a room, of which the stand-in has none) get none.
         static object CreateReply(int id, object request)
         {
             Type type;
-            if (!request.GetType().Name.Contains("CLIENT_SERVER") || !Replies.TryGetValue(id + 1, out type)) return null;
+            if (id == _PACKET_CLIENT_SERVER_BROADCAST_SYNC_ID || !request.GetType().Name.Contains("CLIENT_SERVER") || !Replies.TryGetValue(id + 1, out type)) return null;
             return Activator.CreateInstance(type);
         }
 
@@ -226,6 +234,14 @@ namespace GameServer
                     {
                         avatar.nExp += q.nExp;
                         r.nTotalExp[0, 0] = avatar.nExp;
+                        _STAGE_DATA stage = avatar.StageData.FirstOrDefault(s => s.nStageID == q.nStageID) ?? avatar.StageData.FirstOrDefault(s => s.nStageID == 0);
+                        if (q.nClear != 0 && stage != null)
+                        {
+                            stage.nStageID = q.nStageID;
+                            stage.nAvatarID = avatar.nAvatarID;
+                            stage.nClearCount++;
+                            if (stage.nClearTime == 0 || q.nClearTime < stage.nClearTime) stage.nClearTime = q.nClearTime;
+                        }
                     }
                     break;
                 }
@@ -260,7 +276,7 @@ namespace GameServer
                 {
                     PlayerRecord friend = Store.Find(((_PACKET_CLIENT_SERVER_SEND_GIFT)request).dwFriendID);
                     if (friend == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
-                    friend.Gifts.Add(new JsonStruct.GiifInfo { playerid = friend.Id, friendid = p.Id, gifttype = (int)Enum.eGIFTTYPE.GIFTTYPE_FRIEND, gifttime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
+                    p.Gifts.Add(new JsonStruct.GiifInfo { playerid = p.Id, friendid = friend.Id, gifttype = (int)Enum.eGIFTTYPE.GIFTTYPE_FRIEND, gifttime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_GUILD_ID:
@@ -292,7 +308,7 @@ namespace GameServer
             }
         }
 
-        static _AVATAR_DATA CurrentAvatar(_USER_DATA d)
+        public static _AVATAR_DATA CurrentAvatar(_USER_DATA d)
         {
             int serial = d.TeamData[Math.Clamp(d.nTeam, 0, d.TeamData.Length - 1)].nAvatar;
             return d.AvatarData.FirstOrDefault(a => a.nSerial != 0 && (a.nSerial == serial || serial == 0));

@@ -18,6 +18,10 @@ namespace GameServer
         public _USER_DATA Data = new _USER_DATA();
         public List<JsonStruct.Mail> Mails = new List<JsonStruct.Mail>();
         public List<uint> Friends = new List<uint>();
+        // Players whose friend invitation waits for this player's answer.
+        public List<uint> Invites = new List<uint>();
+        public List<JsonStruct.InvatedFriend> SocialInvites = new List<JsonStruct.InvatedFriend>();
+        // Gifts this player sent, by friend.
         public List<JsonStruct.GiifInfo> Gifts = new List<JsonStruct.GiifInfo>();
         public uint GuildId;
         public int StageId;
@@ -38,7 +42,8 @@ namespace GameServer
         [JsonIgnore] public readonly object Lock = new object();
         public Dictionary<uint, PlayerRecord> Players = new Dictionary<uint, PlayerRecord>();
         public Dictionary<uint, GuildRecord> Guilds = new Dictionary<uint, GuildRecord>();
-        public SupportService.Notice Notice = new SupportService.Notice();
+        // The support service's notice by language code ("" for any other language).
+        public Dictionary<string, SupportService.Notice> Notices = new Dictionary<string, SupportService.Notice>();
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
         public uint NextMailId = 1;

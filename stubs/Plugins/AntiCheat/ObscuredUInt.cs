@@ -25,6 +25,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredUInt(uint value) { return new ObscuredUInt(value); }
         public static implicit operator uint(ObscuredUInt value) { return value.InternalDecrypt(); }
+        public static explicit operator ObscuredUInt(int value) { return new ObscuredUInt(unchecked((uint)value)); }
         public static explicit operator int(ObscuredUInt value) { return unchecked((int)value.InternalDecrypt()); }
         public static ObscuredUInt operator ++(ObscuredUInt input) { return new ObscuredUInt(input.InternalDecrypt() + 1); }
         public static ObscuredUInt operator --(ObscuredUInt input) { return new ObscuredUInt(input.InternalDecrypt() - 1); }

@@ -1,0 +1,156 @@
+// The player's input as the engine delivers it: what a wired button, toggle or input field would do, each applied in turn
+// as soon as its object is up (active).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+namespace Host
+{
+    public sealed class Actions
+    {
+        public const string Syntax =
+            "  send OBJECT MESSAGE [ARG]   SendMessage by name to the first active object so named (ARG: int, float, true/false, else text)\n" +
+            "  toggle OBJECT true|false    sets the UIToggle on the object\n" +
+            "  input OBJECT TEXT           types TEXT into the UIInput on the object\n" +
+            "  wait OBJECT                 waits until the object is up\n" +
+            "  quit                        closes the application";
+
+        readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
+        readonly List<string> m_Pending = new List<string>();
+
+        // Thread-safe: standard input adds from its own thread.
+        public void Add(string line)
+        {
+            if (!string.IsNullOrWhiteSpace(line) && !line.TrimStart().StartsWith("#"))
+                m_Incoming.Enqueue(line.Trim());
+        }
+
+        public IList<string> Pending
+        {
+            get
+            {
+                string line;
+                while (m_Incoming.TryDequeue(out line))
+                    m_Pending.Add(line);
+                return m_Pending;
+            }
+        }
+
+        // Applies the first waiting action if its object is up; one action a frame, as a player's taps come.
+        public bool ApplyNext()
+        {
+            if (Pending.Count == 0)
+                return false;
+            string line = m_Pending[0];
+            Action deed;
+            try
+            {
+                deed = Ready(line);
+            }
+            catch (FormatException e)
+            {
+                Engine.Show("action", "dropped \"" + line + "\": " + e.Message);
+                m_Pending.RemoveAt(0);
+                return false;
+            }
+            if (deed == null)
+                return false;
+            m_Pending.RemoveAt(0);
+            Engine.Show("action", line);
+            deed();
+            return true;
+        }
+
+        // What the action does, once its object is up; null while it waits.
+        static Action Ready(string line)
+        {
+            List<string> words = Words(line);
+            string verb = words[0].ToLowerInvariant();
+            if (verb == "quit")
+                return Application.Quit;
+            if (words.Count < 2)
+                throw new FormatException("no object named");
+            GameObject go = GameObject.Find(Unquote(words[1]));
+            string rest = words.Count > 2 ? words[2] : null;
+            switch (verb)
+            {
+                case "wait":
+                    return go != null ? () => { } : (Action)null;
+                case "send":
+                    if (rest == null)
+                        throw new FormatException("no message named");
+                    if (go == null)
+                        return null;
+                    object arg = words.Count > 3 ? Argument(words[3]) : null;
+                    return () => go.SendMessage(Unquote(rest), arg, SendMessageOptions.RequireReceiver);
+                case "toggle":
+                    bool on;
+                    if (!bool.TryParse(rest, out on))
+                        throw new FormatException("toggle takes true or false");
+                    if (go == null)
+                        return null;
+                    UIToggle toggle = go.GetComponent<UIToggle>();
+                    if (toggle == null)
+                        throw new FormatException("no UIToggle on " + go.name);
+                    return () => toggle.value = on;
+                case "input":
+                    if (go == null)
+                        return null;
+                    UIInput input = go.GetComponent<UIInput>();
+                    if (input == null)
+                        throw new FormatException("no UIInput on " + go.name);
+                    return () => input.value = Unquote(rest ?? "");
+            }
+            throw new FormatException("unknown action " + verb);
+        }
+
+        // Splits at spaces; "a quoted part" stays one word, quotes kept.
+        static List<string> Words(string line)
+        {
+            var words = new List<string>();
+            for (int i = 0; i < line.Length;)
+            {
+                if (char.IsWhiteSpace(line[i]))
+                {
+                    i++;
+                    continue;
+                }
+                int end = i;
+                if (line[i] == '"')
+                {
+                    end = line.IndexOf('"', i + 1) + 1;
+                    if (end == 0)
+                        throw new FormatException("unclosed quote");
+                }
+                while (end < line.Length && !char.IsWhiteSpace(line[end]))
+                    end++;
+                words.Add(line.Substring(i, end - i));
+                i = end;
+            }
+            return words;
+        }
+
+        static string Unquote(string s)
+        {
+            return s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"' ? s.Substring(1, s.Length - 2) : s;
+        }
+
+        static object Argument(string s)
+        {
+            int i;
+            float f;
+            bool b;
+            if (s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"')
+                return s.Substring(1, s.Length - 2);
+            if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+                return i;
+            if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+                return f;
+            if (bool.TryParse(s, out b))
+                return b;
+            return s;
+        }
+    }
+}

@@ -1,0 +1,296 @@
+// The engine's part of a start: settings, the scene loader (scene name -> its root script), the objects a scene or prefab
+// would hold in the inspector's fields, and a report of what the game shows.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using JalbeRix;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public static class Boot
+    {
+        // The root script of each scene that has one; any other scene (Lobby, the stages) loads as an empty root object
+        // that the code fills (UIMng.LoadLobby, StageMng.LoadStageAfter).
+        public static readonly Dictionary<string, Type> SceneRoots = new Dictionary<string, Type>
+        {
+            { SceneChanger.Scene_Number.Intro.ToString(), typeof(Intro) },
+            { SceneChanger.Scene_Number.Login.ToString(), typeof(Login) },
+            { SceneChanger.Scene_Number.Patch.ToString(), typeof(Patch) },
+        };
+
+        // Array fields that the scene fills with more than the inspector's empty default: the terms panel has one toggle for
+        // the terms of games and one for the terms of privacy; the patch screen has a version label, a state label and a bar.
+        public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
+        {
+            { "EndUserLicense.m_License", 2 },
+            { "Patch.m_LabelVersion", 1 },
+            { "Patch.m_LableState", 1 },
+            { "Patch.m_Progress", 1 },
+        };
+
+        const int MaxDepth = 4;
+        const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        static readonly Assembly s_Game = typeof(UIMng).Assembly;
+
+        static GameObject s_SceneRoot;
+        static readonly Dictionary<Component, bool> s_Screens = new Dictionary<Component, bool>();
+        static readonly Dictionary<UILabel, string> s_Labels = new Dictionary<UILabel, string>();
+        static int s_ErrorsSeen;
+        static string s_SocketState;
+
+        // The start-up CDN host that the code fixes; mapped to cdn ("addr:port"), else to the environment's mapping, else to
+        // the server stand-in's default control/CDN port on this machine.
+        public static string CdnHost
+        {
+            get
+            {
+                FieldInfo f = typeof(StartupServices).GetField("StartupUrl", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+                return new Uri((string)f.GetValue(null)).Host;
+            }
+        }
+
+        public static void Setup(string dataDir, string cdn = null)
+        {
+            Engine.PersistentDataPath = Path.GetFullPath(dataDir);
+            Directory.CreateDirectory(Engine.PersistentDataPath);
+            Engine.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+            if (cdn != null || !Engine.HostMap.ContainsKey(CdnHost))
+                Engine.HostMap[CdnHost] = cdn ?? "127.0.0.1:" + common.YG2_CONTORL_PORT;
+            Engine.Reset();
+            Engine.SceneLoader = name => LoadScene(name);
+            UIMng.OnScreenCreated = OnScreenCreated;
+            s_SceneRoot = null;
+            s_Screens.Clear();
+            s_Labels.Clear();
+            s_ErrorsSeen = 0;
+            s_SocketState = null;
+        }
+
+        // The first scene, loaded at the end of the next frame as Unity loads it.
+        public static void Start()
+        {
+            Application.LoadLevel(SceneChanger.Scene_Number.Intro.ToString());
+        }
+
+        public static GameObject LoadScene(string name)
+        {
+            Engine.Show("scene", name);
+            s_Labels.Clear();
+            var root = new GameObject(name);
+            Type type;
+            if (SceneRoots.TryGetValue(name, out type))
+            {
+                root.SetActive(false);
+                FillInspectorFields(root, root.AddComponent(type));
+                root.SetActive(true);
+            }
+            s_SceneRoot = root;
+            return root;
+        }
+
+        static void OnScreenCreated(GameObject go, Component comp)
+        {
+            FillInspectorFields(go, comp);
+            if (!(comp is Transform))
+                s_Screens[comp] = false;
+        }
+
+        // Gives each field that the inspector would fill and that is still unset what a saved scene or prefab holds: an
+        // object field a blank object of its type on a child named after the field (a panel that the code shows later starts
+        // hidden), a string "", an array or list an empty one, a serializable class a new instance. A field names the same
+        // object as another field of that name under root, or the owner's own ancestor of that type; a GameObject field
+        // named m_X holds the game's script X when there is one. The other scripts on the object (RequireComponent) are filled too.
+        public static void FillInspectorFields(GameObject root, Component comp)
+        {
+            Fill(root, comp.gameObject, comp, 0);
+            foreach (Component other in comp.GetComponents<Component>())
+                if (other != comp)
+                    Fill(root, comp.gameObject, other, 0);
+        }
+
+        static void Fill(GameObject root, GameObject owner, object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(InstanceFields))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                        continue;
+                    if (f.GetValue(target) != null)
+                        continue;
+                    bool objects = depth < MaxDepth && !f.IsDefined(typeof(HideInInspector), false);
+                    object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, t.Name + "." + f.Name);
+                    if (value != null)
+                        f.SetValue(target, value);
+                }
+            }
+        }
+
+        static object Blank(GameObject root, GameObject owner, string name, Type type, int depth, bool objects, string key)
+        {
+            if (type == typeof(string))
+                return "";
+            if (type.IsArray)
+            {
+                Type element = type.GetElementType();
+                if (type.GetArrayRank() != 1 || !Serializable(element))
+                    return null;
+                int count;
+                if (!objects || !ArraySizes.TryGetValue(key, out count))
+                    count = 0;
+                Array array = Array.CreateInstance(element, count);
+                for (int i = 0; i < count; i++)
+                    array.SetValue(Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
+                return array;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
+            if (type == typeof(GameObject))
+                return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth) : null;
+            if (typeof(Component).IsAssignableFrom(type))
+                return objects ? Named(root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth) : null;
+            if (typeof(Object).IsAssignableFrom(type))
+                return objects ? Asset(name, type) : null;
+            if (depth < MaxDepth && !type.IsValueType && type.Assembly == s_Game && Serializable(type) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object value = Activator.CreateInstance(type);
+                Fill(root, owner, value, depth + 1);
+                return value;
+            }
+            return null;
+        }
+
+        static bool Serializable(Type t)
+        {
+            if (t.IsArray || t.IsGenericType || t.IsInterface || t.IsAbstract && !typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))
+                return false;
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.Attributes & TypeAttributes.Serializable) != 0;
+        }
+
+        static object Named(GameObject root, string name, Type type)
+        {
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+            {
+                if (t.name != name)
+                    continue;
+                if (type == null)
+                    return t.gameObject;
+                Component c = t.GetComponent(type);
+                if (c != null)
+                    return c;
+            }
+            return null;
+        }
+
+        static object Ancestor(GameObject owner, Type type)
+        {
+            if (type.Assembly != s_Game)
+                return null;
+            for (Transform t = owner.transform; t != null; t = t.parent)
+            {
+                Component c = t.GetComponent(type);
+                if (c != null)
+                    return c;
+            }
+            return null;
+        }
+
+        static GameObject Child(GameObject owner, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.parent = owner.transform;
+            go.SetActive(false);
+            return go;
+        }
+
+        static GameObject Panel(GameObject root, GameObject owner, string name, int depth)
+        {
+            GameObject go = Child(owner, name);
+            Type script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
+            if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract)
+                Fill(root, go, go.AddComponent(script), depth + 1);
+            return go;
+        }
+
+        static object Widget(GameObject root, GameObject owner, string name, Type type, int depth)
+        {
+            if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
+                return null;
+            GameObject go = Child(owner, name);
+            Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+            Fill(root, go, c, depth + 1);
+            go.SetActive(true);
+            return c;
+        }
+
+        static object Asset(string name, Type type)
+        {
+            if (type.IsAbstract)
+                return null;
+            try
+            {
+                Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+                asset.name = name;
+                return asset;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        // Prints what the last frames brought: exceptions, each screen as it comes up (with its texts), the scene's own texts
+        // as they change, and the connection's state.
+        public static void Report()
+        {
+            lock (Engine.Errors)
+            {
+                for (; s_ErrorsSeen < Engine.Errors.Count; s_ErrorsSeen++)
+                {
+                    Exception e = Engine.Errors[s_ErrorsSeen];
+                    string at = (e.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Trim().Length > 0) ?? "";
+                    Engine.Show("exception", e.GetType().Name + ": " + e.Message + " " + at.Trim());
+                }
+            }
+            foreach (Component c in s_Screens.Keys.ToArray())
+            {
+                if (c == null)
+                {
+                    s_Screens.Remove(c);
+                    continue;
+                }
+                bool shown = c.gameObject.activeInHierarchy;
+                if (shown && !s_Screens[c])
+                    Engine.Show("screen", c.GetType().Name + Texts(c.gameObject));
+                s_Screens[c] = shown;
+            }
+            if (s_SceneRoot != null)
+            {
+                foreach (UILabel label in s_SceneRoot.GetComponentsInChildren<UILabel>())
+                {
+                    string last;
+                    if (!string.IsNullOrEmpty(label.text) && (!s_Labels.TryGetValue(label, out last) || last != label.text))
+                        Engine.Show(s_SceneRoot.name, label.text);
+                    s_Labels[label] = label.text;
+                }
+            }
+            SocketMng socket = SingletonBase<SocketMng>.Get;
+            string state = socket != null ? socket.behaviorState.ToString() : null;
+            if (state != null && state != s_SocketState)
+                Engine.Show("socket", state);
+            s_SocketState = state;
+        }
+
+        static string Texts(GameObject go)
+        {
+            string text = string.Join(" | ", go.GetComponentsInChildren<UILabel>().Select(l => l.text).Where(s => !string.IsNullOrEmpty(s)).Distinct());
+            if (text.Length > 200)
+                text = text.Substring(0, 200) + "...";
+            return text.Length > 0 ? ": " + text : "";
+        }
+    }
+}

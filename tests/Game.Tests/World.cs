@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // A fresh world for each test: a new data folder, the host's setup (scene loader, inspector fields, host mapping),
+    // the singletons of a quit cleared, and the server stand-in on free ports, started once for the run.
+    public static class World
+    {
+        static GameServer.Server s_Server;
+
+        public static GameServer.Server Server
+        {
+            get
+            {
+                if (s_Server == null)
+                    s_Server = GameServer.Server.Run(new GameServer.Options { SessionPort = 0, GamePort = 0, WebPort = 0, ControlPort = 0 });
+                return s_Server;
+            }
+        }
+
+        public static string Fresh(bool withServer = true)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Host.Boot.Setup(dir, withServer ? "127.0.0.1:" + Server.ControlPort : "127.0.0.1:9");
+            Engine.Output = s => { };
+            ClearQuitFlags();
+            return dir;
+        }
+
+        // SingletonBase<T> refuses new instances once a quit has started; a new run of the program starts without that flag.
+        static void ClearQuitFlags()
+        {
+            foreach (Type t in typeof(UIMng).Assembly.GetTypes())
+            {
+                Type b = t.BaseType;
+                if (b == null || !b.IsGenericType || b.GetGenericTypeDefinition().Name != "SingletonBase`1" || t.IsGenericType) continue;
+                FieldInfo f = b.GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic);
+                if (f != null) f.SetValue(null, false);
+            }
+        }
+
+        public static bool Until(Func<bool> done, int frames = 600) => Engine.RunUntil(done, frames);
+
+        public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        public static void NoErrors()
+        {
+            lock (Engine.Errors)
+                Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors.Select(e => e.ToString())));
+        }
+    }
+}
