@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: AndroidJavaObject/AndroidJavaClass. Application.platform is not
-// Android here, so there is no Java side: calls do nothing and return the default of their type.
+// Android here, so there is no Java side: calls do nothing and return the default of their type
+// (a Java object comes back as a blank one, whose calls do nothing in turn).
 using System;
 
 namespace UnityEngine
@@ -12,16 +13,21 @@ namespace UnityEngine
         internal string ClassName { get; }
 
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Blank<ReturnType>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-        public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Blank<ReturnType>(methodName); }
+        public FieldType Get<FieldType>(string fieldName) { return Blank<FieldType>(fieldName); }
         public void Set<FieldType>(string fieldName, FieldType val) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return Blank<FieldType>(fieldName); }
         public void SetStatic<FieldType>(string fieldName, FieldType val) { }
         public IntPtr GetRawObject() { return IntPtr.Zero; }
         public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
+
+        static T Blank<T>(string name)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
