@@ -1,4 +1,4 @@
-// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (no packs), and the shop prices read from the game's table rows.
+// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row, no packs), and the shop prices read from the game's table rows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,7 +96,7 @@ namespace GameServer
             return ms.ToArray();
         }
 
-        // AssetDataBase.<platform>.<subtarget>.db.gz: the aVersion row of that platform, and empty file, patch and package tables.
+        // AssetDataBase.<platform>.<subtarget>.db.gz: the aVersion row of that platform, one background file row, and empty patch and package tables.
         public byte[] Database(string fileName)
         {
             string[] parts = fileName.Split('.');
@@ -125,6 +125,9 @@ namespace GameServer
                     Execute(db, Table("aPackage", typeof(aData)));
                     Execute(db, "INSERT INTO `aVersion` (`Id`, `Name`, `Platform`, `SubTarget`, `Version`, `MiniVersion`, `AppVersion`, `Count`) VALUES (1, $name, $platform, $subtarget, $version, 0, $app, 0)",
                         ("$name", "stand-in"), ("$platform", platform), ("$subtarget", subTarget), ("$version", Version), ("$app", new CurrentBundleVersion().version));
+                    // One background of group 7 (Patch preloads that group); no pack carries it, so its load finds no bundle and answers null.
+                    Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES (1, 1, 7, $version, $type, 'background/bg_title.prefab', '0f3a9c2e7b1d4e8f9a6c5b4d3e2f1a0b', 0, 0, 0, 0, '')",
+                        ("$version", Version), ("$type", (int)aBuildType.AssetBundle));
                 }
                 return File.ReadAllBytes(file);
             }
