@@ -66,7 +66,6 @@ public class CommonSocket
             {
                 TcpClientSession session = new AsyncTcpSession();
                 session.ReceiveBufferSize = receiveBufferSize;
-                session.Proxy = new SocketConnector();
 
                 session.Connected += client_Connected;
                 session.Closed += client_Closed;
