@@ -30,9 +30,10 @@ public class Mode<TOwner, TState> where TOwner : class where TState : struct
 
     public void Set(TState state)
     {
-        Call(m_Cur, 2);
+        // The leaving state's _Term already sees the new state (SocketMng.OpenSession_Term keeps the socket for RegisterUser).
         m_Prev = m_Cur;
         m_Cur = state;
+        Call(m_Prev, 2);
         Call(state, 0);
     }
 
