@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using static JalbeRix.Enum;
+using static JalbeRix.Protocol;
+
+namespace Game.Tests
+{
+    public class Job11_UIFramework
+    {
+        sealed class PatchLike : MonoBehaviour { void Update() { TableManager.Inst.Update(); } }
+
+        sealed class Answers : MonoBehaviour
+        {
+            public readonly List<string> Got = new List<string>();
+            void OnYes(object p) { Got.Add("yes:" + p); }
+            void OnNo(object p) { Got.Add("no:" + p); }
+        }
+
+        internal static bool Pump(Func<bool> done, int frames = 2000)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.RunFrames(1);
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        // A fresh world as Patch leaves it: the stand-in CDN's asset catalogue stored where ResourceManager opens it.
+        internal static void Fresh()
+        {
+            string dir = World.Fresh();
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            string name = "AssetDataBase." + (int)aPlatform.Android + "." + (int)aSubTarget.Generic + ".db.gz";
+            using (var gz = new System.IO.Compression.GZipStream(new MemoryStream(World.Server.Catalogue.Database(name)), System.IO.Compression.CompressionMode.Decompress))
+            using (var f = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(f);
+        }
+
+        static TcpClient s_Conn;
+        static readonly ProtocolProcessor s_Framing = new ProtocolProcessor();
+        static readonly Queue<byte[]> s_Bodies = new Queue<byte[]>();
+
+        // A fresh world with the shipped tables loaded as Patch loads them, and a player of the server stand-in signed in on
+        // the game socket: its LOGIN_2 reply goes through GameDataMng.Init_USER_DATA as SocketMng's login does.
+        internal static PlayerRecord SignIn(Action<JalbeRix.Struct._USER_DATA> setup = null)
+        {
+            Fresh();
+            var host = new GameObject("Patch").AddComponent<PatchLike>();
+            bool done = false;
+            TableManager.Inst.SetupPreLoadTables();
+            TableManager.Inst.ThreadOpen(host, "Table", p => { }, () => done = true);
+            Assert.True(Pump(() => done), "tables");
+            string nick = "tb" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            PlayerRecord me = World.Server.Store.Register(Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_DEVICE, nick), nick, out int code);
+            lock (World.Server.Store.Lock)
+            {
+                var slot = me.Data.AvatarData[0];
+                slot.nSerial = me.NextSerial++; slot.nAvatarID = 1; slot.nLevel = 1;
+                me.Data.TeamData[me.Data.nTeam].nAvatar = slot.nSerial;
+                setup?.Invoke(me.Data);
+            }
+            s_Conn?.Close();
+            s_Conn = new TcpClient("127.0.0.1", World.Server.GamePort);
+            s_Bodies.Clear();
+            var login = new _PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = me.Id };
+            var reply = (_PACKET_SERVER_CLIENT_LOGIN_2)Exchange(login, out _);
+            Assert.True(reply.nReturnCode > 0);
+            GameDataMng.Inst.my_player_id = reply.UserData.dwPlayerID;
+            GameDataMng.Inst.Init_USER_DATA(reply.UserData);
+            return me;
+        }
+
+        static object Exchange(object request, out int id)
+        {
+            byte[] frame = ProtocolProcessor.Pack(request);
+            s_Conn.GetStream().Write(frame, 0, frame.Length);
+            var buffer = new byte[65536];
+            s_Conn.ReceiveTimeout = 5000;
+            while (s_Bodies.Count == 0)
+            {
+                int n = s_Conn.GetStream().Read(buffer, 0, buffer.Length);
+                Assert.True(n > 0, "server closed");
+                s_Framing.Parse(buffer, 0, n, b => s_Bodies.Enqueue(b));
+            }
+            id = 0;
+            return SocketMng.Inst.PacketManager.Parse(s_Bodies.Dequeue(), ref id);
+        }
+
+        // The request that the game's Send_X left for the socket (it is not in GameProcess here), taken off the queue.
+        internal static T Sent<T>() where T : class
+        {
+            PacketManager pm = SocketMng.Inst.PacketManager;
+            var queue = (Queue<PacketNode>)typeof(PacketManager).GetField("m_RequestPackets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pm);
+            lock (queue)
+            {
+                PacketNode node = queue.FirstOrDefault(n => n.packet is T);
+                Assert.True(node != null, "no " + typeof(T).Name + " sent; queued: " + string.Join(",", queue.Select(n => n.id)));
+                var rest = queue.Where(n => n != node).ToList();
+                queue.Clear();
+                rest.ForEach(queue.Enqueue);
+                return (T)node.packet;
+            }
+        }
+
+        // Hands the request to the server stand-in and its reply to the game, as CommonSocket does.
+        internal static object Serve(object request)
+        {
+            object reply = Exchange(request, out int id);
+            SocketMng.Inst.PacketManager.Parse(id, reply);
+            return reply;
+        }
+
+        static UIMessagebox Shown() => UnityEngine.Object.FindObjectsOfType<UIMessagebox>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
+
+        static UIMessagebox.MessageBox Box(string msg, GameObject target, object param) => new UIMessagebox.MessageBox
+        {
+            strTitle = "T", strMessage = msg, ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL,
+            strOkFuncName = "OnYes", strCancelFuncName = "OnNo", goTarget = target, objParam = param,
+        };
+
+        [Fact]
+        public void MessageBoxesQueueShowOneAtATimeAndRunTheirOkFunctionByName()
+        {
+            Fresh();
+            var target = new GameObject("target").AddComponent<Answers>();
+            UIMessageboxMng mng = UIMessageboxMng.Inst;
+            mng.AddMessageBox(Box("first", target.gameObject, 1));
+            mng.AddMessageBox(Box("second", target.gameObject, 2));
+            Engine.RunFrames(2);
+
+            UIMessagebox box = Shown();
+            Assert.Equal("first", box.m_txt_Msg.text);
+            Assert.True(box.m_btn_Cancel.activeSelf);
+            Assert.True(mng.IsOpen());
+            box.OnOkClick();
+            Assert.Equal(new[] { "yes:1" }, target.Got);
+            Assert.Null(Shown());
+
+            Assert.True(Pump(() => Shown() != null, 60));
+            Assert.Equal("second", Shown().m_txt_Msg.text);
+            Shown().OnCancelClick();
+            Assert.Equal(new[] { "yes:1", "no:2" }, target.Got);
+            Engine.RunFrames(30);
+            Assert.False(mng.IsOpen());
+            World.NoErrors();
+        }
+
+        // Closing from outside runs the cancel answer; a box of another type gets its own dialog.
+        [Fact]
+        public void CloseFromOutsideCancelsAndTypesUseTheirOwnDialog()
+        {
+            Fresh();
+            var target = new GameObject("target").AddComponent<Answers>();
+            UIMessageboxMng mng = UIMessageboxMng.Inst;
+            mng.AddMessageBox(Box("basic", target.gameObject, "a"));
+            var count = new UIMessageboxSelectCount.MessageBox { Type = UIMessagebox.TYPE.SELECT_COUNT, strOkFuncName = "OnYes", goTarget = target.gameObject, min_count = 1, max_count = 5, cur_count = 9 };
+            mng.AddMessageBox(count);
+            Engine.RunFrames(2);
+            UIMessagebox first = Shown();
+            mng.CloseMessageBox();
+            Assert.Equal(new[] { "no:a" }, target.Got);
+            Assert.True(Pump(() => Shown() != null, 60));
+            Assert.IsType<UIMessageboxSelectCount>(Shown());
+            Assert.NotSame(first, Shown());
+            Assert.True(mng.IsOpen(UIMessagebox.TYPE.SELECT_COUNT));
+            Shown().OnOkClick();
+            Assert.Equal(new[] { "no:a", "yes:5" }, target.Got);
+            World.NoErrors();
+        }
+
+        // Popups opened through UIMng (their prefabs say POPUP) are counted while open; the back key closes the last one opened.
+        [Fact]
+        public void BackKeyClosesTheLastPopupOpened()
+        {
+            Fresh();
+            var fill = UIMng.OnScreenCreated;
+            UIMng.OnScreenCreated = (go, c) => { fill(go, c); if (c is UIBase b) b.ui_type = UIBase.UI_TYPE.POPUP; };
+            var quest = UIMng.Inst.OpenUI<UIQuest>(UIMng.UIID.QUEST, true, true);
+            var help = UIMng.Inst.OpenUI<UIArenaRankHelp>(UIMng.UIID.ARENA_RANK_HELP, true, true);
+            Engine.RunFrames(2);
+            Assert.Same(quest, UIMng.Inst.GetUI<UIQuest>(UIMng.UIID.QUEST));
+            foreach (bool open in new[] { true, false })
+            {
+                Input.SetKey(KeyCode.Escape, true);
+                Engine.RunFrames(1);
+                Input.SetKey(KeyCode.Escape, false);
+                Engine.RunFrames(1);
+                Assert.False(help.gameObject.activeSelf);
+                Assert.Equal(open, UIMng.Inst.IsOpenUI<UIQuest>(UIMng.UIID.QUEST));
+            }
+        }
+    }
+}
