@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Shared by the stage jobs (13-18): a player signed in to the server stand-in, as the program reaches it after Patch.
+    internal static class StagePlay
+    {
+        static bool s_Tables;
+        public static Action<string> Log = s => { };
+        public static bool Wait(Func<bool> done, int frames = 600)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.Step();
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        // Tables as Patch loads them, then the game socket's login with a registered player (one avatar, `tickets` tickets).
+        public static GameServer.PlayerRecord Login(int tickets = 5)
+        {
+            World.Fresh();
+            Engine.Output = Log;
+            // The catalogue that Patch stores from the CDN (AssetDataBase.<Android>.<Generic>.db.gz).
+            string res = System.IO.Path.Combine(Application.persistentDataPath, "Resources");
+            System.IO.Directory.CreateDirectory(res);
+            byte[] gz = World.Server.Catalogue.Database(string.Format("AssetDataBase.{0}.{1}.db.gz", (int)aPlatform.Android, (int)aSubTarget.Generic));
+            using (var z = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(gz), System.IO.Compression.CompressionMode.Decompress))
+            using (var f = System.IO.File.Create(System.IO.Path.Combine(res, "AssetDataBase.db")))
+                z.CopyTo(f);
+            // A pack that holds the stages' scenes and first sub-stage prefabs, as Patch extracts it into Library.
+            var db = new SqliteDatabase(System.IO.Path.Combine(res, "AssetDataBase.db"));
+            db.Open();
+            int id = 1;
+            foreach (var name in new[] { "stage_01.unity", "stage/stage_01/sub_01.prefab" })
+            {
+                string uuid = "aa" + id.ToString("x6");
+                db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(res, "Library", "aa"));
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(res, "Library", "aa", uuid), new byte[1]);
+            }
+            db.Close();
+            typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+            CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+            CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
+            SocketMng socket = SingletonBase<SocketMng>.Inst;
+            // The tables stay open for the run once loaded.
+            if (!s_Tables)
+            {
+                TableManager.Inst.SetupPreLoadTables();
+                TableManager.Inst.ThreadOpen(socket, "Table", p => { }, () => s_Tables = true);
+                Assert.True(Wait(() => { TableManager.Inst.Update(); return s_Tables; }));
+            }
+            int rc;
+            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Environment.TickCount % 100000, out rc);
+            JalbeRix.Struct._USER_DATA d = p.Data;
+            d.AvatarData[0].nSerial = 1;
+            d.AvatarData[0].nAvatarID = 101;
+            d.AvatarData[0].nLevel = 1;
+            d.TeamData[0].nAvatar = 1;
+            d.nTicket = tickets;
+            d.nTicketMax = 10;
+            d.nGold = 1000;
+            JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+            SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
+            SingletonBase<GameDataMng>.Inst.my_player_id = p.Id;
+            socket.behaviorState = SocketMng.BehaviorState.OpenGame;
+            Assert.True(Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 1200), "state " + socket.behaviorState + " " + string.Join("\n", Engine.Errors));
+            return p;
+        }
+    }
+
+    public class Job13_StageStart
+    {
+        // The stage list's detail panel, as the lobby opens it, set to the first stage (1 ticket, leader 1).
+        static UINewStageInfo StageInfo()
+        {
+            UINewStageList list = SingletonBase<UIMng>.Inst.OpenUI<UINewStageList>(UIMng.UIID.STAGE_LIST);
+            list.ui_stage_info.Set(100101, true);
+            return list.ui_stage_info;
+        }
+
+        [Fact]
+        public void FastStartSendsGameStartAndItsReplyLoadsTheStage()
+        {
+            GameServer.PlayerRecord player = StagePlay.Login(5);
+            StageInfo().OnClickFastStart();
+            // The ticket popup shows the cost; its tween calls OnTweenEnd when it ends, and closing it loads the stage.
+            UITicketUse ticket = null;
+            Assert.True(StagePlay.Wait(() => (ticket = SingletonBase<UIMng>.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE)) != null && ticket.gameObject.activeInHierarchy));
+            Assert.Equal("x1", ticket.txt_ticket_count.text);
+            Assert.Equal(100101, player.StageId);
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            Assert.Equal(player.PlayKey, (uint)data.dwPlayKey);
+            ticket.OnTweenEnd();
+            // The scene loads, then UILoading calls StageMng.LoadStageAfter.
+            Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Stage_01" && data.is_game_start, 900), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+            Assert.Equal(100101u, (uint)data.stage_table_index);
+            Assert.Equal(GameDataMng.GAME_STATE.STAGE, GameDataMng.game_state);
+            World.NoErrors();
+        }
+
+        [Fact]
+        public void TooFewTicketsIsRefusedWithoutARequest()
+        {
+            GameServer.PlayerRecord player = StagePlay.Login(0);
+            StageInfo().OnClickFastStart();
+            StagePlay.Wait(() => false, 60);
+            Assert.Equal(0, player.StageId);
+            Assert.Null(SingletonBase<UIMng>.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE));
+            Assert.True(SingletonBase<UIMessageboxMng>.Inst.IsOpen());
+            Assert.Equal("Lobby", Application.loadedLevelName);
+        }
+    }
+}
