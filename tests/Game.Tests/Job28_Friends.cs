@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using static JalbeRix.Enum;
+
+namespace Game.Tests
+{
+    public class Job28_Friends
+    {
+        static bool Pump(Func<bool> done, int frames = 3000)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.RunFrames(1);
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        static PlayerRecord Player(string nick, string account)
+        {
+            PlayerRecord p = World.Server.Store.Register(Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_DEVICE, account), nick, out int code);
+            Assert.NotNull(p);
+            return p;
+        }
+
+        static PlayerRecord SignIn(string nick)
+        {
+            string dir = World.Fresh();
+            // What the patch leaves on the device: the asset catalogue that ResourceManager opens.
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(db);
+            PlayerRecord me = Player(nick, nick + "-dev");
+            JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+            GameDataMng.Inst.my_player_id = me.Id;
+            GameDataMng.Inst.cur_player_id = me.Id;
+            return me;
+        }
+
+        [Fact]
+        public void FriendRequestIsAcceptedThroughTheApi()
+        {
+            PlayerRecord me = SignIn("td_me");
+            PlayerRecord pal = Player("td_pal", "td_pal-dev");
+            lock (World.Server.Store.Lock) me.Invites.Add(pal.Id);
+
+            var list = UIMng.Inst.OpenUI<UIFriendlist>(UIMng.UIID.FRIEND_LIST);
+            FriendInfoMng mng = GameDataMng.Inst.mFriendInfoMng;
+            Assert.True(Pump(() => mng.IsFriend(FriendInfoMng.FriendType.FT_PERMIT, pal.Id)));
+            Assert.True(mng.IsNewFriendRequest());
+
+            var go = new GameObject("row");
+            var row = go.AddComponent<UIFriendInfo_Permition>();
+            Host.Boot.FillInspectorFields(go, row);
+            row.mOwner = list;
+            row.SetFriendListUI(FriendInfoMng.FriendType.FT_PERMIT, 0, true);
+            Assert.Equal("td_pal", row.mName.text);
+            Assert.True(row.mBtPermit.gameObject.activeSelf);
+
+            row.OnPermit();
+            Engine.RunFrames(2);
+            UIMessagebox box = UnityEngine.Object.FindObjectsOfType<UIMessagebox>().Single(b => b.gameObject.activeInHierarchy);
+            box.OnOkClick();
+
+            Assert.True(Pump(() => mng.IsFriend(FriendInfoMng.FriendType.FT_GAME, pal.Id)));
+            Assert.False(mng.IsFriend(FriendInfoMng.FriendType.FT_PERMIT, pal.Id));
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Contains(pal.Id, me.Friends);
+                Assert.Contains(me.Id, pal.Friends);
+                Assert.Empty(me.Invites);
+            }
+            World.NoErrors();
+        }
+
+        [Fact]
+        public void AccountLinkIsAdded()
+        {
+            PlayerRecord me = SignIn("td_acc");
+            var go = new GameObject("btn");
+            go.SetActive(false);
+            go.AddComponent<UIButton>();
+            var btn = go.AddComponent<UIAccountBtn>();
+            btn.m_Type = eAUTHTYPE.AUTHTYPE_FACEBOOK;
+            btn.m_ActionType = UIAccountBtn.TYPE.CONNECT;
+            btn.m_State = new[] { new GameObject("connect"), new GameObject("action") };
+            Host.Boot.FillInspectorFields(go, btn);
+            go.SetActive(true);
+            Engine.RunFrames(1);
+            Assert.True(btn.m_State[1].activeSelf);
+
+            btn.OnClickLogin();
+            string prefix = (int)eAUTHTYPE.AUTHTYPE_FACEBOOK + ":";
+            Assert.True(Pump(() => { lock (World.Server.Store.Lock) return me.Accounts.Any(a => a.StartsWith(prefix)); }));
+            Assert.True(GameDataMng.Inst.mSocialMng.IsAuthentication(eAUTHTYPE.AUTHTYPE_FACEBOOK));
+            World.NoErrors();
+        }
+    }
+}
