@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job21_Effects
+    {
+        const string Path_ = "Fx/FxPacks/Test/fxPack_td";
+
+        static bool Frames(Func<bool> done, int frames = 600)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.RunFrames(1);
+            }
+            return done();
+        }
+
+        // A fresh world with the asset catalogue the patch leaves, and an effect pack prefab of one mesh unit.
+        static void Setup(bool reusable)
+        {
+            string dir = World.Fresh(false);
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(db);
+            Resources.RegisterPrefab(Path_, () =>
+            {
+                var unit = new GameObject("mesh");
+                unit.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Custom/Fx"));
+                unit.AddComponent<csFxMeshEffector>();
+                var go = new GameObject("fxPack_td");
+                csFxPack pack = go.AddComponent<csFxPack>();
+                pack.REUSABLE = reusable;
+                pack.FxDuration = 1f;
+                pack.FXLIST = new[] { new csFxUnit { FxUnit = unit, StartDelay = 0.1f, PositionOffset = new Vector3(0, 1, 0) } };
+                return go;
+            });
+        }
+
+        [Fact]
+        public void PackPlaysScalesAndIsCollectedToItsPool()
+        {
+            Setup(true);
+            csFxPack pack = FXMng.Inst.FirePack(Path_, new Vector3(5, 0, 0), Vector3.zero, 2f);
+            Assert.NotNull(pack);
+            Assert.Equal(new Vector3(5, 0, 0), pack.transform.position);
+            csFxUnit unit = pack.FXLIST[0];
+
+            Engine.RunFrames(1);
+            Assert.False(unit.bFired);
+            Assert.True(Frames(() => unit.bFired));
+            Assert.True(unit.bInstantiated);
+            Transform mesh = unit.FxUnitInstantiated.transform;
+            Assert.Same(pack.transform, mesh.parent);
+            Assert.Equal(new Vector3(2, 2, 2), mesh.localScale);
+            Assert.Equal(new Vector3(0, 2, 0), mesh.localPosition);
+
+            Assert.True(Frames(() => !pack.gameObject.activeSelf));
+            Assert.Equal("FXPool", pack.transform.parent.name);
+            Assert.False(mesh.gameObject.activeSelf);
+
+            csFxPack again = FXMng.Inst.FirePack(Path_, new Vector3(0, 0, 3), Vector3.zero, 1f);
+            Assert.Same(pack, again);
+            Assert.True(again.gameObject.activeInHierarchy);
+            Assert.Null(again.transform.parent);
+            Assert.Equal(new Vector3(0, 0, 3), again.transform.position);
+            Assert.False(unit.bFired);
+            Assert.True(Frames(() => unit.bFired));
+            Assert.True(mesh.gameObject.activeSelf);
+            Assert.Equal(Vector3.one, mesh.localScale);
+            World.NoErrors();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CollectionPoolsOnlyReusablePacks(bool reusable)
+        {
+            Setup(reusable);
+            csFxPack pack = FXMng.Inst.FirePack(Path_, Vector3.zero);
+            Engine.RunFrames(2);
+            pack.Collection();
+            Engine.RunFrames(1);
+            Assert.Equal(reusable, pack != null);
+            csFxPack next = FXMng.Inst.FirePack(Path_, Vector3.zero);
+            Assert.Equal(reusable, ReferenceEquals(pack, next));
+            World.NoErrors();
+        }
+    }
+}
