@@ -309,6 +309,9 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_RECV_MAIL_ALL_ID:
 			Parse_GetMails(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID:
+			Parse_Chat_Broadcast(o, ref nReturnCode);
+			break;
 		}
 
 		bool pending;
@@ -320,6 +323,13 @@ public sealed partial class PacketManager
 		{
 			EndLoading(id - 1);
 		}
+	}
+
+	// A chat line from the server goes into its channel's history.
+	private void Parse_Chat_Broadcast(object o, ref int nReturnCode)
+	{
+		_PACKET_SERVER_CLIENT_CHAT_BROADCAST packet = (_PACKET_SERVER_CLIENT_CHAT_BROADCAST)o;
+		SingletonBase<GameDataMng>.Inst.mChatInfoMng.AddMessage(packet.eChatType, StringMng.ByteToString(packet.szNickName), StringMng.ByteToString(packet.szMessage), ChatInfoMng.LOCALIZE.NONE, string.Empty);
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)

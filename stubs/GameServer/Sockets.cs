@@ -139,6 +139,7 @@ namespace GameServer
                 frame = ProtocolProcessor.Pack(reply);
             }
             lock (c) c.Stream.Write(frame, 0, frame.Length);
+            if (id == _PACKET_CLIENT_SERVER_CHAT_MESSAGE_ID && c.Player != null) Chat(c.Player, (_PACKET_CLIENT_SERVER_CHAT_MESSAGE)request);
             if (id != _PACKET_CLIENT_SERVER_HEART_BEAT_2_ID && id != _PACKET_CLIENT_SERVER_STATE_ID) Store.Save();
         }
 
@@ -199,6 +200,27 @@ namespace GameServer
             Keep(c.Player, id, request, reply);
             Fill(reply, request, c.Player);
             return reply;
+        }
+
+        // A chat line goes to those it is for: a whisper to its recipient and its sender, guild chat to the guild, the rest to
+        // every player on this server (the stand-in keeps one channel).
+        void Chat(PlayerRecord from, _PACKET_CLIENT_SERVER_CHAT_MESSAGE q)
+        {
+            var b = new _PACKET_SERVER_CLIENT_CHAT_BROADCAST { eChatType = q.eChatType, szMessage = q.szMessage };
+            StringMng.StringToByte(from.Nickname, ref b.szNickName);
+            string to = StringMng.ByteToString(q.szRecvName);
+            byte[] frame = ProtocolProcessor.Pack(b);
+            Connection[] targets;
+            lock (m_Connections)
+                targets = m_Connections.Where(x => x.Player != null && (q.eChatType == Enum.eCHATTYPE.CHATTYPE_WHISPER
+                    ? x.Player == from || string.Equals(x.Player.Nickname, to, StringComparison.OrdinalIgnoreCase)
+                    : q.eChatType != Enum.eCHATTYPE.CHATTYPE_GUILD || from.GuildId != 0 && x.Player.GuildId == from.GuildId)).ToArray();
+            foreach (Connection t in targets)
+            {
+                try { lock (t) t.Stream.Write(frame, 0, frame.Length); }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
         }
 
         // The bookkeeping that the replies need; the rest of a reply is filled by Fill.
