@@ -64,7 +64,7 @@ public class CommonSocket
         {
             try
             {
-                TcpClientSession session = new AsyncTcpSession();
+                TcpClientSession session = new Session();
                 session.ReceiveBufferSize = receiveBufferSize;
 
                 session.Connected += client_Connected;
@@ -246,6 +246,29 @@ public class CommonSocket
             }
         }
         throw new System.Exception("Local IP Address Not Found!");
+    }
+
+    // SuperSocket.ClientEngine 0.9.0 loses a connect that completes at once (Socket.ConnectAsync returning false), as a
+    // local one may: neither Connected nor Error ever comes. The connect is made here and its socket handed on.
+    private class Session : AsyncTcpSession
+    {
+        public override void Connect(System.Net.EndPoint remoteEndPoint)
+        {
+            Socket socket = new Socket(remoteEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+            socket.BeginConnect(remoteEndPoint, ar =>
+            {
+                try
+                {
+                    socket.EndConnect(ar);
+                }
+                catch (Exception e)
+                {
+                    ProcessConnect(null, null, null, e);
+                    return;
+                }
+                ProcessConnect(socket, null, null, null);
+            }, null);
+        }
     }
 
     private class Packet : PriorityQueueNode

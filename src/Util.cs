@@ -282,10 +282,12 @@ public static partial class Util
         return go.GetComponent(typeof(T)) as T;
     }
 
+    // A prefab that is art only gets its component added, as screens do.
     public static T InstantiateComponent<T>(string path) where T : Component
     {
-        GameObject go = InstantiateGameObject(path);
-        return go != null ? go.GetComponent<T>() : null;
+        T comp = UIMng.InstantiateUI<T>(path);
+        comp.gameObject.SetActive(true);
+        return comp;
     }
 
     public static T InstantiateComponent<T>(T original) where T : Component
