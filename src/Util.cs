@@ -282,18 +282,11 @@ public static partial class Util
         return go.GetComponent(typeof(T)) as T;
     }
 
-    // As UIMng.CreateScreen: an art-only placeholder gets the script that the prefab holds.
+    // A prefab that is art only gets its component added, as screens do.
     public static T InstantiateComponent<T>(string path) where T : Component
     {
-        GameObject go = InstantiateGameObject(path);
-        if (go == null || go.GetComponent<T>() != null)
-            return go != null ? go.GetComponent<T>() : null;
-        bool active = go.activeSelf;
-        go.SetActive(false);
-        T comp = go.AddComponent<T>();
-        if (UIMng.OnScreenCreated != null)
-            UIMng.OnScreenCreated(go, comp);
-        go.SetActive(active);
+        T comp = UIMng.InstantiateUI<T>(path);
+        comp.gameObject.SetActive(true);
         return comp;
     }
 
