@@ -70,6 +70,11 @@ public sealed partial class PacketManager
 
 	public void Parse(int id, object o)
 	{
+		// The screens' handlers read the new balances, so they are applied first.
+		if (id == _PACKET_SERVER_CLIENT_BUY_ITEM_ID)
+		{
+			Parse_Buy_Item((_PACKET_SERVER_CLIENT_BUY_ITEM)o);
+		}
 		RunEvent(id, o);
 
 		int nReturnCode = 0;
@@ -320,6 +325,24 @@ public sealed partial class PacketManager
 		{
 			EndLoading(id - 1);
 		}
+	}
+
+	private void Parse_Buy_Item(_PACKET_SERVER_CLIENT_BUY_ITEM packet)
+	{
+		if (packet.nReturnCode <= 0)
+		{
+			return;
+		}
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		player.cash = packet.nCash;
+		player.gold = packet.nGold;
+		player.social = packet.nSocial;
+		player.user_data.nTicket = packet.nTicket;
+		player.user_data.nTicketMax = packet.nTicketMax;
+		player.user_data.nVipShopPoint = packet.nVipShopPoint;
+		player.user_data.nRecomposePoint = packet.nRecomposePoint;
+		player.Add_Limit_Data(packet.LimitData);
+		UILobbyTop.UpdateUserInfo();
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)

@@ -55,11 +55,14 @@ namespace Game.Tests
         internal static PlayerRecord SignIn(Action<JalbeRix.Struct._USER_DATA> setup = null)
         {
             Fresh();
-            var host = new GameObject("Patch").AddComponent<PatchLike>();
-            bool done = false;
-            TableManager.Inst.SetupPreLoadTables();
-            TableManager.Inst.ThreadOpen(host, "Table", p => { }, () => done = true);
-            Assert.True(Pump(() => done), "tables");
+            if (!TableManager.Inst.IsOpen())
+            {
+                var host = new GameObject("Patch").AddComponent<PatchLike>();
+                bool done = false;
+                TableManager.Inst.SetupPreLoadTables();
+                TableManager.Inst.ThreadOpen(host, "Table", p => { }, () => done = true);
+                Assert.True(Pump(() => done), "tables");
+            }
             string nick = "tb" + Guid.NewGuid().ToString("N").Substring(0, 8);
             PlayerRecord me = World.Server.Store.Register(Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_DEVICE, nick), nick, out int code);
             lock (World.Server.Store.Lock)

@@ -16,11 +16,12 @@ namespace UnityEngine
     internal static class Messages
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        static readonly Dictionary<(Type, string, bool), Message> s_Cache = new Dictionary<(Type, string, bool), Message>();
+        static readonly Dictionary<(Type, string, bool, Type), Message> s_Cache = new Dictionary<(Type, string, bool, Type), Message>();
 
-        public static Message Find(Type type, string name, bool withArg)
+        // Of overloads taking one argument, the one whose parameter takes the argument's type.
+        public static Message Find(Type type, string name, bool withArg, Type argType = null)
         {
-            var key = (type, name, withArg);
+            var key = (type, name, withArg, argType);
             lock (s_Cache)
             {
                 if (s_Cache.TryGetValue(key, out Message found)) return found;
@@ -32,7 +33,7 @@ namespace UnityEngine
                         if (m.Name != name || m.IsGenericMethodDefinition) continue;
                         int n = m.GetParameters().Length;
                         if (n == 0 && none == null) none = m;
-                        else if (n == 1 && one == null) one = m;
+                        else if (n == 1 && (one == null || argType != null && !one.GetParameters()[0].ParameterType.IsAssignableFrom(argType))) one = m;
                     }
                     MethodInfo pick = withArg ? one ?? none : none ?? one;
                     if (pick == null) continue;
@@ -59,7 +60,7 @@ namespace UnityEngine
         // Calls the message on the behaviour; a method that returns IEnumerator runs as a coroutine.
         public static bool Call(object target, string name, object arg = null, bool withArg = false)
         {
-            Message msg = Find(target.GetType(), name, withArg || arg != null);
+            Message msg = Find(target.GetType(), name, withArg || arg != null, arg?.GetType());
             if (msg == null) return false;
             object result = Invoke(msg, target, arg);
             if (msg.IsRoutine && result is IEnumerator e && target is MonoBehaviour mb) Engine.StartCoroutine(mb, e, null);
