@@ -99,11 +99,14 @@ namespace Game.Tests
             return SocketMng.Inst.PacketManager.Parse(s_Bodies.Dequeue(), ref id);
         }
 
+        static Queue<PacketNode> Queued() => (Queue<PacketNode>)typeof(PacketManager).GetField("m_RequestPackets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SocketMng.Inst.PacketManager);
+
+        internal static bool Pending<T>() { var q = Queued(); lock (q) return q.Any(n => n.packet is T); }
+
         // The request that the game's Send_X left for the socket (it is not in GameProcess here), taken off the queue.
         internal static T Sent<T>() where T : class
         {
-            PacketManager pm = SocketMng.Inst.PacketManager;
-            var queue = (Queue<PacketNode>)typeof(PacketManager).GetField("m_RequestPackets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pm);
+            var queue = Queued();
             lock (queue)
             {
                 PacketNode node = queue.FirstOrDefault(n => n.packet is T);
