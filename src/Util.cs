@@ -282,10 +282,17 @@ public static partial class Util
         return go.GetComponent(typeof(T)) as T;
     }
 
+    // An art-only prefab gets its script as UIMng.CreateScreen gives it, so the instance comes up with it.
     public static T InstantiateComponent<T>(string path) where T : Component
     {
         GameObject go = InstantiateGameObject(path);
-        return go != null ? go.GetComponent<T>() : null;
+        if (go == null || go.GetComponent<T>() != null)
+            return go != null ? go.GetComponent<T>() : null;
+        bool active = go.activeSelf;
+        UnityEngine.Object.Destroy(go);
+        T comp = UIMng.InstantiateUI<T>(path);
+        comp.gameObject.SetActive(active);
+        return comp;
     }
 
     public static T InstantiateComponent<T>(T original) where T : Component

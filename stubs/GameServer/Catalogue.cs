@@ -152,6 +152,21 @@ namespace GameServer
             }
         }
 
+        readonly Dictionary<string, JArray> m_Tables = new Dictionary<string, JArray>();
+
+        // The row of a game table (Table/<table>.json) whose column key holds id.
+        public JToken Row(string table, string key, long id)
+        {
+            JArray rows;
+            lock (m_Tables)
+                if (!m_Tables.TryGetValue(table, out rows))
+                {
+                    string file = Path.Combine(m_TablesDir ?? "", table + ".json");
+                    m_Tables[table] = rows = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+                }
+            return rows.FirstOrDefault(r => (long?)r[key] == id);
+        }
+
         // The price of a shop row in the game's table (Table/TABLE_SHOP.json): its money type and value.
         public bool ShopPrice(int shopId, out int moneyType, out int price)
         {

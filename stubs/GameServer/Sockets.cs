@@ -1,5 +1,6 @@
 // Stand-in for the game's servers, the session and game servers: TCP on 127.0.0.1 with the game's own framing (ProtocolProcessor) and packets (JalbeRix.Protocol, JalbeRix.Struct, CMarshal); each reply is filled from the request and the store.
 using System;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -250,6 +251,15 @@ namespace GameServer
                     var q = (_PACKET_CLIENT_SERVER_BUY_ITEM)request;
                     int type, price;
                     if (m_Server.Catalogue.ShopPrice(q.nShopID, out type, out price)) Pay(d, type, price);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_BOOK_ID:
+                {
+                    // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
+                    var q = (_PACKET_CLIENT_SERVER_BOOK)request;
+                    JToken row = m_Server.Catalogue.Row("TABLE_BOOK", "dwID", q.nBookID);
+                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using GameServer;
@@ -46,12 +45,8 @@ namespace Game.Tests
                 gz.CopyTo(f);
         }
 
-        static TcpClient s_Conn;
-        static readonly ProtocolProcessor s_Framing = new ProtocolProcessor();
-        static readonly Queue<byte[]> s_Bodies = new Queue<byte[]>();
-
-        // A fresh world with the shipped tables loaded as Patch loads them, and a player of the server stand-in signed in on
-        // the game socket: its LOGIN_2 reply goes through GameDataMng.Init_USER_DATA as SocketMng's login does.
+        // A fresh world with the shipped tables loaded as Patch loads them, then SocketMng's own game login (OpenGame:
+        // LOGIN_2 to the server stand-in, GameDataMng filled, the lobby loaded) for a new player of the stand-in.
         internal static PlayerRecord SignIn(Action<JalbeRix.Struct._USER_DATA> setup = null)
         {
             Fresh();
@@ -72,59 +67,20 @@ namespace Game.Tests
                 me.Data.TeamData[me.Data.nTeam].nAvatar = slot.nSerial;
                 setup?.Invoke(me.Data);
             }
-            s_Conn?.Close();
-            s_Conn = new TcpClient("127.0.0.1", World.Server.GamePort);
-            s_Bodies.Clear();
-            var login = new _PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = me.Id };
-            var reply = (_PACKET_SERVER_CLIENT_LOGIN_2)Exchange(login, out _);
-            Assert.True(reply.nReturnCode > 0);
-            GameDataMng.Inst.my_player_id = reply.UserData.dwPlayerID;
-            GameDataMng.Inst.Init_USER_DATA(reply.UserData);
+            // the lobby character prefab holds a slot per preview (avatar, monsters, book, creator, enchant, boss)
+            var fill = UIMng.OnScreenCreated;
+            UIMng.OnScreenCreated = (go, c) => { fill(go, c); if (c is UILobbyCharacter l) l.characters = new Character[8]; };
+            GameDataMng.Inst.my_player_id = me.Id;
+            SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
+            JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+            SocketMng.Inst.behaviorState = SocketMng.BehaviorState.OpenGame;
+            Assert.True(Pump(() => SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null), "login");
+            Pump(() => SocketMng.Inst.PacketManager.IsEmptySendPackets());
             return me;
         }
 
-        static object Exchange(object request, out int id)
-        {
-            byte[] frame = ProtocolProcessor.Pack(request);
-            s_Conn.GetStream().Write(frame, 0, frame.Length);
-            var buffer = new byte[65536];
-            s_Conn.ReceiveTimeout = 5000;
-            while (s_Bodies.Count == 0)
-            {
-                int n = s_Conn.GetStream().Read(buffer, 0, buffer.Length);
-                Assert.True(n > 0, "server closed");
-                s_Framing.Parse(buffer, 0, n, b => s_Bodies.Enqueue(b));
-            }
-            id = 0;
-            return SocketMng.Inst.PacketManager.Parse(s_Bodies.Dequeue(), ref id);
-        }
-
-        static Queue<PacketNode> Queued() => (Queue<PacketNode>)typeof(PacketManager).GetField("m_RequestPackets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SocketMng.Inst.PacketManager);
-
-        internal static bool Pending<T>() { var q = Queued(); lock (q) return q.Any(n => n.packet is T); }
-
-        // The request that the game's Send_X left for the socket (it is not in GameProcess here), taken off the queue.
-        internal static T Sent<T>() where T : class
-        {
-            var queue = Queued();
-            lock (queue)
-            {
-                PacketNode node = queue.FirstOrDefault(n => n.packet is T);
-                Assert.True(node != null, "no " + typeof(T).Name + " sent; queued: " + string.Join(",", queue.Select(n => n.id)));
-                var rest = queue.Where(n => n != node).ToList();
-                queue.Clear();
-                rest.ForEach(queue.Enqueue);
-                return (T)node.packet;
-            }
-        }
-
-        // Hands the request to the server stand-in and its reply to the game, as CommonSocket does.
-        internal static object Serve(object request)
-        {
-            object reply = Exchange(request, out int id);
-            SocketMng.Inst.PacketManager.Parse(id, reply);
-            return reply;
-        }
+        // Runs frames until the replies to what the game sent have come back through CommonSocket.
+        internal static void Replies() => Assert.True(Pump(() => SocketMng.Inst.PacketManager.IsEmptySendPackets()), "no reply");
 
         static UIMessagebox Shown() => UnityEngine.Object.FindObjectsOfType<UIMessagebox>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
 

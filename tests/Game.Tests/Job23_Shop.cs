@@ -32,11 +32,7 @@ namespace Game.Tests
             blade.OnBuyItem();
             Engine.RunFrames(2);
             Shown().OnOkClick();
-            var request = Job11_UIFramework.Sent<_PACKET_CLIENT_SERVER_BUY_ITEM>();
-            Assert.Equal(310, request.nShopID);
-
-            var reply = (_PACKET_SERVER_CLIENT_BUY_ITEM)Job11_UIFramework.Serve(request);
-            Assert.True(reply.nReturnCode > 0);
+            Job11_UIFramework.Replies();
             Assert.Equal(4000, GameDataMng.Inst.cur_player.gold);
             lock (World.Server.Store.Lock) Assert.Equal(4000, me.Data.nGold);
             World.NoErrors();

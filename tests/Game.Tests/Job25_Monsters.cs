@@ -16,6 +16,8 @@ namespace Game.Tests
             Host.Boot.ArraySizes["UIBookPopup.ui_book_items"] = 9;
             Host.Boot.ArraySizes["UIBookPopup.txt_states"] = 2;
             Host.Boot.ArraySizes["UIBookItem.ui_book_item_infos"] = 9;
+            Host.Boot.ArraySizes["UIBookSelectItemInfo.icon_skills"] = 5;
+            Host.Boot.ArraySizes["UIBookSelectItemInfo.txt_skill_command"] = 5;
             UIMonsterBook screen = UIMng.Inst.OpenUI<UIMonsterBook>(UIMng.UIID.MONSTERBOOK, true, true);
             Engine.RunFrames(2);
             UIBookInfo row = UIMng.InstantiateUI<UIBookInfo>("UI/Prefab/Lobby/MonsterBook/UIBookInfo.prefab");
@@ -27,37 +29,35 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BookRewardIsClaimedAndTheCurrencyUpdates()
+        public void BookRewardIsClaimedOnceAndTheCurrencyUpdates()
         {
-            Job11_UIFramework.SignIn(d => { d.nGold = 100; d.nMonsterBook[0] = 2011; d.nMonsterBook[1] = 2021; });
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 100; d.nMonsterBook[0] = 2011; d.nMonsterBook[1] = 2021; });
             UIBookInfo row = BookRow(1);
+            Job11_UIFramework.Replies();
             Assert.True(row.obj_btn[1].activeSelf);
 
             row.OnClickBtn();
-            var request = Job11_UIFramework.Sent<_PACKET_CLIENT_SERVER_BOOK>();
-            Assert.Equal(1, request.nBookID);
-            SocketMng.Inst.PacketManager.Parse(_PACKET_SERVER_CLIENT_BOOK_ID, new _PACKET_SERVER_CLIENT_BOOK { nReturnCode = 1, nBookID = 1, nGold = 106, nCash = 3 });
-            Engine.RunFrames(2);
+            Job11_UIFramework.Replies();
             Assert.Equal(106, GameDataMng.Inst.cur_player.gold);
-            Assert.Equal(3, GameDataMng.Inst.cur_player.cash);
+            lock (World.Server.Store.Lock) Assert.Equal(106, me.Data.nGold);
             World.NoErrors();
+
+            // the stand-in refuses a second claim; the refusal leaves the currency alone
+            row.OnClickBtn();
+            Job11_UIFramework.Replies();
+            Assert.Equal(106, GameDataMng.Inst.cur_player.gold);
         }
 
-        // An unfinished set only shows the collect button and sends nothing; a refused reply leaves the currency alone.
+        // An unfinished set only shows the collect button and sends nothing.
         [Fact]
-        public void UnfinishedSetSendsNothingAndARefusalChangesNothing()
+        public void UnfinishedSetSendsNothing()
         {
             Job11_UIFramework.SignIn(d => { d.nGold = 100; d.nMonsterBook[0] = 2011; });
             UIBookInfo row = BookRow(1);
+            Job11_UIFramework.Replies();
             Assert.True(row.obj_btn[0].activeSelf);
             row.OnClickBtn();
-            Assert.False(Job11_UIFramework.Pending<_PACKET_CLIENT_SERVER_BOOK>());
-
-            GameDataMng.Inst.cur_player.monster_book.Add(2021);
-            row.Set(TableManager.Inst.m_TABLE_BOOK.Find(1));
-            row.OnClickBtn();
-            Job11_UIFramework.Sent<_PACKET_CLIENT_SERVER_BOOK>();
-            SocketMng.Inst.PacketManager.Parse(_PACKET_SERVER_CLIENT_BOOK_ID, new _PACKET_SERVER_CLIENT_BOOK { nReturnCode = -1, nBookID = 1, nGold = 999 });
+            Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             Assert.Equal(100, GameDataMng.Inst.cur_player.gold);
         }
     }
