@@ -23,7 +23,18 @@ namespace Game.Tests
         }
 
         // Tables as Patch loads them, then the game socket's login with a registered player (one avatar, `tickets` tickets).
+        // SuperSocket.ClientEngine 0.9 drops a connect that completes at once (Socket.ConnectAsync's false return is not
+        // handled), so no Connected event comes; such a start is begun again.
         public static GameServer.PlayerRecord Login(int tickets = 5)
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                GameServer.PlayerRecord p = TryLogin(tickets);
+                if (p != null || attempt == 3) { Assert.NotNull(p); return p; }
+            }
+        }
+
+        static GameServer.PlayerRecord TryLogin(int tickets)
         {
             World.Fresh();
             Engine.Output = Log;
@@ -71,7 +82,23 @@ namespace Game.Tests
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             SingletonBase<GameDataMng>.Inst.my_player_id = p.Id;
             socket.behaviorState = SocketMng.BehaviorState.OpenGame;
+            if (!Wait(() => socket.State == SocketMng.SocketState.Connected, 300))
+                return null;
             Assert.True(Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 1200), "state " + socket.behaviorState + " " + string.Join("\n", Engine.Errors));
+            return p;
+        }
+
+        // Signs in and starts the first stage through the stage list's fast start, as Job13 shows, until the stage is up.
+        public static GameServer.PlayerRecord StartStage()
+        {
+            GameServer.PlayerRecord p = Login(5);
+            UINewStageList list = SingletonBase<UIMng>.Inst.OpenUI<UINewStageList>(UIMng.UIID.STAGE_LIST);
+            list.ui_stage_info.Set(100101, true);
+            list.ui_stage_info.OnClickFastStart();
+            UITicketUse ticket = null;
+            Assert.True(Wait(() => (ticket = SingletonBase<UIMng>.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE)) != null && ticket.gameObject.activeInHierarchy));
+            ticket.OnTweenEnd();
+            Assert.True(Wait(() => Application.loadedLevelName == "Stage_01" && SingletonBase<GameDataMng>.Inst.is_game_start, 900));
             return p;
         }
     }
