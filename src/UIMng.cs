@@ -621,6 +621,8 @@ public class UIMng : SingletonBase<UIMng>
 		if (SingletonBase<UIDamageNumberMng>.Get == null)
 			SingletonBase<UIDamageNumberMng>.Create();
 		OpenUI<UIGameTop>(UIID.GAME_TOP, false, true);
+		// The result screen lives through the stage: it times the play from its Start and waits, its panels hidden, for Show.
+		OpenUI<UIAdventureResult>(UIID.ADVECTURE_RESULT, false, true);
 	}
 
 	public void LoadAgoraUI(int stage_table_index)

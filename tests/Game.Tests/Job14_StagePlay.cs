@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job14_StagePlay
+    {
+        // The sub-stage prefab's enemy markers (CreateEnemy components), placed as the prefab holds them; the stand-in's
+        // sub-stage prefab is a blank placeholder.
+        internal static List<Enemy> PlaceEnemies(params int[] creatures)
+        {
+            GameObject sub = GameObject.Find("sub_01(Clone)");
+            Assert.NotNull(sub);
+            for (int i = 0; i < creatures.Length; i++)
+            {
+                var go = new GameObject("CreateEnemy" + i);
+                go.transform.parent = sub.transform;
+                go.transform.position = new Vector3(3 + i, 0, 5);
+                go.SetActive(false);
+                CreateEnemy marker = go.AddComponent<CreateEnemy>();
+                marker.creature_table_index = creatures[i];
+                marker.creature_level = 1;
+                go.SetActive(true);
+            }
+            EnemyMng enemies = SingletonBase<EnemyMng>.Inst;
+            Assert.True(StagePlay.Wait(() => enemies.GetEnemys().Count + enemies.GetBosses().Count == creatures.Length, 60));
+            return enemies.GetEnemys().Concat(enemies.GetBosses()).ToList();
+        }
+
+        static UIAdventureResult Result()
+        {
+            return SingletonBase<UIMng>.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT);
+        }
+
+        [Fact]
+        public void TheStageLoadsItsPlayerAndEnemiesAndTheLastKillWins()
+        {
+            StagePlay.StartStage();
+            // The signed-in player's avatar (creature 101) is created and controlled.
+            PlayerControllerBase cur = SingletonBase<PlayerControllerMng>.Inst.cur;
+            Assert.NotNull(cur);
+            Assert.True(StagePlay.Wait(() => cur.player != null, 60));
+            Assert.Equal(101u, cur.player.character.info.tb_creature.dwID);
+            Assert.False(cur.player.character.IsDie());
+
+            List<Enemy> enemies = PlaceEnemies(3001, 3001);
+            Assert.All(enemies, e => Assert.Equal(3001u, e.character.info.tb_creature.dwID));
+            Assert.NotNull(Result());
+
+            enemies[0].character.InstantlyDie();
+            StagePlay.Wait(() => false, 10);
+            Assert.False(SingletonBase<EnemyMng>.Inst.is_all_die);
+            Assert.False(Result().is_show);
+
+            enemies[1].character.InstantlyDie();
+            Assert.True(StagePlay.Wait(() => Result().is_show, 60));
+            Assert.True(Result().is_win);
+            World.NoErrors();
+        }
+
+        // A boss's death in a stage takes the other enemies with it, so the stage is won at once.
+        [Fact]
+        public void TheBossDeathKillsTheRestAndWins()
+        {
+            StagePlay.StartStage();
+            List<Enemy> enemies = PlaceEnemies(3001, 3002);
+            Enemy boss = enemies.Single(e => e.boss);
+            Enemy goblin = enemies.Single(e => !e.boss);
+            boss.character.InstantlyDie();
+            Assert.True(StagePlay.Wait(() => Result().is_show, 60));
+            Assert.True(goblin.character.IsDie());
+            Assert.True(Result().is_win);
+        }
+    }
+}
