@@ -132,6 +132,22 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_SWAP_MONSTER_ITEM_ID:
 			Parse_Swap_Monster_Item(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_EQUIP_ITEM_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_EQUIP_ITEM)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_EQUIP_ITEM)o).nSerial, ((_PACKET_SERVER_CLIENT_EQUIP_ITEM)o).nItemSerial, false, true);
+			break;
+		case _PACKET_SERVER_CLIENT_UNEQUIP_ITEM_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_ITEM)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_ITEM)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_ITEM)o).nItemSerial, false, false);
+			break;
+		case _PACKET_SERVER_CLIENT_EQUIP_COSTUME_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_EQUIP_COSTUME)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_EQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_EQUIP_COSTUME)o).nCostumeSerial, true, true);
+			break;
+		case _PACKET_SERVER_CLIENT_UNEQUIP_COSTUME_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nCostumeSerial, true, false);
+			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
 			break;
@@ -552,5 +568,25 @@ public sealed partial class PacketManager
 	{
 		SingletonBase<PlayerRegister>.Inst.Remove(player_id);
 		SingletonBase<GameDataMng>.Inst.multi_play_data.Disconnect(player_id);
+	}
+
+	// An equip reply changes one slot of the avatar (the item's table slot); ItemMng compares the
+	// new avatar data with the old and tells the change to the avatar's looks and skills.
+	private void Parse_Avatar_Equip(int nReturnCode, int avatar_serial, int serial, bool costume, bool equip)
+	{
+		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		Item avatar = SingletonBase<ItemMng>.Inst.GetAvatar(player_id, avatar_serial);
+		Item item = costume ? SingletonBase<ItemMng>.Inst.GetCostume(player_id, serial) : SingletonBase<ItemMng>.Inst.GetItem(player_id, serial);
+		if (nReturnCode <= 0 || avatar == null || avatar.avatar_data == null || item == null || item.tb_item == null)
+			return;
+		_AVATAR_DATA data = Parse<_AVATAR_DATA>(CMarshal.getByteFromObject(avatar.avatar_data));
+		int slot = (int)item.tb_item.dwEquipSlot;
+		int[] slots = costume ? data.nCostume : data.nEquip;
+		int index = costume ? slot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : slot - 1;
+		if (index < 0 || index >= slots.Length || (!equip && slots[index] != serial))
+			return;
+		slots[index] = equip ? serial : 0;
+		SingletonBase<GameDataMng>.Inst.cur_player.Add_Avatar_Data(data);
+		SingletonBase<ItemMng>.Inst.ChangeAvatar(player_id, avatar_serial, data);
 	}
 }
