@@ -263,6 +263,12 @@ namespace GameServer
                     if (d.TeamData[d.nTeam].nAvatar == 0) d.TeamData[d.nTeam].nAvatar = slot.nSerial;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_TUTORIAL_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_TUTORIAL)request;
+                    if (q.nIndex >= 0 && q.nIndex < d.nTutorial.Length) d.nTutorial[q.nIndex] = q.nState;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SELECT_TEAM_ID:
                     d.nTeam = Math.Clamp(((_PACKET_CLIENT_SERVER_SELECT_TEAM)request).nTeam, 0, d.TeamData.Length - 1);
                     break;

@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Sign-in against the stand-in for jobs 19 and 29: the catalogue and tables as the patch leaves them, then the game login.
+    static class TdLogin
+    {
+        public static bool Pump(Func<bool> done, int frames = 1500)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.RunFrames(1);
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        // SuperSocket.ClientEngine 0.9 drops a connect that completes at once (no Connected event), so such a start is begun again.
+        public static PlayerRecord LogIn(Action<PlayerRecord> setup = null)
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                PlayerRecord p = TryLogIn(setup);
+                if (p != null || attempt == 4) { Assert.NotNull(p); return p; }
+            }
+        }
+
+        static PlayerRecord TryLogIn(Action<PlayerRecord> setup)
+        {
+            string dir = World.Fresh();
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(db);
+            if (!TableManager.Inst.IsOpen())
+            {
+                TableManager.Inst.SetupPreLoadTables();
+                TableManager.Inst.Open("Table");
+            }
+            // The loading screen that the lobby load shows, as its prefab holds it.
+            Resources.RegisterPrefab("ui/prefab/Loading/bas_loading_progress", () =>
+            {
+                var go = new GameObject("bas_loading_progress");
+                go.SetActive(false);
+                Host.Boot.FillInspectorFields(go, go.AddComponent<UILoadingProgress>());
+                return go;
+            });
+            PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "td" + Environment.TickCount % 1000000, out int rc);
+            p.Data.AvatarData[0].nSerial = 1;
+            p.Data.AvatarData[0].nAvatarID = 101;
+            p.Data.AvatarData[0].nLevel = 1;
+            p.Data.TeamData[0].nAvatar = 1;
+            setup?.Invoke(p);
+            JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+            SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
+            GameDataMng.Inst.my_player_id = p.Id;
+            SocketMng socket = SocketMng.Inst;
+            socket.behaviorState = SocketMng.BehaviorState.OpenGame;
+            if (!Pump(() => socket.State == SocketMng.SocketState.Connected, 300)) return null;
+            Assert.True(Pump(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess), socket.behaviorState + " " + string.Join("\n", Engine.Errors));
+            return p;
+        }
+    }
+
+    public class Job19_Tutorial
+    {
+        // The talk screen's prefab: six tween panels (rolling, free position, subtitle...) and the touch block.
+        static GameObject TalkPrefab()
+        {
+            var go = new GameObject("UITalk");
+            go.SetActive(false);
+            UITalk talk = go.AddComponent<UITalk>();
+            talk.show_tween = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                talk.show_tween[i] = new GameObject("tween" + i);
+                talk.show_tween[i].transform.parent = go.transform;
+            }
+            talk.touch_block = new GameObject("touch_block");
+            talk.touch_block.AddComponent<UISprite>();
+            talk.touch_block.transform.parent = go.transform;
+            return go;
+        }
+
+        // The town tutorial's first step as a stage or lobby scene holds it: it points at the stage button, shows talks 1-2 and sends step 1.
+        static TriggerTutorial Step(GameObject button)
+        {
+            var go = new GameObject("tutorial_town_1");
+            go.SetActive(false);
+            TriggerTutorial t = go.AddComponent<TriggerTutorial>();
+            Host.Boot.FillInspectorFields(go, t);
+            t.play_tutorial_state = TutorialMng.eTUTORIAL.TOWN;
+            t.cur_state_index = 1;
+            t.send_packet = true;
+            t.m_bImmediately = true;
+            t.use_lobby_state = false;
+            t.target_object = button;
+            t.arrow_direction = TriggerTutorial.ARROW_DIRECTION.DOWN;
+            t.text_start_index = 1;
+            t.text_end_index = 2;
+            t.next_func.target_obj_name = "";
+            t.next_trigger = null;
+            t.fail_trigger = null;
+            return t;
+        }
+
+        static void Terms()
+        {
+            var go = new GameObject("Terms");
+            var source = go.AddComponent<I2.Loc.LanguageSource>();
+            source.Import_CSV("Key,Type,Desc,English\ntutorial_1,Text,,Tap the stage button\ntutorial_2,Text,,Then pick a stage\n");
+            I2.Loc.LocalizationManager.AddSource(source);
+        }
+
+        [Fact]
+        public void StepShowsItsTalkAndSendsItsProgress()
+        {
+            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.TALK, typeof(UITalk)).Replace(".prefab", ""), TalkPrefab);
+            PlayerRecord me = TdLogin.LogIn(p =>
+            {
+                p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1000;
+                p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1000;
+            });
+            Terms();
+            var button = new GameObject("btn_stage");
+            TriggerTutorial step = Step(button);
+            step.gameObject.SetActive(true);
+
+            var steps = GameDataMng.Inst.my_player.user_data.nTutorial;
+            Assert.True(TdLogin.Pump(() => steps[(int)TutorialMng.eTUTORIAL.TOWN] == 1));
+            lock (World.Server.Store.Lock) Assert.Equal(1, me.Data.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
+
+            UITalk talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK);
+            Assert.True(TdLogin.Pump(() => talk != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the stage button", 100));
+            UIArrow arrow = UIMng.Inst.GetUI<UIArrow>(UIMng.UIID.ARROW);
+            Assert.True(arrow.gameObject.activeInHierarchy);
+            World.NoErrors();
+        }
+
+        // A step already reached, or one of a tutorial while another is still in progress, shows nothing and sends nothing.
+        [Theory]
+        [InlineData(1, 1000)]
+        [InlineData(0, 0)]
+        public void DoneOrBlockedStepDoesNotRun(int town, int create)
+        {
+            World.Fresh(false);
+            if (!TableManager.Inst.IsOpen())
+            {
+                TableManager.Inst.SetupPreLoadTables();
+                TableManager.Inst.Open("Table");
+            }
+            var user = new JalbeRix.Struct._USER_DATA { dwPlayerID = 1001 };
+            user.AvatarData[0] = new JalbeRix.Struct._AVATAR_DATA { nSerial = 1, nAvatarID = 101, nLevel = 1 };
+            user.TeamData[0].nAvatar = 1;
+            user.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = create;
+            user.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1000;
+            user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN] = town;
+            GameDataMng.Inst.my_player_id = 1001;
+            GameDataMng.Inst.Init_USER_DATA(user);
+
+            TriggerTutorial step = Step(new GameObject("btn_stage"));
+            step.gameObject.SetActive(true);
+            Engine.RunFrames(5);
+            Assert.Null(UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK));
+            Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
+            Assert.Equal(town, user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
+            World.NoErrors();
+        }
+    }
+}
