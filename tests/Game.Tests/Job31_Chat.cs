@@ -22,27 +22,37 @@ namespace Game.Tests
             return done();
         }
 
-        // A device account registered earlier, signed in through the socket flow to GameProcess (after a patch: the catalogue is there).
-        static GameServer.PlayerRecord LogIn(string dir)
+        // A device account registered earlier, signed in through the socket flow to GameProcess, after a patch (the catalogue
+        // is there). SuperSocket.ClientEngine 0.9 drops a connect that completes at once (no Connected event, the phase waits
+        // for good), so a start that stalls so is made again.
+        static GameServer.PlayerRecord LogIn()
         {
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(file);
-            GameDataMng data = SingletonBase<GameDataMng>.Inst;
-            bool? signed = null;
-            data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
-            Assert.True(Wait(() => signed == true, 30));
-            MgSocial social = data.mSocialMng.MainSocial();
-            string key = GameServer.Store.AccountKey((int)social.socialType, social.AccountID);
-            int rc;
-            GameServer.PlayerRecord p = World.Server.Store.FindAccount(key)
-                ?? World.Server.Store.Register(key, "Chat" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
-            SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
-            JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
-            SingletonBase<SocketMng>.Inst.behaviorState = SocketMng.BehaviorState.OpenSession;
-            Assert.True(Wait(() => SingletonBase<SocketMng>.Inst.behaviorState == SocketMng.BehaviorState.GameProcess, 900));
-            return p;
+            for (int attempt = 0; ; attempt++)
+            {
+                string dir = World.Fresh();
+                Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+                using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+                using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                    gz.CopyTo(file);
+                GameDataMng data = SingletonBase<GameDataMng>.Inst;
+                bool? signed = null;
+                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
+                Assert.True(Wait(() => signed == true, 30));
+                MgSocial social = data.mSocialMng.MainSocial();
+                string key = GameServer.Store.AccountKey((int)social.socialType, social.AccountID);
+                int rc;
+                GameServer.PlayerRecord p = World.Server.Store.FindAccount(key)
+                    ?? World.Server.Store.Register(key, "Chat" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
+                JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+                SocketMng socket = SingletonBase<SocketMng>.Inst;
+                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
+                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 8)
+                {
+                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
+                    return p;
+                }
+            }
         }
 
         // Opens the chat as the lobby's chat button does; the prefab's tab bar holds one toggle per channel, its inputs a label.
@@ -73,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void AMessageIsSentAndReceivedIntoItsChannel()
         {
-            GameServer.PlayerRecord me = LogIn(World.Fresh());
+            GameServer.PlayerRecord me = LogIn();
             UIChat chat = OpenChat();
             var shown = new System.Collections.Generic.List<CHANNEL>();
             SingletonBase<GameDataMng>.Inst.mChatInfoMng.On_AddMessage += (c, m) => shown.Add(c);
@@ -92,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void FloodingBansForThirtySeconds()
         {
-            LogIn(World.Fresh());
+            LogIn();
             UIChat chat = OpenChat();
             ChatInfoMng info = SingletonBase<GameDataMng>.Inst.mChatInfoMng;
             Say(chat, "one");
@@ -102,11 +112,11 @@ namespace Game.Tests
             Assert.True(Wait(() => History(CHANNEL.CHANNEL).Length == 2, 300));
             Engine.RunFrames(30);
             Assert.Equal(2, History(CHANNEL.CHANNEL).Length);
-            Assert.Single(History(CHANNEL.NOTICE));
+            Assert.Equal("System: You are banned from chat for 30 seconds.", History(CHANNEL.NOTICE).Single());
 
             Engine.RunFrames(5 * 30);
             Say(chat, "four");
-            Assert.Equal(2, History(CHANNEL.NOTICE).Length);
+            Assert.Matches("^System: You can chat again in 2[2-4] seconds.$", History(CHANNEL.NOTICE).Last());
             Assert.True(info.bChatban);
 
             Assert.True(Wait(() => !info.bChatban, 30 * 30));
@@ -120,7 +130,7 @@ namespace Game.Tests
         [Fact]
         public void AWhisperGoesToItsRecipient()
         {
-            GameServer.PlayerRecord me = LogIn(World.Fresh());
+            GameServer.PlayerRecord me = LogIn();
             int rc;
             GameServer.PlayerRecord other = World.Server.Store.Register("5:other-" + Guid.NewGuid().ToString("N"), "Pal" + Guid.NewGuid().ToString("N").Substring(0, 6), out rc);
             UIChat chat = OpenChat();
