@@ -152,6 +152,19 @@ namespace GameServer
             }
         }
 
+        // A guild's four guild-war buff slots; it starts with the buffs of the game's table (Table/TABLE_GUILD_BUFF.json) that
+        // need no earlier buff, by their place on the screen.
+        public List<JsonStruct.guildwarbuff> GuildWarBuffs(GuildRecord g)
+        {
+            if (g.WarBuffs != null) return g.WarBuffs;
+            uint guildId = g.Info.guildid;
+            string file = Path.Combine(m_TablesDir ?? "", "TABLE_GUILD_BUFF.json");
+            JArray rows = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+            g.WarBuffs = rows.Where(r => ((long?)r["dwReqID"] ?? 0) == 0).OrderBy(r => (long?)r["dwiconUiposition"] ?? 0).Take(4)
+                .Select((r, i) => new JsonStruct.guildwarbuff { guildid = guildId, index = (uint)i, buffid = (uint)(long)r["dwId"] }).ToList();
+            return g.WarBuffs;
+        }
+
         // The price of a shop row in the game's table (Table/TABLE_SHOP.json): its money type and value.
         public bool ShopPrice(int shopId, out int moneyType, out int price)
         {

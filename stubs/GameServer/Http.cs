@@ -244,6 +244,15 @@ namespace GameServer
                     Store.Guilds.TryGetValue((uint?)q["guildid"] ?? (me == null ? 0 : me.GuildId), out g);
                     return Reply.Json(new { members = g == null ? new List<JsonStruct.SimpleGuildMemberInfo>() : Members(g) });
                 }
+                case "guildwarboard":
+                case "guildwarmanage":
+                {
+                    GuildRecord g;
+                    if (!Store.Guilds.TryGetValue((uint?)q["guildid"] ?? 0, out g) || me == null || !g.Members.Contains(me.Id)) return Reply.Json(Ok(common.FAIL));
+                    if (name == "guildwarboard")
+                        return Reply.Json(new { returncode = common.SUCCESS, data = new JsonStruct.guildwarboardInfo { guildid = g.Info.guildid, attackrecord = g.WarAttacks, defencerecord = g.WarDefences } });
+                    return Reply.Json(new { returncode = common.SUCCESS, data = new JsonStruct.guildwarbuffinfo { guildwarbuff = m_Server.Catalogue.GuildWarBuffs(g) } });
+                }
                 case "multiplayers":
                 case "tutorialplayers":
                     return Reply.Json(new { returncode = new JsonStruct._multiplaydatas() });

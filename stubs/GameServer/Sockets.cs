@@ -317,6 +317,18 @@ namespace GameServer
                     JoinGuild(p, g);
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN_ID:
+                {
+                    // Tokens (the guild-war arena's) go to a buff slot of the player's guild.
+                    var q = (_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN)request;
+                    GuildRecord g;
+                    JsonStruct.guildwarbuff slot = Store.Guilds.TryGetValue(p.GuildId, out g) ? m_Server.Catalogue.GuildWarBuffs(g).FirstOrDefault(b => b.index == q.nBuffIndex && b.buffid == q.nBuffID) : null;
+                    _ARENA_DATA tokens = d.ArenaData[d.ArenaData.Length - 1];
+                    if (slot == null || q.nTokenCount < 1 || q.nTokenCount > tokens.nToken) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    tokens.nToken -= q.nTokenCount;
+                    slot.buffpoint += (uint)q.nTokenCount;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_JOINGUILD_ID:
                 {
                     GuildRecord g;

@@ -33,6 +33,10 @@ namespace GameServer
     {
         public JsonStruct.GuildInfo Info = new JsonStruct.GuildInfo();
         public List<uint> Members = new List<uint>();
+        // The guild war: its battle log and its buff slots (made on first use from the game's table).
+        public List<JsonStruct.guildwarrecordmember> WarAttacks = new List<JsonStruct.guildwarrecordmember>();
+        public List<JsonStruct.guildwarrecordmember> WarDefences = new List<JsonStruct.guildwarrecordmember>();
+        public List<JsonStruct.guildwarbuff> WarBuffs;
     }
 
     public sealed class Store

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job30_GuildWar
+    {
+        static bool Wait(Func<bool> done, int frames = 600)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.Step();
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        // A new device account that is a member of a guild with a guild-war log and 20 guild-war tokens, signed in through the
+        // socket flow to GameProcess after a patch (catalogue and tables there). SuperSocket.ClientEngine 0.9 drops a connect
+        // that completes at once (no Connected event, the phase waits for good), so a start that stalls so is made again.
+        static GameServer.PlayerRecord LogIn()
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                string dir = World.Fresh();
+                Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+                using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+                using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                    gz.CopyTo(file);
+                if (TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) == null)
+                    TableManager.Inst.ThreadOpen(SingletonBase<CoroutineAgent>.Inst, "Table", f => { }, () => { });
+                Assert.True(Wait(() => { TableManager.Inst.Update(); return TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) != null; }));
+                GameDataMng data = SingletonBase<GameDataMng>.Inst;
+                bool? signed = null;
+                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
+                Assert.True(Wait(() => signed == true, 30));
+                MgSocial social = data.mSocialMng.MainSocial();
+                GameServer.PlayerRecord p = Member(GameServer.Store.AccountKey((int)social.socialType, social.AccountID));
+                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
+                JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+                SocketMng socket = SingletonBase<SocketMng>.Inst;
+                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
+                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 8)
+                {
+                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
+                    // A new account goes to the tutorial, whose stage scene the stand-in catalogue lacks: the player closes that notice.
+                    Engine.RunFrames(10);
+                    while (Box() != null)
+                    {
+                        Box().OnOkClick();
+                        Engine.RunFrames(5);
+                    }
+                    return p;
+                }
+            }
+        }
+
+        // The store as earlier play left it: a new guild (another player leads it) whose war log has two attacks and a defence.
+        static GameServer.PlayerRecord Member(string account)
+        {
+            GameServer.Store store = World.Server.Store;
+            int rc;
+            GameServer.PlayerRecord p = store.FindAccount(account) ?? store.Register(account, "War" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+            lock (store.Lock)
+            {
+                var g = new GameServer.GuildRecord();
+                g.Info.guildid = store.Guilds.Count == 0 ? 1 : store.Guilds.Keys.Max() + 1;
+                g.Info.name = "Wolves";
+                g.Info.guildmaster = "Alpha";
+                g.Members.Add(p.Id);
+                g.WarAttacks.Add(new JsonStruct.guildwarrecordmember { recordid = 9, nickname = p.Nickname, enermynickname = "Crow", attackpoint = 30 });
+                g.WarAttacks.Add(new JsonStruct.guildwarrecordmember { recordid = 4, nickname = "Alpha", enermynickname = "Raven", attackpoint = 10 });
+                g.WarDefences.Add(new JsonStruct.guildwarrecordmember { recordid = 5, nickname = p.Nickname, enermynickname = "Rook", attackpoint = 5 });
+                store.Guilds.Add(g.Info.guildid, g);
+                p.GuildId = g.Info.guildid;
+                p.Data.GuildData.dwGuildID = g.Info.guildid;
+                p.Data.ArenaData[5].nToken = 20;
+            }
+            return p;
+        }
+
+        static Dictionary<string, object> MyGuild()
+        {
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            return new Dictionary<string, object> { { "playerid", (uint)data.cur_player_id }, { "guildid", data.cur_player.user_data.GuildData.dwGuildID } };
+        }
+
+        static T Shown<T>() where T : UIBase
+        {
+            return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(u => u.gameObject.activeInHierarchy);
+        }
+
+        static UIMessagebox Box()
+        {
+            UIMessageboxMng boxes = SingletonBase<UIMessageboxMng>.Inst;
+            return boxes.IsOpen() ? (UIMessagebox)typeof(UIMessageboxMng).GetField("m_Cur_uiMessagebox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(boxes) : null;
+        }
+
+        static UIGuildWar_Buff OpenBuffs()
+        {
+            SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.OnClick_GuildwarBuff();
+            Assert.True(Wait(() => Shown<UIGuildWar_Buff>() != null));
+            return Shown<UIGuildWar_Buff>();
+        }
+
+        [Fact]
+        public void TheBoardLoadsFromTheApiAndABuffTokenIsGiven()
+        {
+            GameServer.PlayerRecord me = LogIn();
+            GameServer.GuildRecord guild = World.Server.Store.Guilds[me.GuildId];
+
+            // What the war screen's battle-info button asks for.
+            SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildwarboardinfo(MyGuild()));
+            Assert.True(Wait(() => Shown<UIGuildWarStartBattleResultInfo>() != null));
+            UIGuildWarStartBattleResultInfo board = Shown<UIGuildWarStartBattleResultInfo>();
+            Assert.Equal("Alpha attacked Raven for 10 points.\n" + me.Nickname + " attacked Crow for 30 points.", board.txt_attack.text);
+            Assert.Equal(me.Nickname + " defended against Rook: 5 points.", board.txt_defence.text);
+
+            UIGuildWar_Buff buffs = OpenBuffs();
+            Assert.Equal(new uint[] { 1, 11, 21, 31 }, SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.mGuildWarBuffInfo.Select(b => b.buffid));
+            buffs.member_UIInput.value = "3";
+            buffs.onClickMemberContribute();
+            Assert.True(Wait(() => Box() != null, 10));
+            Assert.Equal("Give 3 tokens to the guild?", Box().m_txt_Msg.text);
+            Box().OnOkClick();
+            Assert.True(Wait(() => guild.WarBuffs[0].buffpoint == 3, 300));
+            Assert.Equal(17, me.Data.ArenaData[5].nToken);
+
+            // The buff screen shows the given tokens when it is opened again.
+            buffs.OnClickClose();
+            OpenBuffs();
+            Assert.Equal(3u, SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.mGuildWarBuffInfo[0].buffpoint);
+            World.NoErrors();
+        }
+
+        // A gift that is not a number, not above zero, more than the player holds or more than the buff still needs is refused
+        // with its message, and nothing is sent.
+        [Theory]
+        [InlineData("x3", "Please enter numbers only.")]
+        [InlineData("0", "Enter a number from 1 to 20.")]
+        [InlineData("25", "You do not have enough tokens.")]
+        [InlineData("11", "The buff needs fewer tokens than that.")]
+        public void AWrongGiftIsRefused(string input, string message)
+        {
+            GameServer.PlayerRecord me = LogIn();
+            UIGuildWar_Buff buffs = OpenBuffs();
+            buffs.member_UIInput.value = input;
+            buffs.onClickMemberContribute();
+            Assert.True(Wait(() => Box() != null, 10));
+            Assert.Equal(message, Box().m_txt_Msg.text);
+            Box().OnOkClick();
+            Engine.RunFrames(30);
+            Assert.Equal(20, me.Data.ArenaData[5].nToken);
+            Assert.Equal(0u, World.Server.Store.Guilds[me.GuildId].WarBuffs[0].buffpoint);
+        }
+    }
+}
