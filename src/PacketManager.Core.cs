@@ -70,6 +70,11 @@ public sealed partial class PacketManager
 
 	public void Parse(int id, object o)
 	{
+		// The screens' handlers read the new balances, so they are applied first.
+		if (id == _PACKET_SERVER_CLIENT_BUY_ITEM_ID)
+		{
+			Parse_Buy_Item((_PACKET_SERVER_CLIENT_BUY_ITEM)o);
+		}
 		RunEvent(id, o);
 
 		int nReturnCode = 0;
@@ -131,6 +136,22 @@ public sealed partial class PacketManager
 			break;
 		case _PACKET_SERVER_CLIENT_SWAP_MONSTER_ITEM_ID:
 			Parse_Swap_Monster_Item(o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_EQUIP_ITEM_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_EQUIP_ITEM)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_EQUIP_ITEM)o).nSerial, ((_PACKET_SERVER_CLIENT_EQUIP_ITEM)o).nItemSerial, false, true);
+			break;
+		case _PACKET_SERVER_CLIENT_UNEQUIP_ITEM_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_ITEM)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_ITEM)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_ITEM)o).nItemSerial, false, false);
+			break;
+		case _PACKET_SERVER_CLIENT_EQUIP_COSTUME_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_EQUIP_COSTUME)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_EQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_EQUIP_COSTUME)o).nCostumeSerial, true, true);
+			break;
+		case _PACKET_SERVER_CLIENT_UNEQUIP_COSTUME_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nReturnCode;
+			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nCostumeSerial, true, false);
 			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
@@ -309,6 +330,9 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_RECV_MAIL_ALL_ID:
 			Parse_GetMails(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID:
+			Parse_Chat_Broadcast(o, ref nReturnCode);
+			break;
 		}
 
 		bool pending;
@@ -320,6 +344,31 @@ public sealed partial class PacketManager
 		{
 			EndLoading(id - 1);
 		}
+	}
+
+	// A chat line from the server goes into its channel's history.
+	private void Parse_Chat_Broadcast(object o, ref int nReturnCode)
+	{
+		_PACKET_SERVER_CLIENT_CHAT_BROADCAST packet = (_PACKET_SERVER_CLIENT_CHAT_BROADCAST)o;
+		SingletonBase<GameDataMng>.Inst.mChatInfoMng.AddMessage(packet.eChatType, StringMng.ByteToString(packet.szNickName), StringMng.ByteToString(packet.szMessage), ChatInfoMng.LOCALIZE.NONE, string.Empty);
+	}
+
+	private void Parse_Buy_Item(_PACKET_SERVER_CLIENT_BUY_ITEM packet)
+	{
+		if (packet.nReturnCode <= 0)
+		{
+			return;
+		}
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		player.cash = packet.nCash;
+		player.gold = packet.nGold;
+		player.social = packet.nSocial;
+		player.user_data.nTicket = packet.nTicket;
+		player.user_data.nTicketMax = packet.nTicketMax;
+		player.user_data.nVipShopPoint = packet.nVipShopPoint;
+		player.user_data.nRecomposePoint = packet.nRecomposePoint;
+		player.Add_Limit_Data(packet.LimitData);
+		UILobbyTop.UpdateUserInfo();
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)
@@ -552,5 +601,25 @@ public sealed partial class PacketManager
 	{
 		SingletonBase<PlayerRegister>.Inst.Remove(player_id);
 		SingletonBase<GameDataMng>.Inst.multi_play_data.Disconnect(player_id);
+	}
+
+	// An equip reply changes one slot of the avatar (the item's table slot); ItemMng compares the
+	// new avatar data with the old and tells the change to the avatar's looks and skills.
+	private void Parse_Avatar_Equip(int nReturnCode, int avatar_serial, int serial, bool costume, bool equip)
+	{
+		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		Item avatar = SingletonBase<ItemMng>.Inst.GetAvatar(player_id, avatar_serial);
+		Item item = costume ? SingletonBase<ItemMng>.Inst.GetCostume(player_id, serial) : SingletonBase<ItemMng>.Inst.GetItem(player_id, serial);
+		if (nReturnCode <= 0 || avatar == null || avatar.avatar_data == null || item == null || item.tb_item == null)
+			return;
+		_AVATAR_DATA data = Parse<_AVATAR_DATA>(CMarshal.getByteFromObject(avatar.avatar_data));
+		int slot = (int)item.tb_item.dwEquipSlot;
+		int[] slots = costume ? data.nCostume : data.nEquip;
+		int index = costume ? slot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : slot - 1;
+		if (index < 0 || index >= slots.Length || (!equip && slots[index] != serial))
+			return;
+		slots[index] = equip ? serial : 0;
+		SingletonBase<GameDataMng>.Inst.cur_player.Add_Avatar_Data(data);
+		SingletonBase<ItemMng>.Inst.ChangeAvatar(player_id, avatar_serial, data);
 	}
 }

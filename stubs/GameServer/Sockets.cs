@@ -1,5 +1,6 @@
 // Stand-in for the game's servers, the session and game servers: TCP on 127.0.0.1 with the game's own framing (ProtocolProcessor) and packets (JalbeRix.Protocol, JalbeRix.Struct, CMarshal); each reply is filled from the request and the store.
 using System;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -139,6 +140,7 @@ namespace GameServer
                 frame = ProtocolProcessor.Pack(reply);
             }
             lock (c) c.Stream.Write(frame, 0, frame.Length);
+            if (id == _PACKET_CLIENT_SERVER_CHAT_MESSAGE_ID && c.Player != null) Chat(c.Player, (_PACKET_CLIENT_SERVER_CHAT_MESSAGE)request);
             if (id != _PACKET_CLIENT_SERVER_HEART_BEAT_2_ID && id != _PACKET_CLIENT_SERVER_STATE_ID) Store.Save();
         }
 
@@ -201,6 +203,27 @@ namespace GameServer
             return reply;
         }
 
+        // A chat line goes to those it is for: a whisper to its recipient and its sender, guild chat to the guild, the rest to
+        // every player on this server (the stand-in keeps one channel).
+        void Chat(PlayerRecord from, _PACKET_CLIENT_SERVER_CHAT_MESSAGE q)
+        {
+            var b = new _PACKET_SERVER_CLIENT_CHAT_BROADCAST { eChatType = q.eChatType, szMessage = q.szMessage };
+            StringMng.StringToByte(from.Nickname, ref b.szNickName);
+            string to = StringMng.ByteToString(q.szRecvName);
+            byte[] frame = ProtocolProcessor.Pack(b);
+            Connection[] targets;
+            lock (m_Connections)
+                targets = m_Connections.Where(x => x.Player != null && (q.eChatType == Enum.eCHATTYPE.CHATTYPE_WHISPER
+                    ? x.Player == from || string.Equals(x.Player.Nickname, to, StringComparison.OrdinalIgnoreCase)
+                    : q.eChatType != Enum.eCHATTYPE.CHATTYPE_GUILD || from.GuildId != 0 && x.Player.GuildId == from.GuildId)).ToArray();
+            foreach (Connection t in targets)
+            {
+                try { lock (t) t.Stream.Write(frame, 0, frame.Length); }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
+        }
+
         // The bookkeeping that the replies need; the rest of a reply is filled by Fill.
         void Keep(PlayerRecord p, int id, object request, object reply)
         {
@@ -252,6 +275,15 @@ namespace GameServer
                     if (m_Server.Catalogue.ShopPrice(q.nShopID, out type, out price)) Pay(d, type, price);
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_BOOK_ID:
+                {
+                    // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
+                    var q = (_PACKET_CLIENT_SERVER_BOOK)request;
+                    JToken row = m_Server.Catalogue.Row("TABLE_BOOK", "dwID", q.nBookID);
+                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:
                 {
                     var q = (_PACKET_CLIENT_SERVER_REGIST_AVATAR)request;
@@ -261,6 +293,12 @@ namespace GameServer
                     slot.nAvatarID = q.nAvatarID;
                     slot.nLevel = 1;
                     if (d.TeamData[d.nTeam].nAvatar == 0) d.TeamData[d.nTeam].nAvatar = slot.nSerial;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_TUTORIAL_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_TUTORIAL)request;
+                    if (q.nIndex >= 0 && q.nIndex < d.nTutorial.Length) d.nTutorial[q.nIndex] = q.nState;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_SELECT_TEAM_ID:
@@ -293,6 +331,18 @@ namespace GameServer
                     g.Info.registtime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
                     Store.Guilds.Add(g.Info.guildid, g);
                     JoinGuild(p, g);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN_ID:
+                {
+                    // Tokens (the guild-war arena's) go to a buff slot of the player's guild.
+                    var q = (_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN)request;
+                    GuildRecord g;
+                    JsonStruct.guildwarbuff slot = Store.Guilds.TryGetValue(p.GuildId, out g) ? m_Server.Catalogue.GuildWarBuffs(g).FirstOrDefault(b => b.index == q.nBuffIndex && b.buffid == q.nBuffID) : null;
+                    _ARENA_DATA tokens = d.ArenaData[d.ArenaData.Length - 1];
+                    if (slot == null || q.nTokenCount < 1 || q.nTokenCount > tokens.nToken) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    tokens.nToken -= q.nTokenCount;
+                    slot.buffpoint += (uint)q.nTokenCount;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_JOINGUILD_ID:

@@ -24,6 +24,8 @@ namespace GameServer
         // Gifts this player sent, by friend.
         public List<JsonStruct.GiifInfo> Gifts = new List<JsonStruct.GiifInfo>();
         public uint GuildId;
+        // Rewards already given once: books, quests ("type:id").
+        public HashSet<string> Claimed = new HashSet<string>();
         public int StageId;
         public uint PlayKey;
         public int NextSerial = 1;
@@ -33,6 +35,10 @@ namespace GameServer
     {
         public JsonStruct.GuildInfo Info = new JsonStruct.GuildInfo();
         public List<uint> Members = new List<uint>();
+        // The guild war: its battle log and its buff slots (made on first use from the game's table).
+        public List<JsonStruct.guildwarrecordmember> WarAttacks = new List<JsonStruct.guildwarrecordmember>();
+        public List<JsonStruct.guildwarrecordmember> WarDefences = new List<JsonStruct.guildwarrecordmember>();
+        public List<JsonStruct.guildwarbuff> WarBuffs;
     }
 
     public sealed class Store
