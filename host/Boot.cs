@@ -23,13 +23,16 @@ namespace Host
         };
 
         // Array fields that the scene fills with more than the inspector's empty default: the terms panel has one toggle for
-        // the terms of games and one for the terms of privacy; the patch screen has a version label, a state label and a bar.
+        // the terms of games and one for the terms of privacy; the patch screen has a version label, a state label and a bar;
+        // the lobby's character stage has a slot and a place for each of its eight views (UILobbyCharacter.CAMERA_POSITION).
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
         {
             { "EndUserLicense.m_License", 2 },
             { "Patch.m_LabelVersion", 1 },
             { "Patch.m_LableState", 1 },
             { "Patch.m_Progress", 1 },
+            { "UILobbyCharacter.characters", 8 },
+            { "UILobbyCharacter.position", 8 },
         };
 
         const int MaxDepth = 4;
@@ -85,11 +88,30 @@ namespace Host
             if (SceneRoots.TryGetValue(name, out type))
             {
                 root.SetActive(false);
-                FillInspectorFields(root, root.AddComponent(type));
+                Component script = root.AddComponent(type);
+                FillInspectorFields(root, script);
+                Intro intro = script as Intro;
+                if (intro != null && intro.m_JalberixLogo != null)
+                    intro.m_JalberixLogo.AddComponent<LogoAnimation>().Receiver = intro;
                 root.SetActive(true);
             }
             s_SceneRoot = root;
             return root;
+        }
+
+        // The intro logo's animation: it plays when the logo shows, and the event on its last frame calls the scene's
+        // OnJalberixFinish.
+        sealed class LogoAnimation : MonoBehaviour
+        {
+            public const float Length = 2f;
+            public Intro Receiver;
+
+            System.Collections.IEnumerator Start()
+            {
+                yield return new WaitForSeconds(Length);
+                if (Receiver != null)
+                    Receiver.SendMessage("OnJalberixFinish");
+            }
         }
 
         static void OnScreenCreated(GameObject go, Component comp)
@@ -140,7 +162,7 @@ namespace Host
                 if (type.GetArrayRank() != 1 || !Serializable(element))
                     return null;
                 int count;
-                if (!objects || !ArraySizes.TryGetValue(key, out count))
+                if (!ArraySizes.TryGetValue(key, out count))
                     count = 0;
                 Array array = Array.CreateInstance(element, count);
                 for (int i = 0; i < count; i++)
