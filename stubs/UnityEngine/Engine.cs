@@ -124,6 +124,9 @@ namespace UnityEngine
         // Objects made by OnDestroy handlers during the teardown go too.
         static void DestroyAll()
         {
+            // As Unity unloads its scenes: every script is disabled before any is destroyed.
+            foreach (MonoBehaviour b in s_Behaviours.ToArray())
+                if (!b.m_Destroyed && b.m_OnEnabled) { b.m_OnEnabled = false; Messages.Call(b, "OnDisable"); }
             for (int pass = 0; pass < 5 && s_Objects.Count > 0; pass++)
                 foreach (GameObject go in LiveObjects()) if (go.transform.m_Parent == null) DestroyNow(go);
             foreach (GameObject go in s_Objects.ToArray())
