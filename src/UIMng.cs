@@ -252,11 +252,13 @@ public class UIMng : SingletonBase<UIMng>
 		return typeof(UIMng).Assembly.GetType(entry.Substring(entry.IndexOf('/') + 1));
 	}
 
-	// The one rule that makes a screen: load the prefab at its path through ResourceManager and instantiate it; when the
+	// The one rule that makes a screen: load the prefab at its path through ResourceManager (Resources before the patch) and instantiate it; when the
 	// object lacks the screen's component (an art-only placeholder), add it. The object stays inactive until the hook ran.
 	public static Component CreateScreen(string path, Type type, UIID id)
 	{
-		GameObject prefab = SingletonBase<ResourceManager>.Inst.Load<GameObject>(path, false);
+		// Before the patch has stored the bundle catalogue (Intro, Login) there is no ResourceManager: the screen comes from Resources.
+		ResourceManager assets = SingletonBase<ResourceManager>.Get;
+		GameObject prefab = assets != null ? assets.Load<GameObject>(path, false) : Resources.Load<GameObject>(AssetBundleCommon.GetFilePathWithoutExtension(path));
 		GameObject go = prefab ? (GameObject)UnityEngine.Object.Instantiate(prefab) : new GameObject(type.Name);
 		go.name = type.Name;
 		Component comp = go.GetComponent(type);
