@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Threading;
+using I2.Loc;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job04_Patch
+    {
+        static readonly string[] SignIn =
+        {
+            "send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true", "send m_EndUserLicense OnOK",
+            "wait m_Android", "send Login OnClickPhoneDevice",
+        };
+
+        static bool Run(Host.Actions actions, Func<bool> done, int frames = 3000)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                actions.ApplyNext();
+                Engine.Step();
+                Host.Boot.Report();
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        static Host.Actions Actions(params string[] lines)
+        {
+            var a = new Host.Actions();
+            foreach (string l in lines) a.Add(l);
+            return a;
+        }
+
+        static string CatalogueName { get { return "AssetDataBase." + (int)aPlatform.Android + "." + (int)aSubTarget.Generic + ".db.gz"; } }
+
+        [Fact]
+        public void TheCatalogueIsStoredTablesAndTermsLoadAndTheSessionLoginStarts()
+        {
+            World.Fresh();
+            Host.Boot.Start();
+            Host.Actions acts = Actions(SignIn);
+            Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession),
+                Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+            Assert.Equal("Patch", Application.loadedLevelName);
+            Assert.True(PatchManager.activeState);
+            // the server's catalogue, kept for ResourceManager: its background row (group 7) is there
+            Assert.True(File.Exists(ResourceManager.GetAssetBundleRoot() + "AssetDataBase.db"));
+            Assert.Single(SingletonBase<ResourceManager>.Inst.GetGroupInAssets(7));
+            Assert.NotEmpty(TableManager.Inst.m_TABLE_STRING);
+            Assert.Equal("Alert", ScriptLocalization.Get("Alert"));
+            World.NoErrors();
+        }
+
+        // The catalogue names a package whose body is shorter than its listed size: after the player accepts the download,
+        // the patch fails with -4 and the data-mismatch dialog comes up.
+        [Fact]
+        public void APackageOfTheWrongSizeFailsWithMinus4()
+        {
+            World.Fresh();
+            string db = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".db");
+            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database(CatalogueName)), CompressionMode.Decompress))
+            using (var f = File.Create(db))
+                gz.CopyTo(f);
+            using (var c = new SqliteConnection("Data Source=" + db + ";Pooling=False"))
+            {
+                c.Open();
+                SqliteCommand cmd = c.CreateCommand();
+                cmd.CommandText = "INSERT INTO `aPackage` (`Id`, `VersionId`, `Version`, `FileName`, `Size`) VALUES (1, 1, 1, 'pack1.tar', 10)";
+                cmd.ExecuteNonQuery();
+            }
+            var ms = new MemoryStream();
+            using (var gz = new GZipStream(ms, CompressionLevel.Fastest, true))
+                gz.Write(File.ReadAllBytes(db));
+            byte[] catalogue = ms.ToArray();
+
+            var listener = new HttpListener();
+            int port = 0;
+            for (int p = 41000 + Environment.ProcessId % 500; port == 0; p++)
+            {
+                try { listener.Prefixes.Clear(); listener.Prefixes.Add("http://127.0.0.1:" + p + "/"); listener.Start(); port = p; }
+                catch (HttpListenerException) { listener = new HttpListener(); }
+            }
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext ctx = listener.GetContext();
+                        byte[] body = ctx.Request.Url.AbsolutePath.EndsWith(".db.gz") ? catalogue : new byte[5];
+                        ctx.Response.OutputStream.Write(body, 0, body.Length);
+                        ctx.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                Host.Boot.Start();
+                Host.Actions acts = Actions(SignIn);
+                Assert.True(Run(acts, () => StartupServices.Get != null && StartupServices.Get.startup_complete));
+                StartupServices.Inst.GetService(Purchase.GetMarkeType()).url = "http://127.0.0.1:" + port + "/";
+                var shown = new System.Collections.Generic.List<string>();
+                Engine.Output = s => { lock (shown) shown.Add(s); };
+                Func<string, bool> showing = text => { lock (shown) return shown.Exists(s => s.StartsWith("[screen] UIMessagebox") && s.Contains(text)); };
+                Assert.True(Run(acts, () => showing("Download 10B")), string.Join("\n", shown));
+                acts.Add("send UIMessagebox OnOkClick");
+                Assert.True(Run(acts, () => showing(ScriptLocalization.Get("DataMismatchError"))), string.Join("\n", shown));
+                Assert.False(PatchManager.activeState);
+                Assert.Equal("Patch", Application.loadedLevelName);
+                World.NoErrors();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+    }
+}
