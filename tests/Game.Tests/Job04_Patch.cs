@@ -44,6 +44,7 @@ namespace Game.Tests
         public void TheCatalogueIsStoredTablesAndTermsLoadAndTheSessionLoginStarts()
         {
             World.Fresh();
+            UnityEngine.Object.DestroyImmediate(TableManager.Inst); // a new run starts with no tables loaded
             Host.Boot.Start();
             Host.Actions acts = Actions(SignIn);
             Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession),
