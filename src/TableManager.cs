@@ -164,6 +164,20 @@ public class TableManager : JSONManager
         mTables.Clear();
     }
 
+    // Open tables stay loaded for the run (a reboot's Patch asks again): the caller hears at once that they are ready.
+    public override void ThreadOpen(MonoBehaviour go, string path, System.Action<float> status, System.Action finish)
+    {
+        if (!IsOpen())
+        {
+            base.ThreadOpen(go, path, status, finish);
+            return;
+        }
+        if (status != null)
+            status(1f);
+        if (finish != null)
+            finish();
+    }
+
     private void OnDestroy()
     {
         Close();
