@@ -95,5 +95,43 @@ namespace Game.Tests
             Assert.Equal(SocketMng.BehaviorState.RegisterUser, SocketMng.Get.behaviorState);
             World.NoErrors();
         }
+
+        // The session server's other VERSION_2 answers: -101 maintenance (OK quits), -102 a newer version (OK quits and opens
+        // the store page), -103 a blocked player (UserBlock). The answer comes through the packet dispatcher from a session
+        // server that takes the connection and leaves VERSION_2 to the test.
+        [Theory]
+        [InlineData(-101)]
+        [InlineData(-102)]
+        [InlineData(-103)]
+        public void VersionRefusals(int code)
+        {
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                Host.Actions acts = FreshStart();
+                Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession));
+                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", ((System.Net.IPEndPoint)silent.LocalEndpoint).Port));
+                Assert.True(Run(acts, () => SocketMng.Get.State == SocketMng.SocketState.Connected));
+                var shown = new List<string>();
+                Engine.Output = line => { lock (shown) shown.Add(line); };
+                var reply = new JalbeRix.Protocol._PACKET_SERVER_CLIENT_VERSION_2 { nReturnCode = code };
+                SocketMng.Get.PacketManager.Parse(reply.nID, reply);
+                if (code == -103)
+                {
+                    Assert.Equal(SocketMng.BehaviorState.UserBlock, SocketMng.Get.behaviorState);
+                    return;
+                }
+                string store = StartupServices.Inst.GetService(Purchase.GetMarkeType()).appUrl;
+                Assert.Equal(SocketMng.BehaviorState.OpenSession, SocketMng.Get.behaviorState);
+                acts.Add("send UIMessagebox OnOkClick");
+                Assert.True(Run(acts, () => Engine.QuitRequested, 300));
+                lock (shown) Assert.Equal(code == -102, shown.Exists(l => l.StartsWith("[OpenURL]") && l.Contains(store)));
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
     }
 }
