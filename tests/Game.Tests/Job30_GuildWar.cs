@@ -34,6 +34,9 @@ namespace Game.Tests
                 using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
                 using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
                     gz.CopyTo(file);
+                // and Patch's cache lists, which the lobby's character stage adds to
+                CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+                CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
                 if (TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) == null)
                     TableManager.Inst.ThreadOpen(SingletonBase<CoroutineAgent>.Inst, "Table", f => { }, () => { });
                 Assert.True(Wait(() => { TableManager.Inst.Update(); return TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) != null; }));
@@ -50,7 +53,7 @@ namespace Game.Tests
                 if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 8)
                 {
                     Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
-                    // A new account goes to the tutorial, whose stage scene the stand-in catalogue lacks: the player closes that notice.
+                    // Any notice that comes up with the lobby, the player closes.
                     Engine.RunFrames(10);
                     while (Box() != null)
                     {
