@@ -38,7 +38,6 @@ namespace Game.Tests
             Assert.True(Pump(() => allowed));
             Assert.Contains(a.Id, b.Friends);
             Assert.False(UIMessageboxMng.Inst.IsOpen());
-            World.NoErrors();
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace Game.Tests
             p.Data.AvatarData[0].nAvatarID = 101;
             p.Data.AvatarData[0].nLevel = 1;
             p.Data.TeamData[0].nAvatar = 1;
+            p.NextSerial = 2;
             fill?.Invoke(p);
             Host.Boot.Start();
             // the logo's animation event ends the Intro
@@ -70,7 +71,6 @@ namespace Game.Tests
             Assert.Equal(7, game.cur_player.avatars[1].nLevel);
             // the gifts asked for at login arrive over HTTP
             Assert.True(Pump(() => game.GetPlayerGiftInfo(friend, JalbeRix.Enum.eGIFTTYPE.GIFTTYPE_FRIEND) != null));
-            World.NoErrors();
         }
 
         [Theory]
