@@ -267,8 +267,13 @@ namespace GameServer
                     d.nTeam = Math.Clamp(((_PACKET_CLIENT_SERVER_SELECT_TEAM)request).nTeam, 0, d.TeamData.Length - 1);
                     break;
                 case _PACKET_CLIENT_SERVER_RECV_MAIL_ID:
-                    ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID);
+                {
+                    // the reply carries the item the mail gave and the materials as they are now
+                    var r = (_PACKET_SERVER_CLIENT_RECV_MAIL)reply;
+                    r.ItemData = ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID) ?? r.ItemData;
+                    r.MaterialData = d.MaterialData;
                     break;
+                }
                 case _PACKET_CLIENT_SERVER_RECV_MAIL_ALL_ID:
                     foreach (uint mail in ((_PACKET_CLIENT_SERVER_RECV_MAIL_ALL)request).dwMailID.Where(m => m != 0)) ReceiveMail(p, mail);
                     break;
@@ -328,14 +333,32 @@ namespace GameServer
         }
 
         // A received mail is taken from the store; the currencies it holds go to the player.
-        static void ReceiveMail(PlayerRecord p, uint mailId)
+        // Its currency, material or item goes to the player; an item comes back for the reply.
+        static _ITEM_DATA ReceiveMail(PlayerRecord p, uint mailId)
         {
             JsonStruct.Mail mail = p.Mails.FirstOrDefault(m => m.mailid == mailId);
-            if (mail == null) return;
+            if (mail == null) return null;
             p.Mails.Remove(mail);
             _USER_DATA d = p.Data;
             switch (mail.mailtype)
             {
+                case Enum.eMAILTYPE.MAILTYPE_ITEM:
+                {
+                    _ITEM_DATA item = d.ItemData.FirstOrDefault(i => i.nSerial == 0);
+                    if (item == null) return null;
+                    item.nSerial = p.NextSerial++;
+                    item.nItemID = (int)mail.itemid;
+                    item.nCount = Math.Max(mail.count, 1);
+                    return item;
+                }
+                case Enum.eMAILTYPE.MAILTYPE_MATERIAL:
+                {
+                    _MATERIAL_DATA m = d.MaterialData.FirstOrDefault(x => x.nItemID == (int)mail.itemid) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0);
+                    if (m == null) return null;
+                    m.nItemID = (int)mail.itemid;
+                    m.nCount += mail.count;
+                    break;
+                }
                 case Enum.eMAILTYPE.MAILTYPE_TICKET: d.nTicket += mail.count; break;
                 case Enum.eMAILTYPE.MAILTYPE_SOCIAL: d.nSocial += mail.count; break;
                 case Enum.eMAILTYPE.MAILTYPE_GOLD: d.nGold += mail.count; break;
@@ -343,6 +366,7 @@ namespace GameServer
                 case Enum.eMAILTYPE.MAILTYPE_JEWEL: d.nJewel += mail.count; break;
                 case Enum.eMAILTYPE.MAILTYPE_RECOMPOSE: d.nRecomposePoint += mail.count; break;
             }
+            return null;
         }
 
         void JoinGuild(PlayerRecord p, GuildRecord g)
