@@ -53,7 +53,7 @@ namespace UnityEngine
             }
         }
         public Texture2D textureNonReadable { get { return texture; } }
-        public AssetBundle assetBundle { get { return null; } }
+        public AssetBundle assetBundle { get { return isDone && string.IsNullOrEmpty(error) && m_Bytes != null ? AssetBundle.CreateFromMemoryImmediate(m_Bytes) : null; } }
         public AudioClip audioClip { get { return (AudioClip)Engine.CreateBlank(typeof(AudioClip)); } }
         public ThreadPriority threadPriority { get; set; }
         public void LoadImageIntoTexture(Texture2D tex) { }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: AssetBundle. Plain: bundle files are not read, so a bundle made
-// from bytes or a file holds no assets (a test or the host may Add some); loads of absent names give null.
+// Stand-in for the Unity engine: AssetBundle. Plain: a bundle's format is not read; its main asset is its bytes as a
+// TextAsset, and it holds no named assets (a test or the host may Add some); loads of absent names give null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,10 +24,17 @@ namespace UnityEngine
             return b;
         }
 
-        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return binary != null ? Open("") : null; }
+        static AssetBundle Open(string name, byte[] binary)
+        {
+            AssetBundle b = Open(name);
+            b.mainAsset = new TextAsset(name, binary);
+            return b;
+        }
+
+        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return binary != null ? Open("", binary) : null; }
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest(CreateFromMemoryImmediate(binary)); }
         public static AssetBundle LoadFromMemory(byte[] binary) { return CreateFromMemoryImmediate(binary); }
-        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? Open(Path.GetFileNameWithoutExtension(path)) : null; }
+        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? Open(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path)) : null; }
         public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(CreateFromFile(path)); }
 

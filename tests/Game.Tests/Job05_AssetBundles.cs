@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Text;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job05_AssetBundles
+    {
+        static bool Pump(Func<bool> done, int frames = 3000) => Job10_PlayerData.Pump(done, frames);
+
+        // After the patch: the local catalogue (AssetDataBase.db) gets a row and its bundle a file under Library/<2 chars>/<UUID>,
+        // as a patch pack would have put them.
+        static void Catalogue(string fileName, string uuid, byte[] bundle)
+        {
+            string file = ResourceManager.GetAssetBundleLibrary() + uuid.Substring(0, 2) + "/" + uuid;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, bundle);
+            using var db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = ResourceManager.GetAssetDatabase(), Pooling = false }.ToString());
+            db.Open();
+            using SqliteCommand cmd = db.CreateCommand();
+            cmd.CommandText = "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `FileName`, `UUID`, `Size`, `PackedSize`, `Crc32`, `Dependencies`) VALUES (1000, 1, 0, 1, $name, $uuid, $size, $size, 0, '')";
+            cmd.Parameters.AddWithValue("$name", fileName);
+            cmd.Parameters.AddWithValue("$uuid", uuid);
+            cmd.Parameters.AddWithValue("$size", bundle.Length);
+            cmd.ExecuteNonQuery();
+        }
+
+        [Fact]
+        public void ACatalogueNameLoadsFromLibraryAnOtherFromResourcesAndGcUnloadsItWhenExpired()
+        {
+            Job10_PlayerData.LogIn();
+            Assert.True(PatchManager.activeState);
+            Pump(() => false, 300); // the lobby's loading screen ends with a full collection
+            Catalogue("test/notice.bytes", "ab12cd34", Encoding.UTF8.GetBytes("from the library"));
+            ResourceManager rm = ResourceManager.Inst;
+
+            var fromLibrary = rm.Load<TextAsset>("Test/Notice.bytes");
+            Assert.Equal("from the library", fromLibrary.text);
+            Assert.Same(fromLibrary, rm.Load<TextAsset>("test/notice.bytes")); // the cached entry
+
+            // not in the catalogue: Resources
+            var fromResources = rm.Load<TextAsset>("Table/TABLE_ITEM.json");
+            Assert.StartsWith("[", fromResources.text);
+            Assert.False(rm.IsCache("table/table_item.json"));
+
+            // the collection runs every 5 s of game time; an entry whose lifetime is not over stays
+            Pump(() => false, 400);
+            Assert.True(rm.IsCache("test/notice.bytes"));
+            // asking for it marks it due (IsCache sets its time to now): the next collection unloads it
+            Assert.True(Pump(() => !rm.IsCache("test/notice.bytes"), 400));
+        }
+
+        [Fact]
+        public void AnAsyncLoadOfACatalogueNameReadsItsBundleInTheBackground()
+        {
+            Job10_PlayerData.LogIn();
+            Catalogue("test/async.bytes", "cd56ef78", Encoding.UTF8.GetBytes("loaded later"));
+            UnityEngine.Object loaded = null;
+            bool called = false;
+            ResourceManager.Inst.LoadAsync("Test/Async.bytes", o => { loaded = o; called = true; });
+            Assert.False(called);
+            Assert.True(Pump(() => called));
+            Assert.Equal("loaded later", ((TextAsset)loaded).text);
+            Assert.True(Pump(() => ResourceManager.Inst.IsCache("test/async.bytes"), 5));
+        }
+    }
+}
