@@ -66,5 +66,22 @@ namespace Game.Tests
             Assert.Equal("loaded later", ((TextAsset)loaded).text);
             Assert.True(Pump(() => ResourceManager.Inst.IsCache("test/async.bytes"), 5));
         }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AFullCollectionUnloadsEverythingButTheIgnoredAssets(bool ignored)
+        {
+            Job10_PlayerData.LogIn();
+            Pump(() => false, 300);
+            Catalogue("test/kept.bytes", "ef90ab12", Encoding.UTF8.GetBytes("kept?"));
+            ResourceManager rm = ResourceManager.Inst;
+            Assert.NotNull(rm.Load("test/kept.bytes"));
+            if (ignored)
+                rm.AddIgnoreAsset("Test/Kept.bytes");
+            rm.StartGC(); // as a scene change does
+            Pump(() => false, 60);
+            Assert.Equal(ignored, rm.IsCache("test/kept.bytes"));
+        }
     }
 }
