@@ -262,7 +262,11 @@ namespace GameServer
                 case "rankingversion":
                     return Reply.Json(1);
                 case "getstagerank":
-                    return Reply.Json(StageRank((int?)q["stageid"] ?? 0));
+                {
+                    // the client reads the reply's returncode before its rows
+                    JsonStruct.StageDatas rank = StageRank((int?)q["stageid"] ?? 0);
+                    return Reply.Json(new { returncode = common.SUCCESS, rank.stageid, rank.data });
+                }
                 case "arenas":
                     return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = new List<JsonStruct._arena>() } });
                 case "siegewarrecord":
