@@ -110,5 +110,23 @@ namespace Game.Tests
                 pm.Send_Date_Time();
             Assert.Equal(broadcast, pm.IsEmptySendPackets());
         }
+
+        [Fact]
+        public void ARequestMadeWhileTheConnectionIsDownGoesOutAfterTheReconnect()
+        {
+            GameServer.PlayerRecord p = Job10_PlayerData.LogIn();
+            PacketManager pm = SocketMng.Inst.PacketManager;
+            Assert.True(Pump(() => pm.IsEmptySendPackets()));
+            bool answered = false;
+            pm.AddEventOnce(_PACKET_SERVER_CLIENT_REGIST_AVATAR_ID, o => { answered = true; return 0; });
+
+            SocketMng.Inst.Socket.Client.Close(); // the game connection drops
+            Assert.True(Pump(() => SocketMng.Inst.behaviorState == SocketMng.BehaviorState.Error));
+            pm.Send_Regist_Avatar(104);
+            Assert.False(pm.IsEmptySendPackets()); // queued
+            // back through the session server to the game server, then the queued request goes
+            Assert.True(Pump(() => answered && SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess));
+            lock (World.Server.Store.Lock) Assert.Single(p.Data.AvatarData, a => a.nAvatarID == 104);
+        }
     }
 }
