@@ -75,6 +75,10 @@ public sealed partial class PacketManager
 		{
 			Parse_Buy_Item((_PACKET_SERVER_CLIENT_BUY_ITEM)o);
 		}
+		else if (id == _PACKET_SERVER_CLIENT_QUEST_REWARD_ID)
+		{
+			Parse_Quest_Reward((_PACKET_SERVER_CLIENT_QUEST_REWARD)o, Pending(id - 1) as _PACKET_CLIENT_SERVER_QUEST_REWARD);
+		}
 		RunEvent(id, o);
 
 		int nReturnCode = 0;
@@ -343,6 +347,30 @@ public sealed partial class PacketManager
 		player.user_data.nRecomposePoint = packet.nRecomposePoint;
 		player.Add_Limit_Data(packet.LimitData);
 		UILobbyTop.UpdateUserInfo();
+	}
+
+	// The request that a reply answers, while it waits for that reply.
+	private object Pending(int id)
+	{
+		lock (m_SendPackets)
+		{
+			int index = FindSendPacket(id);
+			return index >= 0 ? m_SendPackets[index].packet : null;
+		}
+	}
+
+	// The reply carries only its code; the claimed quest is then complete.
+	private void Parse_Quest_Reward(_PACKET_SERVER_CLIENT_QUEST_REWARD packet, _PACKET_CLIENT_SERVER_QUEST_REWARD request)
+	{
+		if (packet.nReturnCode <= 0 || request == null)
+		{
+			return;
+		}
+		_QUEST_DATA quest = SingletonBase<GameDataMng>.Inst.cur_player.GetQuestData((JalbeRix.Enum.eQUESTTYPE)request.nQuestType, request.nQuestID);
+		if (quest != null)
+		{
+			quest.nState = (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
+		}
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)

@@ -35,6 +35,8 @@ namespace GameDataStruct
         public void Init()
         {
             monster_book = ToList(user_data.nMonsterBook);
+            m_Quests.Clear();
+            Add_Quest_Data(user_data.QuestData);
             item_book = ToList(user_data.nItemBook);
 
             avatar_skill_combo_levels.Clear();

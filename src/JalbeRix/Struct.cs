@@ -389,9 +389,11 @@ namespace JalbeRix.Struct
         public _SIEGE_TRAP_DATA[] SiegeTrapData = new _SIEGE_TRAP_DATA[50];
         public _GUILDWAR_DATA GuildwarData = new _GUILDWAR_DATA();
         public _OPTION_DATA OptionData = new _OPTION_DATA();
+        public _QUEST_DATA[] QuestData = new _QUEST_DATA[Define.MAX_QUEST];
 
         public _USER_DATA()
         {
+            for (int i = 0; i < QuestData.Length; ++i) QuestData[i] = new _QUEST_DATA();
             for (int i = 0; i < AvatarData.Length; ++i) AvatarData[i] = new _AVATAR_DATA();
             for (int i = 0; i < MonsterData.Length; ++i) MonsterData[i] = new _MONSTER_DATA();
             for (int i = 0; i < CostumeData.Length; ++i) CostumeData[i] = new _COSTUME_DATA();

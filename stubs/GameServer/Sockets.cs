@@ -258,8 +258,17 @@ namespace GameServer
                     // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
                     var q = (_PACKET_CLIENT_SERVER_BOOK)request;
                     JToken row = m_Server.Catalogue.Row("TABLE_BOOK", "dwID", q.nBookID);
-                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_QUEST_REWARD_ID:
+                {
+                    // Only a finished quest waiting for its reward is rewarded, once.
+                    var q = (_PACKET_CLIENT_SERVER_QUEST_REWARD)request;
+                    _QUEST_DATA quest = d.QuestData.FirstOrDefault(x => x.nQuestID == q.nQuestID && x.nQuestID != 0);
+                    if (quest == null || quest.nState != (int)Enum.eQUESTSTATE.QUESTSTATE_REWARD) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
+                    quest.nState = (int)Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using static JalbeRix.Enum;
+
+namespace Game.Tests
+{
+    public class Job27_Quests
+    {
+        static UIMessagebox Shown() => Object.FindObjectsOfType<UIMessagebox>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
+
+        // An event page's quest row as its UIReuseTable fills it: the page's quest list, then the row's index.
+        static UIEventInfo QuestRow(uint quest)
+        {
+            Host.Boot.ArraySizes["UIEventInfo.btn_state"] = 3;
+            UIEventInfo row = UIMng.InstantiateUI<UIEventInfo>("UI/Prefab/Event/UIEventInfo.prefab");
+            row.gameObject.SetActive(true);
+            row.ui_event.tb_quests.Add(TableManager.Inst.m_TABLE_QUEST.Find(quest));
+            row.UpdateReuseItem(new List<object> { row.gameObject.AddComponent<UIReuseTable>(), 0, true });
+            return row;
+        }
+
+        [Fact]
+        public void QuestRewardIsClaimedOnce()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
+            UIEventInfo row = QuestRow(20001);
+            Assert.True(row.btn_state[1].activeSelf);
+
+            row.OnClickReward();
+            Job11_UIFramework.Replies();
+            Assert.True(row.btn_state[2].activeSelf);
+            Assert.False(row.btn_state[1].activeSelf);
+            Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
+            Assert.NotNull(Shown());
+            Shown().OnOkClick();
+            World.NoErrors();
+
+            // a second claim is refused and changes nothing
+            row.OnClickReward();
+            Job11_UIFramework.Replies();
+            Engine.RunFrames(20);
+            Assert.Null(Shown());
+            lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
+        }
+
+        // A quest still running cannot be claimed: the server refuses and the row stays as it was.
+        [Fact]
+        public void UnfinishedQuestIsRefused()
+        {
+            Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REGIST; });
+            UIEventInfo row = QuestRow(20001);
+            Assert.True(row.btn_state[0].activeSelf);
+            row.OnClickReward();
+            Job11_UIFramework.Replies();
+            Assert.True(row.btn_state[0].activeSelf);
+            Assert.Equal((int)eQUESTSTATE.QUESTSTATE_REGIST, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
+        }
+    }
+}
