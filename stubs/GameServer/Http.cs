@@ -270,7 +270,7 @@ namespace GameServer
                 case "simplestage":
                     return Reply.Json(new { friendstages = new object[0] });
                 case "eventschedule":
-                    return Reply.Json(new { event_schedule = new object[0] });
+                    return Reply.Json(new { event_schedule = Store.Schedules });
                 case "dungeonranking":
                     return Reply.Json(new { dungeon_ranking = new object[0] });
                 default:

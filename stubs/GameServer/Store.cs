@@ -48,6 +48,7 @@ namespace GameServer
         public Dictionary<string, SupportService.Notice> Notices = new Dictionary<string, SupportService.Notice>();
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
+        public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
         public uint NextMailId = 1;
 
         readonly string m_File;

@@ -58,5 +58,26 @@ namespace Game.Tests
             Assert.True(row.btn_state[0].activeSelf);
             Assert.Equal((int)eQUESTSTATE.QUESTSTATE_REGIST, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
         }
+
+        // The event list follows the server's schedule: an event counts only while now lies between its start and end.
+        [Theory]
+        [InlineData(-1, 1, true)]
+        [InlineData(-2, -1, false)]
+        [InlineData(1, 2, false)]
+        public void EventListFollowsTheSchedule(int startDays, int endDays, bool open)
+        {
+            Job11_UIFramework.SignIn();
+            System.DateTime now = System.DateTime.UtcNow;
+            lock (World.Server.Store.Lock)
+            {
+                World.Server.Store.Schedules.Clear();
+                World.Server.Store.Schedules.Add(new JsonStruct.EventSchedule { eventid = 1, datestart = now.AddDays(startDays).ToString("yyyy-MM-ddTHH:mm:ss"), dateend = now.AddDays(endDays).ToString("yyyy-MM-ddTHH:mm:ss") });
+            }
+            bool done = false;
+            GameDataMng.Inst.mEventScheduleMng.RequestEventSchedule(() => done = true);
+            Assert.True(Job11_UIFramework.Pump(() => done));
+            Assert.True(GameDataMng.Inst.mEventScheduleMng.m_EventScheduleList.ContainsKey(1));
+            Assert.Equal(open, UIEventPopup.IsExistEvent());
+        }
     }
 }
