@@ -30,6 +30,8 @@ namespace Host
             { "Patch.m_LabelVersion", 1 },
             { "Patch.m_LableState", 1 },
             { "Patch.m_Progress", 1 },
+            // A negative size: that many empty slots that the code fills (the lobby's avatar and its two monsters).
+            { "UILobbyCharacter.characters", -3 },
         };
 
         const int MaxDepth = 4;
@@ -142,7 +144,7 @@ namespace Host
                 int count;
                 if (!objects || !ArraySizes.TryGetValue(key, out count))
                     count = 0;
-                Array array = Array.CreateInstance(element, count);
+                Array array = Array.CreateInstance(element, Math.Abs(count));
                 for (int i = 0; i < count; i++)
                     array.SetValue(Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
                 return array;

@@ -85,9 +85,6 @@ namespace Game.Tests
             if (!Wait(() => socket.State == SocketMng.SocketState.Connected, 300))
                 return null;
             Assert.True(Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 1200), "state " + socket.behaviorState + " " + string.Join("\n", Engine.Errors));
-            // The lobby's 3D stage (UILobbyCharacter) fails on its blank prefab's empty slot array: the lobby's job, not these.
-            Wait(() => false, 10);
-            lock (Engine.Errors) Engine.Errors.RemoveAll(e => e.ToString().Contains("UILobbyCharacter"));
             return p;
         }
 
