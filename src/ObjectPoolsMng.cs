@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -9,15 +11,30 @@ public class ObjectPoolsMng : SingletonBase<ObjectPoolsMng>
     public class Pool<T> where T : class, new()
     {
         readonly Stack<T> m_Objects = new Stack<T>();
+        // A pooled class's OnReset runs as it is handed out and its OnDestroy as it comes back (ReactionInfo, its PARAM,
+        // RESULT and BROADCAST_INFO take and return their pooled parts there).
+        static readonly Action<T> s_Reset = Hook("OnReset");
+        static readonly Action<T> s_Destroy = Hook("OnDestroy");
+
+        static Action<T> Hook(string name)
+        {
+            MethodInfo m = typeof(T).GetMethod(name, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+            return m == null ? null : (Action<T>)Delegate.CreateDelegate(typeof(Action<T>), m);
+        }
 
         public T GetObject()
         {
+            T item = null;
             lock (m_Objects)
             {
                 if (m_Objects.Count > 0)
-                    return m_Objects.Pop();
+                    item = m_Objects.Pop();
             }
-            return new T();
+            if (item == null)
+                item = new T();
+            if (s_Reset != null)
+                s_Reset(item);
+            return item;
         }
 
         public void PutObject(T item)
@@ -26,9 +43,13 @@ public class ObjectPoolsMng : SingletonBase<ObjectPoolsMng>
                 return;
             lock (m_Objects)
             {
-                if (!m_Objects.Contains(item))
-                    m_Objects.Push(item);
+                if (m_Objects.Contains(item))
+                    return;
             }
+            if (s_Destroy != null)
+                s_Destroy(item);
+            lock (m_Objects)
+                m_Objects.Push(item);
         }
 
         /// <summary>
