@@ -282,10 +282,19 @@ public static partial class Util
         return go.GetComponent(typeof(T)) as T;
     }
 
+    // As UIMng.CreateScreen: an art-only placeholder gets the script that the prefab holds.
     public static T InstantiateComponent<T>(string path) where T : Component
     {
         GameObject go = InstantiateGameObject(path);
-        return go != null ? go.GetComponent<T>() : null;
+        if (go == null || go.GetComponent<T>() != null)
+            return go != null ? go.GetComponent<T>() : null;
+        bool active = go.activeSelf;
+        go.SetActive(false);
+        T comp = go.AddComponent<T>();
+        if (UIMng.OnScreenCreated != null)
+            UIMng.OnScreenCreated(go, comp);
+        go.SetActive(active);
+        return comp;
     }
 
     public static T InstantiateComponent<T>(T original) where T : Component

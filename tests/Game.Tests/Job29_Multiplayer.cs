@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using JalbeRix.Struct;
+using UnityEngine;
+using Xunit;
+using static JalbeRix.Protocol;
+
+namespace Game.Tests
+{
+    public class Job29_Multiplayer
+    {
+        const int PartyStage = 200101;
+
+        // The party stage's scene and first sub-stage in the catalogue, as Patch extracts them into Library.
+        static void PartyStagePack()
+        {
+            string res = Path.Combine(Application.persistentDataPath, "Resources");
+            var db = new SqliteDatabase(Path.Combine(res, "AssetDataBase.db"));
+            db.Open();
+            int id = 1;
+            foreach (string name in new[] { "stage_party_01.unity", "stage/stage_party_01/sub_01.prefab" })
+            {
+                string uuid = "dd" + id.ToString("x6");
+                db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
+                Directory.CreateDirectory(Path.Combine(res, "Library", "dd"));
+                File.WriteAllBytes(Path.Combine(res, "Library", "dd", uuid), new byte[1]);
+            }
+            db.Close();
+            typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+            CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+            CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
+        }
+
+        static _MULTIPLAY_PLAYER Member(PlayerRecord p, bool ready)
+        {
+            var m = new _MULTIPLAY_PLAYER { dwPlayerID = p.Id, nAvatarID = 101, nLevel = 1, nReady = ready ? (int)GameDataMng.GAME_STATE.PARTY_READY : 0, nOnline = 1 };
+            StringMng.StringToByte(p.Nickname, ref m.szNickName);
+            return m;
+        }
+
+        static _MULTIPLAY_PLAYER_DATA Data(PlayerRecord p)
+        {
+            var d = new _MULTIPLAY_PLAYER_DATA { dwPlayerID = p.Id };
+            StringMng.StringToByte(p.Nickname, ref d.szNickName);
+            d.AvatarData = p.Data.AvatarData[0];
+            d.TeamData = p.Data.TeamData[0];
+            return d;
+        }
+
+        [Fact]
+        public void MatchReplyOpensTheRoomAndStartLoadsTheStageWithBothPlayers()
+        {
+            // The lobby's 3D stage as its prefab holds it: slots for the avatar and its two monsters.
+            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.LOBBY_CHARACTER, typeof(UILobbyCharacter)).Replace(".prefab", ""), () =>
+            {
+                var go = new GameObject("UILobbyCharacter");
+                go.SetActive(false);
+                go.AddComponent<UILobbyCharacter>().characters = new Character[3];
+                return go;
+            });
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
+            PartyStagePack();
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null), Application.loadedLevelName);
+            PlayerRecord pal = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tdpal" + Environment.TickCount % 100000, out int rc);
+            pal.Data.AvatarData[0].nSerial = 1;
+            pal.Data.AvatarData[0].nAvatarID = 102;
+            pal.Data.AvatarData[0].nLevel = 3;
+            pal.Data.TeamData[0].nAvatar = 1;
+
+            PacketManager pm = SocketMng.Inst.PacketManager;
+            pm.Send_Multi_Play_Match(PartyStage, 0, 0);
+            GameDataMng data = GameDataMng.Inst;
+            Assert.True(TdLogin.Pump(() => (uint)data.multi_play_stage_table_index == PartyStage));
+            UILobbyTop top = UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP);
+            Assert.Equal(UILobbyTop.LOBBY_STATE.GAME_ITEM_SHOP_MULTI_PLAY, top.lobby_state_next);
+
+            // The room as the server tells it: the party code and both members, ready.
+            var update = new _PACKET_SERVER_CLIENT_MULTIPLAY_UPDATE { nReturnCode = 1, nStageID = PartyStage };
+            StringMng.StringToByte("AB12CD34", ref update.szPartyCode);
+            update.MultiPlayer[0] = Member(me, true);
+            update.MultiPlayer[1] = Member(pal, true);
+            pm.Parse(_PACKET_SERVER_CLIENT_MULTIPLAY_UPDATE_ID, update);
+            UIMultiPlayInfo room = UIMng.Inst.GetUI<UIMultiPlayInfo>(UIMng.UIID.MULTI_PLAY_INFO);
+            Assert.True(room != null && room.gameObject.activeInHierarchy);
+            Assert.True(data.multi_play_data.IsInMultiPlay(pal.Id));
+
+            var start = new _PACKET_SERVER_CLIENT_MULTIPLAY_START { nReturnCode = 1, nStageID = PartyStage };
+            start.MultiPlayer[0] = Member(me, true);
+            start.MultiPlayer[1] = Member(pal, true);
+            start.MultiPlayerData[0] = Data(me);
+            start.MultiPlayerData[1] = Data(pal);
+            pm.Parse(_PACKET_SERVER_CLIENT_MULTIPLAY_START_ID, start);
+
+            UITicketUse ticket = null;
+            Assert.True(TdLogin.Pump(() => (ticket = UIMng.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE)) != null && ticket.gameObject.activeInHierarchy), string.Join("\n", Engine.Errors));
+            Assert.Equal(PartyStage, me.StageId);
+            ticket.OnTweenEnd();
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Party_01" && data.is_game_start), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+            var players = PlayerRegister.Inst.GetPlayers();
+            Assert.Contains(players, p => p != null && p.character.info.player_id == me.Id);
+            Assert.Contains(players, p => p != null && p.character.info.player_id == pal.Id);
+            World.NoErrors();
+        }
+    }
+}
