@@ -245,6 +245,16 @@ namespace GameServer
                     return Reply.Json(new { members = g == null ? new List<JsonStruct.SimpleGuildMemberInfo>() : Members(g) });
                 }
                 case "multiplayers":
+                {
+                    // The other members of a party, asked for as playerid1, playerid2...: each with the data the game keeps of a player.
+                    var found = new JsonStruct._multiplaydatas();
+                    foreach (JProperty prop in q.Properties().Where(x => x.Name.StartsWith("playerid") && x.Name.Length > "playerid".Length))
+                    {
+                        PlayerRecord p = Store.Find((uint?)prop.Value ?? 0);
+                        if (p != null) found.multiplayers.Add(MultiPlayData(p, (int?)q["stageid"] ?? 0));
+                    }
+                    return Reply.Json(new { returncode = found });
+                }
                 case "tutorialplayers":
                     return Reply.Json(new { returncode = new JsonStruct._multiplaydatas() });
                 case "packagetables":
@@ -324,6 +334,20 @@ namespace GameServer
                 info.avatarlevel = (uint)avatar.nLevel;
             }
             return info;
+        }
+
+        static JsonStruct._multiplaydata MultiPlayData(PlayerRecord p, int stageId)
+        {
+            string[] account = p.Accounts.First().Split(':', 2);
+            _USER_DATA d = p.Data;
+            var data = new JsonStruct._data { playerid = p.Id, nickname = p.Nickname, team = d.nTeam };
+            data.guild.guildid = d.GuildData.dwGuildID;
+            foreach (_TEAM_DATA t in d.TeamData) data.teams.Add(new JsonStruct._team { avatar = t.nAvatar, monster = t.nMonster.ToList(), lease = t.nLease });
+            foreach (_AVATAR_DATA a in d.AvatarData.Where(a => a.nSerial != 0))
+                data.avatars.Add(new JsonStruct._avatar { serial = a.nSerial, avatarid = a.nAvatarID, level = a.nLevel, equip = a.nEquip.ToList(), skill = a.nSkill.ToList(), costume = a.nCostume.ToList(), costumeshow = a.nCostumeShow.ToList(), skillmax = a.nSkillMax });
+            foreach (_MONSTER_DATA m in d.MonsterData.Where(m => m.nSerial != 0))
+                data.monsters.Add(new JsonStruct._monster { serial = m.nSerial, monsterid = m.nMonsterID, level = m.nLevel, enchant = m.nEnchant });
+            return new JsonStruct._multiplaydata { authtype = uint.Parse(account[0]), playerid = p.Id, account = account[1], stageid = stageId, data = data };
         }
 
         List<JsonStruct.SimpleGuildMemberInfo> Members(GuildRecord g)

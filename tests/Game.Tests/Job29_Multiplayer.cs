@@ -49,8 +49,11 @@ namespace Game.Tests
             return d;
         }
 
-        [Fact]
-        public void MatchReplyOpensTheRoomAndStartLoadsTheStageWithBothPlayers()
+        // The other member's data comes in the START packet, or, when its slot is empty, from the web API.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void MatchReplyOpensTheRoomAndStartLoadsTheStageWithBothPlayers(bool dataInStart)
         {
             // The lobby's 3D stage as its prefab holds it: slots for the avatar and its two monsters.
             Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.LOBBY_CHARACTER, typeof(UILobbyCharacter)).Replace(".prefab", ""), () =>
@@ -68,6 +71,7 @@ namespace Game.Tests
             pal.Data.AvatarData[0].nAvatarID = 102;
             pal.Data.AvatarData[0].nLevel = 3;
             pal.Data.TeamData[0].nAvatar = 1;
+            pal.Data.TeamData[(int)GameDefine.StageKindType.STAGE_RAID].nAvatar = 1;
 
             PacketManager pm = SocketMng.Inst.PacketManager;
             pm.Send_Multi_Play_Match(PartyStage, 0, 0);
@@ -90,7 +94,7 @@ namespace Game.Tests
             start.MultiPlayer[0] = Member(me, true);
             start.MultiPlayer[1] = Member(pal, true);
             start.MultiPlayerData[0] = Data(me);
-            start.MultiPlayerData[1] = Data(pal);
+            if (dataInStart) start.MultiPlayerData[1] = Data(pal);
             pm.Parse(_PACKET_SERVER_CLIENT_MULTIPLAY_START_ID, start);
 
             UITicketUse ticket = null;
