@@ -25,7 +25,8 @@ namespace Game.Tests
 
         static PlayerRecord Player(string nick, string account)
         {
-            PlayerRecord p = World.Server.Store.Register(Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_DEVICE, account), nick, out int code);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            PlayerRecord p = World.Server.Store.Register(Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_DEVICE, account + unique), nick + unique, out int code);
             Assert.NotNull(p);
             return p;
         }
@@ -45,8 +46,8 @@ namespace Game.Tests
             return me;
         }
 
-        [Fact]
-        public void FriendRequestIsAcceptedThroughTheApi()
+        // The friends screen of "me" with pal's request listed, and the permit row for it; withdrawn: pal takes the request back before the answer.
+        static (PlayerRecord me, PlayerRecord pal, FriendInfoMng mng, UIFriendInfo_Permition row) Request(bool withdrawn)
         {
             PlayerRecord me = SignIn("td_me");
             PlayerRecord pal = Player("td_pal", "td_pal-dev");
@@ -62,14 +63,22 @@ namespace Game.Tests
             Host.Boot.FillInspectorFields(go, row);
             row.mOwner = list;
             row.SetFriendListUI(FriendInfoMng.FriendType.FT_PERMIT, 0, true);
-            Assert.Equal("td_pal", row.mName.text);
+            Assert.Equal(pal.Nickname, row.mName.text);
             Assert.True(row.mBtPermit.gameObject.activeSelf);
+            if (withdrawn)
+                lock (World.Server.Store.Lock) me.Invites.Clear();
 
             row.OnPermit();
             Engine.RunFrames(2);
             UIMessagebox box = UnityEngine.Object.FindObjectsOfType<UIMessagebox>().Single(b => b.gameObject.activeInHierarchy);
             box.OnOkClick();
+            return (me, pal, mng, row);
+        }
 
+        [Fact]
+        public void FriendRequestIsAcceptedThroughTheApi()
+        {
+            var (me, pal, mng, row) = Request(false);
             Assert.True(Pump(() => mng.IsFriend(FriendInfoMng.FriendType.FT_GAME, pal.Id)));
             Assert.False(mng.IsFriend(FriendInfoMng.FriendType.FT_PERMIT, pal.Id));
             lock (World.Server.Store.Lock)
@@ -78,6 +87,16 @@ namespace Game.Tests
                 Assert.Contains(me.Id, pal.Friends);
                 Assert.Empty(me.Invites);
             }
+            World.NoErrors();
+        }
+
+        [Fact]
+        public void WithdrawnRequestIsNotAccepted()
+        {
+            var (me, pal, mng, row) = Request(true);
+            Pump(() => false, 150);
+            Assert.False(mng.IsFriend(FriendInfoMng.FriendType.FT_GAME, pal.Id));
+            lock (World.Server.Store.Lock) Assert.Empty(me.Friends);
             World.NoErrors();
         }
 
