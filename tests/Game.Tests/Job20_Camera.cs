@@ -123,5 +123,50 @@ namespace Game.Tests
             Assert.True(Frames(() => !banner.gameObject.activeInHierarchy, 10));
             World.NoErrors();
         }
+
+        [Fact]
+        public void ShakeMovesTheCameraAndSettles()
+        {
+            CameraControl control = Rig();
+            GameDataMng.Inst.cur_player_id = Pid;
+            Character hero = Create(101, true, 1);
+            control.Target = hero.gameObject;
+            Engine.RunFrames(2);
+            Transform cam = CameraMng.Inst.main.transform;
+            Vector3 rest = cam.position;
+
+            hero.CameraShaking(2, 10f, 0.5f, 1f, Vector3.up);
+            float most = 0;
+            Assert.True(Frames(() =>
+            {
+                most = Math.Max(most, (cam.position - rest).magnitude);
+                return most > 0.1f && control.m_vShake == Vector3.zero;
+            }, 200));
+            Assert.InRange(most, 0.1f, 1f);
+            Engine.RunFrames(1);
+            Near(rest, cam.position);
+            World.NoErrors();
+        }
+
+        // A cut scene with neither a clip nor a keep time turns itself off at once and pauses nothing.
+        [Fact]
+        public void CutSceneWithoutClipOrTimeDoesNotStart()
+        {
+            CameraControl control = Rig();
+            Character boss = Create(3002, false, 1);
+            var go = new GameObject("CutScene");
+            go.SetActive(false);
+            CameraForCutScene cut = go.AddComponent<CameraForCutScene>();
+            Host.Boot.FillInspectorFields(go, cut);
+            cut.info.target = boss.gameObject;
+            cut.info.keep_time = 0f;
+            go.SetActive(true);
+            Assert.False(go.activeSelf);
+            Assert.True(boss.ai_controller.gameObject.activeSelf);
+            Assert.False(PlayerControllerMng.Inst.is_cut_scene);
+            Assert.True(control.gameObject.activeSelf);
+            Assert.Null(CameraMng.Inst.main.transform.parent);
+            World.NoErrors();
+        }
     }
 }
