@@ -91,5 +91,42 @@ namespace Game.Tests
             Assert.Equal(reusable, ReferenceEquals(pack, next));
             World.NoErrors();
         }
+
+        // A hit's frozen copy: one per part with a skinned mesh, placed on the part, faded out and collected back for reuse.
+        [Fact]
+        public void StopMotionCopiesEachPartAndIsCollected()
+        {
+            Setup(true);
+            if (!TableManager.Inst.IsOpen())
+            {
+                TableManager.Inst.SetupPreLoadTables();
+                TableManager.Inst.Open("Table");
+            }
+            Resources.RegisterPrefab("Character/Warrior/Warrior_Part10", () =>
+            {
+                var go = new GameObject("Warrior_Part10");
+                go.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Custom/Character"));
+                go.AddComponent<CharacterPart>().boneNames = new string[0];
+                return go;
+            });
+            Character c = CharacterMng.Inst.CreateCharacter(101, false, 1, 0, 1, 1, 0, false, false);
+            c.cached_transform.position = new Vector3(3, 0, 1);
+            CharacterPart part = c.parts[CharacterParts.PART_TYPE.WEAPON_R];
+            Assert.NotNull(part);
+
+            // The stop-motion material that Entity/Common/Materials/StopMotion.mat holds.
+            StopMotionEffectMng.Inst.materials[0] = new Material(Shader.Find("Custom/StopMotion"));
+            StopMotionEffectMng.Inst.Fire(c, 0, 0.5f);
+            StopMotionEffect[] effects = UnityEngine.Object.FindObjectsOfType<StopMotionEffect>();
+            StopMotionEffect effect = Assert.Single(effects);
+            Assert.True(effect.gameObject.activeInHierarchy);
+            Assert.Equal(part.transform.position, effect.transform.position);
+            Assert.True(Frames(() => !effect.gameObject.activeSelf, 60));
+
+            StopMotionEffectMng.Inst.Fire(c, 0, 0.5f);
+            Assert.True(effect.gameObject.activeSelf);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<StopMotionEffect>());
+            World.NoErrors();
+        }
     }
 }

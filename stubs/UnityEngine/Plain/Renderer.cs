@@ -7,7 +7,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
-        bool m_Instanced;
+        // The copies this renderer made; any other material (a shared asset, a template) is copied on the next read.
+        readonly HashSet<Material> m_Instances = new HashSet<Material>();
 
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
@@ -39,7 +40,7 @@ namespace UnityEngine
         public Material[] sharedMaterials
         {
             get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = false; }
+            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
         }
 
         public Material sharedMaterial
@@ -49,7 +50,6 @@ namespace UnityEngine
             {
                 if (m_Materials.Length == 0) m_Materials = new Material[1];
                 m_Materials[0] = value;
-                m_Instanced = false;
             }
         }
 
@@ -57,21 +57,17 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_Instanced)
-                {
-                    for (int i = 0; i < m_Materials.Length; i++)
-                        if (m_Materials[i] != null) m_Materials[i] = m_Materials[i].Instance();
-                    m_Instanced = true;
-                }
+                for (int i = 0; i < m_Materials.Length; i++)
+                    if (m_Materials[i] != null && !m_Instances.Contains(m_Materials[i])) m_Instances.Add(m_Materials[i] = m_Materials[i].Instance());
                 return (Material[])m_Materials.Clone();
             }
-            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = true; }
+            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
         }
 
         public Material material
         {
             get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
-            set { sharedMaterial = value; m_Instanced = true; }
+            set { sharedMaterial = value; }
         }
     }
 
