@@ -42,7 +42,15 @@ public class Character : MonoBehaviour
         public Skill_List skill_list;
         public Skill_Option_List skill_option_list;
         public _TABLE_CREATURE tb_creature;
-        public _AVATAR_DATA avatar_data;
+        // The avatar's data as the player's data holds it (costumes, their show flags).
+        public _AVATAR_DATA avatar_data
+        {
+            get
+            {
+                GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.GetPlayerData(orig_player_id);
+                return player != null ? player.GetAvatar(avatar_serial) : null;
+            }
+        }
         public int avatar_serial;
         public int serial;
         public int monster_serial;

@@ -148,6 +148,19 @@ public sealed partial class PacketManager
 			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nReturnCode;
 			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nCostumeSerial, true, false);
 			break;
+		case _PACKET_SERVER_CLIENT_COSTUME_SHOW_ID:
+		{
+			_PACKET_SERVER_CLIENT_COSTUME_SHOW show = (_PACKET_SERVER_CLIENT_COSTUME_SHOW)o;
+			nReturnCode = show.nReturnCode;
+			Change_Avatar(nReturnCode, show.nSerial, data =>
+			{
+				if (show.nSlot < 0 || show.nSlot >= data.nCostumeShow.Length)
+					return false;
+				data.nCostumeShow[show.nSlot] = show.nCostumeShow;
+				return true;
+			});
+			break;
+		}
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
 			break;
@@ -570,22 +583,35 @@ public sealed partial class PacketManager
 		SingletonBase<GameDataMng>.Inst.multi_play_data.Disconnect(player_id);
 	}
 
-	// An equip reply changes one slot of the avatar (the item's table slot); ItemMng compares the
-	// new avatar data with the old and tells the change to the avatar's looks and skills.
+	// An equip reply changes one slot of the avatar (the item's table slot).
 	private void Parse_Avatar_Equip(int nReturnCode, int avatar_serial, int serial, bool costume, bool equip)
 	{
 		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
-		Item avatar = SingletonBase<ItemMng>.Inst.GetAvatar(player_id, avatar_serial);
 		Item item = costume ? SingletonBase<ItemMng>.Inst.GetCostume(player_id, serial) : SingletonBase<ItemMng>.Inst.GetItem(player_id, serial);
-		if (nReturnCode <= 0 || avatar == null || avatar.avatar_data == null || item == null || item.tb_item == null)
+		if (item == null || item.tb_item == null)
+			return;
+		int index = costume ? (int)item.tb_item.dwEquipSlot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : (int)item.tb_item.dwEquipSlot - 1;
+		Change_Avatar(nReturnCode, avatar_serial, data =>
+		{
+			int[] slots = costume ? data.nCostume : data.nEquip;
+			if (index < 0 || index >= slots.Length || (!equip && slots[index] != serial))
+				return false;
+			slots[index] = equip ? serial : 0;
+			return true;
+		});
+	}
+
+	// ItemMng compares the changed avatar data with the old and tells each change to the avatar's
+	// looks and skills.
+	private void Change_Avatar(int nReturnCode, int avatar_serial, Func<_AVATAR_DATA, bool> change)
+	{
+		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		Item avatar = SingletonBase<ItemMng>.Inst.GetAvatar(player_id, avatar_serial);
+		if (nReturnCode <= 0 || avatar == null || avatar.avatar_data == null)
 			return;
 		_AVATAR_DATA data = Parse<_AVATAR_DATA>(CMarshal.getByteFromObject(avatar.avatar_data));
-		int slot = (int)item.tb_item.dwEquipSlot;
-		int[] slots = costume ? data.nCostume : data.nEquip;
-		int index = costume ? slot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : slot - 1;
-		if (index < 0 || index >= slots.Length || (!equip && slots[index] != serial))
+		if (data == null || !change(data))
 			return;
-		slots[index] = equip ? serial : 0;
 		SingletonBase<GameDataMng>.Inst.cur_player.Add_Avatar_Data(data);
 		SingletonBase<ItemMng>.Inst.ChangeAvatar(player_id, avatar_serial, data);
 	}

@@ -11,8 +11,8 @@ namespace Game.Tests
     public class Job22_CharacterLooks
     {
         const uint Pid = 1001;
-        const int Avatar = 1, Blade = 7;
-        const string Basic = "Character/Warrior/Warrior_Part10", BladePath = "Character/Warrior/Item/Warrior_Blade01";
+        const int Avatar = 1, Blade = 7, Cloth = 9;
+        const string Basic = "Character/Warrior/Warrior_Part10", BladePath = "Character/Warrior/Item/Warrior_Blade01", ClothPath = "Character/Warrior/Costume/Warrior_Costume01";
 
         static GameObject Part(string name)
         {
@@ -37,10 +37,12 @@ namespace Game.Tests
             }
             Resources.RegisterPrefab(Basic, () => Part("Warrior_Part10"));
             Resources.RegisterPrefab(BladePath, () => Part("Warrior_Blade01"));
+            Resources.RegisterPrefab(ClothPath, () => Part("Warrior_Costume01"));
 
             var user = new _USER_DATA { dwPlayerID = Pid };
             user.AvatarData[0] = new _AVATAR_DATA { nSerial = Avatar, nAvatarID = 101, nLevel = 1 };
             user.ItemData[0] = new _ITEM_DATA { nSerial = Blade, nItemID = 10001, nCount = 1 };
+            user.CostumeData[0] = new _COSTUME_DATA { nSerial = Cloth, nCostumeID = 20001, nCount = 1 };
             GameDataMng.Inst.my_player_id = Pid;
             GameDataMng.Inst.Init_USER_DATA(user);
             ItemMng.Inst.Init();
@@ -80,6 +82,24 @@ namespace Game.Tests
             SocketMng.Inst.PacketManager.Parse(_PACKET_SERVER_CLIENT_EQUIP_ITEM_ID, new _PACKET_SERVER_CLIENT_EQUIP_ITEM { nReturnCode = -3001, nSerial = Avatar, nItemSerial = Blade });
             Assert.Same(basic, c.parts[PART.WEAPON_R]);
             Assert.Equal(0, ItemMng.Inst.GetItem(Pid, Blade).info.nAvatarSerial);
+        }
+
+        // The costume shop's order: the costume is equipped, then shown; a hidden costume is not put on.
+        [Fact]
+        public void EquippedCostumeShowsOnceShown()
+        {
+            Character c = Warrior();
+            PacketManager pm = SocketMng.Inst.PacketManager;
+            pm.Parse(_PACKET_SERVER_CLIENT_EQUIP_COSTUME_ID, new _PACKET_SERVER_CLIENT_EQUIP_COSTUME { nReturnCode = 1, nSerial = Avatar, nCostumeSerial = Cloth });
+            Assert.Null(c.parts[PART.COSTUME_CLOTH]);
+            Assert.Equal(Cloth, ItemMng.Inst.GetCostumeAvatarEquip(Pid, Avatar, (int)_TABLE_ITEM.SLOT.COSTUME_CLOTH).costume_data.nSerial);
+
+            pm.Parse(_PACKET_SERVER_CLIENT_COSTUME_SHOW_ID, new _PACKET_SERVER_CLIENT_COSTUME_SHOW { nReturnCode = 1, nSerial = Avatar, nSlot = 1, nCostumeShow = 1 });
+            Assert.Equal(ClothPath + ".prefab", c.parts[PART.COSTUME_CLOTH].path);
+
+            pm.Parse(_PACKET_SERVER_CLIENT_COSTUME_SHOW_ID, new _PACKET_SERVER_CLIENT_COSTUME_SHOW { nReturnCode = 1, nSerial = Avatar, nSlot = 1, nCostumeShow = 0 });
+            Assert.Null(c.parts[PART.COSTUME_CLOTH]);
+            World.NoErrors();
         }
     }
 }
