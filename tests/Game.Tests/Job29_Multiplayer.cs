@@ -107,5 +107,20 @@ namespace Game.Tests
             Assert.Contains(players, p => p != null && p.character.info.player_id == pal.Id);
             World.NoErrors();
         }
+
+        // Without the party stage's ticket the match is not asked for: the lobby stays and says why.
+        [Fact]
+        public void MatchWithoutTicketsIsRefused()
+        {
+            TdLogin.LogIn(p => { p.Data.nTicket = 0; p.Data.nTicketMax = 10; });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            UILobbyTop top = UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP);
+            var before = top.lobby_state_next;
+            SocketMng.Inst.PacketManager.Send_Multi_Play_Match(PartyStage, 0, 0);
+            TdLogin.Pump(() => false, 60);
+            Assert.Equal(0u, (uint)GameDataMng.Inst.multi_play_stage_table_index);
+            Assert.Equal(before, top.lobby_state_next);
+            Assert.True(UIMessageboxMng.Inst.IsOpen());
+        }
     }
 }
