@@ -105,6 +105,17 @@ namespace Game.Tests
             var players = PlayerRegister.Inst.GetPlayers();
             Assert.Contains(players, p => p != null && p.character.info.player_id == me.Id);
             Assert.Contains(players, p => p != null && p.character.info.player_id == pal.Id);
+
+            // The other member's move, relayed by the server, moves that member's character here.
+            Character other = players.First(p => p != null && p.character.info.player_id == pal.Id).character;
+            var move = new _PACKET_MOVE();
+            move.character_info.is_player = true;
+            move.character_info.player_id = pal.Id;
+            move.character_info.team_id = other.info.team_id;
+            move.character_info.sequence_id = other.info.sequence_id;
+            Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
+            pm.Parse(_PACKET_MOVE_ID, move);
+            Assert.Equal(other.cached_transform.position + new Vector3(2, 0, 1), other.nav_agent.destination);
             World.NoErrors();
         }
 
