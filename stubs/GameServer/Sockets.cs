@@ -329,6 +329,16 @@ namespace GameServer
                     slot.buffpoint += (uint)q.nTokenCount;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_SIEGEWAR_HARVEST_ID:
+                {
+                    // What the siege storage holds goes into the player's purse (the stand-in keeps one storage for both kinds).
+                    _SIEGEWAR_STORAGE storage = d.SiegeWarData.SiegeWarStorage;
+                    d.nGold += storage.nGold;
+                    d.nJewel += storage.nJewel;
+                    d.SiegeWarData.SiegeWarStorage = new _SIEGEWAR_STORAGE();
+                    ((_PACKET_SERVER_CLIENT_SIEGEWAR_HARVEST)reply).SiegeWarStorage = new _SIEGEWAR_STORAGE();
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_JOINGUILD_ID:
                 {
                     GuildRecord g;

@@ -62,7 +62,8 @@ namespace Game.Tests
             }
         }
 
-        // The store as earlier play left it: a new guild (another player leads it) whose war log has two attacks and a defence.
+        // The store as earlier play left it: a new guild (another player leads it) whose war log has two attacks and a defence,
+        // 1000 gold, and a siege storage of 1500 gold and 7 jewels.
         static GameServer.PlayerRecord Member(string account)
         {
             GameServer.Store store = World.Server.Store;
@@ -82,6 +83,9 @@ namespace Game.Tests
                 p.GuildId = g.Info.guildid;
                 p.Data.GuildData.dwGuildID = g.Info.guildid;
                 p.Data.ArenaData[5].nToken = 20;
+                p.Data.nGold = 1000;
+                p.Data.SiegeWarData.SiegeWarStorage.nGold = 1500;
+                p.Data.SiegeWarData.SiegeWarStorage.nJewel = 7;
             }
             return p;
         }
@@ -159,6 +163,22 @@ namespace Game.Tests
             Engine.RunFrames(30);
             Assert.Equal(20, me.Data.ArenaData[5].nToken);
             Assert.Equal(0u, World.Server.Store.Guilds[me.GuildId].WarBuffs[0].buffpoint);
+        }
+
+        // A siege harvest empties the storage into the purse and the reply brings the new amounts.
+        [Fact]
+        public void ASiegeHarvestFillsThePurse()
+        {
+            GameServer.PlayerRecord me = LogIn();
+            GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+            Assert.Equal(1000, player.gold);
+            Assert.Equal(1500, player.siege_data.SiegeWarStorage.nGold);
+            SingletonBase<SocketMng>.Inst.PacketManager.Send_Siege_War_Harvest(1);
+            Assert.True(Wait(() => player.gold == 2500, 300));
+            Assert.Equal(7, player.jewel);
+            Assert.Equal(0, player.siege_data.SiegeWarStorage.nGold);
+            Assert.Equal(2500, me.Data.nGold);
+            World.NoErrors();
         }
     }
 }
