@@ -244,6 +244,17 @@ namespace GameServer
                     Store.Guilds.TryGetValue((uint?)q["guildid"] ?? (me == null ? 0 : me.GuildId), out g);
                     return Reply.Json(new { members = g == null ? new List<JsonStruct.SimpleGuildMemberInfo>() : Members(g) });
                 }
+                case "registguildboard":
+                case "guildboards":
+                {
+                    GuildRecord g;
+                    if (me == null || !Store.Guilds.TryGetValue(me.GuildId, out g)) return Reply.Json(Ok(common.FAIL));
+                    if (name == "guildboards")
+                        return Reply.Json(new { returncode = new { boards = Enumerable.Reverse(g.Boards).Take(50).ToList() } });
+                    g.Boards.Add(new JsonStruct.GuildBoardInfo { boardid = g.Boards.Count == 0 ? 1 : g.Boards.Max(b => b.boardid) + 1, guildid = g.Info.guildid, playerid = me.Id,
+                        nickname = me.Nickname, avatarid = (uint?)q["avatarid"] ?? 0, message = (string)q["message"] ?? "", datetime = Now() });
+                    return Reply.Json(Ok());
+                }
                 case "guildwarboard":
                 case "guildwarmanage":
                 {

@@ -37,6 +37,8 @@ namespace GameServer
         public List<JsonStruct.guildwarrecordmember> WarAttacks = new List<JsonStruct.guildwarrecordmember>();
         public List<JsonStruct.guildwarrecordmember> WarDefences = new List<JsonStruct.guildwarrecordmember>();
         public List<JsonStruct.guildwarbuff> WarBuffs;
+        // The guild's board (its chat tab), oldest first.
+        public List<JsonStruct.GuildBoardInfo> Boards = new List<JsonStruct.GuildBoardInfo>();
     }
 
     public sealed class Store

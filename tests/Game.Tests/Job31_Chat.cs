@@ -25,7 +25,7 @@ namespace Game.Tests
         // A device account registered earlier, signed in through the socket flow to GameProcess, after a patch (the catalogue
         // is there). SuperSocket.ClientEngine 0.9 drops a connect that completes at once (no Connected event, the phase waits
         // for good), so a start that stalls so is made again.
-        static GameServer.PlayerRecord LogIn()
+        static GameServer.PlayerRecord LogIn(Action<GameServer.PlayerRecord> seed = null)
         {
             for (int attempt = 0; ; attempt++)
             {
@@ -43,6 +43,8 @@ namespace Game.Tests
                 int rc;
                 GameServer.PlayerRecord p = World.Server.Store.FindAccount(key)
                     ?? World.Server.Store.Register(key, "Chat" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+                if (seed != null)
+                    lock (World.Server.Store.Lock) seed(p);
                 SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
                 JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
                 SocketMng socket = SingletonBase<SocketMng>.Inst;
@@ -61,6 +63,8 @@ namespace Game.Tests
             UIChat chat = SingletonBase<UIMng>.Inst.OpenUI<UIChat>(UIMng.UIID.CHAT, true, true);
             chat.toggle_tab.ui_toggle = Enumerable.Range(0, (int)CHANNEL.MAX)
                 .Select(i => new GameObject("tab" + i).AddComponent<UIToggle>()).ToArray();
+            foreach (UIToggle t in chat.toggle_tab.ui_toggle)
+                t.group = 77;
             chat.toggle_tab.ui_toggle[0].value = true;
             chat.ui_input_id.label = chat.ui_input_id.gameObject.AddComponent<UILabel>();
             chat.ui_input_message.label = chat.ui_input_message.gameObject.AddComponent<UILabel>();
@@ -140,6 +144,40 @@ namespace Game.Tests
             Assert.Equal(me.Nickname, line.name);
             Assert.Equal(other.Nickname, line.strParameter);
             Assert.Empty(History(CHANNEL.CHANNEL));
+        }
+
+        // A guild-tab line goes to the guild's board through the API (as the chat's guild tab posts it); the board comes back
+        // into the guild channel only, oldest first, marked new, and a second fetch adds nothing.
+        [Fact]
+        public void TheGuildBoardFillsTheGuildChannelOnce()
+        {
+            GameServer.PlayerRecord me = LogIn(p =>
+            {
+                var g = new GameServer.GuildRecord();
+                g.Info.guildid = World.Server.Store.Guilds.Count == 0 ? 1 : World.Server.Store.Guilds.Keys.Max() + 1;
+                g.Info.name = "Owls";
+                g.Members.Add(p.Id);
+                g.Boards.Add(new JsonStruct.GuildBoardInfo { boardid = 1, guildid = g.Info.guildid, nickname = "Alpha", message = "hello owls", datetime = "2026-12-01 10:00:00" });
+                World.Server.Store.Guilds.Add(g.Info.guildid, g);
+                p.GuildId = g.Info.guildid;
+                p.Data.GuildData.dwGuildID = g.Info.guildid;
+            });
+            ChatInfoMng info = SingletonBase<GameDataMng>.Inst.mChatInfoMng;
+            var post = new System.Collections.Generic.Dictionary<string, object> { { "playerid", me.Id }, { "avatarid", 0u }, { "message", "meet at noon" } };
+            var ask = new System.Collections.Generic.Dictionary<string, object> { { "playerid", me.Id } };
+            int fetched = 0;
+            SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildBoardRegist(post, () =>
+                SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildBoardList(() => fetched++, ask))));
+            Assert.True(Wait(() => fetched == 1, 300));
+            Assert.Equal(new[] { "Alpha: hello owls", me.Nickname + ": meet at noon" }, History(CHANNEL.GUILD));
+            Assert.Equal("2026-12-01 10:00:00", info.chat_messages[CHANNEL.GUILD][0].strParameter);
+            Assert.Empty(History(CHANNEL.TOTAL));
+            Assert.True(info.NewGuildBoardChat);
+            Assert.Equal(2, PlayerPrefs.GetInt("last_guildchatboardid"));
+
+            SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildBoardList(() => fetched++, ask));
+            Assert.True(Wait(() => fetched == 2, 300));
+            Assert.Equal(2, History(CHANNEL.GUILD).Length);
         }
     }
 }
