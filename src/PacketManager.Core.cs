@@ -312,6 +312,10 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID:
 			Parse_Chat_Broadcast(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID:
+		case _PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID:
+			Parse_Territory(id, o);
+			break;
 		}
 
 		bool pending;
@@ -330,6 +334,18 @@ public sealed partial class PacketManager
 	{
 		_PACKET_SERVER_CLIENT_CHAT_BROADCAST packet = (_PACKET_SERVER_CLIENT_CHAT_BROADCAST)o;
 		SingletonBase<GameDataMng>.Inst.mChatInfoMng.AddMessage(packet.eChatType, StringMng.ByteToString(packet.szNickName), StringMng.ByteToString(packet.szMessage), ChatInfoMng.LOCALIZE.NONE, string.Empty);
+	}
+
+	// The territory list and change replies go to the territory screen, when it is up.
+	private void Parse_Territory(int id, object o)
+	{
+		UITerritorySelect ui = SingletonBase<UIMng>.Inst.GetUI<UITerritorySelect>(UIMng.UIID.TERRITORY_SELECT);
+		if (ui == null)
+			return;
+		if (id == _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID)
+			ui.receive_Territorylist_Pakect((_PACKET_SERVER_CLIENT_TERRITORY_LIST)o);
+		else
+			ui.receive_TerritoryChange_Pakect((_PACKET_SERVER_CLIENT_TERRITORY_CHANGE)o);
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)

@@ -329,6 +329,16 @@ namespace GameServer
                     slot.buffpoint += (uint)q.nTokenCount;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_TERRITORY_LIST_ID:
+                {
+                    // The stand-in's game server has three territories, none crowded.
+                    var r = (_PACKET_SERVER_CLIENT_TERRITORY_LIST)reply;
+                    for (int i = 0; i < 3; i++) r.Territory[i] = new _TERRITORY { nServerID = i + 1 };
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_TERRITORY_CHANGE_ID:
+                    if (((_PACKET_CLIENT_SERVER_TERRITORY_CHANGE)request).nServerID is < 1 or > 3) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    break;
                 case _PACKET_CLIENT_SERVER_SIEGEWAR_HARVEST_ID:
                 {
                     // What the siege storage holds goes into the player's purse (the stand-in keeps one storage for both kinds).

@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using I2.Loc;
 using UnityEngine;
 using Xunit;
@@ -36,6 +38,45 @@ namespace Game.Tests
             using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
                 gz.CopyTo(file);
             return dir;
+        }
+
+        static bool Wait(Func<bool> done, int frames = 600)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.Step();
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        // A new device account signed in through the socket flow to GameProcess, after a patch. SuperSocket.ClientEngine 0.9
+        // drops a connect that completes at once (no Connected event, the phase waits for good), so such a start is made again.
+        static void LogIn()
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                Patched();
+                GameDataMng data = SingletonBase<GameDataMng>.Inst;
+                bool? signed = null;
+                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
+                Assert.True(Wait(() => signed == true, 30));
+                MgSocial social = data.mSocialMng.MainSocial();
+                string key = GameServer.Store.AccountKey((int)social.socialType, social.AccountID);
+                int rc;
+                if (World.Server.Store.FindAccount(key) == null)
+                    World.Server.Store.Register(key, "Set" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
+                JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
+                SocketMng socket = SingletonBase<SocketMng>.Inst;
+                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
+                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 8)
+                {
+                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
+                    return;
+                }
+            }
         }
 
         static UISetting OpenSettings()
@@ -141,6 +182,24 @@ namespace Game.Tests
             setting.gameObject.SetActive(true);
             Engine.RunFrames(3);
             Assert.Equal(3, setting.ui_graphics_quality_toggle_tab.GetUIToggleChecked());
+            World.NoErrors();
+        }
+
+        // The territory screen lists the game server's territories from its reply; choosing another one changes territory
+        // and, after 3 s under the loading screen, starts the game again from Intro.
+        [Fact]
+        public void ATerritoryChangeRestartsTheGame()
+        {
+            LogIn();
+            Host.Boot.ArraySizes["UITerritorySelect.TerritoryNode"] = 20;
+            UITerritorySelect select = SingletonBase<UIMng>.Inst.OpenUI<UITerritorySelect>(UIMng.UIID.TERRITORY_SELECT, true, true);
+            Assert.True(Wait(() => select.Territory_list.Count == 3, 300));
+            Assert.Equal(new[] { true, true, true, false }, select.TerritoryNode.Take(4).Select(n => n.gameObject.activeSelf));
+
+            select.TerritoryNode[1].OnClickServer();
+            select.OnClockOk();
+            Assert.True(Wait(() => Application.loadedLevelName == "Intro", 300));
+            Assert.True(Time.time >= 3f);
             World.NoErrors();
         }
     }
