@@ -68,5 +68,25 @@ namespace Game.Tests
             Engine.RunFrames(3);
             Assert.Equal(expected, Hits("event").Length);
         }
+
+        // A quest's achievement is unlocked (100 %) on the signed-in account only when the quest is done (state set) and has
+        // progress; a plain achievement is not reported otherwise.
+        [Theory]
+        [InlineData(1, 5, true)]
+        [InlineData(0, 5, false)]
+        [InlineData(1, 0, false)]
+        public void AnAchievementIsUnlockedOnlyWhenDone(int state, int point, bool unlocked)
+        {
+            World.Fresh();
+            GooglePlayGames.PlayGamesPlatform.Activate();
+            bool? signed = null;
+            Social.localUser.Authenticate(ok => signed = ok);
+            Assert.True(signed);
+            string id = "ach_" + System.Guid.NewGuid().ToString("N");
+            SingletonBase<AchievementsManager>.Inst.SetAchievement(id, state, point, true);
+            UnityEngine.SocialPlatforms.IAchievement[] all = null;
+            Social.LoadAchievements(a => all = a);
+            Assert.Equal(unlocked, all.Any(a => a.id == id && a.percentCompleted == 100.0));
+        }
     }
 }
