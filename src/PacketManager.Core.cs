@@ -350,6 +350,10 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID:
 			Parse_Chat_Broadcast(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID:
+		case _PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID:
+			Parse_Territory(id, o);
+			break;
 		}
 
 		bool pending;
@@ -410,6 +414,18 @@ public sealed partial class PacketManager
 		{
 			quest.nState = (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
 		}
+	}
+
+	// The territory list and change replies go to the territory screen, when it is up.
+	private void Parse_Territory(int id, object o)
+	{
+		UITerritorySelect ui = SingletonBase<UIMng>.Inst.GetUI<UITerritorySelect>(UIMng.UIID.TERRITORY_SELECT);
+		if (ui == null)
+			return;
+		if (id == _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID)
+			ui.receive_Territorylist_Pakect((_PACKET_SERVER_CLIENT_TERRITORY_LIST)o);
+		else
+			ui.receive_TerritoryChange_Pakect((_PACKET_SERVER_CLIENT_TERRITORY_CHANGE)o);
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)
