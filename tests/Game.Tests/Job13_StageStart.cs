@@ -48,7 +48,7 @@ namespace Game.Tests
             // A pack that holds the stages' scenes and first sub-stage prefabs, as Patch extracts it into Library.
             var db = new SqliteDatabase(System.IO.Path.Combine(res, "AssetDataBase.db"));
             db.Open();
-            int id = 1;
+            int id = 100;
             foreach (var name in new[] { "stage_01.unity", "stage/stage_01/sub_01.prefab" })
             {
                 string uuid = "aa" + id.ToString("x6");

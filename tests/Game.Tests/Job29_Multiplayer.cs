@@ -19,7 +19,7 @@ namespace Game.Tests
             string res = Path.Combine(Application.persistentDataPath, "Resources");
             var db = new SqliteDatabase(Path.Combine(res, "AssetDataBase.db"));
             db.Open();
-            int id = 1;
+            int id = 200;
             foreach (string name in new[] { "stage_party_01.unity", "stage/stage_party_01/sub_01.prefab" })
             {
                 string uuid = "dd" + id.ToString("x6");
