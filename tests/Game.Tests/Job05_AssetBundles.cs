@@ -13,7 +13,7 @@ namespace Game.Tests
 
         // After the patch: the local catalogue (AssetDataBase.db) gets a row and its bundle a file under Library/<2 chars>/<UUID>,
         // as a patch pack would have put them.
-        static void Catalogue(string fileName, string uuid, byte[] bundle)
+        static void Catalogue(string fileName, string uuid, byte[] bundle, int id = 1000, int? crc = null)
         {
             string file = ResourceManager.GetAssetBundleLibrary() + uuid.Substring(0, 2) + "/" + uuid;
             Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -21,7 +21,9 @@ namespace Game.Tests
             using var db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = ResourceManager.GetAssetDatabase(), Pooling = false }.ToString());
             db.Open();
             using SqliteCommand cmd = db.CreateCommand();
-            cmd.CommandText = "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `FileName`, `UUID`, `Size`, `PackedSize`, `Crc32`, `Dependencies`) VALUES (1000, 1, 0, 1, $name, $uuid, $size, $size, 0, '')";
+            cmd.CommandText = "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `FileName`, `UUID`, `Size`, `PackedSize`, `Crc32`, `State`, `Dependencies`) VALUES ($id, 1, 0, 1, $name, $uuid, $size, $size, $crc, 0, '')";
+            cmd.Parameters.AddWithValue("$id", id);
+            cmd.Parameters.AddWithValue("$crc", crc ?? (int)AssetBundleCommon.crc32(bundle));
             cmd.Parameters.AddWithValue("$name", fileName);
             cmd.Parameters.AddWithValue("$uuid", uuid);
             cmd.Parameters.AddWithValue("$size", bundle.Length);
@@ -82,6 +84,22 @@ namespace Game.Tests
             rm.StartGC(); // as a scene change does
             Pump(() => false, 60);
             Assert.Equal(ignored, rm.IsCache("test/kept.bytes"));
+        }
+
+        [Fact]
+        public void TheLibraryCheckCountsAFileThatDoesNotMatchItsCatalogueRow()
+        {
+            Job10_PlayerData.LogIn();
+            // contents whose CRC fits the catalogue's signed column
+            byte[] Content(string s) { for (int i = 0; ; i++) { byte[] b = Encoding.UTF8.GetBytes(s + i); if (AssetBundleCommon.crc32(b) < int.MaxValue) return b; } }
+            Catalogue("check/a.bytes", "aa000001", Content("a"), 2001);
+            Catalogue("check/b.bytes", "bb000002", Content("b"), 2002, crc: 12345); // damaged
+            Catalogue("check/c.bytes", "cc000003", Content("c"), 2003);
+            var fails = new System.Collections.Generic.List<int>();
+            int version = ResourceChecker.GetVersionId(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase());
+            ResourceChecker.Check(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase(), version, (progress, file, failed) => fails.Add(failed));
+            // each call reports the failures before its file: a, b pass at 0, c sees b's
+            Assert.Equal(new[] { 0, 0, 1 }, fails);
         }
     }
 }
