@@ -59,7 +59,7 @@ public class ResourceChecker :MonoBehaviour
 				crc32 = size = 0;
 			}
 			
-			if(file.Size != size || file.Crc32 != crc32)
+			if(file.Size != size || (uint)file.Crc32 != crc32)
 			{
 				Debug.LogError(string.Format("'{0}({1},{2},{3})' file check error!", file.FileName, file.UUID, size, crc32));
 				// Logs an SQL statement that would make the stored row match the file on disk;
@@ -106,7 +106,7 @@ public class ResourceChecker :MonoBehaviour
 				crc32 = size = 0;
 			}
 			
-			if(file.Size != size || file.Crc32 != crc32) 
+			if(file.Size != size || (uint)file.Crc32 != crc32) 
 			{
 				Debug.Log(string.Format("'{0}' file recovery!", file.FileName));
 				
@@ -139,7 +139,7 @@ public class ResourceChecker :MonoBehaviour
 					}
 				}
 				
-				if(file.Size != size || file.Crc32 != crc32) 
+				if(file.Size != size || (uint)file.Crc32 != crc32) 
 				{
 					missingCount++;
 					Debug.LogError(string.Format("'{0}' file recovery failed!", file.FileName));

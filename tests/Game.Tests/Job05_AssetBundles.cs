@@ -90,11 +90,11 @@ namespace Game.Tests
         public void TheLibraryCheckCountsAFileThatDoesNotMatchItsCatalogueRow()
         {
             Job10_PlayerData.LogIn();
-            // contents whose CRC fits the catalogue's signed column
-            byte[] Content(string s) { for (int i = 0; ; i++) { byte[] b = Encoding.UTF8.GetBytes(s + i); if (AssetBundleCommon.crc32(b) < int.MaxValue) return b; } }
-            Catalogue("check/a.bytes", "aa000001", Content("a"), 2001);
-            Catalogue("check/b.bytes", "bb000002", Content("b"), 2002, crc: 12345); // damaged
-            Catalogue("check/c.bytes", "cc000003", Content("c"), 2003);
+            // the catalogue's Crc32 column is signed: a CRC with its top bit set is stored negative
+            byte[] Content(string s, bool topBit) { for (int i = 0; ; i++) { byte[] b = Encoding.UTF8.GetBytes(s + i); if (AssetBundleCommon.crc32(b) > int.MaxValue == topBit) return b; } }
+            Catalogue("check/a.bytes", "aa000001", Content("a", true), 2001);
+            Catalogue("check/b.bytes", "bb000002", Content("b", false), 2002, crc: 12345); // damaged
+            Catalogue("check/c.bytes", "cc000003", Content("c", false), 2003);
             var fails = new System.Collections.Generic.List<int>();
             int version = ResourceChecker.GetVersionId(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase());
             ResourceChecker.Check(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase(), version, (progress, file, failed) => fails.Add(failed));
