@@ -126,5 +126,27 @@ namespace Game.Tests
             Assert.Equal(60, rank.data[mine].cleartime);
             lock (World.Server.Store.Lock) World.Server.Store.Players.Remove(other.Id);
         }
+
+        [Fact]
+        public void TheFriendListAskedForAtLoginSortsFriendsInvitationsAndRequests()
+        {
+            GameServer.Store store = World.Server.Store;
+            GameServer.PlayerRecord Other(string tag) => store.Register("5:" + tag + Guid.NewGuid().ToString("N"), tag + Guid.NewGuid().ToString("N").Substring(0, 8), out _);
+            GameServer.PlayerRecord friend = Other("f"), inviter = Other("i"), invited = Other("r");
+            GameServer.PlayerRecord me = LogIn(r =>
+            {
+                r.Friends.Add(friend.Id);
+                friend.Friends.Add(r.Id);
+                r.Invites.Add(inviter.Id);   // waits for my answer
+                invited.Invites.Add(r.Id);   // my own invitation
+            });
+            FriendInfoMng friends = GameDataMng.Inst.mFriendInfoMng;
+            Assert.True(Pump(() => friends.GetFriend(FriendInfoMng.FriendType.FT_GAME, friend.Id) != null));
+            Assert.Equal(friend.Nickname, friends.GetFriend(FriendInfoMng.FriendType.FT_GAME, friend.Id).nickname);
+            Assert.NotNull(friends.GetFriend(FriendInfoMng.FriendType.FT_PERMIT, inviter.Id));
+            Assert.NotNull(friends.GetFriend(FriendInfoMng.FriendType.FT_REQUEST, invited.Id));
+            Assert.Null(friends.GetFriend(FriendInfoMng.FriendType.FT_GAME, inviter.Id));
+            lock (store.Lock) foreach (var o in new[] { friend, inviter, invited }) store.Players.Remove(o.Id);
+        }
     }
 }
