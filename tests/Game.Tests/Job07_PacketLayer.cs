@@ -128,5 +128,21 @@ namespace Game.Tests
             Assert.True(Pump(() => answered && SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess));
             lock (World.Server.Store.Lock) Assert.Single(p.Data.AvatarData, a => a.nAvatarID == 104);
         }
+
+        [Fact]
+        public void AConnectionRefusedReportsAnError()
+        {
+            World.Fresh();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var closed = (IPEndPoint)listener.LocalEndpoint;
+            listener.Stop(); // nothing listens there now
+            var socket = new CommonSocket(new[] { closed }, new PacketManager());
+            bool opened = false, failed = false;
+            socket.Open(() => opened = true, null, () => failed = true);
+            Assert.True(Pump(() => { socket.Update(); return failed; }));
+            Assert.False(opened);
+            Assert.False(socket.IsConnected);
+        }
     }
 }
