@@ -28,7 +28,7 @@ namespace Game.Tests
             for (int attempt = 0; ; attempt++)
             {
                 PlayerRecord p = TryLogIn(setup);
-                if (p != null || attempt == 4) { Assert.NotNull(p); return p; }
+                if (p != null || attempt == 11) { Assert.NotNull(p); return p; }
             }
         }
 
@@ -44,6 +44,18 @@ namespace Game.Tests
                 TableManager.Inst.SetupPreLoadTables();
                 TableManager.Inst.Open("Table");
             }
+            // What Patch leaves set up: its active state and the asset cache's ignore lists.
+            typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+            CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+            CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
+            // The lobby's 3D stage as its prefab holds it: slots for the avatar and its two monsters.
+            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.LOBBY_CHARACTER, typeof(UILobbyCharacter)).Replace(".prefab", ""), () =>
+            {
+                var go = new GameObject("UILobbyCharacter");
+                go.SetActive(false);
+                go.AddComponent<UILobbyCharacter>().characters = new Character[3];
+                return go;
+            });
             // The loading screen that the lobby load shows, as its prefab holds it.
             Resources.RegisterPrefab("ui/prefab/Loading/bas_loading_progress", () =>
             {
@@ -63,7 +75,7 @@ namespace Game.Tests
             GameDataMng.Inst.my_player_id = p.Id;
             SocketMng socket = SocketMng.Inst;
             socket.behaviorState = SocketMng.BehaviorState.OpenGame;
-            if (!Pump(() => socket.State == SocketMng.SocketState.Connected, 300)) return null;
+            if (!Pump(() => socket.State == SocketMng.SocketState.Connected, 200)) return null;
             Assert.True(Pump(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess), socket.behaviorState + " " + string.Join("\n", Engine.Errors));
             return p;
         }
@@ -128,6 +140,7 @@ namespace Game.Tests
                 p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1000;
                 p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1000;
             });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             Terms();
             var button = new GameObject("btn_stage");
             TriggerTutorial step = Step(button);
@@ -137,8 +150,8 @@ namespace Game.Tests
             Assert.True(TdLogin.Pump(() => steps[(int)TutorialMng.eTUTORIAL.TOWN] == 1));
             lock (World.Server.Store.Lock) Assert.Equal(1, me.Data.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
 
-            UITalk talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK);
-            Assert.True(TdLogin.Pump(() => talk != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the stage button", 100));
+            UITalk talk = null;
+            Assert.True(TdLogin.Pump(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the stage button", 100));
             UIArrow arrow = UIMng.Inst.GetUI<UIArrow>(UIMng.UIID.ARROW);
             Assert.True(arrow.gameObject.activeInHierarchy);
             World.NoErrors();

@@ -28,9 +28,6 @@ namespace Game.Tests
                 File.WriteAllBytes(Path.Combine(res, "Library", "dd", uuid), new byte[1]);
             }
             db.Close();
-            typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
-            CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
-            CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
         }
 
         static _MULTIPLAY_PLAYER Member(PlayerRecord p, bool ready)
@@ -55,14 +52,6 @@ namespace Game.Tests
         [InlineData(false)]
         public void MatchReplyOpensTheRoomAndStartLoadsTheStageWithBothPlayers(bool dataInStart)
         {
-            // The lobby's 3D stage as its prefab holds it: slots for the avatar and its two monsters.
-            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.LOBBY_CHARACTER, typeof(UILobbyCharacter)).Replace(".prefab", ""), () =>
-            {
-                var go = new GameObject("UILobbyCharacter");
-                go.SetActive(false);
-                go.AddComponent<UILobbyCharacter>().characters = new Character[3];
-                return go;
-            });
             PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
             PartyStagePack();
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null), Application.loadedLevelName);
