@@ -157,13 +157,14 @@ namespace Game.Tests
             World.NoErrors();
         }
 
-        // A step already reached, or one of a tutorial while another is still in progress, shows nothing and sends nothing.
-        [Theory]
-        [InlineData(1, 1000)]
-        [InlineData(0, 0)]
-        public void DoneOrBlockedStepDoesNotRun(int town, int create)
+        // The player's data as the game login leaves it, without the connection: the town tutorial at step town.
+        static JalbeRix.Struct._USER_DATA Player(int town, int create = 1000)
         {
-            World.Fresh(false);
+            string dir = World.Fresh(false);
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(db);
             if (!TableManager.Inst.IsOpen())
             {
                 TableManager.Inst.SetupPreLoadTables();
@@ -177,6 +178,16 @@ namespace Game.Tests
             user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN] = town;
             GameDataMng.Inst.my_player_id = 1001;
             GameDataMng.Inst.Init_USER_DATA(user);
+            return user;
+        }
+
+        // A step already reached, or one of a tutorial while another is still in progress, shows nothing and sends nothing.
+        [Theory]
+        [InlineData(1, 1000)]
+        [InlineData(0, 0)]
+        public void DoneOrBlockedStepDoesNotRun(int town, int create)
+        {
+            var user = Player(town, create);
 
             TriggerTutorial step = Step(new GameObject("btn_stage"));
             step.gameObject.SetActive(true);
@@ -185,6 +196,46 @@ namespace Game.Tests
             Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             Assert.Equal(town, user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
             World.NoErrors();
+        }
+
+        // The scene's tutorial manager turns on the first of its steps whose flag holds; a step kept only locally
+        // (no packet) records its progress in the player's data and shows its talk.
+        [Fact]
+        public void ManagerTurnsOnTheStepWhoseFlagHolds()
+        {
+            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.TALK, typeof(UITalk)).Replace(".prefab", ""), TalkPrefab);
+            var user = Player(0);
+            Terms();
+            var root = new GameObject("TriggerTutorialMng");
+            root.SetActive(false);
+            TriggerTutorial other = Step(new GameObject("btn_item"));
+            other.play_tutorial_state = TutorialMng.eTUTORIAL.EQUIP_NEW_ITEM;
+            TriggerTutorial town = Step(new GameObject("btn_stage"));
+            town.send_packet = false;
+            other.transform.parent = root.transform;
+            town.transform.parent = root.transform;
+            Host.Boot.FillInspectorFields(root, root.AddComponent<TriggerTutorialMng>());
+            root.GetComponent<TriggerTutorialMng>().trigger_arrow_mng = null;
+            root.SetActive(true);
+
+            Assert.False(other.gameObject.activeSelf);
+            Assert.True(town.gameObject.activeSelf);
+            UITalk talk = null;
+            Assert.True(Frames(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy));
+            Assert.Equal("Tap the stage button", talk.txt_tutorial_talk.text);
+            Assert.Equal(1, user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
+            Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
+            World.NoErrors();
+        }
+
+        static bool Frames(Func<bool> done, int frames = 60)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.RunFrames(1);
+            }
+            return done();
         }
     }
 }
