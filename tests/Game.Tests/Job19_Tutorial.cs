@@ -28,7 +28,7 @@ namespace Game.Tests
             for (int attempt = 0; ; attempt++)
             {
                 PlayerRecord p = TryLogIn(setup);
-                if (p != null || attempt == 4) { Assert.NotNull(p); return p; }
+                if (p != null || attempt == 11) { Assert.NotNull(p); return p; }
             }
         }
 
@@ -44,6 +44,18 @@ namespace Game.Tests
                 TableManager.Inst.SetupPreLoadTables();
                 TableManager.Inst.Open("Table");
             }
+            // What Patch leaves set up: its active state and the asset cache's ignore lists.
+            typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+            CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+            CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
+            // The lobby's 3D stage as its prefab holds it: slots for the avatar and its two monsters.
+            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.LOBBY_CHARACTER, typeof(UILobbyCharacter)).Replace(".prefab", ""), () =>
+            {
+                var go = new GameObject("UILobbyCharacter");
+                go.SetActive(false);
+                go.AddComponent<UILobbyCharacter>().characters = new Character[3];
+                return go;
+            });
             // The loading screen that the lobby load shows, as its prefab holds it.
             Resources.RegisterPrefab("ui/prefab/Loading/bas_loading_progress", () =>
             {
@@ -63,7 +75,7 @@ namespace Game.Tests
             GameDataMng.Inst.my_player_id = p.Id;
             SocketMng socket = SocketMng.Inst;
             socket.behaviorState = SocketMng.BehaviorState.OpenGame;
-            if (!Pump(() => socket.State == SocketMng.SocketState.Connected, 300)) return null;
+            if (!Pump(() => socket.State == SocketMng.SocketState.Connected, 200)) return null;
             Assert.True(Pump(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess), socket.behaviorState + " " + string.Join("\n", Engine.Errors));
             return p;
         }
@@ -128,6 +140,7 @@ namespace Game.Tests
                 p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1000;
                 p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1000;
             });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             Terms();
             var button = new GameObject("btn_stage");
             TriggerTutorial step = Step(button);
@@ -137,20 +150,21 @@ namespace Game.Tests
             Assert.True(TdLogin.Pump(() => steps[(int)TutorialMng.eTUTORIAL.TOWN] == 1));
             lock (World.Server.Store.Lock) Assert.Equal(1, me.Data.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
 
-            UITalk talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK);
-            Assert.True(TdLogin.Pump(() => talk != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the stage button", 100));
+            UITalk talk = null;
+            Assert.True(TdLogin.Pump(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the stage button", 100));
             UIArrow arrow = UIMng.Inst.GetUI<UIArrow>(UIMng.UIID.ARROW);
             Assert.True(arrow.gameObject.activeInHierarchy);
             World.NoErrors();
         }
 
-        // A step already reached, or one of a tutorial while another is still in progress, shows nothing and sends nothing.
-        [Theory]
-        [InlineData(1, 1000)]
-        [InlineData(0, 0)]
-        public void DoneOrBlockedStepDoesNotRun(int town, int create)
+        // The player's data as the game login leaves it, without the connection: the town tutorial at step town.
+        static JalbeRix.Struct._USER_DATA Player(int town, int create = 1000)
         {
-            World.Fresh(false);
+            string dir = World.Fresh(false);
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
+            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(db);
             if (!TableManager.Inst.IsOpen())
             {
                 TableManager.Inst.SetupPreLoadTables();
@@ -164,6 +178,16 @@ namespace Game.Tests
             user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN] = town;
             GameDataMng.Inst.my_player_id = 1001;
             GameDataMng.Inst.Init_USER_DATA(user);
+            return user;
+        }
+
+        // A step already reached, or one of a tutorial while another is still in progress, shows nothing and sends nothing.
+        [Theory]
+        [InlineData(1, 1000)]
+        [InlineData(0, 0)]
+        public void DoneOrBlockedStepDoesNotRun(int town, int create)
+        {
+            var user = Player(town, create);
 
             TriggerTutorial step = Step(new GameObject("btn_stage"));
             step.gameObject.SetActive(true);
@@ -172,6 +196,46 @@ namespace Game.Tests
             Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             Assert.Equal(town, user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
             World.NoErrors();
+        }
+
+        // The scene's tutorial manager turns on the first of its steps whose flag holds; a step kept only locally
+        // (no packet) records its progress in the player's data and shows its talk.
+        [Fact]
+        public void ManagerTurnsOnTheStepWhoseFlagHolds()
+        {
+            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.TALK, typeof(UITalk)).Replace(".prefab", ""), TalkPrefab);
+            var user = Player(0);
+            Terms();
+            var root = new GameObject("TriggerTutorialMng");
+            root.SetActive(false);
+            TriggerTutorial other = Step(new GameObject("btn_item"));
+            other.play_tutorial_state = TutorialMng.eTUTORIAL.EQUIP_NEW_ITEM;
+            TriggerTutorial town = Step(new GameObject("btn_stage"));
+            town.send_packet = false;
+            other.transform.parent = root.transform;
+            town.transform.parent = root.transform;
+            Host.Boot.FillInspectorFields(root, root.AddComponent<TriggerTutorialMng>());
+            root.GetComponent<TriggerTutorialMng>().trigger_arrow_mng = null;
+            root.SetActive(true);
+
+            Assert.False(other.gameObject.activeSelf);
+            Assert.True(town.gameObject.activeSelf);
+            UITalk talk = null;
+            Assert.True(Frames(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy));
+            Assert.Equal("Tap the stage button", talk.txt_tutorial_talk.text);
+            Assert.Equal(1, user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
+            Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
+            World.NoErrors();
+        }
+
+        static bool Frames(Func<bool> done, int frames = 60)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.RunFrames(1);
+            }
+            return done();
         }
     }
 }
