@@ -84,6 +84,9 @@ public sealed partial class PacketManager
 		int nReturnCode = 0;
 		switch (id)
 		{
+		case _PACKET_SERVER_CLIENT_ENCHANT_ITEM_ID:
+			Parse_Enchant_Item(o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_DUNGEON_ENTER_ID:
 			Parse_Dungeon_Enter(o, ref nReturnCode);
 			break;
@@ -347,6 +350,41 @@ public sealed partial class PacketManager
 		player.user_data.nRecomposePoint = packet.nRecomposePoint;
 		player.Add_Limit_Data(packet.LimitData);
 		UILobbyTop.UpdateUserInfo();
+	}
+
+	// The enchanted item takes its new level and points, the materials are used up, and the open enchant screen plays
+	// its result.
+	private void Parse_Enchant_Item(object o, ref int nReturnCode)
+	{
+		_PACKET_SERVER_CLIENT_ENCHANT_ITEM packet = (_PACKET_SERVER_CLIENT_ENCHANT_ITEM)o;
+		nReturnCode = packet.nReturnCode;
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		SingletonBase<GameDataMng>.Inst.cur_player.cash = packet.nCash;
+		SingletonBase<GameDataMng>.Inst.cur_player.gold = packet.nGold;
+		Item item = SingletonBase<ItemMng>.Inst.GetItem(player_id, packet.nItemSerial);
+		if (item != null)
+		{
+			item.item_data.nEnchant = packet.nEnchant;
+			item.item_data.nPoint = packet.nPoint;
+		}
+		for (int i = 0; i < packet.nMaterialSerial.Length; ++i)
+		{
+			if (packet.nMaterialSerial[i] != 0)
+			{
+				SingletonBase<ItemMng>.Inst.AddItem(player_id, new _ITEM_DATA { nSerial = packet.nMaterialSerial[i] });
+			}
+		}
+		UILobbyTop.UpdateUserInfo();
+		UIEnchant enchant = SingletonBase<UIMng>.Inst.GetUI<UIEnchant>(UIMng.UIID.ENCHANT);
+		if (enchant && enchant.gameObject.activeInHierarchy)
+		{
+			enchant.OnItemEnchantSuccess();
+		}
 	}
 
 	// The request that a reply answers, while it waits for that reply.

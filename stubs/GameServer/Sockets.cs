@@ -262,6 +262,24 @@ namespace GameServer
                     Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_ENCHANT_ITEM_ID:
+                {
+                    // Each material adds its enchant row's points, for ReqMoneyG gold each; every dwEnchantpoint points is a level.
+                    var q = (_PACKET_CLIENT_SERVER_ENCHANT_ITEM)request;
+                    var r = (_PACKET_SERVER_CLIENT_ENCHANT_ITEM)reply;
+                    _ITEM_DATA item = d.ItemData.FirstOrDefault(x => x.nSerial == q.nItemSerial && x.nSerial != 0);
+                    JToken tbItem = item == null ? null : m_Server.Catalogue.Row("TABLE_ITEM", "dwID", item.nItemID);
+                    JToken tbEnchant = tbItem == null ? null : m_Server.Catalogue.Row("TABLE_ENCHANT", "dwID", (long)tbItem["dwEnchant_index"]);
+                    _ITEM_DATA[] materials = d.ItemData.Where(x => x.nSerial != 0 && x != item && q.nMaterialSerial.Contains(x.nSerial)).ToArray();
+                    int cost = tbEnchant == null ? 0 : (int)tbEnchant["ReqMoneyG"] * materials.Length;
+                    if (tbEnchant == null || materials.Length == 0 || d.nGold < cost) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_GOLD); return; }
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_GOLD, cost);
+                    foreach (_ITEM_DATA m in materials) { item.nPoint += (int)tbEnchant["dwAddPoint0"]; m.nSerial = m.nItemID = m.nCount = 0; }
+                    while (item.nPoint >= (int)tbEnchant["dwEnchantpoint"]) { item.nPoint -= (int)tbEnchant["dwEnchantpoint"]; item.nEnchant++; }
+                    r.nEnchant = item.nEnchant;
+                    r.nPoint = item.nPoint;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_QUEST_REWARD_ID:
                 {
                     // Only a finished quest waiting for its reward is rewarded, once.

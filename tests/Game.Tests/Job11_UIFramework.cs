@@ -74,7 +74,7 @@ namespace Game.Tests
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             SocketMng.Inst.behaviorState = SocketMng.BehaviorState.OpenGame;
-            Assert.True(Pump(() => SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null), "login " + SocketMng.Inst.behaviorState + " " + string.Join("\n", Engine.Errors));
+            Assert.True(Pump(() => SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 6000), "login " + SocketMng.Inst.behaviorState + " " + SocketMng.Inst.State + " " + string.Join("|", UnityEngine.Object.FindObjectsOfType<UIMessagebox>().Select(b => b.m_txt_Msg.text)) + string.Join("\n", Engine.Errors));
             Pump(() => SocketMng.Inst.PacketManager.IsEmptySendPackets());
             return me;
         }

@@ -1,0 +1,76 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job24_Items
+    {
+        const int Blade = 501, Helmet = 502;
+
+        // A player with a blade and a helmet to feed it, on the enchant screen with the blade chosen and the helmet as
+        // material (what a click on each inventory cell does).
+        static UIEnchant Enchanting(int gold, out PlayerRecord me)
+        {
+            me = Job11_UIFramework.SignIn(d =>
+            {
+                d.nGold = gold;
+                d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1; d.ItemData[0].nPoint = 95;
+                d.ItemData[1].nSerial = Helmet; d.ItemData[1].nItemID = 10003; d.ItemData[1].nCount = 1;
+            });
+            Host.Boot.ArraySizes["UIEnchant.UIItem_slots"] = 16;
+            // the result prefab: three item slots, and under its item panel the before / current / enchanted views
+            Host.Boot.ArraySizes["UIEnchantEffect.UIItem_slots"] = 3;
+            var fill = UIMng.OnScreenCreated;
+            UIMng.OnScreenCreated = (go, c) =>
+            {
+                fill(go, c);
+                if (c is UIEnchantEffect e)
+                    for (int i = 0; i < 3; i++) new GameObject("view" + i).transform.parent = e.item_obj.transform;
+            };
+            UIEnchant enchant = UIMng.Inst.OpenUI<UIEnchant>(UIMng.UIID.ENCHANT, true, true);
+            Engine.RunFrames(2);
+            uint pid = (uint)GameDataMng.Inst.cur_player_id;
+            enchant.ReSet(ItemMng.Inst.GetItem(pid, Blade));
+            UIItem cell = Item.CreateUI();
+            cell.item = ItemMng.Inst.GetItem(pid, Helmet);
+            enchant.AddMaterial(cell);
+            Engine.RunFrames(2);
+            return enchant;
+        }
+
+        [Fact]
+        public void EnchantingSendsItsPacketAndTheReplyShowsTheResult()
+        {
+            UIEnchant enchant = Enchanting(1000, out PlayerRecord me);
+            enchant.OnClickButton();
+            Job11_UIFramework.Replies();
+            uint pid = (uint)GameDataMng.Inst.cur_player_id;
+            Assert.Null(ItemMng.Inst.GetItem(pid, Helmet));
+            Assert.Equal(900, GameDataMng.Inst.cur_player.gold);
+            Assert.Equal(1, ItemMng.Inst.GetItem(pid, Blade).enchant);
+            Assert.Equal(5, ItemMng.Inst.GetItem(pid, Blade).item_data.nPoint);
+            lock (World.Server.Store.Lock) Assert.Equal(0, me.Data.ItemData[1].nSerial);
+
+            // the screen plays its result and, the level having risen, opens the enchant result
+            UIEnchantEffect effect = null;
+            Assert.True(Job11_UIFramework.Pump(() => (effect = UIMng.Inst.GetUI<UIEnchantEffect>(UIMng.UIID.ENCHANT_EFFECT)) != null, 300));
+            Assert.Equal(Blade, effect.upgrade_item.item.item_data.nSerial);
+            Assert.True(effect.item_obj.transform.GetChild(2).gameObject.activeSelf);
+            World.NoErrors();
+        }
+
+        // Too little gold for the materials: the screen says so and sends nothing.
+        [Fact]
+        public void TooLittleGoldSendsNothing()
+        {
+            Enchanting(50, out PlayerRecord me);
+            UIMng.Inst.GetUI<UIEnchant>(UIMng.UIID.ENCHANT).OnClickButton();
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock) Assert.Equal(Helmet, me.Data.ItemData[1].nSerial);
+            Assert.NotNull(ItemMng.Inst.GetItem((uint)GameDataMng.Inst.cur_player_id, Helmet));
+            Assert.Contains(Object.FindObjectsOfType<UIMessagebox>(), b => b.gameObject.activeInHierarchy);
+        }
+    }
+}
