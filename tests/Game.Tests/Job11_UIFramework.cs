@@ -49,6 +49,19 @@ namespace Game.Tests
         // LOGIN_2 to the server stand-in, GameDataMng filled, the lobby loaded) for a new player of the stand-in.
         internal static PlayerRecord SignIn(Action<JalbeRix.Struct._USER_DATA> setup = null)
         {
+            // SuperSocket.ClientEngine 0.9.0 raises no Connected event when a loopback connect completes at once (its
+            // ConnectAsync ignores a synchronous completion), so a login whose socket stays connecting starts again.
+            for (int attempt = 1; ; attempt++)
+            {
+                PlayerRecord me = TrySignIn(setup);
+                if (me != null) return me;
+                Thread.Sleep(200);
+                Assert.True(attempt < 8 && SocketMng.Inst.State == SocketMng.SocketState.Open, "login " + SocketMng.Inst.behaviorState + " " + SocketMng.Inst.State + " " + string.Join("\n", Engine.Errors));
+            }
+        }
+
+        static PlayerRecord TrySignIn(Action<JalbeRix.Struct._USER_DATA> setup)
+        {
             Fresh();
             if (!TableManager.Inst.IsOpen())
             {
@@ -74,7 +87,8 @@ namespace Game.Tests
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             SocketMng.Inst.behaviorState = SocketMng.BehaviorState.OpenGame;
-            Assert.True(Pump(() => SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 6000), "login " + SocketMng.Inst.behaviorState + " " + SocketMng.Inst.State + " " + string.Join("|", UnityEngine.Object.FindObjectsOfType<UIMessagebox>().Select(b => b.m_txt_Msg.text)) + string.Join("\n", Engine.Errors));
+            if (!Pump(() => SocketMng.Inst.behaviorState == SocketMng.BehaviorState.GameProcess && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 1000))
+                return null;
             Pump(() => SocketMng.Inst.PacketManager.IsEmptySendPackets());
             return me;
         }
