@@ -32,6 +32,8 @@ namespace Host
             { "Patch.m_Progress", 1 },
             // A negative size: that many empty slots that the code fills (the lobby's avatar and its two monsters).
             { "UILobbyCharacter.characters", -3 },
+            // The result screen's three character panels (avatar and two monsters).
+            { "UIAdventureResult.character_info", 3 },
         };
 
         const int MaxDepth = 4;
@@ -90,8 +92,31 @@ namespace Host
                 FillInspectorFields(root, root.AddComponent(type));
                 root.SetActive(true);
             }
+            else if (IsStageScene(name))
+                StageCamera(root);
             s_SceneRoot = root;
             return root;
+        }
+
+        static bool IsStageScene(string name)
+        {
+            foreach (_TABLE_STAGE row in TableManager.Inst.m_TABLE_STAGE.All())
+                if (row.szScene == name)
+                    return true;
+            return false;
+        }
+
+        // A stage scene holds the battle camera rig: the main camera with its CameraVariable and CameraControl.
+        static void StageCamera(GameObject root)
+        {
+            var go = new GameObject("Main Camera");
+            go.transform.parent = root.transform;
+            go.tag = "MainCamera";
+            go.SetActive(false);
+            go.AddComponent<Camera>();
+            go.AddComponent<CameraVariable>();
+            FillInspectorFields(root, go.AddComponent<CameraControl>());
+            go.SetActive(true);
         }
 
         static void OnScreenCreated(GameObject go, Component comp)
@@ -145,8 +170,9 @@ namespace Host
                 if (!objects || !ArraySizes.TryGetValue(key, out count))
                     count = 0;
                 Array array = Array.CreateInstance(element, Math.Abs(count));
+                // A slot that holds a component is a row of its own (a panel, a cell): its fields name objects inside it.
                 for (int i = 0; i < count; i++)
-                    array.SetValue(Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
+                    array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
                 return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -224,7 +250,7 @@ namespace Host
                 return null;
             GameObject go = Child(owner, name);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-            Fill(root, go, c, depth + 1);
+            Fill(root ?? go, go, c, depth + 1);
             go.SetActive(true);
             return c;
         }

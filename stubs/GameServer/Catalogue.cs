@@ -152,6 +152,14 @@ namespace GameServer
             }
         }
 
+        // The items that a stage's row in the game's table (Table/TABLE_STAGE.json) lists as its drops.
+        public int[] StageItems(int stageId)
+        {
+            string file = Path.Combine(m_TablesDir ?? "", "TABLE_STAGE.json");
+            JToken row = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).FirstOrDefault(r => (long?)r["dwID"] == stageId) : null;
+            return row == null || row["dwItem_index"] == null ? new int[0] : row["dwItem_index"].Select(t => (int)t).Where(i => i != 0).ToArray();
+        }
+
         // The price of a shop row in the game's table (Table/TABLE_SHOP.json): its money type and value.
         public bool ShopPrice(int shopId, out int moneyType, out int price)
         {

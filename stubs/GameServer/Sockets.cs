@@ -198,6 +198,9 @@ namespace GameServer
             }
             Keep(c.Player, id, request, reply);
             Fill(reply, request, c.Player);
+            // A stage's end reports the gold that the stage earned, not the balance: the result screen adds it to the gold shown.
+            if (id == _PACKET_CLIENT_SERVER_GAME_END_ID)
+                ((_PACKET_SERVER_CLIENT_GAME_END)reply).nGold = ((_PACKET_CLIENT_SERVER_GAME_END)request).nGold;
             return reply;
         }
 
@@ -222,6 +225,14 @@ namespace GameServer
                     p.PlayKey = (uint)Random.Shared.Next(1, int.MaxValue);
                     r.dwPlayKey = p.PlayKey;
                     r.nGuildSkillValue = d.GuildData.nGuildSkillValue;
+                    // The stage's listed items, one each, in turn: the boss drop, the monster drops, then the reward boxes.
+                    int[] items = m_Server.Catalogue.StageItems(q.nStageID);
+                    var rewards = new[] { r.BossDropItem }.Concat(r.DropItem).Concat(r.Reward).ToArray();
+                    for (int i = 0; i < rewards.Length && items.Length > 0; i++)
+                    {
+                        rewards[i].nItemID = items[i % items.Length];
+                        rewards[i].nCount = 1;
+                    }
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_GAME_END_ID:
@@ -243,6 +254,13 @@ namespace GameServer
                             if (stage.nClearTime == 0 || q.nClearTime < stage.nClearTime) stage.nClearTime = q.nClearTime;
                         }
                     }
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GAME_REWARD_ID:
+                {
+                    // An extra reward pick paid in gems costs the result screen's extra-pick shop row.
+                    int type, price;
+                    if (((_PACKET_CLIENT_SERVER_GAME_REWARD)request).eMoneyType == Enum.eMONEYTYPE.MONEYTYPE_CASH && m_Server.Catalogue.ShopPrice(10201, out type, out price)) Pay(d, type, price);
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_BUY_ITEM_ID:

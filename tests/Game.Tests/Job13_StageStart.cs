@@ -78,6 +78,9 @@ namespace Game.Tests
             d.nTicket = tickets;
             d.nTicketMax = 10;
             d.nGold = 1000;
+            // Past the intro: character made and registered.
+            d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1;
+            d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1;
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             SingletonBase<GameDataMng>.Inst.my_player_id = p.Id;

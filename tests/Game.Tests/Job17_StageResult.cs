@@ -1,0 +1,70 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Job17_StageResult
+    {
+        // The hero kills two goblins (5 gold and 10 exp each) and the stage is won; returns the result screen once its
+        // reward boxes are dealt and their opening animation has ended (the animation's event calls OnStartAnimationEnd).
+        static UIAdventureResult WinAndDealBoxes(int cash)
+        {
+            // The gems held, on the server and as the client last heard.
+            StagePlay.StartStage().Data.nCash = cash;
+            SingletonBase<GameDataMng>.Inst.cur_player.cash = cash;
+            PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
+            Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
+            Character hero = mng.cur.player.character;
+            foreach (Enemy e in Job14_StagePlay.PlaceEnemies(3001, 3001))
+                e.character.InstantlyDieWithAttacker(hero);
+            UIAdventureResult result = SingletonBase<UIMng>.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT);
+            Assert.True(StagePlay.Wait(() => result.ui_select_item.activeSelf, 600));
+            result.OnStartAnimationEnd();
+            StagePlay.Wait(() => false, 10);
+            return result;
+        }
+
+        [Fact]
+        public void TheGameEndReplyShowsExpGoldAndDrops()
+        {
+            UIAdventureResult result = WinAndDealBoxes(0);
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            Assert.Equal(10, (int)data.stage_gold);
+            Assert.Equal(20, (int)data.stage_exp);
+            result.ui_item_selects[0].OnClick();
+            StagePlay.Wait(() => false, 10);
+            result.OnClickSelectOK();
+
+            // OK sends GAME_END; the reply's gold is added to the 1,000 held, and the avatar's 20 exp of level 1's 100 shows.
+            Assert.True(StagePlay.Wait(() => result.txt_gold.text == "1,010", 300), "gold " + result.txt_gold.text);
+            UIAdventureResultCharacterInfo avatar = result.character_info[0];
+            Assert.True(StagePlay.Wait(() => avatar.txt_exp.text == "20%", 120), "exp " + avatar.txt_exp.text);
+            Assert.Equal("Lv.1", avatar.txt_level.text);
+            Assert.Equal(20, World.Server.Store.Players.Values.Last().Data.AvatarData[0].nExp);
+            // The drops from GAME_START (stage 100101's items 10001 and 9302) and the picked box are listed.
+            Assert.Equal(10001, data.BossDropItem.nItemID);
+            Assert.True(result.result_item_list.ui_item.Count(u => u != null && u.gameObject.activeSelf) >= 2);
+            World.NoErrors();
+        }
+
+        // The extra pick costs the shop row 10201's 30 gems: without them it is refused with a message and nothing is
+        // sent; with them GAME_REWARD is paid and the remaining boxes are dealt again.
+        [Theory]
+        [InlineData(0, false)]
+        [InlineData(100, true)]
+        public void TheExtraPickChecksGems(int cash, bool granted)
+        {
+            UIAdventureResult result = WinAndDealBoxes(cash);
+            result.ui_item_selects[0].OnClick();
+            StagePlay.Wait(() => false, 10);
+            result.OnClickMoreSelect();
+            StagePlay.Wait(() => false, 60);
+            GameServer.PlayerRecord player = World.Server.Store.Players.Values.Last();
+            Assert.Equal(granted ? 70 : 0, player.Data.nCash);
+            Assert.Equal(granted ? 70 : 0, SingletonBase<GameDataMng>.Inst.cur_player.cash);
+            Assert.Equal(!granted, SingletonBase<UIMessageboxMng>.Inst.IsOpen());
+            Assert.Equal(granted ? 2 : 3, result.ui_item_selects.Count(s => s.gameObject.activeSelf));
+        }
+    }
+}
