@@ -555,6 +555,9 @@ public class Character : MonoBehaviour
         return true;
     }
 
+    // An animation event on the character's clip ("TriggerFire" with the trigger's string, AnimationTriggerBase.BuildTo).
+    public void TriggerFire(string parameter) { SingletonBase<AnimationTriggerMng>.Inst.Fire(this, parameter); }
+
     public void Attack_Q() { Attack_Q(false); }
 
     public void Attack_Q(bool ignore_possible)
@@ -669,10 +672,8 @@ public class Character : MonoBehaviour
         if (skill.tb_skill.IsTargetAlly()) target = this;
         if (target == null || !skill.IsPossibleDistance(this, target)) return;
         ReactionInfo.PARAM param = SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.GetObject();
-        param.OnReset();
         param.Set(this, null, skill.AuraInfos(), 0, skill.tb_skill.dwID, skill.tb_skill.dwDamageFX_index, skill.tb_skill.fDamage > 0f ? skill.tb_skill.fDamage : 1f, type);
         ReactionInfo reaction = SingletonBase<ObjectPoolsMng>.Inst.reaction_info.GetObject();
-        reaction.OnReset();
         reaction.Init(ref param);
         reaction.Defender = target;
         reaction.AttackDir = (target.cached_transform.position - cached_transform.position).normalized;
@@ -680,8 +681,6 @@ public class Character : MonoBehaviour
         reaction.DefenceDir = target.cached_transform.forward;
         reaction.KnockbackDir = reaction.AttackDir;
         reaction.Broadcast(true);
-        reaction.OnDestroy();
-        param.OnDestroy();
         SingletonBase<ObjectPoolsMng>.Inst.reaction_info.PutObject(ref reaction);
         SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.PutObject(ref param);
     }

@@ -8,11 +8,16 @@ namespace Game.Tests
     {
         // The hero kills two goblins (5 gold and 10 exp each) and the stage is won; returns the result screen once its
         // reward boxes are dealt and their opening animation has ended (the animation's event calls OnStartAnimationEnd).
-        static UIAdventureResult WinAndDealBoxes(int cash)
+        internal static UIAdventureResult WinAndDealBoxes(int cash)
         {
             // The gems held, on the server and as the client last heard.
             StagePlay.StartStage().Data.nCash = cash;
             SingletonBase<GameDataMng>.Inst.cur_player.cash = cash;
+            return Win();
+        }
+
+        internal static UIAdventureResult Win()
+        {
             PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
             Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
             Character hero = mng.cur.player.character;
