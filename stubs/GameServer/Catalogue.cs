@@ -152,11 +152,17 @@ namespace GameServer
             }
         }
 
-        // The items that a stage's row in the game's table (Table/TABLE_STAGE.json) lists as its drops.
-        public int[] StageItems(int stageId)
+        // A stage's row in the game's table (Table/TABLE_STAGE.json), or null.
+        public JToken Stage(int stageId)
         {
             string file = Path.Combine(m_TablesDir ?? "", "TABLE_STAGE.json");
-            JToken row = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).FirstOrDefault(r => (long?)r["dwID"] == stageId) : null;
+            return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).FirstOrDefault(r => (long?)r["dwID"] == stageId) : null;
+        }
+
+        // The items that a stage's row lists as its drops.
+        public int[] StageItems(int stageId)
+        {
+            JToken row = Stage(stageId);
             return row == null || row["dwItem_index"] == null ? new int[0] : row["dwItem_index"].Select(t => (int)t).Where(i => i != 0).ToArray();
         }
 

@@ -222,6 +222,8 @@ namespace GameServer
                     var q = (_PACKET_CLIENT_SERVER_GAME_START)request;
                     var r = (_PACKET_SERVER_CLIENT_GAME_START)reply;
                     p.StageId = q.nStageID;
+                    // The one who starts pays the stage's leader ticket count.
+                    d.nTicket -= (int?)m_Server.Catalogue.Stage(q.nStageID)?["dwLeaderTicketCount"] ?? 0;
                     p.PlayKey = (uint)Random.Shared.Next(1, int.MaxValue);
                     r.dwPlayKey = p.PlayKey;
                     r.nGuildSkillValue = d.GuildData.nGuildSkillValue;

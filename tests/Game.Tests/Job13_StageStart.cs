@@ -128,6 +128,9 @@ namespace Game.Tests
             Assert.Equal(100101, player.StageId);
             GameDataMng data = SingletonBase<GameDataMng>.Inst;
             Assert.Equal(player.PlayKey, (uint)data.dwPlayKey);
+            // The reply's balance: one of the five tickets is used.
+            Assert.Equal(4, data.cur_player.user_data.nTicket);
+            Assert.Equal(4, player.Data.nTicket);
             ticket.OnTweenEnd();
             // The scene loads, then UILoading calls StageMng.LoadStageAfter.
             Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Stage_01" && data.is_game_start, 900), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
