@@ -73,5 +73,19 @@ namespace Game.Tests
             Assert.True(goblin.character.IsDie());
             Assert.True(Result().is_win);
         }
+
+        // The hero's death with the enemy alive ends the stage as lost.
+        [Fact]
+        public void TheHerosDeathLosesTheStage()
+        {
+            StagePlay.StartStage();
+            PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
+            Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
+            Enemy goblin = PlaceEnemies(3001)[0];
+            mng.cur.player.character.InstantlyDieWithAttacker(goblin.character);
+            Assert.True(StagePlay.Wait(() => Result().is_show, 120));
+            Assert.False(Result().is_win);
+            Assert.False(SingletonBase<EnemyMng>.Inst.is_all_die);
+        }
     }
 }
