@@ -10,7 +10,6 @@ namespace Game.Tests
     internal static class StagePlay
     {
         static bool s_Tables;
-        public static Action<string> Log = s => { };
         public static bool Wait(Func<bool> done, int frames = 600)
         {
             for (int i = 0; i < frames; i++)
@@ -37,7 +36,6 @@ namespace Game.Tests
         static GameServer.PlayerRecord TryLogin(int tickets)
         {
             World.Fresh();
-            Engine.Output = Log;
             // The catalogue that Patch stores from the CDN (AssetDataBase.<Android>.<Generic>.db.gz).
             string res = System.IO.Path.Combine(Application.persistentDataPath, "Resources");
             System.IO.Directory.CreateDirectory(res);
@@ -69,7 +67,7 @@ namespace Game.Tests
                 Assert.True(Wait(() => { TableManager.Inst.Update(); return s_Tables; }));
             }
             int rc;
-            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Environment.TickCount % 100000, out rc);
+            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Guid.NewGuid().ToString("N").Substring(0, 10), out rc);
             JalbeRix.Struct._USER_DATA d = p.Data;
             d.AvatarData[0].nSerial = 1;
             d.AvatarData[0].nAvatarID = 101;
