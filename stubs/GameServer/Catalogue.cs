@@ -183,6 +183,19 @@ namespace GameServer
             return g.WarBuffs;
         }
 
+        // A stage's row in the game's table (Table/TABLE_STAGE.json), or null.
+        public JToken Stage(int stageId)
+        {
+            return Row("TABLE_STAGE", "dwID", stageId);
+        }
+
+        // The items that a stage's row lists as its drops.
+        public int[] StageItems(int stageId)
+        {
+            JToken row = Stage(stageId);
+            return row == null || row["dwItem_index"] == null ? new int[0] : row["dwItem_index"].Select(t => (int)t).Where(i => i != 0).ToArray();
+        }
+
         // The price of a shop row in the game's table (Table/TABLE_SHOP.json): its money type and value.
         public bool ShopPrice(int shopId, out int moneyType, out int price)
         {

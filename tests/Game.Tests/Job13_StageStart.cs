@@ -10,7 +10,6 @@ namespace Game.Tests
     internal static class StagePlay
     {
         static bool s_Tables;
-        public static Action<string> Log = s => { };
         public static bool Wait(Func<bool> done, int frames = 600)
         {
             for (int i = 0; i < frames; i++)
@@ -37,7 +36,6 @@ namespace Game.Tests
         static GameServer.PlayerRecord TryLogin(int tickets)
         {
             World.Fresh();
-            Engine.Output = Log;
             // The catalogue that Patch stores from the CDN (AssetDataBase.<Android>.<Generic>.db.gz).
             string res = System.IO.Path.Combine(Application.persistentDataPath, "Resources");
             System.IO.Directory.CreateDirectory(res);
@@ -69,7 +67,7 @@ namespace Game.Tests
                 Assert.True(Wait(() => { TableManager.Inst.Update(); return s_Tables; }));
             }
             int rc;
-            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Environment.TickCount % 100000, out rc);
+            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Guid.NewGuid().ToString("N").Substring(0, 10), out rc);
             JalbeRix.Struct._USER_DATA d = p.Data;
             d.AvatarData[0].nSerial = 1;
             d.AvatarData[0].nAvatarID = 101;
@@ -78,6 +76,9 @@ namespace Game.Tests
             d.nTicket = tickets;
             d.nTicketMax = 10;
             d.nGold = 1000;
+            // Past the intro: character made and registered.
+            d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1;
+            d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1;
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             SingletonBase<GameDataMng>.Inst.my_player_id = p.Id;
@@ -125,6 +126,9 @@ namespace Game.Tests
             Assert.Equal(100101, player.StageId);
             GameDataMng data = SingletonBase<GameDataMng>.Inst;
             Assert.Equal(player.PlayKey, (uint)data.dwPlayKey);
+            // The reply's balance: one of the five tickets is used.
+            Assert.Equal(4, data.cur_player.user_data.nTicket);
+            Assert.Equal(4, player.Data.nTicket);
             ticket.OnTweenEnd();
             // The scene loads, then UILoading calls StageMng.LoadStageAfter.
             Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Stage_01" && data.is_game_start, 900), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
