@@ -9,7 +9,6 @@ namespace Game.Tests
     // Shared by the stage jobs (13-18): a player signed in to the server stand-in, as the program reaches it after Patch.
     internal static class StagePlay
     {
-        static bool s_Tables;
         public static bool Wait(Func<bool> done, int frames = 600)
         {
             for (int i = 0; i < frames; i++)
@@ -60,11 +59,12 @@ namespace Game.Tests
             CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
             SocketMng socket = SingletonBase<SocketMng>.Inst;
             // The tables stay open for the run once loaded.
-            if (!s_Tables)
+            if (!TableManager.Inst.IsOpen())
             {
+                bool loaded = false;
                 TableManager.Inst.SetupPreLoadTables();
-                TableManager.Inst.ThreadOpen(socket, "Table", p => { }, () => s_Tables = true);
-                Assert.True(Wait(() => { TableManager.Inst.Update(); return s_Tables; }));
+                TableManager.Inst.ThreadOpen(socket, "Table", p => { }, () => loaded = true);
+                Assert.True(Wait(() => { TableManager.Inst.Update(); return loaded; }));
             }
             int rc;
             GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Guid.NewGuid().ToString("N").Substring(0, 10), out rc);
