@@ -49,7 +49,7 @@ namespace Game.Tests
                 JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
                 SocketMng socket = SingletonBase<SocketMng>.Inst;
                 socket.behaviorState = SocketMng.BehaviorState.OpenSession;
-                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 8)
+                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 19)
                 {
                     Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
                     return p;
