@@ -173,6 +173,10 @@ public sealed partial class PacketManager
 			});
 			break;
 		}
+		case _PACKET_SERVER_CLIENT_SKILLPOINT_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_SKILLPOINT)o).nReturnCode;
+			Parse_Skill_Point((_PACKET_SERVER_CLIENT_SKILLPOINT)o);
+			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
 			break;
@@ -714,6 +718,35 @@ public sealed partial class PacketManager
 			slots[index] = equip ? serial : 0;
 			return true;
 		});
+	}
+
+	// The node's new level and the points left; the skill screen and the node's popup show them.
+	private void Parse_Skill_Point(_PACKET_SERVER_CLIENT_SKILLPOINT packet)
+	{
+		Change_Avatar(packet.nReturnCode, packet.nSerial, data =>
+		{
+			_SKILL_COMBO combo = Array.Find(data.SkillCombo, c => c.nID == packet.nSkillComboID) ?? Array.Find(data.SkillCombo, c => c.nID == 0);
+			if (combo == null)
+				return false;
+			combo.nID = packet.nSkillComboID;
+			combo.nLevel = packet.nLevel;
+			data.nSkillPoint = packet.nSkillPoint;
+			return true;
+		});
+		if (packet.nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, packet.nReturnCode);
+			return;
+		}
+		UINewSkillList list = SingletonBase<UIMng>.Inst.GetUI<UINewSkillList>(UIMng.UIID.SKILL_LIST);
+		if (list && list.gameObject.activeInHierarchy)
+		{
+			list.SetUI();
+			list.Set(SingletonBase<GameDataMng>.Inst.cur_avatar_id);
+		}
+		UISkillComboInfo info = SingletonBase<UIMng>.Inst.GetUI<UISkillComboInfo>(UIMng.UIID.SKILL_COMBO_INFO);
+		if (info && info.gameObject.activeInHierarchy)
+			info.ReSet(true);
 	}
 
 	// ItemMng compares the changed avatar data with the old and tells each change to the avatar's

@@ -42,13 +42,7 @@ namespace GameDataStruct
             avatar_skill_combo_levels.Clear();
             foreach (_AVATAR_DATA avatar in user_data.AvatarData)
             {
-                if (avatar == null || avatar.nSerial == 0) continue;
-                Dictionary<int, int> levels = new Dictionary<int, int>();
-                foreach (_SKILL_COMBO combo in avatar.SkillCombo)
-                {
-                    if (combo != null && combo.nID != 0) levels[combo.nID] = combo.nLevel;
-                }
-                avatar_skill_combo_levels[avatar.nSerial] = levels;
+                if (avatar != null && avatar.nSerial != 0) SetSkillComboLevels(avatar);
             }
 
             tutorial_type = TutorialMng.eTUTORIAL.END;
@@ -334,6 +328,18 @@ namespace GameDataStruct
             if (avatar == null || avatar.nSerial == 0) return;
             int i = FreeOrSame(user_data.AvatarData, a => a.nSerial, avatar.nSerial);
             if (i >= 0) user_data.AvatarData[i] = avatar;
+            SetSkillComboLevels(avatar);
+        }
+
+        // The skill screen reads a node's level by the avatar's serial and the node's skill-point id.
+        private void SetSkillComboLevels(_AVATAR_DATA avatar)
+        {
+            Dictionary<int, int> levels = new Dictionary<int, int>();
+            foreach (_SKILL_COMBO combo in avatar.SkillCombo)
+            {
+                if (combo != null && combo.nID != 0) levels[combo.nID] = combo.nLevel;
+            }
+            avatar_skill_combo_levels[avatar.nSerial] = levels;
         }
 
         public void Add_Monster_Data(_MONSTER_DATA monster)

@@ -2889,6 +2889,10 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nSerial;
+            public int nSkillComboID;
+            public int nLevel;
+            public int nSkillPoint;
 
             public _PACKET_SERVER_CLIENT_SKILLPOINT()
             {

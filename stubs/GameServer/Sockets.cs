@@ -407,6 +407,26 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_UNREGISTGUILD_ID:
                     LeaveGuild(p);
                     break;
+                case _PACKET_CLIENT_SERVER_SKILLPOINT_ID:
+                {
+                    // A skill-tree node (its TABLE_SKILL_POINT row) goes up a level for the row's dwPoint skill points, from the
+                    // avatar's level dwReqLevel up to dwMaxLevel.
+                    var q = (_PACKET_CLIENT_SERVER_SKILLPOINT)request;
+                    var r = (_PACKET_SERVER_CLIENT_SKILLPOINT)reply;
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == q.nSerial && a.nSerial != 0);
+                    JToken row = m_Server.Catalogue.Row("TABLE_SKILL_POINT", "dwID", q.nSkillComboID);
+                    _SKILL_COMBO node = avatar?.SkillCombo.FirstOrDefault(x => x.nID == q.nSkillComboID) ?? avatar?.SkillCombo.FirstOrDefault(x => x.nID == 0);
+                    if (avatar == null || row == null || node == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    int cost = (int)row["dwPoint"];
+                    if (avatar.nLevel < (int)row["dwReqLevel"] || avatar.nSkillPoint < cost || (node.nID != 0 && node.nLevel >= (int)row["dwMaxLevel"]))
+                    { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    avatar.nSkillPoint -= cost;
+                    node.nID = q.nSkillComboID;
+                    node.nLevel++;
+                    r.nLevel = node.nLevel;
+                    r.nSkillPoint = avatar.nSkillPoint;
+                    break;
+                }
             }
         }
 
