@@ -98,8 +98,8 @@ namespace Game.Tests
             var fails = new System.Collections.Generic.List<int>();
             int version = ResourceChecker.GetVersionId(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase());
             ResourceChecker.Check(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase(), version, (progress, file, failed) => fails.Add(failed));
-            // each call reports the failures before its file: a, b pass at 0, c sees b's
-            Assert.Equal(new[] { 0, 0, 1 }, fails);
+            // each call reports the failures before its file: the CDN catalogue's background row, a and b pass at 0, c sees b's
+            Assert.Equal(new[] { 0, 0, 0, 1 }, fails);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Game.Tests
             var db = new SqliteDatabase(System.IO.Path.Combine(res, "AssetDataBase.db"));
             db.Open();
             int id = 100;
-            foreach (var name in new[] { "stage_01.unity", "stage/stage_01/sub_01.prefab" })
+            foreach (var name in new[] { "stage_01.unity" })
             {
                 string uuid = "aa" + id.ToString("x6");
                 db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
