@@ -198,6 +198,7 @@ namespace GameServer
                 SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER);
                 return reply;
             }
+            SetField(reply, "nReturnCode", Unanswered);
             Keep(c.Player, id, request, reply);
             Fill(reply, request, c.Player);
             // A stage's end reports the gold that the stage earned, not the balance: the result screen adds it to the gold shown.
@@ -530,7 +531,10 @@ namespace GameServer
             p.Data.GuildData = new _GUILD_DATA();
         }
 
-        // nReturnCode success; a field that the request also has takes the request's value, a balance the
+        // The code of a reply that the bookkeeping left as it was (a refusal may answer common.FAIL, which is 0).
+        const int Unanswered = int.MinValue;
+
+        // nReturnCode success unless refused; a field that the request also has takes the request's value, a balance the
         // player's, a _USER_DATA the player's data.
         static void Fill(object reply, object request, PlayerRecord p)
         {
@@ -539,7 +543,7 @@ namespace GameServer
                 if (f.Name == "nID") continue;
                 if (f.Name == "nReturnCode")
                 {
-                    if ((int)f.GetValue(reply) == 0) f.SetValue(reply, common.SUCCESS);
+                    if ((int)f.GetValue(reply) == Unanswered) f.SetValue(reply, common.SUCCESS);
                     continue;
                 }
                 FieldInfo balance = typeof(_USER_DATA).GetField(f.Name);
