@@ -23,16 +23,18 @@ namespace Host
         };
 
         // Array fields that the scene fills with more than the inspector's empty default: the terms panel has one toggle for
-        // the terms of games and one for the terms of privacy; the patch screen has a version label, a state label and a bar;
-        // the lobby's character stage has a slot and a place for each of its eight views (UILobbyCharacter.CAMERA_POSITION).
+        // the terms of games and one for the terms of privacy; the patch screen has a version label, a state label and a bar.
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
         {
             { "EndUserLicense.m_License", 2 },
             { "Patch.m_LabelVersion", 1 },
             { "Patch.m_LableState", 1 },
             { "Patch.m_Progress", 1 },
-            { "UILobbyCharacter.characters", 8 },
-            { "UILobbyCharacter.position", 8 },
+            // A negative size: that many empty slots that the code fills (the lobby's avatar, its two monsters and the
+            // previews of UILobbyCharacter.CAMERA_POSITION).
+            { "UILobbyCharacter.characters", -8 },
+            // The result screen's three character panels (avatar and two monsters).
+            { "UIAdventureResult.character_info", 3 },
         };
 
         const int MaxDepth = 4;
@@ -95,6 +97,8 @@ namespace Host
                     intro.m_JalberixLogo.AddComponent<LogoAnimation>().Receiver = intro;
                 root.SetActive(true);
             }
+            else if (IsStageScene(name))
+                StageCamera(root);
             s_SceneRoot = root;
             return root;
         }
@@ -112,6 +116,27 @@ namespace Host
                 if (Receiver != null)
                     Receiver.SendMessage("OnJalberixFinish");
             }
+        }
+
+        static bool IsStageScene(string name)
+        {
+            foreach (_TABLE_STAGE row in TableManager.Inst.m_TABLE_STAGE.All())
+                if (row.szScene == name)
+                    return true;
+            return false;
+        }
+
+        // A stage scene holds the battle camera rig: the main camera with its CameraVariable and CameraControl.
+        static void StageCamera(GameObject root)
+        {
+            var go = new GameObject("Main Camera");
+            go.transform.parent = root.transform;
+            go.tag = "MainCamera";
+            go.SetActive(false);
+            go.AddComponent<Camera>();
+            go.AddComponent<CameraVariable>();
+            FillInspectorFields(root, go.AddComponent<CameraControl>());
+            go.SetActive(true);
         }
 
         static void OnScreenCreated(GameObject go, Component comp)
@@ -164,9 +189,10 @@ namespace Host
                 int count;
                 if (!ArraySizes.TryGetValue(key, out count))
                     count = 0;
-                Array array = Array.CreateInstance(element, count);
+                Array array = Array.CreateInstance(element, Math.Abs(count));
+                // A slot that holds a component is a row of its own (a panel, a cell): its fields name objects inside it.
                 for (int i = 0; i < count; i++)
-                    array.SetValue(Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
+                    array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
                 return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -244,7 +270,7 @@ namespace Host
                 return null;
             GameObject go = Child(owner, name);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-            Fill(root, go, c, depth + 1);
+            Fill(root ?? go, go, c, depth + 1);
             go.SetActive(true);
             return c;
         }

@@ -75,11 +75,18 @@ public sealed partial class PacketManager
 		{
 			Parse_Buy_Item((_PACKET_SERVER_CLIENT_BUY_ITEM)o);
 		}
+		else if (id == _PACKET_SERVER_CLIENT_QUEST_REWARD_ID)
+		{
+			Parse_Quest_Reward((_PACKET_SERVER_CLIENT_QUEST_REWARD)o, Pending(id - 1) as _PACKET_CLIENT_SERVER_QUEST_REWARD);
+		}
 		RunEvent(id, o);
 
 		int nReturnCode = 0;
 		switch (id)
 		{
+		case _PACKET_SERVER_CLIENT_ENCHANT_ITEM_ID:
+			Parse_Enchant_Item(o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_DUNGEON_ENTER_ID:
 			Parse_Dungeon_Enter(o, ref nReturnCode);
 			break;
@@ -152,6 +159,23 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_UNEQUIP_COSTUME_ID:
 			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nReturnCode;
 			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nCostumeSerial, true, false);
+			break;
+		case _PACKET_SERVER_CLIENT_COSTUME_SHOW_ID:
+		{
+			_PACKET_SERVER_CLIENT_COSTUME_SHOW show = (_PACKET_SERVER_CLIENT_COSTUME_SHOW)o;
+			nReturnCode = show.nReturnCode;
+			Change_Avatar(nReturnCode, show.nSerial, data =>
+			{
+				if (show.nSlot < 0 || show.nSlot >= data.nCostumeShow.Length)
+					return false;
+				data.nCostumeShow[show.nSlot] = show.nCostumeShow;
+				return true;
+			});
+			break;
+		}
+		case _PACKET_SERVER_CLIENT_SKILLPOINT_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_SKILLPOINT)o).nReturnCode;
+			Parse_Skill_Point((_PACKET_SERVER_CLIENT_SKILLPOINT)o);
 			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
@@ -333,6 +357,10 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID:
 			Parse_Chat_Broadcast(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID:
+		case _PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID:
+			Parse_Territory(id, o);
+			break;
 		}
 
 		bool pending;
@@ -369,6 +397,77 @@ public sealed partial class PacketManager
 		player.user_data.nRecomposePoint = packet.nRecomposePoint;
 		player.Add_Limit_Data(packet.LimitData);
 		UILobbyTop.UpdateUserInfo();
+	}
+
+	// The enchanted item takes its new level and points, the materials are used up, and the open enchant screen plays
+	// its result.
+	private void Parse_Enchant_Item(object o, ref int nReturnCode)
+	{
+		_PACKET_SERVER_CLIENT_ENCHANT_ITEM packet = (_PACKET_SERVER_CLIENT_ENCHANT_ITEM)o;
+		nReturnCode = packet.nReturnCode;
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		SingletonBase<GameDataMng>.Inst.cur_player.cash = packet.nCash;
+		SingletonBase<GameDataMng>.Inst.cur_player.gold = packet.nGold;
+		Item item = SingletonBase<ItemMng>.Inst.GetItem(player_id, packet.nItemSerial);
+		if (item != null)
+		{
+			item.item_data.nEnchant = packet.nEnchant;
+			item.item_data.nPoint = packet.nPoint;
+		}
+		for (int i = 0; i < packet.nMaterialSerial.Length; ++i)
+		{
+			if (packet.nMaterialSerial[i] != 0)
+			{
+				SingletonBase<ItemMng>.Inst.AddItem(player_id, new _ITEM_DATA { nSerial = packet.nMaterialSerial[i] });
+			}
+		}
+		UILobbyTop.UpdateUserInfo();
+		UIEnchant enchant = SingletonBase<UIMng>.Inst.GetUI<UIEnchant>(UIMng.UIID.ENCHANT);
+		if (enchant && enchant.gameObject.activeInHierarchy)
+		{
+			enchant.OnItemEnchantSuccess();
+		}
+	}
+
+	// The request that a reply answers, while it waits for that reply.
+	private object Pending(int id)
+	{
+		lock (m_SendPackets)
+		{
+			int index = FindSendPacket(id);
+			return index >= 0 ? m_SendPackets[index].packet : null;
+		}
+	}
+
+	// The reply carries only its code; the claimed quest is then complete.
+	private void Parse_Quest_Reward(_PACKET_SERVER_CLIENT_QUEST_REWARD packet, _PACKET_CLIENT_SERVER_QUEST_REWARD request)
+	{
+		if (packet.nReturnCode <= 0 || request == null)
+		{
+			return;
+		}
+		_QUEST_DATA quest = SingletonBase<GameDataMng>.Inst.cur_player.GetQuestData((JalbeRix.Enum.eQUESTTYPE)request.nQuestType, request.nQuestID);
+		if (quest != null)
+		{
+			quest.nState = (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
+		}
+	}
+
+	// The territory list and change replies go to the territory screen, when it is up.
+	private void Parse_Territory(int id, object o)
+	{
+		UITerritorySelect ui = SingletonBase<UIMng>.Inst.GetUI<UITerritorySelect>(UIMng.UIID.TERRITORY_SELECT);
+		if (ui == null)
+			return;
+		if (id == _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID)
+			ui.receive_Territorylist_Pakect((_PACKET_SERVER_CLIENT_TERRITORY_LIST)o);
+		else
+			ui.receive_TerritoryChange_Pakect((_PACKET_SERVER_CLIENT_TERRITORY_CHANGE)o);
 	}
 
 	public void checkErrorCode(int nID, int nReturnCode)
@@ -603,22 +702,64 @@ public sealed partial class PacketManager
 		SingletonBase<GameDataMng>.Inst.multi_play_data.Disconnect(player_id);
 	}
 
-	// An equip reply changes one slot of the avatar (the item's table slot); ItemMng compares the
-	// new avatar data with the old and tells the change to the avatar's looks and skills.
+	// An equip reply changes one slot of the avatar (the item's table slot).
 	private void Parse_Avatar_Equip(int nReturnCode, int avatar_serial, int serial, bool costume, bool equip)
 	{
 		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
-		Item avatar = SingletonBase<ItemMng>.Inst.GetAvatar(player_id, avatar_serial);
 		Item item = costume ? SingletonBase<ItemMng>.Inst.GetCostume(player_id, serial) : SingletonBase<ItemMng>.Inst.GetItem(player_id, serial);
-		if (nReturnCode <= 0 || avatar == null || avatar.avatar_data == null || item == null || item.tb_item == null)
+		if (item == null || item.tb_item == null)
+			return;
+		int index = costume ? (int)item.tb_item.dwEquipSlot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : (int)item.tb_item.dwEquipSlot - 1;
+		Change_Avatar(nReturnCode, avatar_serial, data =>
+		{
+			int[] slots = costume ? data.nCostume : data.nEquip;
+			if (index < 0 || index >= slots.Length || (!equip && slots[index] != serial))
+				return false;
+			slots[index] = equip ? serial : 0;
+			return true;
+		});
+	}
+
+	// The node's new level and the points left; the skill screen and the node's popup show them.
+	private void Parse_Skill_Point(_PACKET_SERVER_CLIENT_SKILLPOINT packet)
+	{
+		Change_Avatar(packet.nReturnCode, packet.nSerial, data =>
+		{
+			_SKILL_COMBO combo = Array.Find(data.SkillCombo, c => c.nID == packet.nSkillComboID) ?? Array.Find(data.SkillCombo, c => c.nID == 0);
+			if (combo == null)
+				return false;
+			combo.nID = packet.nSkillComboID;
+			combo.nLevel = packet.nLevel;
+			data.nSkillPoint = packet.nSkillPoint;
+			return true;
+		});
+		if (packet.nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, packet.nReturnCode);
+			return;
+		}
+		UINewSkillList list = SingletonBase<UIMng>.Inst.GetUI<UINewSkillList>(UIMng.UIID.SKILL_LIST);
+		if (list && list.gameObject.activeInHierarchy)
+		{
+			list.SetUI();
+			list.Set(SingletonBase<GameDataMng>.Inst.cur_avatar_id);
+		}
+		UISkillComboInfo info = SingletonBase<UIMng>.Inst.GetUI<UISkillComboInfo>(UIMng.UIID.SKILL_COMBO_INFO);
+		if (info && info.gameObject.activeInHierarchy)
+			info.ReSet(true);
+	}
+
+	// ItemMng compares the changed avatar data with the old and tells each change to the avatar's
+	// looks and skills.
+	private void Change_Avatar(int nReturnCode, int avatar_serial, Func<_AVATAR_DATA, bool> change)
+	{
+		uint player_id = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		Item avatar = SingletonBase<ItemMng>.Inst.GetAvatar(player_id, avatar_serial);
+		if (nReturnCode <= 0 || avatar == null || avatar.avatar_data == null)
 			return;
 		_AVATAR_DATA data = Parse<_AVATAR_DATA>(CMarshal.getByteFromObject(avatar.avatar_data));
-		int slot = (int)item.tb_item.dwEquipSlot;
-		int[] slots = costume ? data.nCostume : data.nEquip;
-		int index = costume ? slot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : slot - 1;
-		if (index < 0 || index >= slots.Length || (!equip && slots[index] != serial))
+		if (data == null || !change(data))
 			return;
-		slots[index] = equip ? serial : 0;
 		SingletonBase<GameDataMng>.Inst.cur_player.Add_Avatar_Data(data);
 		SingletonBase<ItemMng>.Inst.ChangeAvatar(player_id, avatar_serial, data);
 	}

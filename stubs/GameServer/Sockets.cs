@@ -198,8 +198,12 @@ namespace GameServer
                 SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER);
                 return reply;
             }
+            SetField(reply, "nReturnCode", Unanswered);
             Keep(c.Player, id, request, reply);
             Fill(reply, request, c.Player);
+            // A stage's end reports the gold that the stage earned, not the balance: the result screen adds it to the gold shown.
+            if (id == _PACKET_CLIENT_SERVER_GAME_END_ID)
+                ((_PACKET_SERVER_CLIENT_GAME_END)reply).nGold = ((_PACKET_CLIENT_SERVER_GAME_END)request).nGold;
             return reply;
         }
 
@@ -242,9 +246,19 @@ namespace GameServer
                     var q = (_PACKET_CLIENT_SERVER_GAME_START)request;
                     var r = (_PACKET_SERVER_CLIENT_GAME_START)reply;
                     p.StageId = q.nStageID;
+                    // The one who starts pays the stage's leader ticket count.
+                    d.nTicket -= (int?)m_Server.Catalogue.Stage(q.nStageID)?["dwLeaderTicketCount"] ?? 0;
                     p.PlayKey = (uint)Random.Shared.Next(1, int.MaxValue);
                     r.dwPlayKey = p.PlayKey;
                     r.nGuildSkillValue = d.GuildData.nGuildSkillValue;
+                    // The stage's listed items, one each, in turn: the boss drop, the monster drops, then the reward boxes.
+                    int[] items = m_Server.Catalogue.StageItems(q.nStageID);
+                    var rewards = new[] { r.BossDropItem }.Concat(r.DropItem).Concat(r.Reward).ToArray();
+                    for (int i = 0; i < rewards.Length && items.Length > 0; i++)
+                    {
+                        rewards[i].nItemID = items[i % items.Length];
+                        rewards[i].nCount = 1;
+                    }
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_GAME_END_ID:
@@ -268,6 +282,13 @@ namespace GameServer
                     }
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_GAME_REWARD_ID:
+                {
+                    // An extra reward pick paid in gems costs the result screen's extra-pick shop row.
+                    int type, price;
+                    if (((_PACKET_CLIENT_SERVER_GAME_REWARD)request).eMoneyType == Enum.eMONEYTYPE.MONEYTYPE_CASH && m_Server.Catalogue.ShopPrice(10201, out type, out price)) Pay(d, type, price);
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_BUY_ITEM_ID:
                 {
                     var q = (_PACKET_CLIENT_SERVER_BUY_ITEM)request;
@@ -280,8 +301,35 @@ namespace GameServer
                     // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
                     var q = (_PACKET_CLIENT_SERVER_BOOK)request;
                     JToken row = m_Server.Catalogue.Row("TABLE_BOOK", "dwID", q.nBookID);
-                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_ENCHANT_ITEM_ID:
+                {
+                    // Each material adds its enchant row's points, for ReqMoneyG gold each; every dwEnchantpoint points is a level.
+                    var q = (_PACKET_CLIENT_SERVER_ENCHANT_ITEM)request;
+                    var r = (_PACKET_SERVER_CLIENT_ENCHANT_ITEM)reply;
+                    _ITEM_DATA item = d.ItemData.FirstOrDefault(x => x.nSerial == q.nItemSerial && x.nSerial != 0);
+                    JToken tbItem = item == null ? null : m_Server.Catalogue.Row("TABLE_ITEM", "dwID", item.nItemID);
+                    JToken tbEnchant = tbItem == null ? null : m_Server.Catalogue.Row("TABLE_ENCHANT", "dwID", (long)tbItem["dwEnchant_index"]);
+                    _ITEM_DATA[] materials = d.ItemData.Where(x => x.nSerial != 0 && x != item && q.nMaterialSerial.Contains(x.nSerial)).ToArray();
+                    int cost = tbEnchant == null ? 0 : (int)tbEnchant["ReqMoneyG"] * materials.Length;
+                    if (tbEnchant == null || materials.Length == 0 || d.nGold < cost) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_GOLD); return; }
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_GOLD, cost);
+                    foreach (_ITEM_DATA m in materials) { item.nPoint += (int)tbEnchant["dwAddPoint0"]; m.nSerial = m.nItemID = m.nCount = 0; }
+                    while (item.nPoint >= (int)tbEnchant["dwEnchantpoint"]) { item.nPoint -= (int)tbEnchant["dwEnchantpoint"]; item.nEnchant++; }
+                    r.nEnchant = item.nEnchant;
+                    r.nPoint = item.nPoint;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_QUEST_REWARD_ID:
+                {
+                    // Only a finished quest waiting for its reward is rewarded, once.
+                    var q = (_PACKET_CLIENT_SERVER_QUEST_REWARD)request;
+                    _QUEST_DATA quest = d.QuestData.FirstOrDefault(x => x.nQuestID == q.nQuestID && x.nQuestID != 0);
+                    if (quest == null || quest.nState != (int)Enum.eQUESTSTATE.QUESTSTATE_REWARD) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
+                    quest.nState = (int)Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:
@@ -305,8 +353,13 @@ namespace GameServer
                     d.nTeam = Math.Clamp(((_PACKET_CLIENT_SERVER_SELECT_TEAM)request).nTeam, 0, d.TeamData.Length - 1);
                     break;
                 case _PACKET_CLIENT_SERVER_RECV_MAIL_ID:
-                    ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID);
+                {
+                    // the reply carries the item the mail gave and the materials as they are now
+                    var r = (_PACKET_SERVER_CLIENT_RECV_MAIL)reply;
+                    r.ItemData = ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID) ?? r.ItemData;
+                    r.MaterialData = d.MaterialData;
                     break;
+                }
                 case _PACKET_CLIENT_SERVER_RECV_MAIL_ALL_ID:
                     foreach (uint mail in ((_PACKET_CLIENT_SERVER_RECV_MAIL_ALL)request).dwMailID.Where(m => m != 0)) ReceiveMail(p, mail);
                     break;
@@ -345,6 +398,26 @@ namespace GameServer
                     slot.buffpoint += (uint)q.nTokenCount;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_TERRITORY_LIST_ID:
+                {
+                    // The stand-in's game server has three territories, none crowded.
+                    var r = (_PACKET_SERVER_CLIENT_TERRITORY_LIST)reply;
+                    for (int i = 0; i < 3; i++) r.Territory[i] = new _TERRITORY { nServerID = i + 1 };
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_TERRITORY_CHANGE_ID:
+                    if (((_PACKET_CLIENT_SERVER_TERRITORY_CHANGE)request).nServerID is < 1 or > 3) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    break;
+                case _PACKET_CLIENT_SERVER_SIEGEWAR_HARVEST_ID:
+                {
+                    // What the siege storage holds goes into the player's purse (the stand-in keeps one storage for both kinds).
+                    _SIEGEWAR_STORAGE storage = d.SiegeWarData.SiegeWarStorage;
+                    d.nGold += storage.nGold;
+                    d.nJewel += storage.nJewel;
+                    d.SiegeWarData.SiegeWarStorage = new _SIEGEWAR_STORAGE();
+                    ((_PACKET_SERVER_CLIENT_SIEGEWAR_HARVEST)reply).SiegeWarStorage = new _SIEGEWAR_STORAGE();
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_JOINGUILD_ID:
                 {
                     GuildRecord g;
@@ -355,6 +428,26 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_UNREGISTGUILD_ID:
                     LeaveGuild(p);
                     break;
+                case _PACKET_CLIENT_SERVER_SKILLPOINT_ID:
+                {
+                    // A skill-tree node (its TABLE_SKILL_POINT row) goes up a level for the row's dwPoint skill points, from the
+                    // avatar's level dwReqLevel up to dwMaxLevel.
+                    var q = (_PACKET_CLIENT_SERVER_SKILLPOINT)request;
+                    var r = (_PACKET_SERVER_CLIENT_SKILLPOINT)reply;
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == q.nSerial && a.nSerial != 0);
+                    JToken row = m_Server.Catalogue.Row("TABLE_SKILL_POINT", "dwID", q.nSkillComboID);
+                    _SKILL_COMBO node = avatar?.SkillCombo.FirstOrDefault(x => x.nID == q.nSkillComboID) ?? avatar?.SkillCombo.FirstOrDefault(x => x.nID == 0);
+                    if (avatar == null || row == null || node == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    int cost = (int)row["dwPoint"];
+                    if (avatar.nLevel < (int)row["dwReqLevel"] || avatar.nSkillPoint < cost || (node.nID != 0 && node.nLevel >= (int)row["dwMaxLevel"]))
+                    { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    avatar.nSkillPoint -= cost;
+                    node.nID = q.nSkillComboID;
+                    node.nLevel++;
+                    r.nLevel = node.nLevel;
+                    r.nSkillPoint = avatar.nSkillPoint;
+                    break;
+                }
             }
         }
 
@@ -378,14 +471,32 @@ namespace GameServer
         }
 
         // A received mail is taken from the store; the currencies it holds go to the player.
-        static void ReceiveMail(PlayerRecord p, uint mailId)
+        // Its currency, material or item goes to the player; an item comes back for the reply.
+        static _ITEM_DATA ReceiveMail(PlayerRecord p, uint mailId)
         {
             JsonStruct.Mail mail = p.Mails.FirstOrDefault(m => m.mailid == mailId);
-            if (mail == null) return;
+            if (mail == null) return null;
             p.Mails.Remove(mail);
             _USER_DATA d = p.Data;
             switch (mail.mailtype)
             {
+                case Enum.eMAILTYPE.MAILTYPE_ITEM:
+                {
+                    _ITEM_DATA item = d.ItemData.FirstOrDefault(i => i.nSerial == 0);
+                    if (item == null) return null;
+                    item.nSerial = p.NextSerial++;
+                    item.nItemID = (int)mail.itemid;
+                    item.nCount = Math.Max(mail.count, 1);
+                    return item;
+                }
+                case Enum.eMAILTYPE.MAILTYPE_MATERIAL:
+                {
+                    _MATERIAL_DATA m = d.MaterialData.FirstOrDefault(x => x.nItemID == (int)mail.itemid) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0);
+                    if (m == null) return null;
+                    m.nItemID = (int)mail.itemid;
+                    m.nCount += mail.count;
+                    break;
+                }
                 case Enum.eMAILTYPE.MAILTYPE_TICKET: d.nTicket += mail.count; break;
                 case Enum.eMAILTYPE.MAILTYPE_SOCIAL: d.nSocial += mail.count; break;
                 case Enum.eMAILTYPE.MAILTYPE_GOLD: d.nGold += mail.count; break;
@@ -393,6 +504,7 @@ namespace GameServer
                 case Enum.eMAILTYPE.MAILTYPE_JEWEL: d.nJewel += mail.count; break;
                 case Enum.eMAILTYPE.MAILTYPE_RECOMPOSE: d.nRecomposePoint += mail.count; break;
             }
+            return null;
         }
 
         void JoinGuild(PlayerRecord p, GuildRecord g)
@@ -419,7 +531,10 @@ namespace GameServer
             p.Data.GuildData = new _GUILD_DATA();
         }
 
-        // nReturnCode success; a field that the request also has takes the request's value, a balance the
+        // The code of a reply that the bookkeeping left as it was (a refusal may answer common.FAIL, which is 0).
+        const int Unanswered = int.MinValue;
+
+        // nReturnCode success unless refused; a field that the request also has takes the request's value, a balance the
         // player's, a _USER_DATA the player's data.
         static void Fill(object reply, object request, PlayerRecord p)
         {
@@ -428,7 +543,7 @@ namespace GameServer
                 if (f.Name == "nID") continue;
                 if (f.Name == "nReturnCode")
                 {
-                    if ((int)f.GetValue(reply) == 0) f.SetValue(reply, common.SUCCESS);
+                    if ((int)f.GetValue(reply) == Unanswered) f.SetValue(reply, common.SUCCESS);
                     continue;
                 }
                 FieldInfo balance = typeof(_USER_DATA).GetField(f.Name);

@@ -39,6 +39,8 @@ namespace GameServer
         public List<JsonStruct.guildwarrecordmember> WarAttacks = new List<JsonStruct.guildwarrecordmember>();
         public List<JsonStruct.guildwarrecordmember> WarDefences = new List<JsonStruct.guildwarrecordmember>();
         public List<JsonStruct.guildwarbuff> WarBuffs;
+        // The guild's board (its chat tab), oldest first.
+        public List<JsonStruct.GuildBoardInfo> Boards = new List<JsonStruct.GuildBoardInfo>();
     }
 
     public sealed class Store
@@ -53,6 +55,7 @@ namespace GameServer
         public Dictionary<string, SupportService.Notice> Notices = new Dictionary<string, SupportService.Notice>();
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
+        public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
         public uint NextMailId = 1;
 
         readonly string m_File;

@@ -9,8 +9,6 @@ namespace Game.Tests
     // Shared by the stage jobs (13-18): a player signed in to the server stand-in, as the program reaches it after Patch.
     internal static class StagePlay
     {
-        static bool s_Tables;
-        public static Action<string> Log = s => { };
         public static bool Wait(Func<bool> done, int frames = 600)
         {
             for (int i = 0; i < frames; i++)
@@ -37,7 +35,6 @@ namespace Game.Tests
         static GameServer.PlayerRecord TryLogin(int tickets)
         {
             World.Fresh();
-            Engine.Output = Log;
             // The catalogue that Patch stores from the CDN (AssetDataBase.<Android>.<Generic>.db.gz).
             string res = System.IO.Path.Combine(Application.persistentDataPath, "Resources");
             System.IO.Directory.CreateDirectory(res);
@@ -48,8 +45,8 @@ namespace Game.Tests
             // A pack that holds the stages' scenes and first sub-stage prefabs, as Patch extracts it into Library.
             var db = new SqliteDatabase(System.IO.Path.Combine(res, "AssetDataBase.db"));
             db.Open();
-            int id = 1;
-            foreach (var name in new[] { "stage_01.unity", "stage/stage_01/sub_01.prefab" })
+            int id = 100;
+            foreach (var name in new[] { "stage_01.unity" })
             {
                 string uuid = "aa" + id.ToString("x6");
                 db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
@@ -62,14 +59,15 @@ namespace Game.Tests
             CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
             SocketMng socket = SingletonBase<SocketMng>.Inst;
             // The tables stay open for the run once loaded.
-            if (!s_Tables)
+            if (!TableManager.Inst.IsOpen())
             {
+                bool loaded = false;
                 TableManager.Inst.SetupPreLoadTables();
-                TableManager.Inst.ThreadOpen(socket, "Table", p => { }, () => s_Tables = true);
-                Assert.True(Wait(() => { TableManager.Inst.Update(); return s_Tables; }));
+                TableManager.Inst.ThreadOpen(socket, "Table", p => { }, () => loaded = true);
+                Assert.True(Wait(() => { TableManager.Inst.Update(); return loaded; }));
             }
             int rc;
-            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Environment.TickCount % 100000, out rc);
+            GameServer.PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tc" + Guid.NewGuid().ToString("N").Substring(0, 10), out rc);
             JalbeRix.Struct._USER_DATA d = p.Data;
             d.AvatarData[0].nSerial = 1;
             d.AvatarData[0].nAvatarID = 101;
@@ -78,6 +76,9 @@ namespace Game.Tests
             d.nTicket = tickets;
             d.nTicketMax = 10;
             d.nGold = 1000;
+            // Past the intro: character made and registered.
+            d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1;
+            d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1;
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             SingletonBase<GameDataMng>.Inst.my_player_id = p.Id;
@@ -85,9 +86,6 @@ namespace Game.Tests
             if (!Wait(() => socket.State == SocketMng.SocketState.Connected, 300))
                 return null;
             Assert.True(Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 1200), "state " + socket.behaviorState + " " + string.Join("\n", Engine.Errors));
-            // The lobby's 3D stage (UILobbyCharacter) fails on its blank prefab's empty slot array: the lobby's job, not these.
-            Wait(() => false, 10);
-            lock (Engine.Errors) Engine.Errors.RemoveAll(e => e.ToString().Contains("UILobbyCharacter"));
             return p;
         }
 
@@ -128,6 +126,9 @@ namespace Game.Tests
             Assert.Equal(100101, player.StageId);
             GameDataMng data = SingletonBase<GameDataMng>.Inst;
             Assert.Equal(player.PlayKey, (uint)data.dwPlayKey);
+            // The reply's balance: one of the five tickets is used.
+            Assert.Equal(4, data.cur_player.user_data.nTicket);
+            Assert.Equal(4, player.Data.nTicket);
             ticket.OnTweenEnd();
             // The scene loads, then UILoading calls StageMng.LoadStageAfter.
             Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Stage_01" && data.is_game_start, 900), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
