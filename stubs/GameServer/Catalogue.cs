@@ -126,7 +126,7 @@ namespace GameServer
                     Execute(db, "INSERT INTO `aVersion` (`Id`, `Name`, `Platform`, `SubTarget`, `Version`, `MiniVersion`, `AppVersion`, `Count`) VALUES (1, $name, $platform, $subtarget, $version, 0, $app, 0)",
                         ("$name", "stand-in"), ("$platform", platform), ("$subtarget", subTarget), ("$version", Version), ("$app", new CurrentBundleVersion().version));
                     // One background of group 7 (Patch preloads that group); no pack carries it, so its load finds no bundle and answers null.
-                    Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES (7001, 1, 7, $version, $type, 'background/bg_title.prefab', '0f3a9c2e7b1d4e8f9a6c5b4d3e2f1a0b', 0, 0, 0, 0, '')",
+                    Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES (1, 1, 7, $version, $type, 'background/bg_title.prefab', '0f3a9c2e7b1d4e8f9a6c5b4d3e2f1a0b', 0, 0, 0, 0, '')",
                         ("$version", Version), ("$type", (int)aBuildType.AssetBundle));
                 }
                 return File.ReadAllBytes(file);
