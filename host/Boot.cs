@@ -30,8 +30,8 @@ namespace Host
             { "Patch.m_LabelVersion", 1 },
             { "Patch.m_LableState", 1 },
             { "Patch.m_Progress", 1 },
-            // A negative size: that many empty slots that the code fills (the lobby's avatar and its two monsters).
-            { "UILobbyCharacter.characters", -3 },
+            // A negative size: that many empty slots that the code fills (one per view of UILobbyCharacter.CAMERA_POSITION).
+            { "UILobbyCharacter.characters", -8 },
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },
         };
@@ -167,7 +167,7 @@ namespace Host
                 if (type.GetArrayRank() != 1 || !Serializable(element))
                     return null;
                 int count;
-                if (!objects || !ArraySizes.TryGetValue(key, out count))
+                if (!ArraySizes.TryGetValue(key, out count))
                     count = 0;
                 Array array = Array.CreateInstance(element, Math.Abs(count));
                 // A slot that holds a component is a row of its own (a panel, a cell): its fields name objects inside it.

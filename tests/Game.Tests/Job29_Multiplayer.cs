@@ -20,12 +20,12 @@ namespace Game.Tests
             var db = new SqliteDatabase(Path.Combine(res, "AssetDataBase.db"));
             db.Open();
             int id = 200;
-            foreach (string name in new[] { "stage_party_01.unity" })
+            foreach (string name in new[] { "stage_party_01.unity", "stage/stage_party_01/sub_01.prefab" })
             {
                 string uuid = "dd" + id.ToString("x6");
                 db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
                 Directory.CreateDirectory(Path.Combine(res, "Library", "dd"));
-                File.WriteAllBytes(Path.Combine(res, "Library", "dd", uuid), new byte[1]);
+                File.WriteAllBytes(Path.Combine(res, "Library", "dd", uuid), new byte[0]);
             }
             db.Close();
         }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: AssetBundle. Plain: a bundle's format is not read; its main asset is its bytes as a
-// TextAsset, and it holds no named assets (a test or the host may Add some); loads of absent names give null.
+// TextAsset (none when it has no bytes: an art-only asset, which the caller then takes from Resources), and it holds no named assets (a test or the host may Add some); loads of absent names give null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +27,7 @@ namespace UnityEngine
         static AssetBundle Open(string name, byte[] binary)
         {
             AssetBundle b = Open(name);
-            b.mainAsset = new TextAsset(name, binary);
+            if (binary.Length > 0) b.mainAsset = new TextAsset(name, binary);
             return b;
         }
 
