@@ -30,7 +30,8 @@ namespace Host
             { "Patch.m_LabelVersion", 1 },
             { "Patch.m_LableState", 1 },
             { "Patch.m_Progress", 1 },
-            // A negative size: that many empty slots that the code fills (one per view of UILobbyCharacter.CAMERA_POSITION).
+            // A negative size: that many empty slots that the code fills (the lobby's avatar, its two monsters and the
+            // previews of UILobbyCharacter.CAMERA_POSITION).
             { "UILobbyCharacter.characters", -8 },
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },

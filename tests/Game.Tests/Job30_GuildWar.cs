@@ -34,9 +34,9 @@ namespace Game.Tests
                 using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
                 using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
                     gz.CopyTo(file);
-                // The cache's ignore lists, as Patch sets them up (game statics that a fresh world keeps from an earlier test, or null).
-                CacheEntry.SetupIgnoreFiles(new List<string>());
-                CacheEntry.SetupIgnoreAssets(new List<string>());
+                // and Patch's cache lists, which the lobby's character stage adds to
+                CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+                CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
                 if (TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) == null)
                     TableManager.Inst.ThreadOpen(SingletonBase<CoroutineAgent>.Inst, "Table", f => { }, () => { });
                 Assert.True(Wait(() => { TableManager.Inst.Update(); return TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) != null; }));
