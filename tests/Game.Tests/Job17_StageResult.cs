@@ -46,7 +46,7 @@ namespace Game.Tests
             UIAdventureResultCharacterInfo avatar = result.character_info[0];
             Assert.True(StagePlay.Wait(() => avatar.txt_exp.text == "20%", 120), "exp " + avatar.txt_exp.text);
             Assert.Equal("Lv.1", avatar.txt_level.text);
-            Assert.Equal(20, World.Server.Store.Players.Values.Last().Data.AvatarData[0].nExp);
+            Assert.Equal(20, World.Server.Store.Find(SingletonBase<GameDataMng>.Inst.my_player_id).Data.AvatarData[0].nExp);
             // The drops from GAME_START (stage 100101's items 10001 and 9302) and the picked box are listed.
             Assert.Equal(10001, data.BossDropItem.nItemID);
             Assert.True(result.result_item_list.ui_item.Count(u => u != null && u.gameObject.activeSelf) >= 2);
@@ -65,7 +65,7 @@ namespace Game.Tests
             StagePlay.Wait(() => false, 10);
             result.OnClickMoreSelect();
             StagePlay.Wait(() => false, 60);
-            GameServer.PlayerRecord player = World.Server.Store.Players.Values.Last();
+            GameServer.PlayerRecord player = World.Server.Store.Find(SingletonBase<GameDataMng>.Inst.my_player_id);
             Assert.Equal(granted ? 70 : 0, player.Data.nCash);
             Assert.Equal(granted ? 70 : 0, SingletonBase<GameDataMng>.Inst.cur_player.cash);
             Assert.Equal(!granted, SingletonBase<UIMessageboxMng>.Inst.IsOpen());
