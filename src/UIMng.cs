@@ -587,6 +587,8 @@ public class UIMng : SingletonBase<UIMng>
 		OpenUI<UILobby>(UIID.LOBBY, false, true);
 		OpenUI<UILobbyTop>(UIID.LOBBY_TOP, false, true);
 		UILobbyTop.UpdateUserInfo();
+		// The scene's screens are up: the loading screen that loaded it goes.
+		SingletonBase<UILoading>.Inst.EndSceneLoading();
 	}
 
 	// Replays what was reserved for the lobby: first the queued commands, then the reserved popup.
@@ -625,6 +627,7 @@ public class UIMng : SingletonBase<UIMng>
 		OpenUI<UIGameTop>(UIID.GAME_TOP, false, true);
 		// The result screen lives through the stage: it times the play from its Start and waits, its panels hidden, for Show.
 		OpenUI<UIAdventureResult>(UIID.ADVECTURE_RESULT, false, true);
+		SingletonBase<UILoading>.Inst.EndSceneLoading();
 	}
 
 	public void LoadAgoraUI(int stage_table_index)

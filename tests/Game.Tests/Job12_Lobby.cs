@@ -52,6 +52,9 @@ namespace Game.Tests
             Assert.Equal("Lobby", Application.loadedLevelName);
             Assert.Equal(SocketMng.BehaviorState.GameProcess, SocketMng.Get.behaviorState);
             Assert.True(Shown(UIMng.UIID.LOBBY) && Shown(UIMng.UIID.LOBBY_TOP) && Shown(UIMng.UIID.LOBBY_CHARACTER));
+            // the loading screen that loaded the lobby goes once the lobby's screens are up
+            Assert.True(Run(acts, () => World.Find<UILoadingProgress>() == null, 600));
+            Assert.False(SingletonBase<UILoading>.Inst.is_loading);
             UILobbyTop top = World.Find<UILobbyTop>();
             Assert.Contains(top.GetComponentsInChildren<UILabel>(), l => l.text == nick);
             // the player's first character stands in the lobby
