@@ -8,16 +8,7 @@ namespace Game.Tests
 {
     public class Job01_Boot
     {
-        static bool Pump(Func<bool> done, int frames = 1500)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                Engine.Step();
-                Thread.Sleep(1);
-            }
-            return done();
-        }
+        static bool Pump(Func<bool> done, int frames = 1500) => World.Pump(done, frames, 1);
 
         // One start of the program from the Intro scene until the config is in and Login is loaded; the movies it played.
         static List<string> StartToLogin()

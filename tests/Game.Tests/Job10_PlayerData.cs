@@ -7,16 +7,7 @@ namespace Game.Tests
 {
     public class Job10_PlayerData
     {
-        internal static bool Pump(Func<bool> done, int frames = 3000)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                Engine.Step();
-                Thread.Sleep(1);
-            }
-            return done();
-        }
+        internal static bool Pump(Func<bool> done, int frames = 3000) => World.Pump(done, frames, 1);
 
         // The whole start as the player goes through it: a device account signed in before (AuthStates), the server
         // knowing that account, Intro -> Login -> Patch -> session socket -> game socket (LOGIN_2) -> GameProcess.

@@ -49,8 +49,7 @@ namespace Game.Tests
         // LOGIN_2 to the server stand-in, GameDataMng filled, the lobby loaded) for a new player of the stand-in.
         internal static PlayerRecord SignIn(Action<JalbeRix.Struct._USER_DATA> setup = null)
         {
-            // SuperSocket.ClientEngine 0.9.0 raises no Connected event when a loopback connect completes at once (its
-            // ConnectAsync ignores a synchronous completion), so a login whose socket stays connecting starts again.
+            // A login whose socket stays connecting starts again.
             for (int attempt = 1; ; attempt++)
             {
                 PlayerRecord me = TrySignIn(setup);

@@ -9,20 +9,10 @@ namespace Game.Tests
     // Shared by the stage jobs (13-18): a player signed in to the server stand-in, as the program reaches it after Patch.
     internal static class StagePlay
     {
-        public static bool Wait(Func<bool> done, int frames = 600)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return done();
-        }
+        public static bool Wait(Func<bool> done, int frames = 600) => World.Pump(done, frames, 2);
 
         // Tables as Patch loads them, then the game socket's login with a registered player (one avatar, `tickets` tickets).
-        // SuperSocket.ClientEngine 0.9 drops a connect that completes at once (Socket.ConnectAsync's false return is not
-        // handled), so no Connected event comes; such a start is begun again.
+        // A start whose socket stays connecting is begun again.
         public static GameServer.PlayerRecord Login(int tickets = 5)
         {
             for (int attempt = 0; ; attempt++)

@@ -22,7 +22,7 @@ namespace Game.Tests
             return done();
         }
 
-        // SuperSocket.ClientEngine 0.9 drops a connect that completes at once (no Connected event), so such a start is begun again.
+        // A start whose socket stays connecting is begun again.
         public static PlayerRecord LogIn(Action<PlayerRecord> setup = null)
         {
             for (int attempt = 0; ; attempt++)

@@ -11,20 +11,10 @@ namespace Game.Tests
 {
     public class Job30_GuildWar
     {
-        static bool Wait(Func<bool> done, int frames = 600)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return done();
-        }
+        static bool Wait(Func<bool> done, int frames = 600) => World.Pump(done, frames, 2);
 
         // A new device account that is a member of a guild with a guild-war log and 20 guild-war tokens, signed in through the
-        // socket flow to GameProcess after a patch (catalogue and tables there). SuperSocket.ClientEngine 0.9 drops a connect
-        // that completes at once (no Connected event, the phase waits for good), so a start that stalls so is made again.
+        // socket flow to GameProcess after a patch (catalogue and tables there); a start that stalls is made again.
         static GameServer.PlayerRecord LogIn()
         {
             for (int attempt = 0; ; attempt++)

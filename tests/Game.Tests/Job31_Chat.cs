@@ -11,20 +11,10 @@ namespace Game.Tests
 {
     public class Job31_Chat
     {
-        static bool Wait(Func<bool> done, int frames = 600)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return done();
-        }
+        static bool Wait(Func<bool> done, int frames = 600) => World.Pump(done, frames, 2);
 
         // A device account registered earlier, signed in through the socket flow to GameProcess, after a patch (the catalogue
-        // is there). SuperSocket.ClientEngine 0.9 drops a connect that completes at once (no Connected event, the phase waits
-        // for good), so a start that stalls so is made again.
+        // is there); a start that stalls is made again.
         static GameServer.PlayerRecord LogIn(Action<GameServer.PlayerRecord> seed = null)
         {
             for (int attempt = 0; ; attempt++)

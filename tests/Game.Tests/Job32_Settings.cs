@@ -40,19 +40,9 @@ namespace Game.Tests
             return dir;
         }
 
-        static bool Wait(Func<bool> done, int frames = 600)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return done();
-        }
+        static bool Wait(Func<bool> done, int frames = 600) => World.Pump(done, frames, 2);
 
-        // A new device account signed in through the socket flow to GameProcess, after a patch. SuperSocket.ClientEngine 0.9
-        // drops a connect that completes at once (no Connected event, the phase waits for good), so such a start is made again.
+        // A new device account signed in through the socket flow to GameProcess, after a patch; a start that stalls is made again.
         static void LogIn()
         {
             for (int attempt = 0; ; attempt++)

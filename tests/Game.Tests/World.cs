@@ -49,6 +49,18 @@ namespace Game.Tests
 
         public static bool Until(Func<bool> done, int frames = 600) => Engine.RunUntil(done, frames);
 
+        // Frames with a short real pause each, for replies that come over the network on other threads.
+        public static bool Pump(Func<bool> done, int frames, int sleepMs)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (done()) return true;
+                Engine.Step();
+                System.Threading.Thread.Sleep(sleepMs);
+            }
+            return done();
+        }
+
         public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
         public static void NoErrors()
