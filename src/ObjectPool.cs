@@ -34,6 +34,14 @@ public class ObjectPool<T> where T : class, new()
         return item;
     }
 
+    public bool Contains(T item)
+    {
+        lock (m_Objects)
+        {
+            return m_Objects.Contains(item);
+        }
+    }
+
     public void PutObject(T item)
     {
         if (item == null)

@@ -8,13 +8,13 @@ using UnityEngine;
 /// </summary>
 public class ObjectPoolsMng : SingletonBase<ObjectPoolsMng>
 {
-    public class Pool<T> where T : class, new()
+    public class Pool<T> : ObjectPool<T> where T : class, new()
     {
-        readonly Stack<T> m_Objects = new Stack<T>();
         // A pooled class's OnReset runs as it is handed out and its OnDestroy as it comes back (ReactionInfo, its PARAM,
         // RESULT and BROADCAST_INFO take and return their pooled parts there).
-        static readonly Action<T> s_Reset = Hook("OnReset");
-        static readonly Action<T> s_Destroy = Hook("OnDestroy");
+        public Pool() : base(Hook("OnReset"), Hook("OnDestroy"))
+        {
+        }
 
         static Action<T> Hook(string name)
         {
@@ -22,34 +22,11 @@ public class ObjectPoolsMng : SingletonBase<ObjectPoolsMng>
             return m == null ? null : (Action<T>)Delegate.CreateDelegate(typeof(Action<T>), m);
         }
 
-        public T GetObject()
+        // An object already back in the pool is not taken twice.
+        public new void PutObject(T item)
         {
-            T item = null;
-            lock (m_Objects)
-            {
-                if (m_Objects.Count > 0)
-                    item = m_Objects.Pop();
-            }
-            if (item == null)
-                item = new T();
-            if (s_Reset != null)
-                s_Reset(item);
-            return item;
-        }
-
-        public void PutObject(T item)
-        {
-            if (item == null)
-                return;
-            lock (m_Objects)
-            {
-                if (m_Objects.Contains(item))
-                    return;
-            }
-            if (s_Destroy != null)
-                s_Destroy(item);
-            lock (m_Objects)
-                m_Objects.Push(item);
+            if (item != null && !Contains(item))
+                base.PutObject(item);
         }
 
         /// <summary>
