@@ -10,17 +10,7 @@ namespace Game.Tests
     public class Job03_Login
     {
         // Runs frames (with a little real time for the replies) applying the player's actions as the engine delivers them.
-        static bool Run(Host.Actions actions, Func<bool> done, int frames = 3000)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                actions.ApplyNext();
-                Engine.Step();
-                Thread.Sleep(1);
-            }
-            return done();
-        }
+        static bool Run(Host.Actions actions, Func<bool> done, int frames = 3000) => World.Pump(done, frames, 1, actions);
 
         static Host.Actions Actions(params string[] lines)
         {

@@ -10,17 +10,7 @@ namespace Game.Tests
 {
     public class Job12_Lobby
     {
-        static bool Run(Host.Actions actions, Func<bool> done, int frames = 4000)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (done()) return true;
-                actions.ApplyNext();
-                Engine.Step();
-                Thread.Sleep(1);
-            }
-            return done();
-        }
+        static bool Run(Host.Actions actions, Func<bool> done, int frames = 4000) => World.Pump(done, frames, 1, actions);
 
         static bool Shown(UIMng.UIID id)
         {

@@ -49,12 +49,14 @@ namespace Game.Tests
 
         public static bool Until(Func<bool> done, int frames = 600) => Engine.RunUntil(done, frames);
 
-        // Frames with a short real pause each, for replies that come over the network on other threads.
-        public static bool Pump(Func<bool> done, int frames, int sleepMs)
+        // Frames with a short real pause each, for replies that come over the network on other threads; the player's
+        // actions, if any, apply as the engine delivers them.
+        public static bool Pump(Func<bool> done, int frames, int sleepMs, Host.Actions actions = null)
         {
             for (int i = 0; i < frames; i++)
             {
                 if (done()) return true;
+                actions?.ApplyNext();
                 Engine.Step();
                 System.Threading.Thread.Sleep(sleepMs);
             }
