@@ -1,4 +1,4 @@
-// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row, no packs), and the shop prices read from the game's table rows.
+// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row and each stage's scene and first sub-stage as art-only rows, no packs), and the shop prices read from the game's table rows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -111,7 +111,7 @@ namespace GameServer
             }
         }
 
-        static byte[] MakeDatabase(int platform, int subTarget)
+        byte[] MakeDatabase(int platform, int subTarget)
         {
             string file = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N") + ".db");
             try
@@ -128,6 +128,11 @@ namespace GameServer
                     // One background of group 7 (Patch preloads that group); no pack carries it, so its load finds no bundle and answers null.
                     Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES (1, 1, 7, $version, $type, 'background/bg_title.prefab', '0f3a9c2e7b1d4e8f9a6c5b4d3e2f1a0b', 0, 0, 0, 0, '')",
                         ("$version", Version), ("$type", (int)aBuildType.AssetBundle));
+                    // Each shipped stage's scene and first sub-stage prefab (StageMng.LoadPossible checks both): art only, no pack.
+                    int id = 100;
+                    foreach (string name in StageFiles())
+                        Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES ($id, 1, 0, $version, $type, $name, $uuid, 0, 0, 0, 0, '')",
+                            ("$id", id), ("$version", Version), ("$type", (int)aBuildType.AssetBundle), ("$name", name), ("$uuid", (id++).ToString("x32")));
                 }
                 return File.ReadAllBytes(file);
             }
@@ -135,6 +140,15 @@ namespace GameServer
             {
                 File.Delete(file);
             }
+        }
+
+        // The scene and first sub-stage prefab of each row of the game's table (Table/TABLE_STAGE.json), lower case as ResourceManager looks them up.
+        IEnumerable<string> StageFiles()
+        {
+            string file = Path.Combine(m_TablesDir ?? "", "TABLE_STAGE.json");
+            JArray rows = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+            return rows.SelectMany(r => new[] { (string)r["szScene"] + ".unity", (string)r["sub_stage_path"]?[0] + ".prefab" })
+                .Where(n => !n.StartsWith(".")).Select(n => n.ToLower()).Distinct().ToList();
         }
 
         // Columns after the public fields of the game's row class: text for strings, integer for the rest.

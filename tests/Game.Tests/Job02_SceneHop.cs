@@ -20,11 +20,7 @@ namespace Game.Tests
         {
             // as a patch leaves the device: the stand-in CDN's catalogue where ResourceManager opens it
             string dir = World.Fresh();
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            string name = "AssetDataBase." + (int)aPlatform.Android + "." + (int)aSubTarget.Generic + ".db.gz";
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database(name)), CompressionMode.Decompress))
-            using (var f = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(f);
+            World.StoreCatalogue(dir);
             var go = new GameObject("SceneChanger");
             go.SetActive(false);
             SceneChanger changer = go.AddComponent<SceneChanger>();

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.IO;
 using System.Text;
@@ -98,8 +99,9 @@ namespace Game.Tests
             var fails = new System.Collections.Generic.List<int>();
             int version = ResourceChecker.GetVersionId(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase());
             ResourceChecker.Check(ResourceManager.GetAssetBundleLibrary(), ResourceManager.GetAssetDatabase(), version, (progress, file, failed) => fails.Add(failed));
-            // each call reports the failures before its file: the CDN catalogue's background row, a and b pass at 0, c sees b's
-            Assert.Equal(new[] { 0, 0, 0, 1 }, fails);
+            // each call reports the failures before its file: the CDN catalogue's art-only rows, a and b pass at 0, c sees b's
+            Assert.Equal(new[] { 0, 0, 1 }, fails.Skip(fails.Count - 3));
+            Assert.All(fails.Take(fails.Count - 3), f => Assert.Equal(0, f));
         }
     }
 }

@@ -38,11 +38,7 @@ namespace Game.Tests
         internal static void Fresh()
         {
             string dir = World.Fresh();
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            string name = "AssetDataBase." + (int)aPlatform.Android + "." + (int)aSubTarget.Generic + ".db.gz";
-            using (var gz = new System.IO.Compression.GZipStream(new MemoryStream(World.Server.Catalogue.Database(name)), System.IO.Compression.CompressionMode.Decompress))
-            using (var f = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(f);
+            World.StoreCatalogue(dir);
         }
 
         // A fresh world with the shipped tables loaded as Patch loads them, then SocketMng's own game login (OpenGame:

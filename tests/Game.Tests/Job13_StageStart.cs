@@ -24,27 +24,7 @@ namespace Game.Tests
 
         static GameServer.PlayerRecord TryLogin(int tickets)
         {
-            World.Fresh();
-            // The catalogue that Patch stores from the CDN (AssetDataBase.<Android>.<Generic>.db.gz).
-            string res = System.IO.Path.Combine(Application.persistentDataPath, "Resources");
-            System.IO.Directory.CreateDirectory(res);
-            byte[] gz = World.Server.Catalogue.Database(string.Format("AssetDataBase.{0}.{1}.db.gz", (int)aPlatform.Android, (int)aSubTarget.Generic));
-            using (var z = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(gz), System.IO.Compression.CompressionMode.Decompress))
-            using (var f = System.IO.File.Create(System.IO.Path.Combine(res, "AssetDataBase.db")))
-                z.CopyTo(f);
-            // A pack that holds the stages' scenes and first sub-stage prefabs, as Patch extracts it into Library; art only,
-            // so its files hold no bytes and the sub-stage prefab comes from Resources as a blank placeholder.
-            var db = new SqliteDatabase(System.IO.Path.Combine(res, "AssetDataBase.db"));
-            db.Open();
-            int id = 100;
-            foreach (var name in new[] { "stage_01.unity", "stage/stage_01/sub_01.prefab" })
-            {
-                string uuid = "aa" + id.ToString("x6");
-                db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(res, "Library", "aa"));
-                System.IO.File.WriteAllBytes(System.IO.Path.Combine(res, "Library", "aa", uuid), new byte[0]);
-            }
-            db.Close();
+            World.StoreCatalogue(World.Fresh());
             typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
             CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
             CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());

@@ -35,10 +35,7 @@ namespace Game.Tests
         static PlayerRecord TryLogIn(Action<PlayerRecord> setup)
         {
             string dir = World.Fresh();
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(db);
+            World.StoreCatalogue(dir);
             if (!TableManager.Inst.IsOpen())
             {
                 TableManager.Inst.SetupPreLoadTables();
@@ -161,10 +158,7 @@ namespace Game.Tests
         static JalbeRix.Struct._USER_DATA Player(int town, int create = 1000)
         {
             string dir = World.Fresh(false);
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(db);
+            World.StoreCatalogue(dir);
             if (!TableManager.Inst.IsOpen())
             {
                 TableManager.Inst.SetupPreLoadTables();

@@ -27,10 +27,7 @@ namespace Game.Tests
         static CameraControl Rig()
         {
             string dir = World.Fresh(false);
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(db);
+            World.StoreCatalogue(dir);
             if (!TableManager.Inst.IsOpen())
             {
                 TableManager.Inst.SetupPreLoadTables();

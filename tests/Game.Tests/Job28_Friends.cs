@@ -35,10 +35,7 @@ namespace Game.Tests
         {
             string dir = World.Fresh();
             // What the patch leaves on the device: the asset catalogue that ResourceManager opens.
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var db = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(db);
+            World.StoreCatalogue(dir);
             PlayerRecord me = Player(nick, nick + "-dev");
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             GameDataMng.Inst.my_player_id = me.Id;

@@ -13,23 +13,6 @@ namespace Game.Tests
     {
         const int PartyStage = 200101;
 
-        // The party stage's scene and first sub-stage in the catalogue, as Patch extracts them into Library.
-        static void PartyStagePack()
-        {
-            string res = Path.Combine(Application.persistentDataPath, "Resources");
-            var db = new SqliteDatabase(Path.Combine(res, "AssetDataBase.db"));
-            db.Open();
-            int id = 200;
-            foreach (string name in new[] { "stage_party_01.unity", "stage/stage_party_01/sub_01.prefab" })
-            {
-                string uuid = "dd" + id.ToString("x6");
-                db.ExecuteNonQuery(string.Format("INSERT INTO `aSource` (`Id`,`VersionId`,`GroupId`,`Version`,`BuildType`,`FileName`,`UUID`,`PackedSize`,`Size`,`Crc32`,`State`,`Dependencies`) VALUES ({0},1,0,1,0,'{1}','{2}',1,1,0,0,'')", id++, name, uuid));
-                Directory.CreateDirectory(Path.Combine(res, "Library", "dd"));
-                File.WriteAllBytes(Path.Combine(res, "Library", "dd", uuid), new byte[0]);
-            }
-            db.Close();
-        }
-
         static _MULTIPLAY_PLAYER Member(PlayerRecord p, bool ready)
         {
             var m = new _MULTIPLAY_PLAYER { dwPlayerID = p.Id, nAvatarID = 101, nLevel = 1, nReady = ready ? (int)GameDataMng.GAME_STATE.PARTY_READY : 0, nOnline = 1 };
@@ -53,7 +36,6 @@ namespace Game.Tests
         public void MatchReplyOpensTheRoomAndStartLoadsTheStageWithBothPlayers(bool dataInStart)
         {
             PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
-            PartyStagePack();
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null), Application.loadedLevelName);
             PlayerRecord pal = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tdpal" + Environment.TickCount % 100000, out int rc);
             pal.Data.AvatarData[0].nSerial = 1;

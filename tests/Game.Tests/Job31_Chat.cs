@@ -20,10 +20,7 @@ namespace Game.Tests
             for (int attempt = 0; ; attempt++)
             {
                 string dir = World.Fresh();
-                Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-                using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-                using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                    gz.CopyTo(file);
+                World.StoreCatalogue(dir);
                 GameDataMng data = SingletonBase<GameDataMng>.Inst;
                 bool? signed = null;
                 data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);

@@ -33,10 +33,7 @@ namespace Game.Tests
         static string Patched()
         {
             string dir = World.Fresh();
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(file);
+            World.StoreCatalogue(dir);
             return dir;
         }
 

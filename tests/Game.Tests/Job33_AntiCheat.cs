@@ -23,10 +23,7 @@ namespace Game.Tests
         // What an earlier run's patch left: the asset catalogue that ResourceManager opens.
         static void Patched(string dir)
         {
-            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
-            using (var gz = new GZipStream(new MemoryStream(World.Server.Catalogue.Database("AssetDataBase.0.0.db.gz")), CompressionMode.Decompress))
-            using (var file = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
-                gz.CopyTo(file);
+            World.StoreCatalogue(dir);
         }
 
         // A memory editor changes the hidden copy of an obscured value.

@@ -35,6 +35,16 @@ namespace Game.Tests
             return dir;
         }
 
+        // The stand-in CDN's catalogue stored where Patch leaves it (Resources/AssetDataBase.db under the data folder).
+        public static void StoreCatalogue(string dir)
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "Resources"));
+            string name = "AssetDataBase." + (int)aPlatform.Android + "." + (int)aSubTarget.Generic + ".db.gz";
+            using (var gz = new System.IO.Compression.GZipStream(new MemoryStream(Server.Catalogue.Database(name)), System.IO.Compression.CompressionMode.Decompress))
+            using (var f = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
+                gz.CopyTo(f);
+        }
+
         // SingletonBase<T> refuses new instances once a quit has started; a new run of the program starts without that flag.
         static void ClearQuitFlags()
         {
