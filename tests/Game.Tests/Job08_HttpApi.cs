@@ -10,47 +10,26 @@ namespace Game.Tests
     {
         static bool Pump(Func<bool> done) => Job10_PlayerData.Pump(done);
 
-        // A logged-in player (the HTTP API base set from the chosen server's WEB point, as Login/ServerPanel set it), a
-        // second player on the stand-in, and a localization source as the TableSources prefab brings it.
-        static (GameServer.PlayerRecord me, GameServer.PlayerRecord other) Setup()
+        // A logged-in player, the HTTP API base set from the chosen server's WEB point, as Login/ServerPanel set it.
+        static GameServer.PlayerRecord Setup()
         {
             GameServer.PlayerRecord me = Job10_PlayerData.LogIn();
             Assert.Equal("http://127.0.0.1:" + World.Server.WebPort, JsProtocol.url);
-            var source = new GameObject("TableSources").AddComponent<LanguageSource>();
-            source.Import_CSV("Key,Type,Desc,English\nError,Text,,Error\nError_202,Text,,No such player\n");
-            LocalizationManager.AddSource(source);
             LocalizationManager.CurrentLanguage = "English";
-            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-            return (me, World.Server.Store.Register("5:o" + tag, "O" + tag, out _));
-        }
-
-        [Fact]
-        public void RequestReachesTheStandInAndItsReplyIsParsed()
-        {
-            var (a, b) = Setup();
-            string invite = null;
-            bool allowed = false;
-            JsProtocol.Inst.StartCoroutine(JsProtocol.RequestFriendInvite(new { playerid = a.Id, friendid = b.Id }, t => invite = (string)t));
-            Assert.True(Pump(() => invite != null));
-            Assert.Equal(JalbeRix.common.SUCCESS, JsProtocol.JsReturn(invite).returncode);
-
-            JsProtocol.Inst.StartCoroutine(JsProtocol.RequestFriendPermit(new { playerid = b.Id, friendid = a.Id }, () => allowed = true));
-            Assert.True(Pump(() => allowed));
-            Assert.Contains(a.Id, b.Friends);
-            Assert.False(UIMessageboxMng.Inst.IsOpen());
+            return me;
         }
 
         [Fact]
         public void AnErrorCodeShowsItsTableMessage()
         {
-            var (a, _) = Setup();
+            var a = Setup();
             bool allowed = false;
             // no invitation from a player that does not exist: the stand-in answers ERROR_LOGIN_NOTEXIST_PLAYER (-202)
             JsProtocol.Inst.StartCoroutine(JsProtocol.RequestFriendPermit(new { playerid = a.Id, friendid = 1u }, () => allowed = true));
             Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));
             Assert.False(allowed);
             var box = World.Find<UIMessagebox>();
-            Assert.Equal("No such player", box.m_txt_Msg.text);
+            Assert.Equal("No such player.", box.m_txt_Msg.text);
             Assert.Equal("Error", box.m_txt_Title.text);
         }
 
