@@ -287,8 +287,6 @@ public class Patch : MonoBehaviour
 
 			aFile[] background_list = SingletonBase<ResourceManager>.Inst.GetGroupInAssets(7);
 
-			// An empty group comes back as null.
-			if (background_list != null)
 			foreach(aFile background in background_list)
 				PreLoadingList.Add(background.FileName);
 			

@@ -178,7 +178,7 @@ public class Service
     {
         // servers is only replaced when the response has a non-empty "servers" list; otherwise the
         // old list stays.
-        servers?.Initialize();
+        servers.Initialize();
 
         var result = (string)_arg;
         var json = JsonConvert.DeserializeObject<Dictionary<string, List<JsonStruct.Server>>>(result);

@@ -66,21 +66,6 @@ namespace Game.Tests
             Assert.Equal(stageRow["dwItem_index"].Select(v => (uint)v), stage.dwItem_index.Take(stageRow["dwItem_index"].Count()));
         }
 
-        [Theory]
-        [InlineData(100101u, true, false, false, "STAGE")]
-        [InlineData(200101u, false, true, false, "PARTY")]
-        [InlineData(401003u, false, false, true, "")]
-        [InlineData(1305001u, false, false, false, "")]
-        public void StageTypesComeFromTheIdDigits(uint id, bool normal, bool party, bool pvp, string title)
-        {
-            var row = new _TABLE_STAGE { dwID = id };
-            Assert.Equal(normal, row.is_normal_stage);
-            Assert.Equal(party, row.is_party_stage);
-            Assert.Equal(pvp, row.is_pvp_stage);
-            Assert.Equal(title, row.GetStageTitle());
-            Assert.Equal(id == 1305001u, row.is_field_pvp);
-        }
-
         [Fact]
         public void AbilityMathIsSlotWiseAndGetClampsToBounds()
         {

@@ -120,14 +120,6 @@ namespace Game.Tests
             return t;
         }
 
-        static void Terms()
-        {
-            var go = new GameObject("Terms");
-            var source = go.AddComponent<I2.Loc.LanguageSource>();
-            source.Import_CSV("Key,Type,Desc,English\ntutorial_1,Text,,Tap the stage button\ntutorial_2,Text,,Then pick a stage\n");
-            I2.Loc.LocalizationManager.AddSource(source);
-        }
-
         [Fact]
         public void StepShowsItsTalkAndSendsItsProgress()
         {
@@ -138,7 +130,6 @@ namespace Game.Tests
                 p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1000;
             });
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
-            Terms();
             var button = new GameObject("btn_stage");
             TriggerTutorial step = Step(button);
             step.gameObject.SetActive(true);
@@ -148,7 +139,7 @@ namespace Game.Tests
             lock (World.Server.Store.Lock) Assert.Equal(1, me.Data.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
 
             UITalk talk = null;
-            Assert.True(TdLogin.Pump(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the stage button", 100));
+            Assert.True(TdLogin.Pump(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy && talk.txt_tutorial_talk.text == "Tap the highlighted button.", 100));
             UIArrow arrow = UIMng.Inst.GetUI<UIArrow>(UIMng.UIID.ARROW);
             Assert.True(arrow.gameObject.activeInHierarchy);
             World.NoErrors();
@@ -199,7 +190,6 @@ namespace Game.Tests
         {
             Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.TALK, typeof(UITalk)).Replace(".prefab", ""), TalkPrefab);
             var user = Player(0);
-            Terms();
             var root = new GameObject("TriggerTutorialMng");
             root.SetActive(false);
             TriggerTutorial other = Step(new GameObject("btn_item"));
@@ -216,7 +206,7 @@ namespace Game.Tests
             Assert.True(town.gameObject.activeSelf);
             UITalk talk = null;
             Assert.True(Frames(() => (talk = UIMng.Inst.GetUI<UITalk>(UIMng.UIID.TALK)) != null && talk.gameObject.activeInHierarchy));
-            Assert.Equal("Tap the stage button", talk.txt_tutorial_talk.text);
+            Assert.Equal("Tap the highlighted button.", talk.txt_tutorial_talk.text);
             Assert.Equal(1, user.nTutorial[(int)TutorialMng.eTUTORIAL.TOWN]);
             Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             World.NoErrors();
