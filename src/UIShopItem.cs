@@ -74,7 +74,7 @@ public class UIShopItem : MonoBehaviour
 
     private bool is_costume
     {
-        get { return shopInfo != null && shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_COSTUME; }
+        get { return shopInfo != null && shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_COSTUME; }
     }
 
     // ========================================================    
@@ -195,7 +195,7 @@ public class UIShopItem : MonoBehaviour
 
         // The free flags are only ever set here and never cleared, so an entry reused for a paid
         // item keeps its free behaviour.
-        if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_TIME)
+        if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_FREE)
         {
             if( shopInfo.dwClass == 0)
                 is_free_monster = true;
@@ -235,7 +235,7 @@ public class UIShopItem : MonoBehaviour
     {
         // The ad and normal buy buttons exclude each other. A free entry disables both and shows
         // the free button instead.
-        bool is_ad = shopInfo != null && shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_VIDEOREWARD;
+        bool is_ad = shopInfo != null && shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_VAD;
 
         if (ui_buy)
         {
@@ -324,15 +324,15 @@ public class UIShopItem : MonoBehaviour
         }
 
         // ------------------------------------------------------------------------
-        itemValueType[0].gameObject.SetActive (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_CASH);
-        itemValueType[1].gameObject.SetActive (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_GOLD);
-        itemValueType[2].gameObject.SetActive (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_SOCIAL);
-        itemValueType[3].gameObject.SetActive(shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_JEWEL);
-        itemValueType[4].gameObject.SetActive(shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT);
-        itemValueType[5].gameObject.SetActive(shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT);
+        itemValueType[0].gameObject.SetActive (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RU);
+        itemValueType[1].gameObject.SetActive (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_GOLD);
+        itemValueType[2].gameObject.SetActive (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_WAD);
+        itemValueType[3].gameObject.SetActive(shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_JWL);
+        itemValueType[4].gameObject.SetActive(shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_VIP);
+        itemValueType[5].gameObject.SetActive(shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RCP);
 
         // ------------------------------------------------------------------------        
-        bool is_item = (shopInfo.dwShopGroup != (uint)_TABLE_SHOP.SHOP_TYPE.GACHA) || (shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_RANDOMITEM);
+        bool is_item = (shopInfo.dwShopGroup != (uint)MGlobalDefine.EShopGroup.SHOPGROUP_CREATURE) || (shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_PETEGG);
 
         // itemImage 부분
         if (obj_creatures)
@@ -371,7 +371,7 @@ public class UIShopItem : MonoBehaviour
                                         UISprite sprite = ui_creature_grade[i].list_gameObject[j].GetComponent<UISprite>();
                                         if (sprite != null)
                                         {
-                                            sprite.spriteName = tb_creature.GetGradeSprite((uint)JalbeRix.Define.MAX_GRADE);
+                                            sprite.spriteName = tb_creature.GetGradeSprite((uint)MGlobalDefine.EGradeStarType.HALF_HIGH_GRADE);
                                         }
                                     }
                                 }
@@ -415,9 +415,9 @@ public class UIShopItem : MonoBehaviour
         if (vip_info == null)
             return -1;
 
-        // The limit array is indexed by how far the buy type is from SHOPTYPE_EXP. The
+        // The limit array is indexed by how far the buy type is from USERBUY_VIPCNT_ADD. The
         // result is the limit minus uses, and -1 means no VIP info is loaded.
-        int idx = type - (int)eSHOPTYPE.SHOPTYPE_EXP;
+        int idx = type - (int)MGlobalDefine.EUserBuyType.USERBUY_VIPCNT_ADD;
         return (int)vip_info.dwshop_limit[(uint)idx] - count;
     }
 
@@ -431,10 +431,10 @@ public class UIShopItem : MonoBehaviour
 
     void SetVipItem(int buy_type,int start_vip_index,int buy_count)
     {
-        // Only buy types from SHOPTYPE_EXP to SHOPTYPE_TICKET, inclusive, have VIP-scaled
+        // Only buy types from USERBUY_VIPCNT_ADD to USERBUY_VIPCNT_USE, inclusive, have VIP-scaled
         // pricing.
-        if(buy_type < (int)eSHOPTYPE.SHOPTYPE_EXP || 
-            buy_type > (int)eSHOPTYPE.SHOPTYPE_TICKET)
+        if(buy_type < (int)MGlobalDefine.EUserBuyType.USERBUY_VIPCNT_ADD || 
+            buy_type > (int)MGlobalDefine.EUserBuyType.USERBUY_VIPCNT_USE)
         {
             return;
         }
@@ -446,12 +446,12 @@ public class UIShopItem : MonoBehaviour
             if (_tb_shop_vip == null)
                 return;
 
-            itemValueType[0].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_CASH);
-            itemValueType[1].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_GOLD);
-            itemValueType[2].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_SOCIAL);
-            itemValueType[3].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_JEWEL);
-            itemValueType[4].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT);
-            itemValueType[5].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT);
+            itemValueType[0].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RU);
+            itemValueType[1].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_GOLD);
+            itemValueType[2].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_WAD);
+            itemValueType[3].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_JWL);
+            itemValueType[4].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_VIP);
+            itemValueType[5].gameObject.SetActive(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RCP);
 
             if (itemValue)
             {
@@ -592,7 +592,7 @@ public class UIShopItem : MonoBehaviour
         string priceString = string.Empty;
         // The store price string is used first. If it is missing, ONE store falls back to the
         // Korean culture currency format and other markets to en-US.
-        if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_PURCHASE)
+        if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_IAB)
         {
             Purchase.PrudctDetail detail = null;
             if (SingletonBase<Purchase>.Inst.GetPrudctDetail(shopInfo, out detail))
@@ -608,7 +608,7 @@ public class UIShopItem : MonoBehaviour
                 priceString = shopInfo.fPriceValue.ToString("C", DefaultPriceCulture);
             }            
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_VIDEOREWARD)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_VAD)
         {
             priceString = I2.Loc.ScriptLocalization.Get("WatchVideoAd");
         }
@@ -761,15 +761,15 @@ public class UIShopItem : MonoBehaviour
                 {
                     message = StringMng.Format(I2.Loc.ScriptLocalization.Get("WarningPurchaseProduct"), item_name.Replace("\\n", "\n"));
 
-                    if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_PURCHASE
+                    if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_IAB
                         && Purchase.GetMarkeType() == eMARKETTYPE.MARKETTYPE_COOLPAD)
                     {
                         message += I2.Loc.ScriptLocalization.Get("MailCoolpadMessage");
                     }
 
-                    if(shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_TICKETMAX)
+                    if(shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_SCROLL)
                     {
-                        message += StringMng.Format(I2.Loc.ScriptLocalization.Get("MaxSword"), JalbeRix.Define.MAX_TICKET);
+                        message += StringMng.Format(I2.Loc.ScriptLocalization.Get("MaxSword"), (int)MGlobalDefine.EUser.MAX_SCROLL);
                     }
                 }
                 break;
@@ -822,16 +822,16 @@ public class UIShopItem : MonoBehaviour
     {        
         // The scroll cap is checked again at purchase time, since the count may have changed after
         // the confirm dialog opened.
-        if(shopInfo.dwBuyType ==(uint)eSHOPTYPE.SHOPTYPE_TICKETMAX)
+        if(shopInfo.dwBuyType ==(uint)MGlobalDefine.EUserBuyType.USERBUY_SCROLL)
         {
-            if(SingletonBase<GameDataMng>.Inst.cur_player.user_data.nTicketMax >= JalbeRix.Define.MAX_TICKET)
+            if(SingletonBase<GameDataMng>.Inst.cur_player.user_data.nTicketMax >= (uint)MGlobalDefine.EUser.MAX_SCROLL)
             {
                 SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(I2.Loc.ScriptLocalization.Get("NotBuyMaxSword"));
                 return;
             }
         }
 
-        if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_PURCHASE)
+        if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_IAB)
         {
             // A costume bought with real money is not sold again once the package costume slot
             // holds an item (serial above 0).
@@ -927,7 +927,7 @@ public class UIShopItem : MonoBehaviour
 
             // A nickname change goes through the name-check web request first. The buy packet uses
             // the nickname the server sends back, not the raw input.
-            if (shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_NICKNAME)
+            if (shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_NICKNAME)
             {
                 Dictionary<string, object> payLoadJson = new Dictionary<string, object>();
                 payLoadJson.Add("nickname", buy_info.nick_name);
@@ -989,8 +989,8 @@ public class UIShopItem : MonoBehaviour
 
         // VIP-count goods take their price and currency from the shop-VIP row chosen by use count,
         // not from shopInfo. The buy also needs at least one remaining use.
-        if ((uint)eSHOPTYPE.SHOPTYPE_EXP
-            <= shopInfo.dwBuyType && shopInfo.dwBuyType <= (uint)eSHOPTYPE.SHOPTYPE_TICKET)
+        if ((uint)MGlobalDefine.EUserBuyType.USERBUY_VIPCNT_ADD
+            <= shopInfo.dwBuyType && shopInfo.dwBuyType <= (uint)MGlobalDefine.EUserBuyType.USERBUY_VIPCNT_USE)
         {
             _TABLE_SHOP_VIP _tb_shop_vip = GetShopVipTable((int)shopInfo.dwshopvip_index, GetVipUseCount(shopInfo.dwShopID));
             if (_tb_shop_vip == null)
@@ -1002,17 +1002,17 @@ public class UIShopItem : MonoBehaviour
                 return;
             }
 
-            if(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_CASH)
+            if(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RU)
             {
                 if(SingletonBase<UIMng>.Inst.CheckCash((int)_tb_shop_vip.fPriceValue, true))
                     ItemBuyMessagebox();
             }
-            else if(_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_SOCIAL)
+            else if(_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_WAD)
             {
                 if (SingletonBase<UIMng>.Inst.CheckSocial((int)_tb_shop_vip.fPriceValue, true))
                     ItemBuyMessagebox();
             }
-            else if (_tb_shop_vip.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_GOLD)
+            else if (_tb_shop_vip.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_GOLD)
             {
                 if (SingletonBase<UIMng>.Inst.CheckGold((int)_tb_shop_vip.fPriceValue, true))
                     ItemBuyMessagebox();
@@ -1022,25 +1022,25 @@ public class UIShopItem : MonoBehaviour
             return;
         }
 
-        if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_GOLD)
+        if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_GOLD)
         {
             if (SingletonBase<UIMng>.Inst.CheckGold((int)shopInfo.fPriceValue, true))
             {
                 // 닉네임 변경시 정해진 닉네임이 없다면 요청 메세지 박스를 띄워주고, 닉네임이 있다면 바로 변경 요청.
-                if (shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_NICKNAME)
+                if (shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_NICKNAME)
                     NickNameChangeMessagebox();
                 else
                     ItemBuyMessagebox();
             }
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_CASH)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RU)
         {
             if (SingletonBase<UIMng>.Inst.CheckCash((int)shopInfo.fPriceValue, true))
             {
                 // 캡룸, 보석 상점에서 구매하는 몬스터 슬롯, 인벤토리 슬롯 10개 연차. (코스튬 상점의 인벤짱은 아이템 팔면 되니까 예외)
                 if (1000 < shopInfo.dwShopID && shopInfo.dwShopID <= 1100)
                 {
-                    if (shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_GACHA)
+                    if (shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_GACHA)
                     {
                         // An 11-pull gacha is stopped unless the current monster count plus 11
                         // still fits under the cap. Other buys in this id range only need one free
@@ -1060,7 +1060,7 @@ public class UIShopItem : MonoBehaviour
                 }
                 else if (1100 < shopInfo.dwShopID && shopInfo.dwShopID <= 2000)
                 {
-                    if (shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_GACHA)
+                    if (shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_GACHA)
                     {
                         // The same 11-slot headroom rule applies to unequipped items for an item
                         // gacha.
@@ -1076,7 +1076,7 @@ public class UIShopItem : MonoBehaviour
                         return;
                     }
                 }
-                else if (shopInfo.dwBuyType == (uint)eSHOPTYPE.SHOPTYPE_NICKNAME)
+                else if (shopInfo.dwBuyType == (uint)MGlobalDefine.EUserBuyType.USERBUY_NICKNAME)
                 {
                     NickNameChangeMessagebox();
                     return;
@@ -1085,7 +1085,7 @@ public class UIShopItem : MonoBehaviour
                 ItemBuyMessagebox();
             }
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_SOCIAL)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_WAD)
         {
             if (SingletonBase<UIMng>.Inst.CheckSocial((int)shopInfo.fPriceValue, true))
             {
@@ -1110,12 +1110,12 @@ public class UIShopItem : MonoBehaviour
                 ItemBuyMessagebox();
             }
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_PURCHASE)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_IAB)
         {
             // A limited package first asks the server for its remaining count. The package window
             // opens only on a positive return code; any failure shows an error and reloads the
             // package list.
-            if (shopInfo.dweventType == (uint)_TABLE_SHOP.EVENT_TYPE.LIMIT_ITEM)
+            if (shopInfo.dweventType == (uint)MGlobalDefine.ePackageItemType.PACKAGE_LIMITED)
             {
                 if (SingletonBase<GameDataMng>.Inst.mPackageInfoMng.m_PackageList.ContainsKey(shopInfo.dwproduct))
                 {
@@ -1189,22 +1189,22 @@ public class UIShopItem : MonoBehaviour
                 }
             }
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_JEWEL)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_JWL)
         {
             if (SingletonBase<UIMng>.Inst.CheckJewel((int)shopInfo.fPriceValue, true))
                 ItemBuyMessagebox();
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_VIP)
         {
             if (SingletonBase<UIMng>.Inst.CheckVIPPoint((int)shopInfo.fPriceValue, true))
                 ItemBuyMessagebox();
         }
-        else if(shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT)
+        else if(shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_RCP)
         {
             if (SingletonBase<UIMng>.Inst.CheckRecomposePoint((int)shopInfo.fPriceValue, true))
                 ItemBuyMessagebox();
         }
-        else if (shopInfo.dwPriceType == (uint)eMONEYTYPE.MONEYTYPE_VIDEOREWARD)
+        else if (shopInfo.dwPriceType == (uint)MGlobalDefine.EUserBuyRes.USERBUY_RES_VAD)
         {
             // A rewarded-ad item checks the shop limit again before the confirm dialog. The ad
             // itself loads only after OK is pressed in ItemPurchase.
@@ -1254,9 +1254,9 @@ public class UIShopItem : MonoBehaviour
                 if (result > 0)
                 {
                     // Once the server confirms the equip, the costume slot is set to shown. The
-                    // slot index is the equip slot minus SLOT.COSTUME_WEAPON, so costume slots
+                    // slot index is the equip slot minus COSTUME_SLOT_OFFSET, so costume slots
                     // count up from 0.
-                    SingletonBase<SocketMng>.Inst.PacketManager.Send_Costume_Show(avatar_serial, (int)(tb_item.dwEquipSlot - (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON), 1);
+                    SingletonBase<SocketMng>.Inst.PacketManager.Send_Costume_Show(avatar_serial, (int)(tb_item.dwEquipSlot - (int)MGlobalDefine.EItemEquipSlot.COSTUMESLOT_OFFSET), 1);
                     SetButtonState();
                 }
                 return result;
