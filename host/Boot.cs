@@ -35,6 +35,13 @@ namespace Host
             { "UILobbyCharacter.characters", -8 },
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },
+            // The shop's eight tabs (a table and a toggle each, table i filled from shop group i + 1; UISliderPopup opens
+            // tabs 0 to 7) and the first of its money toggles, which Awake switches on.
+            { "UIShop.tables", 8 },
+            { "UIShop.toggles", 8 },
+            { "UIShop.ui_money_toggles", 1 },
+            // A shop row's price sprites, one per price type it shows (cash, gold, social, jewel, VIP point, recompose point).
+            { "UIShopItem.itemValueType", 6 },
         };
 
         const int MaxDepth = 4;
