@@ -396,6 +396,15 @@ public sealed partial class PacketManager
 		player.user_data.nVipShopPoint = packet.nVipShopPoint;
 		player.user_data.nRecomposePoint = packet.nRecomposePoint;
 		player.Add_Limit_Data(packet.LimitData);
+		// What the row sold: items, monsters, a costume, and the materials as they are now.
+		uint pid = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		SingletonBase<ItemMng>.Inst.AddItem(pid, packet.ItemData);
+		SingletonBase<ItemMng>.Inst.AddItem(pid, packet.ItemDataSequence);
+		SingletonBase<ItemMng>.Inst.AddMonster(pid, packet.MonsterData);
+		SingletonBase<ItemMng>.Inst.AddMonster(pid, packet.MonsterSequence);
+		SingletonBase<ItemMng>.Inst.AddCostume(pid, packet.CostumeData);
+		player.user_data.MaterialData = packet.MaterialData;
+		SingletonBase<ItemMng>.Inst.UpdateMaterial(pid, packet.MaterialData);
 		UILobbyTop.UpdateUserInfo();
 	}
 

@@ -291,11 +291,24 @@ namespace GameServer
                 }
                 case _PACKET_CLIENT_SERVER_BUY_ITEM_ID:
                 {
+                    // The row's price is taken and what it sells is given, into the reply; short of the price, or for a row
+                    // that sells nothing the stand-in knows, nothing is taken. A real-money row is never paid here.
                     var q = (_PACKET_CLIENT_SERVER_BUY_ITEM)request;
+                    var r = (_PACKET_SERVER_CLIENT_BUY_ITEM)reply;
                     int type, price;
-                    if (m_Server.Catalogue.ShopPrice(q.nShopID, out type, out price)) Pay(d, type, price);
+                    JToken row = m_Server.Catalogue.Row("TABLE_SHOP", "dwShopID", q.nShopID);
+                    int code = m_Server.Catalogue.ShopPrice(q.nShopID, out type, out price) ? Afford(d, type, price) : ErrorCode.ERROR_TABLE;
+                    if (code == common.SUCCESS && !Sell(p, row, r)) code = ErrorCode.ERROR_TABLE;
+                    if (code != common.SUCCESS) { SetField(reply, "nReturnCode", code); return; }
+                    Pay(d, type, price);
+                    r.MaterialData = d.MaterialData;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_VERIFY_IAB_ID:
+                case _PACKET_CLIENT_SERVER_TEST_IAB_ID:
+                    // Billing answers unpaid: no receipt is taken as paid.
+                    SetField(reply, "nReturnCode", ErrorCode.ERROR_INVALID_RECEIPT);
+                    return;
                 case _PACKET_CLIENT_SERVER_BOOK_ID:
                 {
                     // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
@@ -467,6 +480,86 @@ namespace GameServer
                 case Enum.eMONEYTYPE.MONEYTYPE_JEWEL: d.nJewel -= price; break;
                 case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: d.nVipShopPoint -= price; break;
                 case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: d.nRecomposePoint -= price; break;
+            }
+        }
+
+        // The code that refuses a price the purse can't pay (a real-money price is paid only through the store), or SUCCESS.
+        static int Afford(_USER_DATA d, int moneyType, int price)
+        {
+            switch ((Enum.eMONEYTYPE)moneyType)
+            {
+                case Enum.eMONEYTYPE.MONEYTYPE_CASH: return d.nCash < price ? ErrorCode.ERROR_NEED_CASH : common.SUCCESS;
+                case Enum.eMONEYTYPE.MONEYTYPE_SOCIAL: return d.nSocial < price ? ErrorCode.ERROR_NEED_SOCIAL : common.SUCCESS;
+                case Enum.eMONEYTYPE.MONEYTYPE_GOLD: return d.nGold < price ? ErrorCode.ERROR_NEED_GOLD : common.SUCCESS;
+                case Enum.eMONEYTYPE.MONEYTYPE_JEWEL: return d.nJewel < price ? ErrorCode.ERROR_NEED_JEWEL : common.SUCCESS;
+                case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: return d.nVipShopPoint < price ? ErrorCode.ERROR_NEED_VIPSHOPPOINT : common.SUCCESS;
+                case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: return d.nRecomposePoint < price ? ErrorCode.ERROR_NEED_RECOMPOSEPOINT : common.SUCCESS;
+                case Enum.eMONEYTYPE.MONEYTYPE_PURCHASE: return ErrorCode.ERROR_INVALID_RECEIPT;
+                default: return common.SUCCESS;
+            }
+        }
+
+        // What a shop row sells (dwBuyType, dwBuyValue): a currency, or an item of the game's table, which becomes a monster, a
+        // costume, a material's count or an item by its type; the reply carries it. False when the row sells nothing known here
+        // or no slot is free.
+        bool Sell(PlayerRecord p, JToken row, _PACKET_SERVER_CLIENT_BUY_ITEM r)
+        {
+            _USER_DATA d = p.Data;
+            int value = (int?)row?["dwBuyValue"] ?? 0;
+            switch ((Enum.eSHOPTYPE)((int?)row?["dwBuyType"] ?? 0))
+            {
+                case Enum.eSHOPTYPE.SHOPTYPE_GOLD: d.nGold += value; return true;
+                case Enum.eSHOPTYPE.SHOPTYPE_CASH: d.nCash += value; return true;
+                case Enum.eSHOPTYPE.SHOPTYPE_TICKET: d.nTicket += value; return true;
+                case Enum.eSHOPTYPE.SHOPTYPE_JEWEL: d.nJewel += value; return true;
+                case Enum.eSHOPTYPE.SHOPTYPE_UTILITYTEM:
+                case Enum.eSHOPTYPE.SHOPTYPE_RANDOMITEM:
+                case Enum.eSHOPTYPE.SHOPTYPE_COSTUME:
+                    break;
+                default: return false;
+            }
+            JToken item = m_Server.Catalogue.Row("TABLE_ITEM", "dwID", value);
+            switch ((_TABLE_ITEM.ITEM_TYPE)((int?)item?["dwItemType"] ?? -1))
+            {
+                case _TABLE_ITEM.ITEM_TYPE.CREATURE:
+                {
+                    _MONSTER_DATA m = d.MonsterData.FirstOrDefault(x => x.nSerial == 0);
+                    if (m == null) return false;
+                    m.nSerial = p.NextSerial++;
+                    m.nMonsterID = (int)item["dwCreature_index"];
+                    m.nLevel = 1;
+                    r.MonsterData = m;
+                    return true;
+                }
+                case _TABLE_ITEM.ITEM_TYPE.MATERIAL:
+                {
+                    _MATERIAL_DATA m = d.MaterialData.FirstOrDefault(x => x.nItemID == value) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0);
+                    if (m == null) return false;
+                    m.nItemID = value;
+                    m.nCount++;
+                    return true;
+                }
+                case _TABLE_ITEM.ITEM_TYPE.COSTUME:
+                {
+                    _COSTUME_DATA c = d.CostumeData.FirstOrDefault(x => x.nSerial == 0);
+                    if (c == null) return false;
+                    c.nSerial = p.NextSerial++;
+                    c.nCostumeID = value;
+                    c.nCount = 1;
+                    r.CostumeData = c;
+                    return true;
+                }
+                case _TABLE_ITEM.ITEM_TYPE.NORMAL:
+                {
+                    _ITEM_DATA i = d.ItemData.FirstOrDefault(x => x.nSerial == 0);
+                    if (i == null) return false;
+                    i.nSerial = p.NextSerial++;
+                    i.nItemID = value;
+                    i.nCount = 1;
+                    r.ItemData = i;
+                    return true;
+                }
+                default: return false;
             }
         }
 
