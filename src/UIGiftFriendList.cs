@@ -62,7 +62,10 @@ public class UIGiftFriendList : UIBase
 		if (shop_info == null || friend == null)
 			return;
 		if (shop_info.dwPriceType == (uint)JalbeRix.Enum.eMONEYTYPE.MONEYTYPE_PURCHASE)
+		{
+			SingletonBase<Purchase>.Inst.onResult = UIShopItem.PurchaseResult(shop_info, friend.playerid);
 			SingletonBase<Purchase>.Inst.payForProduct(shop_info, friend.playerid.ToString());
+		}
 		else
 			SingletonBase<SocketMng>.Inst.PacketManager.Send_Buy_Item(shop_info.dwShopID, friend.nickname);
 		OnClickClose();

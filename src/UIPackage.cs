@@ -37,8 +37,10 @@ public class UIPackage : UIBase
 		if (index >= infos.Length || infos[index] == null)
 			return;
 		_TABLE_SHOP tb_shop = FindShop(infos[index].packageid);
-		if (tb_shop != null)
-			SingletonBase<Purchase>.Inst.payForProduct(tb_shop, ((uint)SingletonBase<GameDataMng>.Inst.cur_player_id).ToString());
+		if (tb_shop == null)
+			return;
+		SingletonBase<Purchase>.Inst.onResult = UIShopItem.PurchaseResult(tb_shop, (uint)SingletonBase<GameDataMng>.Inst.cur_player_id);
+		SingletonBase<Purchase>.Inst.payForProduct(tb_shop, ((uint)SingletonBase<GameDataMng>.Inst.cur_player_id).ToString());
 	}
 
 	public void OnClickBuy0() { Buy(0); }

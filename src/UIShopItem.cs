@@ -539,6 +539,21 @@ public class UIShopItem : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The store's answer to a purchase of shop for receiver: a paid one goes to the server with its receipt (its reply is
+    /// the TEST_IAB that the buyer waits for), a refused one tells the player.
+    /// </summary>
+    public static Action<Purchase.eResultCode, string> PurchaseResult(_TABLE_SHOP shop, uint receiver)
+    {
+        return delegate (Purchase.eResultCode code, string receipt)
+        {
+            if (code == Purchase.eResultCode.eSuccess)
+                SingletonBase<SocketMng>.Inst.PacketManager.Send_Verify_IAB2(shop.dwShopID, string.Empty, receipt, receiver);
+            else
+                SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(I2.Loc.ScriptLocalization.Get("FailedPurchaseItem"));
+        };
+    }
+
     private int OnIABResult(object o)
     {
         _PACKET_SERVER_CLIENT_TEST_IAB p = (_PACKET_SERVER_CLIENT_TEST_IAB)o;
@@ -878,6 +893,7 @@ public class UIShopItem : MonoBehaviour
             // is not lost.
             SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(_PACKET_SERVER_CLIENT_TEST_IAB_ID, OnIABResult);
 
+            SingletonBase<Purchase>.Inst.onResult = PurchaseResult(shopInfo, present_id);
             SingletonBase<Purchase>.Inst.payForProduct(shopInfo, present_id.ToString());
         }
         else

@@ -42,8 +42,10 @@ public class UIShopPackage : UIBase
 
 	public void OnClickBuy()
 	{
-		if (shop_info != null)
-			SingletonBase<Purchase>.Inst.payForProduct(shop_info, ((uint)SingletonBase<GameDataMng>.Inst.cur_player_id).ToString());
+		if (shop_info == null)
+			return;
+		SingletonBase<Purchase>.Inst.onResult = UIShopItem.PurchaseResult(shop_info, (uint)SingletonBase<GameDataMng>.Inst.cur_player_id);
+		SingletonBase<Purchase>.Inst.payForProduct(shop_info, ((uint)SingletonBase<GameDataMng>.Inst.cur_player_id).ToString());
 	}
 
 	public override void OnClickClose()

@@ -310,6 +310,7 @@ public class UIVIPPopup : UIBase
 		// when the purchase result comes back.
 		PlayerPrefs.SetString ("shop_purchase_key", JsonConvert.SerializeObject (data));
 
+		SingletonBase<Purchase>.Inst.onResult = UIShopItem.PurchaseResult(tb_shops [0], 0);
 		SingletonBase<Purchase>.Inst.payForProduct (tb_shops [0], "0");
 	}
 }
