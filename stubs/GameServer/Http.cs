@@ -285,9 +285,28 @@ namespace GameServer
                 case "getpackagecount":
                     return Reply.Json(new JsonStruct.Count { returncode = common.SUCCESS });
                 case "packageboard":
+                    // The player's redeemed coupon and daily packages (bought only through the store, so none here).
+                    return Reply.Json(me == null ? new JsonStruct.DailyReward() : me.DailyReward);
+                case "coupon":
                 {
-                    uint id = me == null ? 0 : me.Id;
-                    return Reply.Json(new JsonStruct.DailyReward { coupon = new JsonStruct.RewardInfo { playerid = id }, package = new JsonStruct.RewardInfo { playerid = id }, package2 = new JsonStruct.RewardInfo { playerid = id } });
+                    // A coupon of the store is redeemed once, by one player, and becomes the player's coupon reward.
+                    JsonStruct.RewardInfo coupon;
+                    if (me == null) return Reply.Json(Ok(ErrorCode.ERROR_COUPON_FIND_NOT_PLAYER));
+                    if (!Store.Coupons.TryGetValue(((string)q["couponid"] ?? "").Trim(), out coupon)) return Reply.Json(Ok(ErrorCode.ERROR_COUPON_FIND_NOT_COUPONNUMBER));
+                    if (coupon.playerid != 0) return Reply.Json(Ok(coupon.playerid == me.Id ? ErrorCode.ERROR_COUPON_ALEADY_USE_PLAYER : ErrorCode.ERROR_COUPON_ALEADY_USE_OTHER));
+                    coupon.playerid = me.Id;
+                    me.DailyReward.coupon = coupon;
+                    return Reply.Json(Ok());
+                }
+                case "iabverifier2":
+                    // Billing answers unpaid: no receipt is taken as paid.
+                    return Reply.Json(Ok(ErrorCode.ERROR_INVALID_RECEIPT));
+                case "profile":
+                {
+                    // Another player's lobby (its playerid): the data the game keeps of a player, by id.
+                    var found = new Dictionary<string, JsonStruct._data>();
+                    if (me != null) found[me.Id.ToString(CultureInfo.InvariantCulture)] = MultiPlayData(me, (int?)q["stageid"] ?? 0).data;
+                    return Reply.Json(found);
                 }
                 case "rankingversion":
                     return Reply.Json(1);
@@ -308,7 +327,8 @@ namespace GameServer
                 case "dungeonranking":
                     return Reply.Json(new { dungeon_ranking = new object[0] });
                 default:
-                    return Reply.Json(Ok(me == null && q["playerid"] != null ? ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER : common.SUCCESS));
+                    // A call the game doesn't make is refused.
+                    return Reply.NotFound;
             }
         }
 

@@ -29,6 +29,8 @@ namespace GameServer
         public int StageId;
         public uint PlayKey;
         public int NextSerial = 1;
+        // The coupon redeemed and the daily packages bought (packageboard).
+        public JsonStruct.DailyReward DailyReward = new JsonStruct.DailyReward();
     }
 
     public sealed class GuildRecord
@@ -57,6 +59,8 @@ namespace GameServer
         public List<int> Ends = new List<int>();
         public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
         public uint NextMailId = 1;
+        // Coupons by number, each with the reward it gives; a redeemed one holds its player.
+        public Dictionary<string, JsonStruct.RewardInfo> Coupons = new Dictionary<string, JsonStruct.RewardInfo>();
 
         readonly string m_File;
 
