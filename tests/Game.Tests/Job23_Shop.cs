@@ -11,30 +11,38 @@ namespace Game.Tests
     {
         static UIMessagebox Shown() => Object.FindObjectsOfType<UIMessagebox>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
 
-        // A shop row as UIShop.AddItem makes it: the UIShopItem prefab (its price-sprite array holds six sprites), then Set.
-        static UIShopItem Row(uint shopId)
+        // The shop as the lobby's shop button opens it on a tab, and its row for a shop id of the shipped table.
+        static UIShopItem Row(int tab, uint shopId)
         {
-            Host.Boot.ArraySizes["UIShopItem.itemValueType"] = 6;
-            UIShopItem item = UIMng.InstantiateUI<UIShopItem>("UI/Prefab/Shop/UIShopItem.prefab");
-            item.gameObject.SetActive(true);
-            item.Set(TableManager.Inst.m_TABLE_SHOP.Find(shopId), UIShopItem.GAIN_TYPE.BUY);
-            Engine.RunFrames(2);
-            return item;
+            UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).OnClickShop(tab);
+            Engine.RunFrames(3);
+            return Object.FindObjectsOfType<UIShopItem>().Single(i => i.GetTableShop().dwShopID == shopId);
         }
 
+        static int Blades() => SingletonBase<ItemMng>.Inst.items[(uint)GameDataMng.Inst.cur_player_id].Values.Count(i => i.item_data.nItemID == 10001);
+
         [Fact]
-        public void BuyingWithGoldSendsBuyItemAndTheReplyUpdatesGold()
+        public void BuyingWithGoldTakesThePriceAndTheGoodsArrive()
         {
-            PlayerRecord me = Job11_UIFramework.SignIn(d => d.nGold = 5000);
-            UIShopItem blade = Row(310);
+            PlayerRecord me = Job11_UIFramework.SignIn(d => d.nGold = 2500);
+            UIShopItem blade = Row(2, 301);
+            Assert.True(blade.gameObject.activeInHierarchy);
             Assert.True(blade.itemValueType[1].gameObject.activeSelf);
 
-            blade.OnBuyItem();
-            Engine.RunFrames(2);
-            Shown().OnOkClick();
-            Job11_UIFramework.Replies();
-            Assert.Equal(4000, GameDataMng.Inst.cur_player.gold);
-            lock (World.Server.Store.Lock) Assert.Equal(4000, me.Data.nGold);
+            for (int bought = 1; bought <= 2; bought++)
+            {
+                blade.OnBuyItem();
+                Engine.RunFrames(2);
+                Shown().OnOkClick();
+                Job11_UIFramework.Replies();
+                Assert.Equal(2500 - 1000 * bought, GameDataMng.Inst.cur_player.gold);
+                Assert.Equal(bought, Blades());
+            }
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal(500, me.Data.nGold);
+                Assert.Equal(2, me.Data.ItemData.Count(i => i.nSerial != 0 && i.nItemID == 10001));
+            }
             World.NoErrors();
         }
 
@@ -43,28 +51,27 @@ namespace Game.Tests
         public void TooLittleGoldSendsNothing()
         {
             Job11_UIFramework.SignIn(d => d.nGold = 999);
-            Row(310).OnBuyItem();
+            Row(2, 301).OnBuyItem();
             Engine.RunFrames(2);
             Assert.NotNull(Shown());
             Shown().OnOkClick();
             Engine.RunFrames(20);
             Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             Assert.Equal(999, GameDataMng.Inst.cur_player.gold);
+            Assert.Equal(0, Blades());
         }
 
-        // An in-app purchase goes to the store, which answers unpaid: no purchase packet, no gems, the shop's key is kept.
+        // An in-app purchase goes to the store, which answers unpaid: the player is told, no purchase packet, no gems.
         [Fact]
         public void InAppPurchaseIsAnsweredUnpaid()
         {
             Job11_UIFramework.SignIn(d => d.nCash = 7);
-            Purchase.eResultCode got = (Purchase.eResultCode)(-1);
-            Purchase.Inst.onResult = (code, json) => got = code;
-            UIShopItem gems = Row(401);
+            UIShopItem gems = Row(3, 401);
             gems.OnBuyItem();
             Engine.RunFrames(2);
-            Shown()?.OnOkClick();
+            Shown().OnOkClick();
             Engine.RunFrames(5);
-            Assert.Equal(Purchase.eResultCode.eFail, got);
+            Assert.NotNull(Shown());
             Assert.Contains("401", PlayerPrefs.GetString(UIShopItem.PURCHASE_KEY));
             Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             Assert.Equal(7, GameDataMng.Inst.cur_player.cash);
