@@ -116,6 +116,33 @@ public class UIRoulette : UIBase {
 		{
 			InvokeRepeating("SetTime", 0.1f, 1f);
 		}
+
+		// The wheel comes from the server: its answer opens it.
+		PacketManager packets = SingletonBase<SocketMng>.Inst.PacketManager;
+		if(m_Type == ROULETTE_TYPE.NORMAL_ROULETTE)
+		{
+			packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE)o; return Opened(p.nReturnCode, p.RouletteData, p.nCount); });
+			packets.Send_OpenRoulette();
+		}
+		else if(m_Type == ROULETTE_TYPE.PVP_ROULETTE)
+		{
+			packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE)o; return Opened(p.nReturnCode, p.RouletteData, p.nCount); });
+			packets.Send_OpenRoulette2();
+		}
+	}
+
+	int Opened(int code, JalbeRix.Table._TABLE_ROULETTE data, int count)
+	{
+		if(this != null && code > 0)
+			OpenRoulette(data, count);
+		return code;
+	}
+
+	int Spun(int code, int index, int count)
+	{
+		if(this != null && code > 0)
+			RoulletteStart(index, count);
+		return code;
 	}
 
 	protected override void OnDisable ()
@@ -257,10 +284,12 @@ public class UIRoulette : UIBase {
 		{
 			if(m_Type == ROULETTE_TYPE.NORMAL_ROULETTE)
 			{
+				SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_REQUEST_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_REQUEST)o; return Spun(p.nReturnCode, p.nIndex, p.nCount); });
 				SingletonBase<SocketMng>.Inst.PacketManager.Send_RouletteStart();
 			}
 			else if(m_Type == ROULETTE_TYPE.PVP_ROULETTE)
 			{
+				SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST)o; return Spun(p.nReturnCode, p.nIndex, p.nCount); });
 				SingletonBase<SocketMng>.Inst.PacketManager.Send_RouletteStart2();
 			}
 		}

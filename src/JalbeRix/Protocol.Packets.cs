@@ -2705,6 +2705,11 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            /// <summary>
+            /// The wheel's ten sections and the spins left today (UIRoulette.OpenRoulette).
+            /// </summary>
+            public Table._TABLE_ROULETTE RouletteData = new Table._TABLE_ROULETTE();
+            public int nCount;
 
             public _PACKET_SERVER_CLIENT_REWARD_ROULETTE()
             {
@@ -2717,6 +2722,11 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            /// <summary>
+            /// The section the spin stopped at, whose reward went to the mailbox, and the spins left (UIRoulette.RoulletteStart).
+            /// </summary>
+            public int nIndex;
+            public int nCount;
 
             public _PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST()
             {
@@ -2729,6 +2739,11 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            /// <summary>
+            /// The wheel's ten sections and the spins left today (UIRoulette.OpenRoulette).
+            /// </summary>
+            public Table._TABLE_ROULETTE RouletteData = new Table._TABLE_ROULETTE();
+            public int nCount;
 
             public _PACKET_SERVER_CLIENT_ROULETTE()
             {
@@ -2741,6 +2756,11 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            /// <summary>
+            /// The section the spin stopped at, whose reward went to the mailbox, and the spins left (UIRoulette.RoulletteStart).
+            /// </summary>
+            public int nIndex;
+            public int nCount;
 
             public _PACKET_SERVER_CLIENT_ROULETTE_REQUEST()
             {

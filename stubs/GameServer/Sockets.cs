@@ -304,6 +304,42 @@ namespace GameServer
                     r.MaterialData = d.MaterialData;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_ROULETTE_ID:
+                case _PACKET_CLIENT_SERVER_REWARD_ROULETTE_ID:
+                case _PACKET_CLIENT_SERVER_ROULETTE_REQUEST_ID:
+                case _PACKET_CLIENT_SERVER_REWARD_ROULETTE_REQUEST_ID:
+                {
+                    // The wheel (the normal one is row 1 of the game's TABLE_ROULETTE, the PvP one row 2) and the spins left
+                    // today; a spin pays the row's price, stops at a section drawn by the sections' rates and mails its reward.
+                    bool normal = id == _PACKET_CLIENT_SERVER_ROULETTE_ID || id == _PACKET_CLIENT_SERVER_ROULETTE_REQUEST_ID;
+                    bool spin = id == _PACKET_CLIENT_SERVER_ROULETTE_REQUEST_ID || id == _PACKET_CLIENT_SERVER_REWARD_ROULETTE_REQUEST_ID;
+                    JToken row = m_Server.Catalogue.Row("TABLE_ROULETTE", "dwID", normal ? 1 : 2);
+                    string day = "roulette:" + (normal ? 1 : 2) + ":" + DateTime.UtcNow.ToString("yyyy-MM-dd");
+                    int used;
+                    p.Spins.TryGetValue(day, out used);
+                    int code = row == null ? ErrorCode.ERROR_TABLE : spin && used >= (int)row["dwcount"] ? ErrorCode.ERROR_MAX_ROULETTE : spin ? Afford(d, (int)row["dwPriceType"], (int)row["dwPriceValue"]) : common.SUCCESS;
+                    if (code != common.SUCCESS) { SetField(reply, "nReturnCode", code); return; }
+                    JToken[] sections = row["info"].ToArray();
+                    if (spin)
+                    {
+                        Pay(d, (int)row["dwPriceType"], (int)row["dwPriceValue"]);
+                        int roll = Random.Shared.Next(Math.Max(1, sections.Sum(x => (int)x["dwitemRate"]))), index = 0;
+                        while (index < sections.Length - 1 && (roll -= (int)sections[index]["dwitemRate"]) >= 0) index++;
+                        Store.AddMail(p, new JsonStruct.Mail { mailtype = (Enum.eMAILTYPE)(int)sections[index]["dwItemType"], itemid = (uint)sections[index]["dwItemIndex"],
+                            count = (int)sections[index]["dwitemcount"], title = "Roulette", expiretime = DateTime.Now.AddDays(7) });
+                        p.Spins[day] = ++used;
+                        SetField(reply, "nIndex", index);
+                    }
+                    else
+                    {
+                        var wheel = new Table._TABLE_ROULETTE { nID = (int)row["dwID"], nResetTime = (int)row["dwresettime"], nCount = (int)row["dwcount"], nPriceType = (int)row["dwPriceType"], nPriceValue = (int)row["dwPriceValue"] };
+                        for (int i = 0; i < wheel.nRoulette.Length && i < sections.Length; i++)
+                            wheel.nRoulette[i] = new Table._ROULETTE { nMailType = (int)sections[i]["dwItemType"], nItemID = (int)sections[i]["dwItemIndex"], nCount = (int)sections[i]["dwitemcount"], nRate = (int)sections[i]["dwitemRate"] };
+                        SetField(reply, "RouletteData", wheel);
+                    }
+                    SetField(reply, "nCount", (int)row["dwcount"] - used);
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_VERIFY_IAB_ID:
                 case _PACKET_CLIENT_SERVER_TEST_IAB_ID:
                     // Billing answers unpaid: no receipt is taken as paid.

@@ -31,6 +31,8 @@ namespace GameServer
         public int NextSerial = 1;
         // The coupon redeemed and the daily packages bought (packageboard).
         public JsonStruct.DailyReward DailyReward = new JsonStruct.DailyReward();
+        // Roulette spins by "roulette:wheel:day".
+        public Dictionary<string, int> Spins = new Dictionary<string, int>();
     }
 
     public sealed class GuildRecord

@@ -61,6 +61,28 @@ namespace Game.Tests
             Assert.Equal(0, Blades());
         }
 
+        // The roulette, opened as its button would: the server's wheel opens it, and a spin pays its price, stops where the
+        // server drew and mails that section's reward.
+        [Fact]
+        public void TheRouletteOpensFromTheServerAndASpinIsPaidAndMailed()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => d.nGold = 1000);
+            UIRoulette wheel = UIMng.Inst.OpenUI<UIRoulette>(UIMng.UIID.ROULETTE, true, true);
+            Job11_UIFramework.Replies();
+            Assert.Equal(UIRoulette.STATE.READY, wheel.stateRoulette);
+            Assert.Equal("3", wheel.m_LabelremainCount.text);
+
+            wheel.RoulletteClick();
+            Job11_UIFramework.Replies();
+            Assert.Equal(UIRoulette.STATE.RUN, wheel.stateRoulette);
+            Assert.Equal("2", wheel.m_LabelremainCount.text);
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal(900, me.Data.nGold);
+                Assert.Single(me.Mails);
+            }
+        }
+
         // An in-app purchase goes to the store, which answers unpaid: the player is told, no purchase packet, no gems.
         [Fact]
         public void InAppPurchaseIsAnsweredUnpaid()
