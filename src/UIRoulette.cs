@@ -121,12 +121,20 @@ public class UIRoulette : UIBase {
 		PacketManager packets = SingletonBase<SocketMng>.Inst.PacketManager;
 		if(m_Type == ROULETTE_TYPE.NORMAL_ROULETTE)
 		{
-			packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE)o; return Opened(p.nReturnCode, p.RouletteData, p.nCount); });
+			packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_ID, o =>
+			{
+				var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE)o;
+				return Opened(p.nReturnCode, p.RouletteData, p.nCount);
+			});
 			packets.Send_OpenRoulette();
 		}
 		else if(m_Type == ROULETTE_TYPE.PVP_ROULETTE)
 		{
-			packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE)o; return Opened(p.nReturnCode, p.RouletteData, p.nCount); });
+			packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_ID, o =>
+			{
+				var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE)o;
+				return Opened(p.nReturnCode, p.RouletteData, p.nCount);
+			});
 			packets.Send_OpenRoulette2();
 		}
 	}
@@ -284,12 +292,20 @@ public class UIRoulette : UIBase {
 		{
 			if(m_Type == ROULETTE_TYPE.NORMAL_ROULETTE)
 			{
-				SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_REQUEST_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_REQUEST)o; return Spun(p.nReturnCode, p.nIndex, p.nCount); });
+				SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_REQUEST_ID, o =>
+				{
+					var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_ROULETTE_REQUEST)o;
+					return Spun(p.nReturnCode, p.nIndex, p.nCount);
+				});
 				SingletonBase<SocketMng>.Inst.PacketManager.Send_RouletteStart();
 			}
 			else if(m_Type == ROULETTE_TYPE.PVP_ROULETTE)
 			{
-				SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST_ID, o => { var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST)o; return Spun(p.nReturnCode, p.nIndex, p.nCount); });
+				SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST_ID, o =>
+				{
+					var p = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_REWARD_ROULETTE_REQUEST)o;
+					return Spun(p.nReturnCode, p.nIndex, p.nCount);
+				});
 				SingletonBase<SocketMng>.Inst.PacketManager.Send_RouletteStart2();
 			}
 		}
