@@ -79,6 +79,11 @@ public sealed partial class PacketManager
 		{
 			Parse_Quest_Reward((_PACKET_SERVER_CLIENT_QUEST_REWARD)o, Pending(id - 1) as _PACKET_CLIENT_SERVER_QUEST_REWARD);
 		}
+		else if (id == _PACKET_SERVER_CLIENT_EVENT_TIME_ID)
+		{
+			// UIHotTime's handler reads the hot time that the reply brings.
+			SingletonBase<GameDataMng>.Inst.eEventTime = ((_PACKET_SERVER_CLIENT_EVENT_TIME)o).eEventTime;
+		}
 		RunEvent(id, o);
 
 		int nReturnCode = 0;

@@ -1965,6 +1965,7 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public Enum.eEVENTTIME eEventTime;
 
             public _PACKET_SERVER_CLIENT_EVENT_TIME()
             {

@@ -234,6 +234,9 @@ namespace GameServer
             _USER_DATA d = p.Data;
             switch (id)
             {
+                case _PACKET_CLIENT_SERVER_EVENT_TIME_ID:
+                    ((_PACKET_SERVER_CLIENT_EVENT_TIME)reply).eEventTime = Store.EventTime;
+                    break;
                 case _PACKET_CLIENT_SERVER_STATE_ID:
                 {
                     var r = (_PACKET_SERVER_CLIENT_STATE)reply;

@@ -56,6 +56,8 @@ namespace GameServer
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
         public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
+        // The hot time on now (EVENT_TIME's answer).
+        public JalbeRix.Enum.eEVENTTIME EventTime;
         public uint NextMailId = 1;
 
         readonly string m_File;
