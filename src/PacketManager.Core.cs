@@ -449,13 +449,21 @@ public sealed partial class PacketManager
 		}
 	}
 
-	// The reply carries only its code; the claimed quest is then complete.
+	// The claimed quest is then complete, and the reply's balances hold its currency rewards (UIEventInfo then refreshes
+	// the top bar).
 	private void Parse_Quest_Reward(_PACKET_SERVER_CLIENT_QUEST_REWARD packet, _PACKET_CLIENT_SERVER_QUEST_REWARD request)
 	{
 		if (packet.nReturnCode <= 0 || request == null)
 		{
 			return;
 		}
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		player.cash = packet.nCash;
+		player.gold = packet.nGold;
+		player.social = packet.nSocial;
+		player.user_data.nJewel = packet.nJewel;
+		player.user_data.nTicket = packet.nTicket;
+		player.user_data.nVipPoint = packet.nVipPoint;
 		_QUEST_DATA quest = SingletonBase<GameDataMng>.Inst.cur_player.GetQuestData((JalbeRix.Enum.eQUESTTYPE)request.nQuestType, request.nQuestID);
 		if (quest != null)
 		{

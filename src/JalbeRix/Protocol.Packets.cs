@@ -2568,6 +2568,12 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nCash;
+            public int nGold;
+            public int nSocial;
+            public int nJewel;
+            public int nTicket;
+            public int nVipPoint;
 
             public _PACKET_SERVER_CLIENT_QUEST_REWARD()
             {

@@ -333,6 +333,8 @@ namespace GameServer
                     _QUEST_DATA quest = d.QuestData.FirstOrDefault(x => x.nQuestID == q.nQuestID && x.nQuestID != 0);
                     if (quest == null || quest.nState != (int)Enum.eQUESTSTATE.QUESTSTATE_REWARD) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     quest.nState = (int)Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
+                    foreach (JToken reward in m_Server.Catalogue.Row("TABLE_QUEST", "dwID", q.nQuestID)?["reward"] ?? new JArray())
+                        Reward(p, reward);
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:
@@ -470,6 +472,31 @@ namespace GameServer
                 case Enum.eMONEYTYPE.MONEYTYPE_JEWEL: d.nJewel -= price; break;
                 case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: d.nVipShopPoint -= price; break;
                 case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: d.nRecomposePoint -= price; break;
+            }
+        }
+
+        // A quest's reward row: a currency goes to the purse (the reply's balances), an item, monster or material comes by mail.
+        void Reward(PlayerRecord p, JToken reward)
+        {
+            _USER_DATA d = p.Data;
+            int count = (int?)reward["dwCount"] ?? 0;
+            switch ((Enum.eQUESTREWARD)((int?)reward["dwType"] ?? 0))
+            {
+                case Enum.eQUESTREWARD.QUESTREWARD_GOLD: d.nGold += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_CASH: d.nCash += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_TICKET: d.nTicket += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_SOCIAL: d.nSocial += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_JEWEL: d.nJewel += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_VIP: d.nVipPoint += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_ITEM:
+                    Store.AddMail(p, new JsonStruct.Mail { mailtype = Enum.eMAILTYPE.MAILTYPE_ITEM, itemid = (uint)reward["dwItem_index"], count = count });
+                    break;
+                case Enum.eQUESTREWARD.QUESTREWARD_MONSTER:
+                    Store.AddMail(p, new JsonStruct.Mail { mailtype = Enum.eMAILTYPE.MAILTYPE_MONSTERITEM, itemid = (uint)reward["dwItem_index"], count = count });
+                    break;
+                case Enum.eQUESTREWARD.QUESTREWARD_MATERIAL:
+                    Store.AddMail(p, new JsonStruct.Mail { mailtype = Enum.eMAILTYPE.MAILTYPE_MATERIAL, itemid = (uint)reward["dwItem_index"], count = count });
+                    break;
             }
         }
 

@@ -25,7 +25,7 @@ namespace Game.Tests
         [Fact]
         public void QuestRewardIsClaimedOnce()
         {
-            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 7; d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
             UIEventInfo row = QuestRow(20001);
             Assert.True(row.btn_state[1].activeSelf);
 
@@ -34,6 +34,9 @@ namespace Game.Tests
             Assert.True(row.btn_state[2].activeSelf);
             Assert.False(row.btn_state[1].activeSelf);
             Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
+            // the quest's reward row: 100 gold
+            Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
+            lock (World.Server.Store.Lock) Assert.Equal(107, me.Data.nGold);
             Assert.NotNull(Shown());
             Shown().OnOkClick();
             World.NoErrors();
@@ -44,6 +47,7 @@ namespace Game.Tests
             Engine.RunFrames(20);
             Assert.Null(Shown());
             lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
+            Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
         }
 
         // A quest still running cannot be claimed: the server refuses and the row stays as it was.
