@@ -275,7 +275,7 @@ public class Item
     public bool Is_Item_Enchant_Possigle { get { return Is_Item && tb_item != null && tb_item.dwEnchant_index != 0 && enchant < Define.MAX_ENCHANT; } }
     public bool Is_Item_Enchant_Over_Possible { get { return Is_Item && tb_item != null && tb_item.dwEnchant_index != 0 && enchant >= Define.MAX_ENCHANT && enchant < Define.MAX_ENCHANT_OVER; } }
     public bool is_Item_Upgrade_Possible { get { return Is_Item && tb_item != null && tb_item.dwCanUpgrade != 0 && tb_item.dwUpgradeItem != 0; } }
-    public bool is_Item_Evolve_Possible { get { return Is_Item && tb_item != null && tb_item.dwUpgradeItem != 0 && tb_item.dwReqSoul < _TABLE_ITEM.MAX_SOUL; } }
+    public bool is_Item_Evolve_Possible { get { return Is_Item && tb_item != null && tb_item.dwUpgradeItem != 0 && tb_item.dwReqSoul < _TABLE_ITEM.MAX_SOUL && enchant >= Define.MAX_ENCHANT; } }
     public bool is_Monster_Item_Upgrade_Possible { get { return Is_Monster_Item && tb_item != null && tb_item.dwCanUpgrade != 0 && tb_item.dwUpgradeItem != 0; } }
     public bool Is_Monster_Item_Max_Soul { get { return Is_Monster_Item && tb_item != null && tb_item.dwReqSoul >= _TABLE_ITEM.MONSTER_ITEM_MAX_SOUL; } }
     public bool is_Monster_Item_Compose_Possible { get { return Is_Monster_Item && tb_item != null && !Is_Monster_Item_Max_Soul; } }
@@ -316,6 +316,15 @@ public class Item
         UIItem ui_item = GetUI(ui_id);
         m_UIs.Remove(ui_id);
         if (ui_item != null) Object.Destroy(ui_item.gameObject);
+    }
+
+    // An item that leaves the player takes its cells with it; each list drops a destroyed cell (UIItem.On_Destroy).
+    public void DelUIs()
+    {
+        foreach (UIMng.UIID ui_id in new List<UIMng.UIID>(m_UIs.Keys))
+        {
+            DelUI(ui_id);
+        }
     }
 
     public void RemoveUI(UIMng.UIID ui_id)

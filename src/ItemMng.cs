@@ -343,6 +343,7 @@ public class ItemMng : SingletonBase<ItemMng>
         Item item = Find(list, pid, key);
         if (item == null) return;
         Of(list, pid).Remove(key);
+        item.DelUIs();
         if (cur_select_item == item) cur_select_item = null;
     }
 

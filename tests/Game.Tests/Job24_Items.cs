@@ -33,9 +33,10 @@ namespace Game.Tests
             Engine.RunFrames(2);
             uint pid = (uint)GameDataMng.Inst.cur_player_id;
             enchant.ReSet(ItemMng.Inst.GetItem(pid, Blade));
-            UIItem cell = Item.CreateUI();
-            cell.item = ItemMng.Inst.GetItem(pid, Helmet);
-            enchant.AddMaterial(cell);
+            // the helmet's cell in the screen's list, clicked
+            UIItem cell = ItemMng.Inst.GetItem(pid, Helmet).GetUI(UIMng.UIID.ENCHANT);
+            Assert.NotNull(cell);
+            cell.On_Click(cell);
             Engine.RunFrames(2);
             return enchant;
         }
@@ -48,6 +49,10 @@ namespace Game.Tests
             Job11_UIFramework.Replies();
             uint pid = (uint)GameDataMng.Inst.cur_player_id;
             Assert.Null(ItemMng.Inst.GetItem(pid, Helmet));
+            // the used material's cell leaves the list
+            Engine.RunFrames(2);
+            var cells = (System.Collections.Generic.List<UIItem>)typeof(UIEnchant).GetField("uiItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(enchant);
+            Assert.DoesNotContain(cells, c => c == null || c.item.item_data.nSerial == Helmet);
             Assert.Equal(900, GameDataMng.Inst.cur_player.gold);
             Assert.Equal(1, ItemMng.Inst.GetItem(pid, Blade).enchant);
             Assert.Equal(5, ItemMng.Inst.GetItem(pid, Blade).item_data.nPoint);
