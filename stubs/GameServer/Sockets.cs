@@ -234,6 +234,9 @@ namespace GameServer
             _USER_DATA d = p.Data;
             switch (id)
             {
+                case _PACKET_CLIENT_SERVER_EVENT_TIME_ID:
+                    ((_PACKET_SERVER_CLIENT_EVENT_TIME)reply).eEventTime = Store.EventTime;
+                    break;
                 case _PACKET_CLIENT_SERVER_STATE_ID:
                 {
                     var r = (_PACKET_SERVER_CLIENT_STATE)reply;
@@ -379,6 +382,8 @@ namespace GameServer
                     _QUEST_DATA quest = d.QuestData.FirstOrDefault(x => x.nQuestID == q.nQuestID && x.nQuestID != 0);
                     if (quest == null || quest.nState != (int)Enum.eQUESTSTATE.QUESTSTATE_REWARD) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     quest.nState = (int)Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
+                    foreach (JToken reward in m_Server.Catalogue.Row("TABLE_QUEST", "dwID", q.nQuestID)?["reward"] ?? new JArray())
+                        Reward(p, reward);
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:
@@ -596,6 +601,31 @@ namespace GameServer
                     return true;
                 }
                 default: return false;
+            }
+        }
+
+        // A quest's reward row: a currency goes to the purse (the reply's balances), an item, monster or material comes by mail.
+        void Reward(PlayerRecord p, JToken reward)
+        {
+            _USER_DATA d = p.Data;
+            int count = (int?)reward["dwCount"] ?? 0;
+            switch ((Enum.eQUESTREWARD)((int?)reward["dwType"] ?? 0))
+            {
+                case Enum.eQUESTREWARD.QUESTREWARD_GOLD: d.nGold += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_CASH: d.nCash += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_TICKET: d.nTicket += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_SOCIAL: d.nSocial += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_JEWEL: d.nJewel += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_VIP: d.nVipPoint += count; break;
+                case Enum.eQUESTREWARD.QUESTREWARD_ITEM:
+                    Store.AddMail(p, new JsonStruct.Mail { mailtype = Enum.eMAILTYPE.MAILTYPE_ITEM, itemid = (uint)reward["dwItem_index"], count = count });
+                    break;
+                case Enum.eQUESTREWARD.QUESTREWARD_MONSTER:
+                    Store.AddMail(p, new JsonStruct.Mail { mailtype = Enum.eMAILTYPE.MAILTYPE_MONSTERITEM, itemid = (uint)reward["dwItem_index"], count = count });
+                    break;
+                case Enum.eQUESTREWARD.QUESTREWARD_MATERIAL:
+                    Store.AddMail(p, new JsonStruct.Mail { mailtype = Enum.eMAILTYPE.MAILTYPE_MATERIAL, itemid = (uint)reward["dwItem_index"], count = count });
+                    break;
             }
         }
 

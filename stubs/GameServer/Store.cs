@@ -60,6 +60,8 @@ namespace GameServer
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
         public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
+        // The hot time on now (EVENT_TIME's answer).
+        public JalbeRix.Enum.eEVENTTIME EventTime;
         public uint NextMailId = 1;
         // Coupons by number, each with the reward it gives; a redeemed one holds its player.
         public Dictionary<string, JsonStruct.RewardInfo> Coupons = new Dictionary<string, JsonStruct.RewardInfo>();

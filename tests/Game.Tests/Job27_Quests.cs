@@ -25,7 +25,7 @@ namespace Game.Tests
         [Fact]
         public void QuestRewardIsClaimedOnce()
         {
-            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 7; d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
             UIEventInfo row = QuestRow(20001);
             Assert.True(row.btn_state[1].activeSelf);
 
@@ -34,6 +34,9 @@ namespace Game.Tests
             Assert.True(row.btn_state[2].activeSelf);
             Assert.False(row.btn_state[1].activeSelf);
             Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
+            // the quest's reward row: 100 gold
+            Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
+            lock (World.Server.Store.Lock) Assert.Equal(107, me.Data.nGold);
             Assert.NotNull(Shown());
             Shown().OnOkClick();
             World.NoErrors();
@@ -44,6 +47,7 @@ namespace Game.Tests
             Engine.RunFrames(20);
             Assert.Null(Shown());
             lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
+            Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
         }
 
         // A quest still running cannot be claimed: the server refuses and the row stays as it was.
@@ -78,6 +82,23 @@ namespace Game.Tests
             Assert.True(Job11_UIFramework.Pump(() => done));
             Assert.True(GameDataMng.Inst.mEventScheduleMng.m_EventScheduleList.ContainsKey(1));
             Assert.Equal(open, UIEventPopup.IsExistEvent());
+        }
+
+        // The lobby's hot-time icons (a prefab's UIHotTime) show the event that the server's EVENT_TIME reply names.
+        [Fact]
+        public void HotTimeShowsTheServersEvent()
+        {
+            Job11_UIFramework.SignIn();
+            lock (World.Server.Store.Lock) World.Server.Store.EventTime = eEVENTTIME.EVENT_GOLD;
+            var go = new GameObject("hot_time");
+            go.SetActive(false);
+            UIHotTime hot = go.AddComponent<UIHotTime>();
+            hot.icon_hot_time_gold = new GameObject("gold").AddComponent<UIIcon>();
+            hot.icon_hot_time_exp_add = new GameObject("exp").AddComponent<UIIcon>();
+            go.SetActive(true);
+            Assert.True(Job11_UIFramework.Pump(() => !hot.icon_hot_time_exp_add.gameObject.activeSelf));
+            Assert.True(hot.icon_hot_time_gold.gameObject.activeSelf);
+            lock (World.Server.Store.Lock) World.Server.Store.EventTime = eEVENTTIME.EVENT_NONE;
         }
     }
 }
