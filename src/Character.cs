@@ -120,7 +120,7 @@ public class Character : MonoBehaviour
 
         public float GetSkillChargePercent()
         {
-            if (skill_charge_time <= 0f) return 0f;
+            if (skill_charge_time <= 0f) return 1f;
             return Mathf.Clamp01((Time.time - skill_charge_start) / skill_charge_time);
         }
 
@@ -557,7 +557,7 @@ public class Character : MonoBehaviour
             skill.Fire();
             info.skill_list.fired_skill = skill;
             info.skill_list.Advance(skill);
-            FireHit(skill, ReactionInfo.Type.AttackBox);
+            FireHit(skill);
         }
         if (On_Attack != null) On_Attack(this);
         return true;
@@ -623,9 +623,9 @@ public class Character : MonoBehaviour
         skill.Fire();
         info.skill_list.fired_skill = skill;
         info.skill_list.Advance(skill);
+        FireHit(skill);
         info.skill_charge_start = Time.time;
         info.skill_charge_time = skill.TimeMax();
-        FireHit(skill, skill.tb_skill.dwMissile_shooter_index != 0 ? ReactionInfo.Type.Missle : (skill.tb_skill.dwScope_index != 0 ? ReactionInfo.Type.Scope : ReactionInfo.Type.AttackBox));
         if (On_Skill != null) On_Skill(this, slot, skill.book, skill.combo, skill.index);
         is_super_jump_start = false;
         return true;
@@ -639,6 +639,7 @@ public class Character : MonoBehaviour
         cur_slot = -1;
         state = STATE.IDLE;
         state_end_time = 0f;
+        info.skill_charge_time = 0f;
         LoopFxCollection();
         if (skill == null) return;
         if (stop) { if (On_SkillStop != null) On_SkillStop(this, slot, skill.book, skill.combo, skill.index); }
@@ -673,23 +674,37 @@ public class Character : MonoBehaviour
         if (On_Summon != null) On_Summon(this, creature_index, sequence_id);
     }
 
-    void FireHit(Skill skill, ReactionInfo.Type type)
+    // The skill's hit goes out through the part its row names: the missile shooter (dwMissile_shooter_index), the scope
+    // (dwScope_index), else the attack box row of the skill's own id. Each part hits what it touches, at the part's
+    // damage rate and at the scale of the charge (full when none runs).
+    void FireHit(Skill skill)
     {
-        if (skill == null || skill.tb_skill == null || sight == null) return;
-        Character target = sight.Target;
-        if (skill.tb_skill.IsTargetAlly()) target = this;
-        if (target == null || !skill.IsPossibleDistance(this, target)) return;
+        if (skill == null || skill.tb_skill == null) return;
+        _TABLE_SKILL tb_skill = skill.tb_skill;
+        float scale = info.GetSkillChargePercent();
+        if (tb_skill.dwScope_index != 0)
+        {
+            _TABLE_SCOPE tb_scope = TableManager.Inst.m_TABLE_SCOPE.Find(tb_skill.dwScope_index);
+            Character target = sight == null ? null : sight.Target;
+            Transform at = tb_scope != null && tb_scope.IsDefenderPosition() && target != null ? target.cached_transform : cached_transform;
+            SingletonBase<ScopeMng>.Inst.Fire(this, at, tb_skill, tb_scope, skill.AuraInfos(), scale, false, at.position, cached_transform.rotation);
+            return;
+        }
         ReactionInfo.PARAM param = SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.GetObject();
-        param.Set(this, null, skill.AuraInfos(), 0, skill.tb_skill.dwID, skill.tb_skill.dwDamageFX_index, skill.tb_skill.fDamage > 0f ? skill.tb_skill.fDamage : 1f, type);
-        ReactionInfo reaction = SingletonBase<ObjectPoolsMng>.Inst.reaction_info.GetObject();
-        reaction.Init(ref param);
-        reaction.Defender = target;
-        reaction.AttackDir = (target.cached_transform.position - cached_transform.position).normalized;
-        reaction.DefencePos = target.cached_transform.position;
-        reaction.DefenceDir = target.cached_transform.forward;
-        reaction.KnockbackDir = reaction.AttackDir;
-        reaction.Broadcast(true);
-        SingletonBase<ObjectPoolsMng>.Inst.reaction_info.PutObject(ref reaction);
+        if (tb_skill.dwMissile_shooter_index != 0)
+        {
+            _TABLE_MISSILE_SHOOTER tb_missile_shooter = TableManager.Inst.m_TABLE_MISSILE_SHOOTER.Find(tb_skill.dwMissile_shooter_index);
+            MissileInfo.SkillOption skill_option = MissileInfo.SkillOption.Create(this);
+            param.Set(this, null, skill.AuraInfos(), 0, tb_skill.dwID, tb_skill.dwDamageFX_index, tb_missile_shooter == null ? 0f : tb_missile_shooter.fDamageRate, ReactionInfo.Type.Missle);
+            if (missile_shooter != null) missile_shooter.ShootForCharacter(ref skill_option, ref param, tb_missile_shooter);
+        }
+        else if (attackbox != null)
+        {
+            _TABLE_ATTACKBOX tb_attackbox = TableManager.Inst.m_TABLE_ATTACKBOX.Find(tb_skill.dwID);
+            param.Set(this, attackbox.character_attach, skill.AuraInfos(), 0, tb_skill.dwID, tb_skill.dwDamageFX_index, tb_attackbox == null ? 0f : tb_attackbox.fDamageRate, ReactionInfo.Type.AttackBox);
+            attackbox.SetAttackSpeed(AttackSpeed());
+            attackbox.SetAttackBoxInfo(ref param, tb_attackbox, tb_skill.dwTargetType, scale);
+        }
         SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.PutObject(ref param);
     }
 

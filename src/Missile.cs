@@ -921,7 +921,7 @@ public class MissileInfo
         attacker_party_id = (int)attacker.info.party_id;
         speed = _tb_missile_shooter.fSpeed;
         angle_offset = _tb_missile.vAngle_offset;
-        angle_animation_curve = SingletonBase<MissileMng>.Get.GetAnimationCurve(_tb_missile.dwCurve_index);
+        angle_animation_curve = SingletonBase<MissileMng>.Inst.GetAnimationCurve(_tb_missile.dwCurve_index);
         limit_distance = _tb_missile_shooter.fDistance;
         time_move_delay = _tb_missile_shooter.fTime_Delay;
         gravity_acceleration = _tb_missile_shooter.fGravity_Acceleration;

@@ -19,6 +19,7 @@ public class TableManager : JSONManager
     public SQLCache<uint, _TABLE_ARENA_MATCH> m_TABLE_ARENA_MATCH = new SQLCache<uint, _TABLE_ARENA_MATCH>("TABLE_ARENA_MATCH");
     public SQLCache<uint, _TABLE_ARENA_QUEST> m_TABLE_ARENA_QUEST = new SQLCache<uint, _TABLE_ARENA_QUEST>("TABLE_ARENA_QUEST");
     public SQLCache<uint, _TABLE_ARENA_RANK_REWARD> m_TABLE_ARENA_RANK_REWARD = new SQLCache<uint, _TABLE_ARENA_RANK_REWARD>("TABLE_ARENA_RANK_REWARD");
+    public SQLCache<uint, _TABLE_ATTACKBOX> m_TABLE_ATTACKBOX = new SQLCache<uint, _TABLE_ATTACKBOX>("TABLE_ATTACKBOX");
     public SQLCache<uint, _TABLE_AURA> m_TABLE_AURA = new SQLCache<uint, _TABLE_AURA>("TABLE_AURA");
     public SQLCache<uint, _TABLE_BANNED_CHAT> m_TABLE_BANNED_CHAT = new SQLCache<uint, _TABLE_BANNED_CHAT>("TABLE_BANNED_CHAT");
     public SQLCache<uint, _TABLE_BOOK> m_TABLE_BOOK = new SQLCache<uint, _TABLE_BOOK>("TABLE_BOOK");
@@ -96,6 +97,7 @@ public class TableManager : JSONManager
         AddTable(m_TABLE_ARENA_MATCH);
         AddTable(m_TABLE_ARENA_QUEST);
         AddTable(m_TABLE_ARENA_RANK_REWARD);
+        AddTable(m_TABLE_ATTACKBOX);
         AddTable(m_TABLE_AURA);
         AddTable(m_TABLE_BANNED_CHAT);
         AddTable(m_TABLE_BOOK);

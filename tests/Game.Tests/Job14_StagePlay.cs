@@ -29,6 +29,23 @@ namespace Game.Tests
             return enemies.GetEnemys().Concat(enemies.GetBosses()).ToList();
         }
 
+        // The hero swings (the attack button's PlayerController.Attack_E) until the goblin dies; in each swing the engine
+        // reports the goblin's collider inside the hero's attack box.
+        internal static void KillBySwings(Character goblin)
+        {
+            PlayerController control = (PlayerController)SingletonBase<PlayerControllerMng>.Inst.cur;
+            Character hero = control.player.character;
+            Collider body = goblin.GetComponentInChildren<Collider>();
+            for (int swing = 0; swing < 50 && !goblin.IsDie(); swing++)
+            {
+                Assert.True(StagePlay.Wait(() => hero.IsAttackPossible(), 60));
+                control.Attack_E();
+                StagePlay.Wait(() => false, 5);
+                hero.attackbox.SendMessage("OnTriggerEnter", body);
+            }
+            Assert.True(goblin.IsDie());
+        }
+
         static UIAdventureResult Result()
         {
             return SingletonBase<UIMng>.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT);
@@ -49,12 +66,12 @@ namespace Game.Tests
             Assert.All(enemies, e => Assert.Equal(3001u, e.character.info.tb_creature.dwID));
             Assert.NotNull(Result());
 
-            enemies[0].character.InstantlyDie();
+            KillBySwings(enemies[0].character);
             StagePlay.Wait(() => false, 10);
             Assert.False(SingletonBase<EnemyMng>.Inst.is_all_die);
             Assert.False(Result().is_show);
 
-            enemies[1].character.InstantlyDie();
+            KillBySwings(enemies[1].character);
             Assert.True(StagePlay.Wait(() => Result().is_show, 60));
             Assert.True(Result().is_win);
             World.NoErrors();

@@ -12,10 +12,11 @@ namespace Game.Tests
             return mng.cur.player.character;
         }
 
-        // The hero's attack box is armed for a swing, as a skill arms it, and the engine reports the goblin's collider
-        // inside it (OnTriggerEnter, then OnTriggerStay on the next physics step).
+        // The hero's swing (the attack button's PlayerController.Attack_E) arms its attack box from the basic skill's row;
+        // once the swing is under way the engine reports the goblin's collider inside the box (OnTriggerEnter, then
+        // OnTriggerStay on the next physics step). No critical or miss rate is in play: the damage is the formula's.
         [Fact]
-        public void AnAttackBoxHitComputesDamageAndLowersHpOncePerSwing()
+        public void TheSwingsAttackBoxHitsForTheFormulasDamageOncePerSwing()
         {
             StagePlay.StartStage();
             Character hero = Hero();
@@ -23,19 +24,18 @@ namespace Game.Tests
             int hp = goblin.info.ability.hp;
             Assert.True(hp > 0);
 
-            ReactionInfo.PARAM param = SingletonBase<ObjectPoolsMng>.Inst.reaction_info_param.GetObject();
-            param.Set(hero, hero.attackbox.character_attach, null, 0, 0, 0, 1f, ReactionInfo.Type.AttackBox);
-            var box = new _TABLE_ATTACKBOX { dwID = 1, fDamageRate = 1f, fStartTime = 0f, fEndTime = 1f };
-            box.vSize.Set(new Vector3(2, 2, 2));
-            Assert.True(hero.attackbox.SetAttackBoxInfo(ref param, box, 0, 1f));
-
+            ((PlayerController)SingletonBase<PlayerControllerMng>.Inst.cur).Attack_E();
+            Assert.True(hero.IsAttack());
+            StagePlay.Wait(() => false, 5);
+            Assert.Equal(hp, goblin.info.ability.hp);
             Collider body = goblin.GetComponentInChildren<Collider>();
             Assert.NotNull(body);
             hero.attackbox.SendMessage("OnTriggerEnter", body);
-            int after = goblin.info.ability.hp;
-            Assert.True(after < hp, hp + " -> " + after);
+            float attack = hero.info.ability.damage * TableManager.Inst.m_TABLE_ATTACKBOX.Find(hero.info.tb_creature.dwBasicSkill_index).fDamageRate;
+            int damage = (int)Mathf.Max(1f, attack * attack / (attack + goblin.info.ability.defence + 1f));
+            Assert.Equal(hp - damage, goblin.info.ability.hp);
             hero.attackbox.SendMessage("OnTriggerStay", body);
-            Assert.Equal(after, goblin.info.ability.hp);
+            Assert.Equal(hp - damage, goblin.info.ability.hp);
             World.NoErrors();
         }
 
