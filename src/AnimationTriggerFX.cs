@@ -111,7 +111,7 @@ public class AnimationTriggerFX : AnimationTriggerBaseBoneRef
             receiver = target.slots[Slots.Type.Pivot];
 
         // Scale example: a scale of 1, a local scale y of 1.5 and a charge percent of 0.5 give
-        // 0.75. A charge of zero gives zero scale.
+        // 0.75. With no charge running the percent is 1, the full scale.
         csFxPack fx_pack = SingletonBase<FXMng>.Inst.FirePack(this.fxPath, delegator, receiver, pos, this.rotation, this.scale * ls_height * charge_percent, duration, anim_speed, this.childAdd);
 
         // Only packs with a duration of 0 or less are registered with the character's loop effects

@@ -12,9 +12,19 @@ namespace Game.Tests
             return mng.cur.player.character;
         }
 
+        // The damage formula: the attack at the part's rate against the defence, times the critical rate on a critical.
+        static int Damage(Character attacker, Character defender, float rate, bool critical)
+        {
+            float attack = attacker.info.ability.damage * rate;
+            float damage = attack * attack / (attack + defender.info.ability.defence + 1f);
+            if (critical)
+                damage *= 1f + attacker.info.ability.Get(_TABLE_ABILITY_HELPER.CriticalDamageRate);
+            return (int)Mathf.Max(1f, damage);
+        }
+
         // The hero's swing (the attack button's PlayerController.Attack_E) arms its attack box from the basic skill's row;
         // once the swing is under way the engine reports the goblin's collider inside the box (OnTriggerEnter, then
-        // OnTriggerStay on the next physics step). No critical or miss rate is in play: the damage is the formula's.
+        // OnTriggerStay on the next physics step), and the hit takes the formula's damage.
         [Fact]
         public void TheSwingsAttackBoxHitsForTheFormulasDamageOncePerSwing()
         {
@@ -23,6 +33,8 @@ namespace Game.Tests
             Character goblin = Job14_StagePlay.PlaceEnemies(3001)[0].character;
             int hp = goblin.info.ability.hp;
             Assert.True(hp > 0);
+            bool critical = false;
+            goblin.On_DefenderReaction += (reaction, result) => critical = result.critical;
 
             ((PlayerController)SingletonBase<PlayerControllerMng>.Inst.cur).Attack_E();
             Assert.True(hero.IsAttack());
@@ -31,8 +43,7 @@ namespace Game.Tests
             Collider body = goblin.GetComponentInChildren<Collider>();
             Assert.NotNull(body);
             hero.attackbox.SendMessage("OnTriggerEnter", body);
-            float attack = hero.info.ability.damage * TableManager.Inst.m_TABLE_ATTACKBOX.Find(hero.info.tb_creature.dwBasicSkill_index).fDamageRate;
-            int damage = (int)Mathf.Max(1f, attack * attack / (attack + goblin.info.ability.defence + 1f));
+            int damage = Damage(hero, goblin, TableManager.Inst.m_TABLE_ATTACKBOX.Find(hero.info.tb_creature.dwBasicSkill_index).fDamageRate, critical);
             Assert.Equal(hp - damage, goblin.info.ability.hp);
             hero.attackbox.SendMessage("OnTriggerStay", body);
             Assert.Equal(hp - damage, goblin.info.ability.hp);
@@ -60,6 +71,66 @@ namespace Game.Tests
             auras.Remove(Aura_List.Type.ABILITY_MUL_ATTACK);
             Assert.False(auras.IsInAura(Aura_List.Type.ABILITY_MUL_ATTACK));
             Assert.Equal(attack, hero.info.ability.damage, 3);
+            World.NoErrors();
+        }
+
+        // A magician (creature 102) with the hero in its sight; the hero's collider.
+        static Character Magician(Character hero, out Collider body)
+        {
+            Character magician = Job14_StagePlay.PlaceEnemies(102)[0].character;
+            magician.Warp(hero.cached_transform.position + new Vector3(0, 0, 6), Vector3.back);
+            body = hero.GetComponentInChildren<Collider>();
+            magician.sight.SendMessage("OnTriggerEnter", body);
+            Assert.True(StagePlay.Wait(() => magician.sight.Target == hero, 30));
+            return magician;
+        }
+
+        // The magician's basic skill names a missile shooter: its missile flies, and when the engine reports the hero's
+        // collider at it, the hit takes the formula's damage at the shooter's rate and ends the missile.
+        [Fact]
+        public void ASkillsMissileHitsWhatItTouches()
+        {
+            StagePlay.StartStage();
+            Character hero = Hero();
+            Collider body;
+            Character magician = Magician(hero, out body);
+            int hp = hero.info.ability.hp;
+            bool critical = false;
+            hero.On_DefenderReaction += (reaction, result) => critical = result.critical;
+
+            Missile[] before = Object.FindObjectsOfType<Missile>();
+            Assert.True(magician.Attack_E(true));
+            Missile missile = Assert.Single(Object.FindObjectsOfType<Missile>(), m => System.Array.IndexOf(before, m) < 0 && m.IsShoot());
+            StagePlay.Wait(() => false, 3);
+            Assert.Equal(hp, hero.info.ability.hp);
+            missile.SendMessage("OnTriggerEnter", body);
+            Assert.Equal(hp - Damage(magician, hero, TableManager.Inst.m_TABLE_MISSILE_SHOOTER.Find(1).fDamageRate, critical), hero.info.ability.hp);
+            Assert.False(missile.IsShoot());
+            World.NoErrors();
+        }
+
+        // The magician's second skill names a scope at its target: the zone opens on the hero, and the hero inside it is
+        // hit at the scope's rate, at most once a hit interval.
+        [Fact]
+        public void ASkillsScopeHitsWhatIsInsideItOnceAnInterval()
+        {
+            StagePlay.StartStage();
+            Character hero = Hero();
+            Collider body;
+            Character magician = Magician(hero, out body);
+            int hp = hero.info.ability.hp;
+            bool critical = false;
+            hero.On_DefenderReaction += (reaction, result) => critical = result.critical;
+
+            Scope[] before = Object.FindObjectsOfType<Scope>();
+            Assert.True(magician.Skill(1, true));
+            Scope scope = Assert.Single(Object.FindObjectsOfType<Scope>(), s => System.Array.IndexOf(before, s) < 0 && s.enabled);
+            Assert.Equal(hero.cached_transform.position, scope.transform.position);
+            scope.SendMessage("OnTriggerEnter", body);
+            int after = hp - Damage(magician, hero, TableManager.Inst.m_TABLE_SCOPE.Find(1).fDamageRate, critical);
+            Assert.Equal(after, hero.info.ability.hp);
+            scope.SendMessage("OnTriggerStay", body);
+            Assert.Equal(after, hero.info.ability.hp);
             World.NoErrors();
         }
     }
