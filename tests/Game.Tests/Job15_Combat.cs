@@ -74,15 +74,30 @@ namespace Game.Tests
             World.NoErrors();
         }
 
-        // A magician (creature 102) with the hero in its sight; the hero's collider.
-        static Character Magician(Character hero, out Collider body)
+        // On a started stage, a magician (creature 102) with the hero in its sight; the hero's collider, hp and whether its
+        // last hit was critical.
+        class Duel
         {
-            Character magician = Job14_StagePlay.PlaceEnemies(102)[0].character;
-            magician.Warp(hero.cached_transform.position + new Vector3(0, 0, 6), Vector3.back);
-            body = hero.GetComponentInChildren<Collider>();
-            magician.sight.SendMessage("OnTriggerEnter", body);
-            Assert.True(StagePlay.Wait(() => magician.sight.Target == hero, 30));
-            return magician;
+            public Character hero, magician;
+            public Collider body;
+            public int hp;
+            public bool critical;
+
+            public Duel()
+            {
+                StagePlay.StartStage();
+                hero = Hero();
+                magician = Job14_StagePlay.PlaceEnemies(102)[0].character;
+                magician.Warp(hero.cached_transform.position + new Vector3(0, 0, 6), Vector3.back);
+                body = hero.GetComponentInChildren<Collider>();
+                magician.sight.SendMessage("OnTriggerEnter", body);
+                Assert.True(StagePlay.Wait(() => magician.sight.Target == hero, 30));
+                hp = hero.info.ability.hp;
+                hero.On_DefenderReaction += (reaction, result) => critical = result.critical;
+            }
+
+            // The hero's hp after one hit of the magician's at the rate.
+            public int HpAfterHit(float rate) { return hp - Damage(magician, hero, rate, critical); }
         }
 
         // The magician's basic skill names a missile shooter: its missile flies, and when the engine reports the hero's
@@ -90,21 +105,14 @@ namespace Game.Tests
         [Fact]
         public void ASkillsMissileHitsWhatItTouches()
         {
-            StagePlay.StartStage();
-            Character hero = Hero();
-            Collider body;
-            Character magician = Magician(hero, out body);
-            int hp = hero.info.ability.hp;
-            bool critical = false;
-            hero.On_DefenderReaction += (reaction, result) => critical = result.critical;
-
+            Duel duel = new Duel();
             Missile[] before = Object.FindObjectsOfType<Missile>();
-            Assert.True(magician.Attack_E(true));
+            Assert.True(duel.magician.Attack_E(true));
             Missile missile = Assert.Single(Object.FindObjectsOfType<Missile>(), m => System.Array.IndexOf(before, m) < 0 && m.IsShoot());
             StagePlay.Wait(() => false, 3);
-            Assert.Equal(hp, hero.info.ability.hp);
-            missile.SendMessage("OnTriggerEnter", body);
-            Assert.Equal(hp - Damage(magician, hero, TableManager.Inst.m_TABLE_MISSILE_SHOOTER.Find(1).fDamageRate, critical), hero.info.ability.hp);
+            Assert.Equal(duel.hp, duel.hero.info.ability.hp);
+            missile.SendMessage("OnTriggerEnter", duel.body);
+            Assert.Equal(duel.HpAfterHit(TableManager.Inst.m_TABLE_MISSILE_SHOOTER.Find(1).fDamageRate), duel.hero.info.ability.hp);
             Assert.False(missile.IsShoot());
             World.NoErrors();
         }
@@ -114,23 +122,16 @@ namespace Game.Tests
         [Fact]
         public void ASkillsScopeHitsWhatIsInsideItOnceAnInterval()
         {
-            StagePlay.StartStage();
-            Character hero = Hero();
-            Collider body;
-            Character magician = Magician(hero, out body);
-            int hp = hero.info.ability.hp;
-            bool critical = false;
-            hero.On_DefenderReaction += (reaction, result) => critical = result.critical;
-
+            Duel duel = new Duel();
             Scope[] before = Object.FindObjectsOfType<Scope>();
-            Assert.True(magician.Skill(1, true));
+            Assert.True(duel.magician.Skill(1, true));
             Scope scope = Assert.Single(Object.FindObjectsOfType<Scope>(), s => System.Array.IndexOf(before, s) < 0 && s.enabled);
-            Assert.Equal(hero.cached_transform.position, scope.transform.position);
-            scope.SendMessage("OnTriggerEnter", body);
-            int after = hp - Damage(magician, hero, TableManager.Inst.m_TABLE_SCOPE.Find(1).fDamageRate, critical);
-            Assert.Equal(after, hero.info.ability.hp);
-            scope.SendMessage("OnTriggerStay", body);
-            Assert.Equal(after, hero.info.ability.hp);
+            Assert.Equal(duel.hero.cached_transform.position, scope.transform.position);
+            scope.SendMessage("OnTriggerEnter", duel.body);
+            int after = duel.HpAfterHit(TableManager.Inst.m_TABLE_SCOPE.Find(1).fDamageRate);
+            Assert.Equal(after, duel.hero.info.ability.hp);
+            scope.SendMessage("OnTriggerStay", duel.body);
+            Assert.Equal(after, duel.hero.info.ability.hp);
             World.NoErrors();
         }
     }
