@@ -766,6 +766,15 @@ public class Character : MonoBehaviour
         Die(attacker, string.Empty);
     }
 
+    // The attacker reaction "Suicide" of an attack box row (AttackBoxInfo.AttackerReaction_Type): the box's hit ends its
+    // attacker, whose body breaks apart.
+    public void Suicide()
+    {
+        if (IsDie()) return;
+        SingletonBase<MeshBreakEffectMng>.Inst.Fire(this, cached_transform.forward);
+        InstantlyDie();
+    }
+
     public void Revive()
     {
         if (info.ability != null) info.ability.hp = info.ability.hp_max;
