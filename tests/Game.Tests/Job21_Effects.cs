@@ -89,9 +89,9 @@ namespace Game.Tests
             World.NoErrors();
         }
 
-        // A hit's frozen copy: one per part with a skinned mesh, placed on the part, faded out and collected back for reuse.
-        [Fact]
-        public void StopMotionCopiesEachPartAndIsCollected()
+        // With the tables loaded, a warrior (creature 101) whose art at `path` is an object that `art` fills, as the engine's
+        // asset holds it.
+        static Character Warrior(string path, Action<GameObject> art)
         {
             Setup(true);
             if (!TableManager.Inst.IsOpen())
@@ -99,14 +99,24 @@ namespace Game.Tests
                 TableManager.Inst.SetupPreLoadTables();
                 TableManager.Inst.Open("Table");
             }
-            Resources.RegisterPrefab("Character/Warrior/Warrior_Part10", () =>
+            Resources.RegisterPrefab(path, () =>
             {
-                var go = new GameObject("Warrior_Part10");
-                go.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Custom/Character"));
-                go.AddComponent<CharacterPart>().boneNames = new string[0];
+                var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+                art(go);
                 return go;
             });
-            Character c = CharacterMng.Inst.CreateCharacter(101, false, 1, 0, 1, 1, 0, false, false);
+            return CharacterMng.Inst.CreateCharacter(101, false, 1, 0, 1, 1, 0, false, false);
+        }
+
+        // A hit's frozen copy: one per part with a skinned mesh, placed on the part, faded out and collected back for reuse.
+        [Fact]
+        public void StopMotionCopiesEachPartAndIsCollected()
+        {
+            Character c = Warrior("Character/Warrior/Warrior_Part10", go =>
+            {
+                go.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Custom/Character"));
+                go.AddComponent<CharacterPart>().boneNames = new string[0];
+            });
             c.cached_transform.position = new Vector3(3, 0, 1);
             CharacterPart part = c.parts[CharacterParts.PART_TYPE.WEAPON_R];
             Assert.NotNull(part);
@@ -123,6 +133,22 @@ namespace Game.Tests
             StopMotionEffectMng.Inst.Fire(c, 0, 0.5f);
             Assert.True(effect.gameObject.activeSelf);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<StopMotionEffect>());
+            World.NoErrors();
+        }
+
+        // An animation event's effect (an FX trigger through Character.TriggerFire) on a character that runs no skill
+        // charge plays at the trigger's full scale.
+        [Fact]
+        public void AnAnimationEventsEffectOutsideAChargeIsFullScale()
+        {
+            // The warrior's bone prefab holds its animator.
+            Character c = Warrior("Character/Warrior/Warrior", go => go.AddComponent<Animator>());
+            c.SendMessage("TriggerFire", "type:2+fxPath:" + Path_ + "+scale:2+duration:1+quality:3");
+            csFxPack pack = World.Find<csFxPack>();
+            Assert.NotNull(pack);
+            csFxUnit unit = pack.FXLIST[0];
+            Assert.True(Frames(() => unit.bFired));
+            Assert.Equal(new Vector3(2, 2, 2), unit.FxUnitInstantiated.transform.localScale);
             World.NoErrors();
         }
     }
