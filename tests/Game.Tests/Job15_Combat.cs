@@ -74,6 +74,20 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // The formation and guild buffs' start aura (skill 10111, aura row 1 "Aura_AttackUp") raises the attack, not the hp.
+        [Fact]
+        public void TheAttackUpStartAuraRaisesTheAttack()
+        {
+            StagePlay.StartStage();
+            Character hero = Hero();
+            float attack = hero.info.ability.damage;
+            int hp_max = hero.info.ability.hp_max;
+            SingletonBase<PlayerRegister>.Inst.AddStartAura(10111, hero);
+            Assert.True(StagePlay.Wait(() => hero.info.ability.damage > attack, 5), "attack " + attack + " -> " + hero.info.ability.damage);
+            Assert.Equal(hp_max, hero.info.ability.hp_max);
+            World.NoErrors();
+        }
+
         // On a started stage, a magician (creature 102) with the hero in its sight; the hero's collider, hp and whether its
         // last hit was critical.
         class Duel
