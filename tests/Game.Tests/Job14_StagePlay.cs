@@ -29,21 +29,32 @@ namespace Game.Tests
             return enemies.GetEnemys().Concat(enemies.GetBosses()).ToList();
         }
 
-        // The hero swings (the attack button's PlayerController.Attack_E) until the goblin dies; in each swing the engine
-        // reports the goblin's collider inside the hero's attack box.
-        internal static void KillBySwings(Character goblin)
+        // `attacker` swings until `victim` dies (the hero through the attack button's PlayerController.Attack_E); in each
+        // swing the engine reports the victim's collider inside the attacker's attack box.
+        internal static void KillBySwings(Character attacker, Character victim)
         {
-            PlayerController control = (PlayerController)SingletonBase<PlayerControllerMng>.Inst.cur;
-            Character hero = control.player.character;
-            Collider body = goblin.GetComponentInChildren<Collider>();
-            for (int swing = 0; swing < 50 && !goblin.IsDie(); swing++)
+            PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
+            Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
+            PlayerController control = (PlayerController)mng.cur;
+            Collider body = victim.GetComponentInChildren<Collider>();
+            for (int swing = 0; swing < 60 && !victim.IsDie(); swing++)
             {
-                Assert.True(StagePlay.Wait(() => hero.IsAttackPossible(), 60));
-                control.Attack_E();
+                Assert.True(StagePlay.Wait(() => attacker.IsAttackPossible(), 60));
+                if (attacker == control.player.character)
+                    control.Attack_E();
+                else
+                    Assert.True(attacker.Attack_E());
                 StagePlay.Wait(() => false, 5);
-                hero.attackbox.SendMessage("OnTriggerEnter", body);
+                attacker.attackbox.SendMessage("OnTriggerEnter", body);
             }
-            Assert.True(goblin.IsDie());
+            Assert.True(victim.IsDie());
+        }
+
+        static Character Hero()
+        {
+            PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
+            Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
+            return mng.cur.player.character;
         }
 
         static UIAdventureResult Result()
@@ -66,12 +77,12 @@ namespace Game.Tests
             Assert.All(enemies, e => Assert.Equal(3001u, e.character.info.tb_creature.dwID));
             Assert.NotNull(Result());
 
-            KillBySwings(enemies[0].character);
+            KillBySwings(Hero(), enemies[0].character);
             StagePlay.Wait(() => false, 10);
             Assert.False(SingletonBase<EnemyMng>.Inst.is_all_die);
             Assert.False(Result().is_show);
 
-            KillBySwings(enemies[1].character);
+            KillBySwings(Hero(), enemies[1].character);
             Assert.True(StagePlay.Wait(() => Result().is_show, 60));
             Assert.True(Result().is_win);
             World.NoErrors();
@@ -85,21 +96,20 @@ namespace Game.Tests
             List<Enemy> enemies = PlaceEnemies(3001, 3002);
             Enemy boss = enemies.Single(e => e.boss);
             Enemy goblin = enemies.Single(e => !e.boss);
-            boss.character.InstantlyDie();
+            KillBySwings(Hero(), boss.character);
             Assert.True(StagePlay.Wait(() => Result().is_show, 60));
             Assert.True(goblin.character.IsDie());
             Assert.True(Result().is_win);
         }
 
-        // The hero's death with the enemy alive ends the stage as lost.
+        // The hero's death at the goblin king's hands, with the enemy alive, ends the stage as lost.
         [Fact]
         public void TheHerosDeathLosesTheStage()
         {
             StagePlay.StartStage();
-            PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
-            Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
-            Enemy goblin = PlaceEnemies(3001)[0];
-            mng.cur.player.character.InstantlyDieWithAttacker(goblin.character);
+            Character hero = Hero();
+            Enemy king = PlaceEnemies(3002)[0];
+            KillBySwings(king.character, hero);
             Assert.True(StagePlay.Wait(() => Result().is_show, 120));
             Assert.False(Result().is_win);
             Assert.False(SingletonBase<EnemyMng>.Inst.is_all_die);
