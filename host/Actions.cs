@@ -15,6 +15,7 @@ namespace Host
             "  toggle OBJECT true|false    sets the UIToggle on the object\n" +
             "  input OBJECT TEXT           types TEXT into the UIInput on the object\n" +
             "  wait OBJECT                 waits until the object is up\n" +
+            "  key KEY                     presses the key (a KeyCode name; Escape is the back key), held until the next key action\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
@@ -70,6 +71,9 @@ namespace Host
             string verb = words[0].ToLowerInvariant();
             if (verb == "quit")
                 return Application.Quit;
+            KeyCode key;
+            if (verb == "key")
+                return words.Count > 1 && Enum.TryParse(words[1], true, out key) ? () => { Input.SetKey(key, false); Input.SetKey(key, true); } : throw new FormatException("no key named");
             if (words.Count < 2)
                 throw new FormatException("no object named");
             GameObject go = GameObject.Find(Unquote(words[1]));

@@ -45,6 +45,7 @@ public class Intro : MonoBehaviour
         {
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
             SingletonBase<FirebaseAnalytics>.Inst.SetupFireBaseSDK();
+            TypeSDKMng.InitInApplication();
             SingletonBase<GoogleAnalytics>.Create();
 
             string language = LocalizationManager.GetDefaultLanguage();

@@ -344,10 +344,14 @@ public class UIMng : SingletonBase<UIMng>
 			popup_uis[popup_uis.Count - 1].OnClickClose();
 	}
 
-	// The back key closes the message box, else the last popup, else steps back a lobby tab, else asks to quit.
+	// The back key closes the message box, else the last popup, else steps back a lobby tab, else asks to quit. Login, and
+	// Patch until the patch completes, answer the key themselves (their quit prompt), so it is left to them there.
 	void Update()
 	{
 		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+		string scene = Application.loadedLevelName;
+		if (scene == SceneChanger.Scene_Number.Login.ToString() || scene == SceneChanger.Scene_Number.Patch.ToString() && !PatchManager.activeState)
 			return;
 		UIMessageboxMng boxes = SingletonBase<UIMessageboxMng>.Get;
 		if (boxes != null && boxes.IsOpen())
@@ -530,6 +534,9 @@ public class UIMng : SingletonBase<UIMng>
 			return;
 		ui_root = CreateScreen(ROOT_PATH, typeof(Transform), UIID.NONE).gameObject;
 		ui_root.name = "UI Root";
+		// The root prefab holds NGUI's UIRoot, which screens look up from their root object.
+		if (ui_root.GetComponent<UIRoot>() == null)
+			ui_root.AddComponent<UIRoot>();
 		DontDestroyOnLoad(ui_root);
 		mainCamera = ui_root.GetComponentInChildren<Camera>();
 		if (mainCamera == null)

@@ -190,7 +190,11 @@ namespace GameServer
                     return Reply.Json(Ok());
                 }
                 case "block":
-                    return Reply.Json(new { returncode = me == null ? null : new { nickname = me.Nickname, reason = "" } });
+                {
+                    // A blocked player's nickname and reason; none for a player who is not blocked.
+                    string reason;
+                    return Reply.Json(new { returncode = me == null || !Store.Blocked.TryGetValue(me.Id, out reason) ? null : new { nickname = me.Nickname, reason } });
+                }
                 case "gifts":
                     return Reply.Json(new { gifts = me == null ? new List<JsonStruct.GiifInfo>() : me.Gifts });
                 case "gift":

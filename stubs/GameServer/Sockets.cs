@@ -162,8 +162,15 @@ namespace GameServer
                     var p = (_PACKET_CLIENT_SERVER_VERSION_2)request;
                     var r = new _PACKET_SERVER_CLIENT_VERSION_2();
                     PlayerRecord player = Store.FindAccount(Store.AccountKey((int)p.eAuthType, StringMng.ByteToString(p.szAccountID)));
-                    r.nReturnCode = player == null ? ErrorCode.ERROR_VERSION_REGIST : common.SUCCESS;
-                    if (player != null)
+                    bool blocked;
+                    lock (Store.Lock) blocked = player != null && Store.Blocked.ContainsKey(player.Id);
+                    r.nReturnCode = Store.Maintenance ? ErrorCode.ERROR_VERSION_MAINTENANCE
+                        : Store.TooOld(StringMng.ByteToString(p.szVersion)) ? ErrorCode.ERROR_VERSION_NOMATCH
+                        : player == null ? ErrorCode.ERROR_VERSION_REGIST
+                        : blocked ? ErrorCode.ERROR_VERSION_BLOCK : common.SUCCESS;
+                    // The blocked player's id, by which the client asks for the reason (/users/block).
+                    if (r.nReturnCode == ErrorCode.ERROR_VERSION_BLOCK) r.dwPlayerID = player.Id;
+                    if (r.nReturnCode == common.SUCCESS)
                     {
                         r.dwPlayerID = player.Id;
                         StringMng.StringToByte(IPAddress.Loopback.ToString(), ref r.szIP);

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the small store behind the stand-in's answers (players registered by nickname with their _USER_DATA, mails, friends, gifts, guilds; the support service's notice and popups), in memory and saved to the data folder when one is given.
+// Stand-in for the game's servers: the small store behind the stand-in's answers (players registered by nickname with their _USER_DATA, mails, friends, gifts, guilds; the support service's notice and popups; maintenance, the lowest accepted version and blocked players), in memory and saved to the data folder when one is given.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,6 +57,11 @@ namespace GameServer
         public List<int> Ends = new List<int>();
         public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
         public uint NextMailId = 1;
+        // The session server's refusals of a sign-in (VERSION_2): every one while under maintenance (-101), a client older
+        // than the lowest accepted version (-102, "1.0.1"; none: any), a blocked player, by id, with its reason (-103).
+        public bool Maintenance;
+        public string LowestVersion;
+        public Dictionary<uint, string> Blocked = new Dictionary<uint, string>();
 
         readonly string m_File;
 
@@ -77,6 +82,24 @@ namespace GameServer
         }
 
         public static string AccountKey(int authType, string account) { return authType + ":" + account; }
+
+        // A dotted version older than the lowest accepted one, number by number ("1.0.9" before "1.0.10").
+        public bool TooOld(string version)
+        {
+            if (string.IsNullOrEmpty(LowestVersion)) return false;
+            int[] have = Numbers(version), least = Numbers(LowestVersion);
+            for (int i = 0; i < Math.Max(have.Length, least.Length); i++)
+            {
+                int a = i < have.Length ? have[i] : 0, b = i < least.Length ? least[i] : 0;
+                if (a != b) return a < b;
+            }
+            return false;
+        }
+
+        static int[] Numbers(string version)
+        {
+            return (version ?? "").Split('.').Select(n => int.TryParse(n, out int v) ? v : 0).ToArray();
+        }
 
         public PlayerRecord Find(uint id)
         {
