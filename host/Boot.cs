@@ -30,6 +30,9 @@ namespace Host
             { "Patch.m_LabelVersion", 1 },
             { "Patch.m_LableState", 1 },
             { "Patch.m_Progress", 1 },
+            // The patch screen's story (played while a first start downloads the game data): its layout and three screens.
+            { "Patch.m_HistoryLayouts", 1 },
+            { "Patch.m_HistoryScreen", 3 },
             // A negative size: that many empty slots that the code fills (the lobby's avatar, its two monsters and the
             // previews of UILobbyCharacter.CAMERA_POSITION).
             { "UILobbyCharacter.characters", -8 },
@@ -46,6 +49,7 @@ namespace Host
         static readonly Dictionary<UILabel, string> s_Labels = new Dictionary<UILabel, string>();
         static int s_ErrorsSeen;
         static string s_SocketState;
+        static bool s_Story;
 
         // The start-up CDN host that the code fixes; mapped to cdn ("addr:port"), else to the environment's mapping, else to
         // the server stand-in's default control/CDN port on this machine.
@@ -73,6 +77,7 @@ namespace Host
             s_Labels.Clear();
             s_ErrorsSeen = 0;
             s_SocketState = null;
+            s_Story = false;
         }
 
         // The first scene, loaded at the end of the next frame as Unity loads it.
@@ -326,6 +331,12 @@ namespace Host
                     s_Labels[label] = label.text;
                 }
             }
+            // The patch screen's story: when its layout comes up in place of the default one, and when it goes.
+            Patch patch = s_SceneRoot != null ? s_SceneRoot.GetComponent<Patch>() : null;
+            bool story = patch != null && patch.m_HistoryLayouts.Length > 0 && patch.m_HistoryLayouts[0].activeInHierarchy;
+            if (story != s_Story)
+                Engine.Show("story", story ? "shown (" + patch.m_HistoryScreen.Length + " screens)" : "ended");
+            s_Story = story;
             SocketMng socket = SingletonBase<SocketMng>.Get;
             string state = socket != null ? socket.behaviorState.ToString() : null;
             if (state != null && state != s_SocketState)

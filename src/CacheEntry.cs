@@ -18,7 +18,9 @@ public class CacheEntry : PriorityQueueNode {
 		AudioClip,
 	}
 
-	public enum TYPE { Bunlde, Scene, File, Texture }
+	// The lifetimes of ResourceManager.ticksOfDuration, which it reads by an entry's assetType: None is a plain bundle,
+	// Texture a texture.
+	public enum TYPE { Bunlde, Texture, Scene, File }
 
 	private static readonly object SyncLock = new object();
 	

@@ -169,7 +169,7 @@ public class Patch : MonoBehaviour
 		if(SingletonBase<OptionMng>.Inst.Bgm != OptionMng.eBGModeType.NONE && !m_IsActiveHistory)
 			SingletonBase<SoundMng>.Inst.PlayBGM("Sound/BGM/JalberixBGM_026", true);
 
-		string table_path = "Table";
+		string table_path = SingletonBase<ResourceManager>.Inst.GetAssetPath ("Table.db");
 		TableManager.Inst.SetupPreLoadTables();
 		TableManager.Inst.ThreadOpen(this, table_path, (progress) =>
 	    {

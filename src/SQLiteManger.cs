@@ -16,6 +16,8 @@ public class JSONManager : ITableManager
     [NonSerialized]
     protected bool mIsOpen;
     protected string mTablePath;
+    private Newtonsoft.Json.Linq.JObject mTableFile;
+    private string mTableFilePath;
 
     private System.Threading.Thread mLoadingThread;
     private bool mDataLoadingFinish = false;
@@ -53,6 +55,27 @@ public class JSONManager : ITableManager
                 });
         }
     }
+    /// <summary>
+    /// A table's JSON text, or null. The path is either the patch's table file (Patch asks ResourceManager for
+    /// "Table.db": one JSON object, each table's rows under its name, read once) or a Resources folder, whose paths
+    /// have no file extension: path "Tables" and table "Item" load "Tables/Item".
+    /// </summary>
+    private string LoadTableText(string table)
+    {
+        if (!string.IsNullOrEmpty(mTablePath) && System.IO.File.Exists(mTablePath))
+        {
+            if (mTableFile == null || mTableFilePath != mTablePath)
+            {
+                mTableFile = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(mTablePath));
+                mTableFilePath = mTablePath;
+            }
+            Newtonsoft.Json.Linq.JToken rows = mTableFile[table];
+            return rows != null ? rows.ToString(Newtonsoft.Json.Formatting.None) : null;
+        }
+        var textAsset = UnityEngine.Resources.Load(mTablePath + "/" + table, typeof(TextAsset)) as TextAsset;
+        return textAsset != null ? textAsset.text : null;
+    }
+
     #region Overrides
 
     public override bool IsOpen() { return mIsOpen; }
@@ -86,16 +109,13 @@ public class JSONManager : ITableManager
             // class's AddTable.
             Action<string> covertar = mConveterList[tablePair.Key];
 
-            // Resources paths have no file extension. For example, path "Tables" and table "Item"
-            // load "Tables/Item".
-            var textAsset = UnityEngine.Resources.Load(mTablePath + "/" + tablePair.Key, typeof(TextAsset)) as TextAsset;
+            string buffer = LoadTableText(tablePair.Key);
 
-            if(textAsset == null)
+            if(buffer == null)
             {
                 UnityEngine.Debug.Log(string.Format("{0} table loaded false!", tablePair.Key));
                 continue;
             }
-            string buffer = textAsset.text;
 
             covertar(buffer);
 
@@ -235,15 +255,13 @@ public class JSONManager : ITableManager
             TableLoaderEntity entity = new TableLoaderEntity();
             entity.key = tablePair.Key;
 
-            var textAsset = UnityEngine.Resources.Load(mTablePath + "/" + tablePair.Key, typeof(TextAsset)) as TextAsset;
+            entity.buffer = LoadTableText(tablePair.Key);
 
-            if(textAsset == null)
+            if(entity.buffer == null)
             {
                 UnityEngine.Debug.Log(string.Format("{0} table loaded false!", tablePair.Key));
                 continue;
             }
-
-            entity.buffer = textAsset.text;
 
             if (entity.buffer != null)
                 mDataQueue.Enqueue(entity);

@@ -1,10 +1,13 @@
-// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row and each stage's scene and first sub-stage as art-only rows, no packs), and the shop prices read from the game's table rows.
+// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row and each stage's scene and first sub-stage as art-only rows, and one pack of the shipped game data: the tables and the terms), the pack itself, and the shop prices read from the game's table rows.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Formats.Tar;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
@@ -18,11 +21,16 @@ namespace GameServer
         public const string StartupPath = "/Game/Startup/startup.bson";
         public const string PatchPath = "/patch/";
         public const int Version = 1;
+        public const string PackName = "gamedata.tar";
 
         readonly Server m_Server;
         readonly string m_TablesDir;
         readonly Dictionary<string, byte[]> m_Databases = new Dictionary<string, byte[]>();
         JArray m_Shop;
+        // The pack of the shipped game data (a tar whose entries are named by their UUID, as the game unpacks them into its
+        // Library) and the catalogue rows of its files: file name, UUID, bytes.
+        byte[] m_Pack;
+        readonly List<(string Name, string Uuid, byte[] Data)> m_PackFiles = new List<(string, string, byte[])>();
 
         public byte[] Startup { get; private set; }
 
@@ -31,6 +39,7 @@ namespace GameServer
             m_Server = server;
             m_TablesDir = tablesDir;
             Startup = Gzip(Bson(Services()));
+            MakePack();
             Database(string.Format("AssetDataBase.{0}.{1}.db.gz", (int)aPlatform.Android, (int)aSubTarget.Generic));
         }
 
@@ -96,7 +105,8 @@ namespace GameServer
             return ms.ToArray();
         }
 
-        // AssetDataBase.<platform>.<subtarget>.db.gz: the aVersion row of that platform, one background file row, and empty patch and package tables.
+        // AssetDataBase.<platform>.<subtarget>.db.gz: the aVersion row of that platform, one background file row, the stages' rows, the
+        // rows of the game data's files and the pack that carries them, and an empty patch table.
         public byte[] Database(string fileName)
         {
             string[] parts = fileName.Split('.');
@@ -128,6 +138,13 @@ namespace GameServer
                     // One background of group 7 (Patch preloads that group); no pack carries it, so its load finds no bundle and answers null.
                     Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES (1, 1, 7, $version, $type, 'background/bg_title.prefab', '0f3a9c2e7b1d4e8f9a6c5b4d3e2f1a0b', 0, 0, 0, 0, '')",
                         ("$version", Version), ("$type", (int)aBuildType.AssetBundle));
+                    // The pack of the game data: its files (Table.db, the terms), then the pack that carries them.
+                    for (int i = 0; i < m_PackFiles.Count; i++)
+                        Execute(db, "INSERT INTO `aSource` (`Id`, `VersionId`, `GroupId`, `Version`, `BuildType`, `FileName`, `UUID`, `PackedSize`, `Size`, `Crc32`, `State`, `Dependencies`) VALUES ($id, 1, 0, $version, $type, $name, $uuid, $size, $size, $crc, 0, '')",
+                            ("$id", 2 + i), ("$version", Version), ("$type", (int)aBuildType.Raw), ("$name", m_PackFiles[i].Name), ("$uuid", m_PackFiles[i].Uuid),
+                            ("$size", m_PackFiles[i].Data.Length), ("$crc", (int)AssetBundleCommon.crc32(m_PackFiles[i].Data)));
+                    Execute(db, "INSERT INTO `aPackage` (`Id`, `VersionId`, `Version`, `FileName`, `Size`) VALUES (1, 1, $version, $name, $size)",
+                        ("$version", Version), ("$name", PackName), ("$size", m_Pack.Length));
                     // Each shipped stage's scene and first sub-stage prefab (StageMng.LoadPossible checks both): art only, no pack.
                     int id = 100;
                     foreach (string name in StageFiles())
@@ -140,6 +157,41 @@ namespace GameServer
             {
                 File.Delete(file);
             }
+        }
+
+        // The pack of the shipped game data: table.db (every table of the table folder, its rows under its name: what the
+        // game's table loader reads) and the terms (the Localization folder beside it), each a tar entry named by its UUID.
+        void MakePack()
+        {
+            var tables = new JObject();
+            foreach (string file in Files(m_TablesDir, "*.json"))
+                tables[Path.GetFileNameWithoutExtension(file)] = JToken.Parse(File.ReadAllText(file));
+            AddToPack("table.db", Encoding.UTF8.GetBytes(tables.ToString(Formatting.None)));
+            string terms = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(m_TablesDir ?? ".")), "Localization");
+            foreach (string file in Files(terms, "*"))
+                AddToPack("localization/" + Path.GetFileName(file).ToLower(), File.ReadAllBytes(file));
+            var ms = new MemoryStream();
+            using (var tar = new TarWriter(ms, TarEntryFormat.Ustar, true))
+                foreach ((string _, string uuid, byte[] data) in m_PackFiles)
+                    tar.WriteEntry(new UstarTarEntry(TarEntryType.RegularFile, uuid) { DataStream = new MemoryStream(data) });
+            m_Pack = ms.ToArray();
+        }
+
+        static IEnumerable<string> Files(string dir, string pattern)
+        {
+            return Directory.Exists(dir ?? "") ? Directory.GetFiles(dir, pattern).OrderBy(f => f, StringComparer.Ordinal) : Enumerable.Empty<string>();
+        }
+
+        void AddToPack(string name, byte[] data)
+        {
+            m_PackFiles.Add((name, Convert.ToHexString(MD5.HashData(data)).ToLower(), data));
+        }
+
+        // Pack/<platform>/<subtarget>/<name>: the pack of the game data, for any platform.
+        public byte[] Package(string path)
+        {
+            string[] parts = path.Split('/');
+            return parts.Length == 4 && parts[0] == "Pack" && parts[3] == PackName ? m_Pack : null;
         }
 
         // The scene and first sub-stage prefab of each row of the game's table (Table/TABLE_STAGE.json), lower case as ResourceManager looks them up.

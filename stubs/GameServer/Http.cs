@@ -122,8 +122,9 @@ namespace GameServer
         {
             Catalogue catalogue = m_Server.Catalogue;
             if (path == Catalogue.StartupPath) return Reply.Data(catalogue.Startup);
-            // Only the catalogue is served: it lists no packs or patches.
-            if (path.StartsWith(Catalogue.PatchPath)) return Reply.Data(catalogue.Database(path.Substring(Catalogue.PatchPath.Length)));
+            // The catalogue and the pack it lists (no patches).
+            if (path.StartsWith(Catalogue.PatchPath))
+                return Reply.Data(catalogue.Database(path.Substring(Catalogue.PatchPath.Length)) ?? catalogue.Package(path.Substring(Catalogue.PatchPath.Length)));
             if (path == "/users/lobbyserver") return Reply.Json(new { servers = catalogue.LobbyServers() });
             if (path.StartsWith("/support/"))
             {
