@@ -19,20 +19,32 @@ namespace Game.Tests
             return a;
         }
 
+        // A first start: the terms, the back key twice (each press shows the quit prompt, cancelled), then the TypeSDK
+        // sign-in. The start-up config lists the server at other endpoints than the control server does (its list is older):
+        // the control server's list (lobbyserver) is the one the game goes on with.
         [Fact]
-        public void AFirstDeviceSignInReachesPatchWithTheServersEndpoints()
+        public void AFirstTypeSdkSignInReachesPatchWithTheControlServersEndpoints()
         {
             World.Fresh();
             Host.Boot.Start();
+            Assert.True(Run(new Host.Actions(), () => StartupServices.Get != null && StartupServices.Get.startup_complete));
+            global::Server configured = StartupServices.Inst.GetService(Purchase.GetMarkeType()).servers[0];
+            configured.points[(int)ServerEndPoint.LOBBY] = new EndPoint("127.0.0.1", 9);
+            configured.points[(int)ServerEndPoint.WEB] = new EndPoint("127.0.0.1", 9);
+            var shown = new System.Collections.Generic.List<string>();
+            Engine.Output = line => { lock (shown) shown.Add(line); };
             Host.Actions acts = Actions("send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true",
-                "send m_EndUserLicense OnOK", "wait m_Android", "send Login OnClickPhoneDevice");
-            Assert.True(Run(acts, () => Application.loadedLevelName == "Patch"), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
-            // the control server's list (lobbyserver) gave server 1: its session endpoint and its HTTP API
+                "send m_EndUserLicense OnOK", "wait m_Android", "key Escape", "wait UIMessagebox", "send UIMessagebox OnCancelClick",
+                "key Escape", "wait UIMessagebox", "send UIMessagebox OnCancelClick", "send Login OnClickTypeSDK");
+            Assert.True(Run(acts, () => { Host.Boot.Report(); return Application.loadedLevelName == "Patch"; }), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+            lock (shown)
+                Assert.Equal(2, shown.FindAll(l => l.StartsWith("[screen] UIMessagebox:") && l.Contains(I2.Loc.ScriptLocalization.Get("QuitTheGame"))).Count);
+            Assert.False(Engine.QuitRequested);
             var points = (EndPoint[])typeof(SocketMng).GetField("m_Points", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Assert.Equal(World.Server.SessionPort, points[(int)SocketMng.Server.Session].port);
             Assert.Equal("http://127.0.0.1:" + World.Server.WebPort, JsProtocol.url);
             Assert.Equal(1, ServerNode.MAIN_SERVER_ID);
-            Assert.Equal(eAUTHTYPE.AUTHTYPE_DEVICE, GameDataMng.Inst.mSocialMng.MainSocialType());
+            Assert.Equal(eAUTHTYPE.AUTHTYPE_TYPESDK, GameDataMng.Inst.mSocialMng.MainSocialType());
             World.NoErrors();
         }
 

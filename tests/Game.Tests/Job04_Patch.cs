@@ -40,23 +40,49 @@ namespace Game.Tests
 
         static string CatalogueName { get { return "AssetDataBase." + (int)aPlatform.Android + "." + (int)aSubTarget.Generic + ".db.gz"; } }
 
+        // A first start: the player accepts the download of the stand-in CDN's pack, the story shows while it comes, its
+        // files are unpacked into the Library and the tables are read from its Table.db; the support service's banner opens
+        // and its close hands on to the session login.
         [Fact]
-        public void TheCatalogueIsStoredTablesAndTermsLoadAndTheSessionLoginStarts()
+        public void AFirstStartDownloadsThePackWithTheStoryReadsItsTablesAndTheBannerHandsOnToTheSessionLogin()
         {
             World.Fresh();
             UnityEngine.Object.DestroyImmediate(TableManager.Inst); // a new run starts with no tables loaded
-            Host.Boot.Start();
-            Host.Actions acts = Actions(SignIn);
-            Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession),
-                Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
-            Assert.Equal("Patch", Application.loadedLevelName);
-            Assert.True(PatchManager.activeState);
-            // the server's catalogue, kept for ResourceManager: its background row (group 7) is there
-            Assert.True(File.Exists(ResourceManager.GetAssetBundleRoot() + "AssetDataBase.db"));
-            Assert.Single(SingletonBase<ResourceManager>.Inst.GetGroupInAssets(7));
-            Assert.NotEmpty(TableManager.Inst.m_TABLE_STRING);
-            Assert.Equal("Alert", ScriptLocalization.Get("Alert"));
-            World.NoErrors();
+            SupportService.Popups popups = World.Server.Store.Popups;
+            World.Server.Store.Popups = new SupportService.Popups();
+            World.Server.Store.Popups.popups.Add(new SupportService.Popup { id = 1, image = "http://127.0.0.1:" + World.Server.ControlPort + "/support/banner.png" });
+            try
+            {
+                Host.Boot.Start();
+                var shown = new System.Collections.Generic.List<string>();
+                Engine.Output = s => { lock (shown) shown.Add(s); };
+                Host.Actions acts = Actions(SignIn);
+                acts.Add("send UIMessagebox OnOkClick");
+                acts.Add("wait UIPopupBanner");
+                acts.Add("send UIPopupBanner OnClose");
+                Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession),
+                    Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+                Assert.Equal("Patch", Application.loadedLevelName);
+                Assert.True(PatchManager.activeState);
+                lock (shown)
+                {
+                    Assert.Contains(shown, l => l.StartsWith("[story] shown"));
+                    Assert.Contains("[screen] UIPopupBanner", shown);
+                }
+                // the server's catalogue, kept for ResourceManager (its background row, group 7), and the pack's files
+                Assert.True(File.Exists(ResourceManager.GetAssetBundleRoot() + "AssetDataBase.db"));
+                Assert.Single(SingletonBase<ResourceManager>.Inst.GetGroupInAssets(7));
+                string tables = SingletonBase<ResourceManager>.Inst.GetAssetPath("Table.db");
+                Assert.True(File.Exists(tables));
+                Assert.True(File.Exists(SingletonBase<ResourceManager>.Inst.GetAssetPath("localization/i2languages.csv")));
+                Assert.Equal(tables, typeof(JSONManager).GetField("mTablePath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TableManager.Inst));
+                Assert.NotEmpty(TableManager.Inst.m_TABLE_STRING);
+                World.NoErrors();
+            }
+            finally
+            {
+                World.Server.Store.Popups = popups;
+            }
         }
 
         // The catalogue names a package whose body is shorter than its listed size: after the player accepts the download,
@@ -73,7 +99,7 @@ namespace Game.Tests
             {
                 c.Open();
                 SqliteCommand cmd = c.CreateCommand();
-                cmd.CommandText = "INSERT INTO `aPackage` (`Id`, `VersionId`, `Version`, `FileName`, `Size`) VALUES (1, 1, 1, 'pack1.tar', 10)";
+                cmd.CommandText = "UPDATE `aPackage` SET `Size` = 10";
                 cmd.ExecuteNonQuery();
             }
             var ms = new MemoryStream();

@@ -35,10 +35,11 @@ namespace Game.Tests
             return done();
         }
 
-        // A new device account: the server stand-in forgets whoever had this device's account before.
+        // A new device account (on a device that has the game data): the server stand-in forgets whoever had this device's
+        // account before.
         static Host.Actions FreshStart()
         {
-            World.Fresh();
+            World.StoreCatalogue(World.Fresh());
             UnityEngine.Object.DestroyImmediate(TableManager.Inst); // a new run starts with no tables loaded
             s_States.Clear();
             Store store = World.Server.Store;
@@ -96,41 +97,54 @@ namespace Game.Tests
             World.NoErrors();
         }
 
-        // The session server's other VERSION_2 answers: -101 maintenance (OK quits), -102 a newer version (OK quits and opens
-        // the store page), -103 a blocked player (UserBlock). The answer comes through the packet dispatcher from a session
-        // server that takes the connection and leaves VERSION_2 to the test.
+        // The session server's other VERSION_2 answers, from its store: under maintenance -101 (OK quits), below the lowest
+        // accepted version -102 (OK quits and opens the store page), a blocked player -103 (its reason; OK goes back to Intro).
         [Theory]
         [InlineData(-101)]
         [InlineData(-102)]
         [InlineData(-103)]
         public void VersionRefusals(int code)
         {
-            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            silent.Start();
+            Store store = World.Server.Store;
             try
             {
                 Host.Actions acts = FreshStart();
-                Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession));
-                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", ((System.Net.IPEndPoint)silent.LocalEndpoint).Port));
-                Assert.True(Run(acts, () => SocketMng.Get.State == SocketMng.SocketState.Connected));
-                var shown = new List<string>();
-                Engine.Output = line => { lock (shown) shown.Add(line); };
-                var reply = new JalbeRix.Protocol._PACKET_SERVER_CLIENT_VERSION_2 { nReturnCode = code };
-                SocketMng.Get.PacketManager.Parse(reply.nID, reply);
+                if (code == -101) store.Maintenance = true;
+                if (code == -102) store.LowestVersion = new CurrentBundleVersion().version + ".1";
                 if (code == -103)
                 {
-                    Assert.Equal(SocketMng.BehaviorState.UserBlock, SocketMng.Get.behaviorState);
+                    bool? signed = null;
+                    GameDataMng.Inst.mSocialMng.Login(eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
+                    Assert.True(Run(acts, () => signed != null));
+                    string key = Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_DEVICE, GameDataMng.Inst.mSocialMng.MainSocial().AccountID);
+                    PlayerRecord me = store.Register(key, "B" + Environment.TickCount % 1000000, out _);
+                    lock (store.Lock) store.Blocked[me.Id] = "Blocked for cheating";
+                }
+                var shown = new List<string>();
+                Engine.Output = line => { lock (shown) shown.Add(line); };
+                Func<string, bool> showing = text => { lock (shown) return shown.Exists(l => l.StartsWith("[screen] UIMessagebox:") && l.Contains(text)); };
+                string text = code == -101 ? I2.Loc.ScriptLocalization.Get("Maintenance") : code == -102 ? I2.Loc.ScriptLocalization.Get("NewVersionExist") : "Blocked for cheating";
+                Assert.True(Run(acts, () => { Host.Boot.Report(); return showing(text); }), string.Join(",", s_States) + " " + string.Join("\n", shown));
+                acts = new Host.Actions(); // the known player signs in by itself: the sign-in actions wait for nothing more
+                acts.Add("send UIMessagebox OnOkClick");
+                if (code == -103)
+                {
+                    Assert.True(Run(acts, () => Application.loadedLevelName == "Intro"));
+                    Assert.Contains(SocketMng.BehaviorState.UserBlock, s_States);
                     return;
                 }
-                string store = StartupServices.Inst.GetService(Purchase.GetMarkeType()).appUrl;
-                Assert.Equal(SocketMng.BehaviorState.OpenSession, SocketMng.Get.behaviorState);
-                acts.Add("send UIMessagebox OnOkClick");
+                string url = StartupServices.Inst.GetService(Purchase.GetMarkeType()).appUrl;
                 Assert.True(Run(acts, () => Engine.QuitRequested, 300));
-                lock (shown) Assert.Equal(code == -102, shown.Exists(l => l.StartsWith("[OpenURL]") && l.Contains(store)));
+                lock (shown) Assert.Equal(code == -102, shown.Exists(l => l.StartsWith("[OpenURL]") && l.Contains(url)));
             }
             finally
             {
-                silent.Stop();
+                lock (store.Lock)
+                {
+                    store.Maintenance = false;
+                    store.LowestVersion = null;
+                    store.Blocked.Clear();
+                }
             }
         }
     }

@@ -9,12 +9,12 @@ namespace Game.Tests
     {
         internal static bool Pump(Func<bool> done, int frames = 3000) => World.Pump(done, frames, 1);
 
-        // The whole start as the player goes through it: a device account signed in before (AuthStates), the server
-        // knowing that account, Intro -> Login -> Patch -> session socket -> game socket (LOGIN_2) -> GameProcess.
-        // fill sets the player's stored data before the server sends it.
+        // The whole start as the player goes through it: a device account signed in before (AuthStates) with the game data
+        // from then, the server knowing that account, Intro -> Login -> Patch -> session socket -> game socket (LOGIN_2) ->
+        // GameProcess. fill sets the player's stored data before the server sends it.
         internal static GameServer.PlayerRecord LogIn(Action<GameServer.PlayerRecord> fill = null)
         {
-            World.Fresh();
+            World.StoreCatalogue(World.Fresh());
             UnityEngine.Object.DestroyImmediate(TableManager.Inst); // a new run starts with no tables loaded
             bool? signed = null;
             GameDataMng.Inst.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);

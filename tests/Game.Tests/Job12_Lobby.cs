@@ -35,7 +35,7 @@ namespace Game.Tests
             Host.Boot.Start();
             var acts = new Host.Actions();
             foreach (string l in new[] { "send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true",
-                "send m_EndUserLicense OnOK", "wait m_Android", "send Login OnClickPhoneDevice",
+                "send m_EndUserLicense OnOK", "wait m_Android", "send Login OnClickPhoneDevice", "send UIMessagebox OnOkClick",
                 "input txt_input_value " + nick, "send UIMessageboxInputText OnOkClick", "wait UILobbyTop" })
                 acts.Add(l);
             Assert.True(Run(acts, () => acts.Pending.Count == 0), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));

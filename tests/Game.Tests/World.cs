@@ -35,7 +35,8 @@ namespace Game.Tests
             return dir;
         }
 
-        // The stand-in CDN's catalogue stored where Patch leaves it (Resources/AssetDataBase.db under the data folder).
+        // The stand-in CDN's catalogue and the files of its pack stored where Patch leaves them (Resources/AssetDataBase.db and
+        // Resources/Library/<2 chars>/<UUID> under the data folder): a player who has the game data.
         public static void StoreCatalogue(string dir)
         {
             Directory.CreateDirectory(Path.Combine(dir, "Resources"));
@@ -43,6 +44,13 @@ namespace Game.Tests
             using (var gz = new System.IO.Compression.GZipStream(new MemoryStream(Server.Catalogue.Database(name)), System.IO.Compression.CompressionMode.Decompress))
             using (var f = File.Create(Path.Combine(dir, "Resources", "AssetDataBase.db")))
                 gz.CopyTo(f);
+            var pack = new System.Formats.Tar.TarReader(new MemoryStream(Server.Catalogue.Package("Pack/Android/Generic/" + GameServer.Catalogue.PackName)));
+            for (System.Formats.Tar.TarEntry e; (e = pack.GetNextEntry()) != null;)
+            {
+                string file = Path.Combine(dir, "Resources", "Library", e.Name.Substring(0, 2), e.Name);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                e.ExtractToFile(file, true);
+            }
         }
 
         // SingletonBase<T> refuses new instances once a quit has started; a new run of the program starts without that flag.
