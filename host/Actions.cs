@@ -15,11 +15,12 @@ namespace Host
             "  toggle OBJECT true|false    sets the UIToggle on the object\n" +
             "  input OBJECT TEXT           types TEXT into the UIInput on the object\n" +
             "  wait OBJECT                 waits until the object is up\n" +
-            "  key KEY                     presses the key (a KeyCode name; Escape is the back key), held until the next key action\n" +
+            "  key KEY                     presses the key (a KeyCode name; Escape is the back key), let go in the next frame\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
         readonly List<string> m_Pending = new List<string>();
+        static KeyCode s_Pressed;
 
         // Thread-safe: standard input adds from its own thread.
         public void Add(string line)
@@ -42,6 +43,10 @@ namespace Host
         // Applies the first waiting action if its object is up; one action a frame, as a player's taps come.
         public bool ApplyNext()
         {
+            // The key that the last action pressed is let go.
+            if (s_Pressed != KeyCode.None)
+                Input.SetKey(s_Pressed, false);
+            s_Pressed = KeyCode.None;
             if (Pending.Count == 0)
                 return false;
             string line = m_Pending[0];
@@ -73,7 +78,7 @@ namespace Host
                 return Application.Quit;
             KeyCode key;
             if (verb == "key")
-                return words.Count > 1 && Enum.TryParse(words[1], true, out key) ? () => { Input.SetKey(key, false); Input.SetKey(key, true); } : throw new FormatException("no key named");
+                return words.Count > 1 && Enum.TryParse(words[1], true, out key) ? () => Input.SetKey(s_Pressed = key, true) : throw new FormatException("no key named");
             if (words.Count < 2)
                 throw new FormatException("no object named");
             GameObject go = GameObject.Find(Unquote(words[1]));

@@ -58,6 +58,7 @@ namespace UnityEngine
             s_Invokes.Clear(); s_Destroys.Clear(); s_Loads.Clear();
             s_ShutDown = false; QuitRequested = false;
             Time.ResetClock();
+            Input.ResetInputAxes();
             Application.s_LoadedLevel = -1;
             Application.s_LoadedLevelName = "";
             PlayerPrefs.ClearCache();
