@@ -85,8 +85,8 @@ namespace Game.Tests
             }
         }
 
-        // The catalogue names a package whose body is shorter than its listed size: after the player accepts the download,
-        // the patch fails with -4 and the data-mismatch dialog comes up.
+        // The catalogue lists its pack at a size that its body (from a CDN of the test's) does not have: after the player
+        // accepts the download, the patch fails with -4 and the data-mismatch dialog comes up.
         [Fact]
         public void APackageOfTheWrongSizeFailsWithMinus4()
         {
