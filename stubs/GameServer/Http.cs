@@ -122,8 +122,9 @@ namespace GameServer
         {
             Catalogue catalogue = m_Server.Catalogue;
             if (path == Catalogue.StartupPath) return Reply.Data(catalogue.Startup);
-            // Only the catalogue is served: it lists no packs or patches.
-            if (path.StartsWith(Catalogue.PatchPath)) return Reply.Data(catalogue.Database(path.Substring(Catalogue.PatchPath.Length)));
+            // The catalogue and the pack it lists (no patches).
+            if (path.StartsWith(Catalogue.PatchPath))
+                return Reply.Data(catalogue.Database(path.Substring(Catalogue.PatchPath.Length)) ?? catalogue.Package(path.Substring(Catalogue.PatchPath.Length)));
             if (path == "/users/lobbyserver") return Reply.Json(new { servers = catalogue.LobbyServers() });
             if (path.StartsWith("/support/"))
             {
@@ -190,7 +191,11 @@ namespace GameServer
                     return Reply.Json(Ok());
                 }
                 case "block":
-                    return Reply.Json(new { returncode = me == null ? null : new { nickname = me.Nickname, reason = "" } });
+                {
+                    // A blocked player's nickname and reason; none for a player who is not blocked.
+                    string reason;
+                    return Reply.Json(new { returncode = me == null || !Store.Blocked.TryGetValue(me.Id, out reason) ? null : new { nickname = me.Nickname, reason } });
+                }
                 case "gifts":
                     return Reply.Json(new { gifts = me == null ? new List<JsonStruct.GiifInfo>() : me.Gifts });
                 case "gift":
