@@ -72,6 +72,10 @@ namespace Host
                 return Application.Quit;
             if (words.Count < 2)
                 throw new FormatException("no object named");
+            // A tap does not reach the screen while the loading circle of a request covers it.
+            UILoading loading = SingletonBase<UILoading>.Get;
+            if (verb != "wait" && loading != null && loading.uiLoadingCircle != null && loading.uiLoadingCircle.gameObject.activeInHierarchy)
+                return null;
             GameObject go = GameObject.Find(Unquote(words[1]));
             string rest = words.Count > 2 ? words[2] : null;
             switch (verb)

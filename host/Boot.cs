@@ -68,6 +68,7 @@ namespace Host
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
             UIMng.OnScreenCreated = OnScreenCreated;
+            TutorialCreator.Register();
             s_SceneRoot = null;
             s_Screens.Clear();
             s_Labels.Clear();

@@ -92,7 +92,8 @@ public class CharacterMng : SingletonBase<CharacterMng>
         info.skill_list = new Skill_List(character);
         info.skill_option_list = new Skill_Option_List(character);
 
-        character.animator = go.GetComponentInChildren<Animator>();
+        // A model's prefab carries its Animator; a blank placeholder (art that is not shipped) gets an empty one.
+        character.animator = go.GetComponentInChildren<Animator>() ?? go.AddComponent<Animator>();
         character.controller = go.GetComponent<CharacterController>();
         character.nav_agent = Util.GetOrAddComponent<NavMeshAgent>(go);
         character.nav_agent.speed = info.move_speed;

@@ -160,6 +160,12 @@ public sealed partial class PacketManager
 			nReturnCode = ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nReturnCode;
 			Parse_Avatar_Equip(nReturnCode, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nSerial, ((_PACKET_SERVER_CLIENT_UNEQUIP_COSTUME)o).nCostumeSerial, true, false);
 			break;
+		case _PACKET_SERVER_CLIENT_REGIST_AVATAR_ID:
+			Parse_Regist_Avatar((_PACKET_SERVER_CLIENT_REGIST_AVATAR)o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_BUY_AVATAR_ID:
+			Parse_Buy_Avatar((_PACKET_SERVER_CLIENT_BUY_AVATAR)o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_COSTUME_SHOW_ID:
 		{
 			_PACKET_SERVER_CLIENT_COSTUME_SHOW show = (_PACKET_SERVER_CLIENT_COSTUME_SHOW)o;
@@ -396,6 +402,40 @@ public sealed partial class PacketManager
 		player.user_data.nVipShopPoint = packet.nVipShopPoint;
 		player.user_data.nRecomposePoint = packet.nRecomposePoint;
 		player.Add_Limit_Data(packet.LimitData);
+		UILobbyTop.UpdateUserInfo();
+	}
+
+	// A registered character: the reply holds the player's data with it. The creator's buttons, off while it was asked,
+	// come back either way.
+	private void Parse_Regist_Avatar(_PACKET_SERVER_CLIENT_REGIST_AVATAR packet, ref int nReturnCode)
+	{
+		nReturnCode = packet.nReturnCode;
+		SingletonBase<UIMng>.Inst.OnImportantEnable(true);
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		SingletonBase<GameDataMng>.Inst.Init_USER_DATA(packet.UserData);
+	}
+
+	// A bought character: the price is paid from the cash shown, and the character, the teams and what it comes with are
+	// the player's.
+	private void Parse_Buy_Avatar(_PACKET_SERVER_CLIENT_BUY_AVATAR packet, ref int nReturnCode)
+	{
+		nReturnCode = packet.nReturnCode;
+		SingletonBase<UIMng>.Inst.OnImportantEnable(true);
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		player.cash = packet.nCash;
+		Array.Copy(packet.TeamData, player.user_data.TeamData, Math.Min(packet.TeamData.Length, player.user_data.TeamData.Length));
+		player.Add_Avatar_Data(packet.AvatarData);
+		SingletonBase<ItemMng>.Inst.AddItem(player.player_id, packet.ItemData);
+		SingletonBase<ItemMng>.Inst.AddCostume(player.player_id, packet.CostumeData);
 		UILobbyTop.UpdateUserInfo();
 	}
 

@@ -557,6 +557,10 @@ public class UIMng : SingletonBase<UIMng>
 		uis.Clear();
 		hud_uis.Clear();
 		popup_uis.Clear();
+		// The tutorial's character creator is a screen of its stage too.
+		TutorialMng tutorial = SingletonBase<TutorialMng>.Get;
+		if (tutorial != null && tutorial.ui_character_creator != null)
+			Destroy(tutorial.ui_character_creator.gameObject);
 	}
 
 	public void LoadLobby(bool reload)
@@ -661,6 +665,10 @@ public class UIMng : SingletonBase<UIMng>
 
 	public void PlayTutorial()
 	{
+		// An account without a character plays the character creation: its creator shows the classes for that step.
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.my_player;
+		if (player != null && player.avatars.Count == 0)
+			player.tutorial_type = TutorialMng.eTUTORIAL.CHARACTER_CREATE;
 		uint stage = (uint)SingletonBase<TutorialMng>.Inst.tutorial_table_index;
 		SingletonBase<GameDataMng>.Inst.stage_table_index = stage;
 		SingletonBase<StageMng>.Inst.LoadStage(stage, true);

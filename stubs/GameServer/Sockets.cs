@@ -335,12 +335,22 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_REGIST_AVATAR_ID:
                 {
                     var q = (_PACKET_CLIENT_SERVER_REGIST_AVATAR)request;
-                    _AVATAR_DATA slot = d.AvatarData.FirstOrDefault(a => a.nSerial == 0);
-                    if (slot == null) { SetField(reply, "nReturnCode", common.FAIL); return; }
-                    slot.nSerial = p.NextSerial++;
-                    slot.nAvatarID = q.nAvatarID;
-                    slot.nLevel = 1;
-                    if (d.TeamData[d.nTeam].nAvatar == 0) d.TeamData[d.nTeam].nAvatar = slot.nSerial;
+                    if (NewAvatar(p, q.nAvatarID) == null) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_BUY_AVATAR_ID:
+                {
+                    // The creator's shop rows: Shop_Character for the first character, one row on for each character owned.
+                    var q = (_PACKET_CLIENT_SERVER_BUY_AVATAR)request;
+                    var r = (_PACKET_SERVER_CLIENT_BUY_AVATAR)reply;
+                    int type, price, refusal;
+                    if (!m_Server.Catalogue.ShopPrice(CharacterShopId + d.AvatarData.Count(a => a.nSerial != 0), out type, out price)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    if (Balance(d, type, out refusal) < price) { SetField(reply, "nReturnCode", refusal); return; }
+                    _AVATAR_DATA avatar = NewAvatar(p, q.nAvatarID);
+                    if (avatar == null) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    Pay(d, type, price);
+                    r.AvatarData = avatar;
+                    Array.Copy(d.TeamData, r.TeamData, Math.Min(d.TeamData.Length, r.TeamData.Length));
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_TUTORIAL_ID:
@@ -455,6 +465,38 @@ namespace GameServer
         {
             int serial = d.TeamData[Math.Clamp(d.nTeam, 0, d.TeamData.Length - 1)].nAvatar;
             return d.AvatarData.FirstOrDefault(a => a.nSerial != 0 && (a.nSerial == serial || serial == 0));
+        }
+
+        // The shop row of the first character that the creator sells (TABLE_SHOP Shop_Character).
+        const int CharacterShopId = 10;
+
+        // A new character in a free slot, at level 1; the team without a character gets it.
+        static _AVATAR_DATA NewAvatar(PlayerRecord p, int creatureId)
+        {
+            _USER_DATA d = p.Data;
+            _AVATAR_DATA slot = d.AvatarData.FirstOrDefault(a => a.nSerial == 0);
+            if (slot == null) return null;
+            slot.nSerial = p.NextSerial++;
+            slot.nAvatarID = creatureId;
+            slot.nLevel = 1;
+            if (d.TeamData[d.nTeam].nAvatar == 0) d.TeamData[d.nTeam].nAvatar = slot.nSerial;
+            return slot;
+        }
+
+        // What the player holds of a money type, and the code that refuses a price it does not cover.
+        static int Balance(_USER_DATA d, int moneyType, out int refusal)
+        {
+            switch ((Enum.eMONEYTYPE)moneyType)
+            {
+                case Enum.eMONEYTYPE.MONEYTYPE_CASH: refusal = ErrorCode.ERROR_NEED_CASH; return d.nCash;
+                case Enum.eMONEYTYPE.MONEYTYPE_SOCIAL: refusal = ErrorCode.ERROR_NEED_SOCIAL; return d.nSocial;
+                case Enum.eMONEYTYPE.MONEYTYPE_GOLD: refusal = ErrorCode.ERROR_NEED_GOLD; return d.nGold;
+                case Enum.eMONEYTYPE.MONEYTYPE_JEWEL: refusal = ErrorCode.ERROR_NEED_JEWEL; return d.nJewel;
+                case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: refusal = ErrorCode.ERROR_NEED_VIPSHOPPOINT; return d.nVipShopPoint;
+                case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: refusal = ErrorCode.ERROR_NEED_RECOMPOSEPOINT; return d.nRecomposePoint;
+            }
+            refusal = common.FAIL;
+            return 0;
         }
 
         static void Pay(_USER_DATA d, int moneyType, int price)

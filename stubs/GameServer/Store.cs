@@ -46,7 +46,6 @@ namespace GameServer
     public sealed class Store
     {
         public const uint FirstPlayerId = 1001;
-        public const int FirstAvatarId = 101;
 
         [JsonIgnore] public readonly object Lock = new object();
         public Dictionary<uint, PlayerRecord> Players = new Dictionary<uint, PlayerRecord>();
@@ -116,12 +115,7 @@ namespace GameServer
                 p.Data.nTeamMax = p.Data.TeamData.Length;
                 p.Data.nItemMax = p.Data.ItemData.Length;
                 p.Data.nMonsterMax = p.Data.MonsterData.Length;
-                // A first character (the first class of the creature table) in the current team, so that the login goes on to the lobby.
-                _AVATAR_DATA first = p.Data.AvatarData[0];
-                first.nSerial = p.NextSerial++;
-                first.nAvatarID = FirstAvatarId;
-                first.nLevel = 1;
-                p.Data.TeamData[p.Data.nTeam].nAvatar = first.nSerial;
+                // No character: the client's login sends an account without one to the tutorial, which registers it (REGIST_AVATAR).
                 Players.Add(p.Id, p);
                 returnCode = JalbeRix.common.SUCCESS;
                 return p;

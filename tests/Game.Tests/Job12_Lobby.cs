@@ -18,9 +18,9 @@ namespace Game.Tests
             return ui != null && ui.gameObject.activeInHierarchy;
         }
 
-        // The whole start for a player the server knows (its device account, a nickname, a first character): the login ends
-        // in UIMng.LoadLobby, which loads the Lobby scene and opens the lobby's screens; a top-bar state opens its screen, and
-        // the back button closes it again.
+        // The whole start for a new player (its device account, a nickname, a first character made in the tutorial): the
+        // tutorial's creator goes on to UIMng.LoadLobby, which loads the Lobby scene and opens the lobby's screens; a
+        // top-bar state opens its screen, and the back button closes it again.
         [Fact]
         public void AfterLoginTheLobbyOpensAndATopBarStateOpensItsScreen()
         {
@@ -36,7 +36,9 @@ namespace Game.Tests
             var acts = new Host.Actions();
             foreach (string l in new[] { "send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true",
                 "send m_EndUserLicense OnOK", "wait m_Android", "send Login OnClickPhoneDevice",
-                "input txt_input_value " + nick, "send UIMessageboxInputText OnOkClick", "wait UILobbyTop" })
+                "input txt_input_value " + nick, "send UIMessageboxInputText OnOkClick",
+                "wait UIGameTop", "send Singleton LoadCharacterCreatorUI 0", "send UITutorialCharacterCreator OnClickBtnCreate",
+                "send UITutorialCharacterCreator OnClickBtnCancel", "wait UILobbyTop" })
                 acts.Add(l);
             Assert.True(Run(acts, () => acts.Pending.Count == 0), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
             Assert.Equal("Lobby", Application.loadedLevelName);
