@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -80,6 +81,82 @@ namespace Game.Tests
 
     public class Job19_Tutorial
     {
+        static bool Run(Host.Actions actions, Func<bool> done, int frames = 4000) => World.Pump(done, frames, 1, actions);
+
+        static void Act(Host.Actions actions, params string[] lines)
+        {
+            foreach (string l in lines) actions.Add(l);
+            Assert.True(Run(actions, () => actions.Pending.Count == 0), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+        }
+
+        // A new account (no character on the server) goes from the login to the tutorial stage; its creator refuses an OK
+        // with no class chosen, registers the chosen class (REGIST_AVATAR), and the character is the client's and goes on
+        // to the lobby with it.
+        [Fact]
+        public void NewAccountMakesItsCharacterInTheTutorial()
+        {
+            World.Fresh();
+            UnityEngine.Object.DestroyImmediate(TableManager.Inst);
+            Store store = World.Server.Store;
+            string prefix = (int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE + ":";
+            lock (store.Lock)
+                foreach (PlayerRecord old in store.Players.Values.Where(p => p.Accounts.Any(a => a.StartsWith(prefix))).ToList())
+                    store.Players.Remove(old.Id);
+            Host.Boot.Start();
+            var acts = new Host.Actions();
+            Act(acts, "send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true", "send m_EndUserLicense OnOK",
+                "wait m_Android", "send Login OnClickPhoneDevice", "input txt_input_value T" + Environment.TickCount % 1000000,
+                "send UIMessageboxInputText OnOkClick", "wait UIGameTop");
+            Assert.Equal("Stage_Tutorial", Application.loadedLevelName);
+            PlayerRecord me;
+            lock (store.Lock) me = store.Players.Values.Single(p => p.Accounts.Any(a => a.StartsWith(prefix)));
+            Assert.Empty(GameDataMng.Inst.cur_player.avatars);
+
+            // the tutorial's step shows the creator with no class chosen: OK asks for one and sends nothing
+            Act(acts, "send Singleton LoadCharacterCreatorUI -1", "send UITutorialCharacterCreator OnClickBtnCreate");
+            UIMessagebox box = World.Find<UIMessagebox>();
+            Assert.Contains(box.GetComponentsInChildren<UILabel>(), l => l.text == "Choose a character first.");
+            Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
+
+            Act(acts, "send UIMessagebox OnOkClick", "toggle ui_toggle[1] true", "send UITutorialCharacterCreator OnClickBtnCreate");
+            Assert.True(Run(acts, () => GameDataMng.Inst.cur_player.avatars.Count == 1));
+            Assert.Equal(102, GameDataMng.Inst.cur_player.cur_avatar_id);
+            lock (store.Lock) Assert.Single(me.Data.AvatarData, a => a.nSerial != 0 && a.nAvatarID == 102);
+
+            Act(acts, "send UITutorialCharacterCreator OnClickBtnCancel", "wait UILobbyTop");
+            Assert.Equal("Lobby", Application.loadedLevelName);
+            Assert.Equal(102, GameDataMng.Inst.cur_player.cur_avatar_id);
+            World.NoErrors();
+        }
+
+        // A further character is bought at its shop row's price (the creator's confirmation runs ClickBtnOK_In_CharacterCreate):
+        // refused while the gems are short, the player's once they cover it.
+        [Fact]
+        public void AFurtherCharacterIsBoughtAtItsShopPrice()
+        {
+            PlayerRecord me = Job10_PlayerData.LogIn(r => r.Data.nCash = 99);
+            TutorialMng tutorial = TutorialMng.Inst;
+            int price = (int)TableManager.Inst.m_TABLE_SHOP.Find(11).fPriceValue;
+            tutorial.SetUseGem(price);
+            int code = 0;
+            SocketMng.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_AVATAR_ID, o => code = ((JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_AVATAR)o).nReturnCode);
+            tutorial.ClickBtnOK_In_CharacterCreate(103);
+            Assert.True(Job10_PlayerData.Pump(() => code != 0));
+            Assert.Equal(JalbeRix.ErrorCode.ERROR_NEED_CASH, code);
+            Assert.Single(GameDataMng.Inst.cur_player.avatars);
+            Assert.Equal(99, GameDataMng.Inst.cur_player.cash);
+
+            lock (World.Server.Store.Lock) me.Data.nCash = price + 5;
+            code = 0;
+            SocketMng.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_AVATAR_ID, o => code = ((JalbeRix.Protocol._PACKET_SERVER_CLIENT_BUY_AVATAR)o).nReturnCode);
+            tutorial.ClickBtnOK_In_CharacterCreate(103);
+            Assert.True(Job10_PlayerData.Pump(() => code != 0));
+            Assert.Equal(JalbeRix.common.SUCCESS, code);
+            Assert.Contains(GameDataMng.Inst.cur_player.avatars.Values, a => a.nAvatarID == 103);
+            Assert.Equal(5, GameDataMng.Inst.cur_player.cash);
+            lock (World.Server.Store.Lock) Assert.Equal(2, me.Data.AvatarData.Count(a => a.nSerial != 0));
+        }
+
         // The talk screen's prefab: six tween panels (rolling, free position, subtitle...) and the touch block.
         static GameObject TalkPrefab()
         {
