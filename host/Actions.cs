@@ -15,10 +15,14 @@ namespace Host
             "  toggle OBJECT true|false    sets the UIToggle on the object\n" +
             "  input OBJECT TEXT           types TEXT into the UIInput on the object\n" +
             "  wait OBJECT                 waits until the object is up\n" +
+            "  gone OBJECT                 waits until no object so named is up\n" +
+            "  stick OBJECT X Y            holds the UIJoyStick on OBJECT toward X,Y (0 0 lets go): it sends its move each frame\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
         readonly List<string> m_Pending = new List<string>();
+        static UIJoyStick s_Stick;
+        static Vector2 s_Held;
 
         // Thread-safe: standard input adds from its own thread.
         public void Add(string line)
@@ -41,6 +45,12 @@ namespace Host
         // Applies the first waiting action if its object is up; one action a frame, as a player's taps come.
         public bool ApplyNext()
         {
+            // A held stick sends its move every frame, as UIJoyStick does while touched.
+            if (s_Stick != null)
+            {
+                s_Stick.joystickValue = s_Held;
+                s_Stick.SendMessage("CreateEvent", "On_JoystickMove");
+            }
             if (Pending.Count == 0)
                 return false;
             string line = m_Pending[0];
@@ -78,6 +88,8 @@ namespace Host
             {
                 case "wait":
                     return go != null ? () => { } : (Action)null;
+                case "gone":
+                    return go == null ? () => { } : (Action)null;
                 case "send":
                     if (rest == null)
                         throw new FormatException("no message named");
@@ -95,6 +107,21 @@ namespace Host
                     if (toggle == null)
                         throw new FormatException("no UIToggle on " + go.name);
                     return () => toggle.value = on;
+                case "stick":
+                    float x, y;
+                    if (words.Count < 4 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                        throw new FormatException("stick takes X and Y");
+                    if (go == null)
+                        return null;
+                    UIJoyStick stick = go.GetComponent<UIJoyStick>();
+                    if (stick == null)
+                        throw new FormatException("no UIJoyStick on " + go.name);
+                    return () =>
+                    {
+                        stick.joystickValue = s_Held = new Vector2(x, y);
+                        s_Stick = s_Held == Vector2.zero ? null : stick;
+                        stick.SendMessage("CreateEvent", s_Stick != null ? "On_JoystickMove" : "On_JoystickMoveEnd");
+                    };
                 case "input":
                     if (go == null)
                         return null;

@@ -35,6 +35,26 @@ namespace Host
             { "UILobbyCharacter.characters", -8 },
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },
+            { "UIInstantStageClearResult.character_info", 3 },
+            // The battle HUD's character bar: a card for the hero and each of its two monsters.
+            { "UICharacterChange.uiPlayers", 3 },
+            // The stage list's buttons for the stages of a zone.
+            { "UINewStageButtonList.ui_StageButton", 5 },
+            // The combo counter's digits (units first) and their highlights.
+            { "UICombo.txt_count", 5 },
+            { "UICombo.txt_count_highlight", 5 },
+        };
+
+        // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
+        // the prefab holds the HP bars, the combo counter, the mini map, the navigation arrows and the character bar.
+        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud" };
+        public static readonly Dictionary<string, Type> Receivers = new Dictionary<string, Type>
+        {
+            { "UIJoyStick.m_Event_Reeceiver", typeof(PlayerControllerInfo) },
+        };
+        public static readonly Dictionary<Type, Type[]> Holds = new Dictionary<Type, Type[]>
+        {
+            { typeof(PlayerControllerInfo), new[] { typeof(UIHPMng), typeof(UICombo), typeof(UIMiniMap), typeof(UINavigationMng), typeof(UICharacterChangeMng) } },
         };
 
         const int MaxDepth = 4;
@@ -98,7 +118,11 @@ namespace Host
                 root.SetActive(true);
             }
             else if (IsStageScene(name))
+            {
                 StageCamera(root);
+                if (StageEnemies)
+                    SubStagePrefabs(name);
+            }
             s_SceneRoot = root;
             return root;
         }
@@ -126,6 +150,37 @@ namespace Host
             return false;
         }
 
+        // Whether a stage's first sub-stage prefab holds its enemies (the host's runs); else it is a blank placeholder (the tests
+        // place their own).
+        public static bool StageEnemies;
+
+        // The first sub-stage prefab of each stage of the scene: a CreateEnemy marker (level 1) for each creature that the stage's
+        // TABLE_STAGE row lists, in a row 2 m in front of the start.
+        static void SubStagePrefabs(string scene)
+        {
+            foreach (_TABLE_STAGE row in TableManager.Inst.m_TABLE_STAGE.All())
+            {
+                _TABLE_STAGE tb = row;
+                if (tb.szScene == scene)
+                    Resources.RegisterPrefab(tb.sub_stage_path[0], () => SubStage(tb));
+            }
+        }
+
+        static GameObject SubStage(_TABLE_STAGE tb)
+        {
+            var go = new GameObject(Path.GetFileName(tb.sub_stage_path[0]));
+            foreach (uint creature in tb.dwCreature_index.Where(c => c != 0))
+            {
+                var marker = new GameObject("CreateEnemy" + go.transform.childCount);
+                marker.transform.parent = go.transform;
+                marker.transform.localPosition = new Vector3(go.transform.childCount - 1, 0, 2);
+                CreateEnemy enemy = marker.AddComponent<CreateEnemy>();
+                enemy.creature_table_index = (int)creature;
+                enemy.creature_level = 1;
+            }
+            return go;
+        }
+
         // A stage scene holds the battle camera rig: the main camera with its CameraVariable and CameraControl.
         static void StageCamera(GameObject root)
         {
@@ -142,6 +197,10 @@ namespace Host
         static void OnScreenCreated(GameObject go, Component comp)
         {
             FillInspectorFields(go, comp);
+            Type[] parts;
+            if (Holds.TryGetValue(comp.GetType(), out parts))
+                foreach (Type part in parts)
+                    Widget(go, go, part.Name, part, 0);
             if (!(comp is Transform))
                 s_Screens[comp] = false;
         }
@@ -197,6 +256,15 @@ namespace Host
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
+            Type receiver;
+            if (type == typeof(GameObject) && key != null && Receivers.TryGetValue(key, out receiver))
+                return ((Component)Ancestor(owner, receiver))?.gameObject;
+            if (type == typeof(GameObject) && key != null && Shown.Contains(key))
+            {
+                GameObject shown = Child(owner, name);
+                shown.SetActive(true);
+                return shown;
+            }
             if (type == typeof(GameObject))
                 return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth) : null;
             if (typeof(Component).IsAssignableFrom(type))

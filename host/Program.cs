@@ -58,6 +58,7 @@ namespace Host
                     Engine.Show("error", text);
             };
             Boot.Setup(data, cdn);
+            Boot.StageEnemies = true;
             Engine.Show("host", "data " + Engine.PersistentDataPath + ", " + Boot.CdnHost + " -> " + Engine.HostMap[Boot.CdnHost]);
             if (stdin)
                 new Thread(() => { string line; while ((line = Console.In.ReadLine()) != null) actions.Add(line); }) { IsBackground = true }.Start();

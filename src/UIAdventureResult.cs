@@ -236,6 +236,9 @@ public class UIAdventureResult : UIBase
         if (ui_adventure_other_reward)
             ui_adventure_other_reward.OnClickClose();
 
+        // The stage is ready: the triggers that wait for it switch on, before its start.
+        SingletonBase<TriggerMng>.Inst.StageReady();
+
         List<TriggerControlledStageStart> triggers = new List<TriggerControlledStageStart>();
         SingletonBase<TriggerMng>.Inst.Find<TriggerControlledStageStart>(typeof(TriggerControlledStageStart), triggers);
 

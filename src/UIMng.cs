@@ -165,6 +165,8 @@ public class UIMng : SingletonBase<UIMng>
 
 	const string ROOT_PATH = "UI/Prefab/Root/UI Root.prefab";
 	const string TUTORIAL_CREATOR_PATH = "UI/Prefab/Tutorial/UITutorialCharacterCreator.prefab";
+	// The battle HUD: PlayerControllerInfo with the controls it routes to the hero, and the HUD parts the prefab holds.
+	const string GAME_ROOT_PATH = "UI/Prefab/Game/UIGameRoot.prefab";
 	const float BASE_WIDTH = 1280f;
 	const float BASE_HEIGHT = 720f;
 
@@ -186,6 +188,7 @@ public class UIMng : SingletonBase<UIMng>
 	public Camera mainCamera;
 
 	int agora_stage_number;
+	GameObject game_root;
 
 	#region screen size
 	public static void SetResolution()
@@ -557,6 +560,9 @@ public class UIMng : SingletonBase<UIMng>
 		uis.Clear();
 		hud_uis.Clear();
 		popup_uis.Clear();
+		if (game_root != null)
+			Destroy(game_root);
+		game_root = null;
 	}
 
 	public void LoadLobby(bool reload)
@@ -624,6 +630,12 @@ public class UIMng : SingletonBase<UIMng>
 	{
 		if (SingletonBase<UIDamageNumberMng>.Get == null)
 			SingletonBase<UIDamageNumberMng>.Create();
+		if (game_root == null)
+		{
+			game_root = InstantiateUI<PlayerControllerInfo>(GAME_ROOT_PATH).gameObject;
+			ParentSet(game_root, false);
+			game_root.SetActive(true);
+		}
 		OpenUI<UIGameTop>(UIID.GAME_TOP, false, true);
 		// The result screen lives through the stage: it times the play from its Start and waits, its panels hidden, for Show.
 		OpenUI<UIAdventureResult>(UIID.ADVECTURE_RESULT, false, true);

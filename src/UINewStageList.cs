@@ -12,6 +12,10 @@ public class UINewStageList : UIBase
 	}
 
 	public UINewStageInfo ui_stage_info;
+	// The buttons of the selected stage's zone, one a stage in order.
+	public UINewStageButtonList ui_stage_button_list;
+
+	List<_TABLE_STAGE> zone_stages = new List<_TABLE_STAGE>();
 
 	void Awake()
 	{
@@ -31,6 +35,41 @@ public class UINewStageList : UIBase
 	{
 		if (ui_stage_info && stage_table_index > 0)
 			ui_stage_info.Set(stage_table_index, true);
+		SetStageButtons(stage_table_index);
+	}
+
+	// Each button shows a stage of the zone, open when the stage before it is cleared; the selected stage's is toggled on.
+	void SetStageButtons(int stage_table_index)
+	{
+		_TABLE_STAGE tb = TableManager.Inst.m_TABLE_STAGE.Find(stage_table_index);
+		if (tb == null || ui_stage_button_list == null || ui_stage_button_list.ui_StageButton == null)
+			return;
+		zone_stages = Stages(_TABLE_STAGE.GetStageType(tb.dwID)).FindAll(x => x.dwGradeNumber == tb.dwGradeNumber && x.dwZoneNumber == tb.dwZoneNumber);
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		for (int i = 0; i < ui_stage_button_list.ui_StageButton.Length; ++i)
+		{
+			UINewStageButton button = ui_stage_button_list.ui_StageButton[i];
+			if (button == null)
+				continue;
+			button.gameObject.SetActive(i < zone_stages.Count);
+			if (i >= zone_stages.Count)
+				continue;
+			_TABLE_STAGE stage = zone_stages[i];
+			JalbeRix.Struct._STAGE_DATA stage_data;
+			if (player.cur_stage_datas == null || !player.cur_stage_datas.TryGetValue((int)stage.dwID, out stage_data))
+				stage_data = null;
+			button.Set(stage.dwPrevStage_index == 0 || player.GetCurStageClearCount((int)stage.dwPrevStage_index) > 0, stage, stage_data);
+			UIToggle toggle = button.GetComponent<UIToggle>();
+			if (toggle)
+				toggle.value = stage.dwID == tb.dwID;
+		}
+	}
+
+	// A stage button of the zone (its order) selects its stage.
+	public void OnClickStage(int index)
+	{
+		if (index >= 0 && index < zone_stages.Count)
+			SetStage((int)zone_stages[index].dwID);
 	}
 
 	public void OnClickNext()

@@ -9,6 +9,7 @@ public class UIStageRetry : UIBase
 	public UILabel txt_count;
 
 	int price;
+	eMONEYTYPE price_type = eMONEYTYPE.MONEYTYPE_CASH;
 	int retry_count;
 
 	void Awake()
@@ -20,6 +21,7 @@ public class UIStageRetry : UIBase
 	{
 		_TABLE_SHOP tb_shop = TableManager.Inst.m_TABLE_SHOP.Find(shop_index);
 		price = tb_shop == null ? 0 : (int)tb_shop.fPriceValue;
+		price_type = tb_shop == null ? eMONEYTYPE.MONEYTYPE_CASH : (eMONEYTYPE)tb_shop.dwPriceType;
 		retry_count = count;
 		if (txt_price)
 			txt_price.text = price.ToString();
@@ -31,14 +33,34 @@ public class UIStageRetry : UIBase
 
 	public void OnClickRetry()
 	{
-		if (!SingletonBase<UIMng>.Inst.CheckCash(price))
+		if (!CheckPrice())
 			return;
-		SingletonBase<SocketMng>.Inst.PacketManager.Send_Game_Retry(retry_count + 1, eMONEYTYPE.MONEYTYPE_CASH);
+		SingletonBase<SocketMng>.Inst.PacketManager.Send_Game_Retry(retry_count + 1, price_type);
 	}
 
-	// The server accepted the retry and took the gems.
+	// The balance of the money that the row is priced in.
+	bool CheckPrice()
+	{
+		UIMng ui = SingletonBase<UIMng>.Inst;
+		switch (price_type)
+		{
+			case eMONEYTYPE.MONEYTYPE_GOLD: return ui.CheckGold(price);
+			case eMONEYTYPE.MONEYTYPE_SOCIAL: return ui.CheckSocial(price);
+			case eMONEYTYPE.MONEYTYPE_JEWEL: return ui.CheckJewel(price);
+			default: return ui.CheckCash(price);
+		}
+	}
+
+	// The server accepted the retry and took the price; its reply carries the gems only, so another money is taken off here.
 	public void OnRecvRetry()
 	{
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		if (price_type == eMONEYTYPE.MONEYTYPE_GOLD)
+			player.gold -= price;
+		else if (price_type == eMONEYTYPE.MONEYTYPE_SOCIAL)
+			player.social -= price;
+		else if (price_type == eMONEYTYPE.MONEYTYPE_JEWEL)
+			player.jewel -= price;
 		UILobbyTop.UpdateUserInfo();
 		UIAdventureResult result = SingletonBase<UIMng>.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT);
 		if (result)

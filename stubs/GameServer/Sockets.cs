@@ -245,9 +245,11 @@ namespace GameServer
                 {
                     var q = (_PACKET_CLIENT_SERVER_GAME_START)request;
                     var r = (_PACKET_SERVER_CLIENT_GAME_START)reply;
+                    // The one who starts pays the stage's leader ticket count; refused when short.
+                    int tickets = (int?)m_Server.Catalogue.Stage(q.nStageID)?["dwLeaderTicketCount"] ?? 0;
+                    if (d.nTicket < tickets) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_TICKET); return; }
                     p.StageId = q.nStageID;
-                    // The one who starts pays the stage's leader ticket count.
-                    d.nTicket -= (int?)m_Server.Catalogue.Stage(q.nStageID)?["dwLeaderTicketCount"] ?? 0;
+                    d.nTicket -= tickets;
                     p.PlayKey = (uint)Random.Shared.Next(1, int.MaxValue);
                     r.dwPlayKey = p.PlayKey;
                     r.nGuildSkillValue = d.GuildData.nGuildSkillValue;
@@ -280,6 +282,58 @@ namespace GameServer
                             if (stage.nClearTime == 0 || q.nClearTime < stage.nClearTime) stage.nClearTime = q.nClearTime;
                         }
                     }
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GAME_RETRY_ID:
+                {
+                    // A retry costs the stage's dwRetryShop_index row, in the money that row names; refused when short.
+                    int type, price;
+                    JToken stage = m_Server.Catalogue.Stage(p.StageId);
+                    if (stage == null || !m_Server.Catalogue.ShopPrice((int)stage["dwRetryShop_index"], out type, out price)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    if (Balance(d, type) < price) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_CASH); return; }
+                    Pay(d, type, price);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_CLEARTICKET_ID:
+                {
+                    // A sweep of a cleared stage: per run the leader's tickets and dwClearTicketCount clear tickets (the material
+                    // dwClearTicketItem_index), within the day's limit; each run earns the stage's gold, exp and one listed item.
+                    var q = (_PACKET_CLIENT_SERVER_CLEARTICKET)request;
+                    var r = (_PACKET_SERVER_CLIENT_CLEARTICKET)reply;
+                    JToken stage = m_Server.Catalogue.Stage(q.nStageID);
+                    _AVATAR_DATA avatar = CurrentAvatar(d);
+                    if (stage == null || avatar == null || q.nCount < 1 || q.nCount > r.RewardData.Length) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    _MATERIAL_DATA clear = d.MaterialData.FirstOrDefault(m => m.nItemID == (int)stage["dwClearTicketItem_index"] && m.nItemID != 0);
+                    int tickets = (int)stage["dwLeaderTicketCount"] * q.nCount;
+                    int clears = (int)stage["dwClearTicketCount"] * q.nCount;
+                    if (!avatar.StageData.Any(s => s.nStageID == q.nStageID && s.nClearCount > 0)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    if (d.nTodayUseClearTicket + q.nCount > Define.MAX_TODAY_CLEARTICKET) { SetField(reply, "nReturnCode", ErrorCode.ERROR_MAX_CLEARTICKET_TODAY); return; }
+                    if ((clear == null ? 0 : clear.nCount) < clears) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_CLEARTICKET); return; }
+                    if (d.nTicket < tickets) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_TICKET); return; }
+                    d.nTicket -= tickets;
+                    if (clear != null) clear.nCount -= clears;
+                    d.nTodayUseClearTicket += q.nCount;
+                    r.nTodayUseClearTicket = d.nTodayUseClearTicket;
+                    int[] items = m_Server.Catalogue.StageItems(q.nStageID);
+                    int given = 0;
+                    for (int i = 0; i < q.nCount; i++)
+                    {
+                        r.RewardData[i].nDropGold = (int)stage["dwMoney_full"];
+                        r.nTotalGold += r.RewardData[i].nDropGold;
+                        avatar.nExp += (int)stage["dwExp_full"];
+                        _ITEM_DATA item = items.Length == 0 ? null : d.ItemData.FirstOrDefault(x => x.nSerial == 0);
+                        if (item == null || given == r.ItemData.Length) continue;
+                        item.nSerial = p.NextSerial++;
+                        item.nItemID = items[i % items.Length];
+                        item.nCount = 1;
+                        r.ItemData[given++] = item;
+                        r.RewardData[i].RewardItem[0].nItemID = item.nItemID;
+                        r.RewardData[i].RewardItem[0].nCount = 1;
+                    }
+                    d.nGold += r.nTotalGold;
+                    r.nTotalExp[0] = avatar.nExp;
+                    r.AvatarData = avatar;
+                    if (clear != null) r.MaterialData[0] = clear;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_GAME_REWARD_ID:
@@ -455,6 +509,20 @@ namespace GameServer
         {
             int serial = d.TeamData[Math.Clamp(d.nTeam, 0, d.TeamData.Length - 1)].nAvatar;
             return d.AvatarData.FirstOrDefault(a => a.nSerial != 0 && (a.nSerial == serial || serial == 0));
+        }
+
+        static int Balance(_USER_DATA d, int moneyType)
+        {
+            switch ((Enum.eMONEYTYPE)moneyType)
+            {
+                case Enum.eMONEYTYPE.MONEYTYPE_CASH: return d.nCash;
+                case Enum.eMONEYTYPE.MONEYTYPE_SOCIAL: return d.nSocial;
+                case Enum.eMONEYTYPE.MONEYTYPE_GOLD: return d.nGold;
+                case Enum.eMONEYTYPE.MONEYTYPE_JEWEL: return d.nJewel;
+                case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: return d.nVipShopPoint;
+                case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: return d.nRecomposePoint;
+            }
+            return 0;
         }
 
         static void Pay(_USER_DATA d, int moneyType, int price)

@@ -116,6 +116,8 @@ namespace GameServer
                 p.Data.nTeamMax = p.Data.TeamData.Length;
                 p.Data.nItemMax = p.Data.ItemData.Length;
                 p.Data.nMonsterMax = p.Data.MonsterData.Length;
+                // The base tickets, full.
+                p.Data.nTicket = p.Data.nTicketMax = JalbeRix.Define.BASE_TICKET;
                 // A first character (the first class of the creature table) in the current team, so that the login goes on to the lobby.
                 _AVATAR_DATA first = p.Data.AvatarData[0];
                 first.nSerial = p.NextSerial++;

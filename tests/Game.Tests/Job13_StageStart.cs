@@ -13,16 +13,16 @@ namespace Game.Tests
 
         // Tables as Patch loads them, then the game socket's login with a registered player (one avatar, `tickets` tickets).
         // A start whose socket stays connecting is begun again.
-        public static GameServer.PlayerRecord Login(int tickets = 5)
+        public static GameServer.PlayerRecord Login(int tickets = 5, Action<JalbeRix.Struct._USER_DATA> more = null)
         {
             for (int attempt = 0; ; attempt++)
             {
-                GameServer.PlayerRecord p = TryLogin(tickets);
+                GameServer.PlayerRecord p = TryLogin(tickets, more);
                 if (p != null || attempt == 3) { Assert.NotNull(p); return p; }
             }
         }
 
-        static GameServer.PlayerRecord TryLogin(int tickets)
+        static GameServer.PlayerRecord TryLogin(int tickets, Action<JalbeRix.Struct._USER_DATA> more)
         {
             World.StoreCatalogue(World.Fresh());
             typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
@@ -50,6 +50,8 @@ namespace Game.Tests
             // Past the intro: character made and registered.
             d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1;
             d.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_REGIST] = 1;
+            if (more != null)
+                more(d);
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             SingletonBase<GameDataMng>.Inst.my_player_id = p.Id;
@@ -60,29 +62,41 @@ namespace Game.Tests
             return p;
         }
 
-        // Signs in and starts the first stage through the stage list's fast start, as Job13 shows, until the stage is up.
+        // The lobby's stage tab: the stage list, on the zone of the first stage (100101: 1 ticket, leader 1).
+        public static UINewStageList StageList()
+        {
+            Assert.True(Wait(() => SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP)));
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.STAGE_LIST);
+            UINewStageList list = SingletonBase<UIMng>.Inst.GetUI<UINewStageList>(UIMng.UIID.STAGE_LIST);
+            Assert.True(list != null && list.gameObject.activeInHierarchy);
+            Assert.Equal(100101, list.ui_stage_info.stage_table_index);
+            return list;
+        }
+
+        // Signs in and starts the first stage through the stage list's fast start, as Job13 shows, until the stage is up (its
+        // loading over, its first sub-stage in place) and the player has control.
         public static GameServer.PlayerRecord StartStage()
         {
             GameServer.PlayerRecord p = Login(5);
-            UINewStageList list = SingletonBase<UIMng>.Inst.OpenUI<UINewStageList>(UIMng.UIID.STAGE_LIST);
-            list.ui_stage_info.Set(100101, true);
-            list.ui_stage_info.OnClickFastStart();
+            StageList().ui_stage_info.OnClickFastStart();
             UITicketUse ticket = null;
             Assert.True(Wait(() => (ticket = SingletonBase<UIMng>.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE)) != null && ticket.gameObject.activeInHierarchy));
             ticket.OnTweenEnd();
-            Assert.True(Wait(() => Application.loadedLevelName == "Stage_01" && SingletonBase<GameDataMng>.Inst.is_game_start, 900));
+            StageMng stage = SingletonBase<StageMng>.Inst;
+            Assert.True(Wait(() => Application.loadedLevelName == "Stage_01" && SingletonBase<GameDataMng>.Inst.is_game_start && !stage.is_loading
+                && stage.GetCurSubStage() != null && stage.GetCurSubStage().gameObject != null, 900));
+            // The start banner ends and play starts: the player's control, the stage's timer and the skills' warm-up.
+            PlayerControllerMng controllers = SingletonBase<PlayerControllerMng>.Inst;
+            Assert.True(Wait(() => controllers.info != null && controllers.info.is_start_control, 300));
             return p;
         }
     }
 
     public class Job13_StageStart
     {
-        // The stage list's detail panel, as the lobby opens it, set to the first stage (1 ticket, leader 1).
         static UINewStageInfo StageInfo()
         {
-            UINewStageList list = SingletonBase<UIMng>.Inst.OpenUI<UINewStageList>(UIMng.UIID.STAGE_LIST);
-            list.ui_stage_info.Set(100101, true);
-            return list.ui_stage_info;
+            return StagePlay.StageList().ui_stage_info;
         }
 
         [Fact]
@@ -117,7 +131,53 @@ namespace Game.Tests
             Assert.Equal(0, player.StageId);
             Assert.Null(SingletonBase<UIMng>.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE));
             Assert.True(SingletonBase<UIMessageboxMng>.Inst.IsOpen());
+            Assert.Contains(I2.Loc.ScriptLocalization.Get("NotEnoughTicket"), World.Find<UIMessagebox>().m_txt_Msg.text);
             Assert.Equal("Lobby", Application.loadedLevelName);
+        }
+
+        // The zone's buttons show its two stages; the second opens once the first is cleared, and a button selects its stage.
+        [Fact]
+        public void TheZoneButtonsOpenInOrderAndSelectTheirStage()
+        {
+            StagePlay.Login(5);
+            UINewStageList list = StagePlay.StageList();
+            UINewStageButton[] buttons = list.ui_stage_button_list.ui_StageButton;
+            Assert.Equal(new[] { true, true, false }, buttons.Take(3).Select(b => b.gameObject.activeSelf));
+            Assert.True(buttons[0].type_open.activeSelf);
+            Assert.False(buttons[1].type_open.activeSelf);
+            Assert.True(buttons[1].type_close.activeSelf);
+            list.OnClickStage(1);
+            Assert.Equal(100102, list.ui_stage_info.stage_table_index);
+        }
+
+        // A sweep of a cleared stage takes, per run, its ticket and its clear ticket (material 9001) and gives the stage's
+        // 100 gold and 50 exp.
+        [Fact]
+        public void ASweepTakesTicketsAndClearTicketsAndGivesTheRewards()
+        {
+            GameServer.PlayerRecord player = StagePlay.Login(5, d =>
+            {
+                d.AvatarData[0].StageData[0].nStageID = 100101;
+                d.AvatarData[0].StageData[0].nClearCount = 1;
+                d.MaterialData[0].nItemID = 9001;
+                d.MaterialData[0].nCount = 3;
+            });
+            StageInfo().OnClickInstantStageClear();
+            UIInstantStageClear sweep = SingletonBase<UIMng>.Inst.GetUI<UIInstantStageClear>(UIMng.UIID.INSTANT_STAGE_CLEAR);
+            Assert.True(sweep.gameObject.activeInHierarchy);
+            sweep.OnClickStart();
+            UIInstantStageClearResult result = null;
+            Assert.True(StagePlay.Wait(() => (result = SingletonBase<UIMng>.Inst.GetUI<UIInstantStageClearResult>(UIMng.UIID.INSTANT_STAGE_CLEAR_RESULT)) != null && result.gameObject.activeInHierarchy, 300));
+            // Three runs: the three clear tickets and three of the five tickets.
+            Assert.Equal(2, player.Data.nTicket);
+            Assert.Equal(0, player.Data.MaterialData[0].nCount);
+            Assert.Equal(1300, player.Data.nGold);
+            Assert.Equal(150, player.Data.AvatarData[0].nExp);
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            Assert.Equal(2, data.cur_player.ticket);
+            Assert.Equal(1300, data.cur_player.gold);
+            Assert.Equal(0, (int)TableManager.Inst.m_TABLE_STAGE.Find(100101).GetCurClearTicketCount());
+            World.NoErrors();
         }
     }
 }

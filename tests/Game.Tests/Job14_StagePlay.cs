@@ -11,8 +11,7 @@ namespace Game.Tests
         // sub-stage prefab is a blank placeholder.
         internal static List<Enemy> PlaceEnemies(params int[] creatures)
         {
-            GameObject sub = GameObject.Find("sub_01(Clone)");
-            Assert.NotNull(sub);
+            GameObject sub = SingletonBase<StageMng>.Inst.GetCurSubStage().gameObject;
             for (int i = 0; i < creatures.Length; i++)
             {
                 var go = new GameObject("CreateEnemy" + i);

@@ -53,6 +53,32 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A defeat offers a retry for the stage's retry row (104: 100 gold): paid, the hero is revived and the stage goes on;
+        // short of gold it is refused with a message and nothing is taken.
+        [Theory]
+        [InlineData(1000, true)]
+        [InlineData(50, false)]
+        public void ARetryAfterADefeatCostsItsShopRow(int gold, bool granted)
+        {
+            GameServer.PlayerRecord player = StagePlay.StartStage();
+            player.Data.nGold = gold;
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            data.cur_player.gold = gold;
+            PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
+            Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
+            Character hero = mng.cur.player.character;
+            hero.InstantlyDieWithAttacker(Job14_StagePlay.PlaceEnemies(3001)[0].character);
+            UIStageRetry retry = null;
+            Assert.True(StagePlay.Wait(() => (retry = SingletonBase<UIMng>.Inst.GetUI<UIStageRetry>(UIMng.UIID.STAGE_RETRY)) != null && retry.gameObject.activeInHierarchy, 900));
+            retry.OnClickRetry();
+            StagePlay.Wait(() => false, 60);
+            Assert.Equal(granted ? gold - 100 : gold, player.Data.nGold);
+            Assert.Equal(granted ? gold - 100 : gold, data.cur_player.gold);
+            Assert.Equal(!granted, SingletonBase<UIMessageboxMng>.Inst.IsOpen());
+            Assert.Equal(granted, StagePlay.Wait(() => !hero.IsDie(), 120));
+            Assert.Equal(!granted, retry.gameObject.activeInHierarchy);
+        }
+
         // The extra pick costs the shop row 10201's 30 gems: without them it is refused with a message and nothing is
         // sent; with them GAME_REWARD is paid and the remaining boxes are dealt again.
         [Theory]
