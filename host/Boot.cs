@@ -181,7 +181,8 @@ namespace Host
             return go;
         }
 
-        // A stage scene holds the battle camera rig: the main camera with its CameraVariable and CameraControl.
+        // A stage scene holds the battle camera rig: the main camera with its CameraVariable and CameraControl (without the
+        // debug label that a test scene gives it).
         static void StageCamera(GameObject root)
         {
             var go = new GameObject("Main Camera");
@@ -190,7 +191,10 @@ namespace Host
             go.SetActive(false);
             go.AddComponent<Camera>();
             go.AddComponent<CameraVariable>();
-            FillInspectorFields(root, go.AddComponent<CameraControl>());
+            CameraControl control = go.AddComponent<CameraControl>();
+            FillInspectorFields(root, control);
+            Object.Destroy(control.m_txt_camera_info.gameObject);
+            control.m_txt_camera_info = null;
             go.SetActive(true);
         }
 

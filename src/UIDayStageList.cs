@@ -16,6 +16,13 @@ public class UIDayStageList : UIBase
 		m_UIID = UIMng.UIID.DAY_STAGE_LIST;
 	}
 
+	// The list opens on the first grade; its grade tabs call Set with theirs.
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		Set(1);
+	}
+
 	public void Set(int grade)
     {
         // Difficulty 3 is passed zero-based, as 2.

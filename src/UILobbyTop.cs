@@ -27,6 +27,7 @@ public class UILobbyTop : UIBase
 		MAIL_LIST,
 		QUEST_LIST,
 		SHOP,
+		DAY_STAGE_LIST,
 	}
 
 	public delegate void LobbyStateHandler(LOBBY_STATE curr, LOBBY_STATE next);
@@ -58,6 +59,7 @@ public class UILobbyTop : UIBase
 		{ LOBBY_STATE.MAIL_LIST, UIMng.UIID.MAIL_LIST },
 		{ LOBBY_STATE.QUEST_LIST, UIMng.UIID.QUEST },
 		{ LOBBY_STATE.SHOP, UIMng.UIID.SHOP },
+		{ LOBBY_STATE.DAY_STAGE_LIST, UIMng.UIID.DAY_STAGE_LIST },
 	};
 
 	[HideInInspector] public LOBBY_STATE lobby_state_curr = LOBBY_STATE.LOBBY;

@@ -150,6 +150,21 @@ namespace Game.Tests
             Assert.Equal(100102, list.ui_stage_info.stage_table_index);
         }
 
+        // The lobby's day-stage tab: a card a day, showing the day's third stage (difficulty 3) of the first grade.
+        [Fact]
+        public void TheDayStageTabListsEachDaysStage()
+        {
+            StagePlay.Login(5);
+            Assert.True(StagePlay.Wait(() => SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP)));
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.DAY_STAGE_LIST);
+            UIDayStageList list = SingletonBase<UIMng>.Inst.GetUI<UIDayStageList>(UIMng.UIID.DAY_STAGE_LIST);
+            Assert.True(list.gameObject.activeInHierarchy);
+            UIDayStageInfo[] days = list.table.GetComponentsInChildren<UIDayStageInfo>(true);
+            Assert.Equal(list.max_days, days.Length);
+            Assert.Equal(1200103u, days[0].stage_table_index);
+            Assert.Equal(0u, days[1].stage_table_index);
+        }
+
         // A sweep of a cleared stage takes, per run, its ticket and its clear ticket (material 9001) and gives the stage's
         // 100 gold and 50 exp.
         [Fact]

@@ -59,6 +59,24 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // Once play has started, the battle HUD hands the player's input to the hero: its joystick moves him, its attack
+        // button attacks.
+        [Fact]
+        public void TheHudsJoystickMovesTheHeroAndItsAttackButtonAttacks()
+        {
+            StagePlay.StartStage();
+            Character hero = SingletonBase<PlayerControllerMng>.Inst.cur.player.character;
+            float z = hero.cached_transform.position.z;
+            var player = new Host.Actions();
+            player.Add("stick joystic 0 1");
+            World.Pump(() => false, 10, 1, player);
+            Assert.True(hero.cached_transform.position.z > z + 0.1f, "at " + hero.cached_transform.position);
+            player.Add("stick joystic 0 0");
+            player.Add("send PlayerControllerInfo Attack_E");
+            Assert.True(World.Pump(() => hero.IsAttack(), 10, 1, player));
+            World.NoErrors();
+        }
+
         // A boss's death in a stage takes the other enemies with it, so the stage is won at once.
         [Fact]
         public void TheBossDeathKillsTheRestAndWins()
