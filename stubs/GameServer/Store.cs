@@ -147,6 +147,8 @@ namespace GameServer
                 p.Data.nItemMax = p.Data.ItemData.Length;
                 p.Data.nMonsterMax = p.Data.MonsterData.Length;
                 // No character: the client's login sends an account without one to the tutorial, which registers it (REGIST_AVATAR).
+                // The base tickets, full.
+                p.Data.nTicket = p.Data.nTicketMax = JalbeRix.Define.BASE_TICKET;
                 Players.Add(p.Id, p);
                 returnCode = JalbeRix.common.SUCCESS;
                 return p;

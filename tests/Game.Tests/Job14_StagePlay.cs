@@ -11,8 +11,7 @@ namespace Game.Tests
         // sub-stage prefab is a blank placeholder.
         internal static List<Enemy> PlaceEnemies(params int[] creatures)
         {
-            GameObject sub = GameObject.Find("sub_01(Clone)");
-            Assert.NotNull(sub);
+            GameObject sub = SingletonBase<StageMng>.Inst.GetCurSubStage().gameObject;
             for (int i = 0; i < creatures.Length; i++)
             {
                 var go = new GameObject("CreateEnemy" + i);
@@ -85,6 +84,24 @@ namespace Game.Tests
             KillBySwings(Hero(), enemies[1].character);
             Assert.True(StagePlay.Wait(() => Result().is_show, 60));
             Assert.True(Result().is_win);
+            World.NoErrors();
+        }
+
+        // Once play has started, the battle HUD hands the player's input to the hero: its joystick moves him, its attack
+        // button attacks.
+        [Fact]
+        public void TheHudsJoystickMovesTheHeroAndItsAttackButtonAttacks()
+        {
+            StagePlay.StartStage();
+            Character hero = SingletonBase<PlayerControllerMng>.Inst.cur.player.character;
+            float z = hero.cached_transform.position.z;
+            var player = new Host.Actions();
+            player.Add("stick joystic 0 1");
+            World.Pump(() => false, 10, 1, player);
+            Assert.True(hero.cached_transform.position.z > z + 0.1f, "at " + hero.cached_transform.position);
+            player.Add("stick joystic 0 0");
+            player.Add("send PlayerControllerInfo Attack_E");
+            Assert.True(World.Pump(() => hero.IsAttack(), 10, 1, player));
             World.NoErrors();
         }
 
