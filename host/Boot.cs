@@ -58,6 +58,8 @@ namespace Host
             }
         }
 
+        const string TranslationHost = "translation.googleapis.com";
+
         public static void Setup(string dataDir, string cdn = null)
         {
             Engine.PersistentDataPath = Path.GetFullPath(dataDir);
@@ -65,6 +67,9 @@ namespace Host
             Engine.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             if (cdn != null || !Engine.HostMap.ContainsKey(CdnHost))
                 Engine.HostMap[CdnHost] = cdn ?? "127.0.0.1:" + common.YG2_CONTORL_PORT;
+            // The translation service that TranslationMng posts to is answered by the same stand-in as the CDN.
+            if (cdn != null || !Engine.HostMap.ContainsKey(TranslationHost))
+                Engine.HostMap[TranslationHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
             UIMng.OnScreenCreated = OnScreenCreated;

@@ -12,6 +12,18 @@ public class AchievementsManager : SingletonBase<AchievementsManager>
 {
     static readonly string IsAuthenticate = "AchievemnetsAuthenticate";
     static readonly string IsFirst        = "AchievemnetsFirst";
+    // Google Play services: the native plugin tells on Android; elsewhere there is no services package to check, the Play
+    // Games plugin answers for itself and is made the Social platform, as Login makes it on Android.
+    static bool IsGoogleServices()
+    {
+        if (NativeManager.Inst.IsGoogleServices())
+            return true;
+        if (Application.platform == RuntimePlatform.Android)
+            return false;
+        PlayGamesPlatform.Activate();
+        return true;
+    }
+
     /// <summary>
     /// Tries a Google sign-in on the first run, or whenever the last sign-in succeeded. After a
     /// declined attempt it stays off until Login is called again.
@@ -24,7 +36,7 @@ public class AchievementsManager : SingletonBase<AchievementsManager>
         if (first == 0 || authenticate != 0)
         {
             // 구글 로그인
-            if(NativeManager.Inst.IsGoogleServices())
+            if(IsGoogleServices())
             {
                 Login(null);
             }
@@ -41,7 +53,7 @@ public class AchievementsManager : SingletonBase<AchievementsManager>
     public void Login(Action<bool> linster)
     {
         // 서비스 가능 여부 확인
-        if (!NativeManager.Inst.IsGoogleServices())
+        if (!IsGoogleServices())
         {
             if (linster != null) linster(false);
             NativeManager.Inst.SetupGooglePlayServices();
@@ -79,7 +91,7 @@ public class AchievementsManager : SingletonBase<AchievementsManager>
         GameDataMng.Inst.ReflashAchievement(null);
 
         // 서비스 가능 여부 확인
-        if (!NativeManager.Inst.IsGoogleServices())
+        if (!IsGoogleServices())
         {
             NativeManager.Inst.SetupGooglePlayServices();
             return;

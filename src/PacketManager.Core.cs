@@ -357,6 +357,9 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID:
 			Parse_Chat_Broadcast(o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_CHANNEL_ID:
+			Parse_Channel(o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_TERRITORY_LIST_ID:
 		case _PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID:
 			Parse_Territory(id, o);
@@ -379,6 +382,19 @@ public sealed partial class PacketManager
 	{
 		_PACKET_SERVER_CLIENT_CHAT_BROADCAST packet = (_PACKET_SERVER_CLIENT_CHAT_BROADCAST)o;
 		SingletonBase<GameDataMng>.Inst.mChatInfoMng.AddMessage(packet.eChatType, StringMng.ByteToString(packet.szNickName), StringMng.ByteToString(packet.szMessage), ChatInfoMng.LOCALIZE.NONE, string.Empty);
+	}
+
+	// The channel joined, in its territory: kept for the chat and the settings, and told in the notices.
+	private void Parse_Channel(object o, ref int nReturnCode)
+	{
+		_PACKET_SERVER_CLIENT_CHANNEL packet = (_PACKET_SERVER_CLIENT_CHANNEL)o;
+		nReturnCode = packet.nReturnCode;
+		if (nReturnCode <= 0)
+			return;
+		GameDataMng data = SingletonBase<GameDataMng>.Inst;
+		data.saveChannel = packet.nChannelID;
+		data.territoryNum = packet.nServerID;
+		data.mChatInfoMng.AddMessage(JalbeRix.Enum.eCHATTYPE.CHATTYPE_NOTICE, "System", data.mChatInfoMng.GetChannelNotify(packet.nChannelID, packet.nServerID), ChatInfoMng.LOCALIZE.CHANNELNOTICE, string.Empty);
 	}
 
 	private void Parse_Buy_Item(_PACKET_SERVER_CLIENT_BUY_ITEM packet)

@@ -51,6 +51,8 @@ public class SlidePopupMng : MonoBehaviour
         {
             UISliderPopup ui = Util.InstantiateComponent<UISliderPopup>("UI/Prefab/Lobby/UISliderPopup.prefab");
             if (ui == null) ui = new GameObject("UISliderPopup").AddComponent<UISliderPopup>();
+            // Under the UI root, which outlives the Lobby scene's load that follows.
+            SingletonBase<UIMng>.Inst.ParentSet(ui.gameObject, true);
             ui.Set(row);
             ui.SetPanelDepth(100 + depth++);
             m_Objects.Add(ui);

@@ -4,9 +4,10 @@ using I2.Loc;
 
 public static partial class StringMng
 {
+    // A text of spaces only is empty too.
     public static bool IsEmpty(this string str)
     {
-        return string.IsNullOrEmpty(str);
+        return string.IsNullOrWhiteSpace(str);
     }
 
     public static bool IsValid(string str)

@@ -17,8 +17,10 @@ public class UIConsoleEX : MonoBehaviour {
 	public UIScrollView scroll_view_bottom;
 	public UIToggle autoreposition;
 
+	// The game's log comes here while the console is up.
 	void Awake()
 	{
+		Application.logMessageReceived += Add;
 	}
 
 	void Start()
@@ -31,7 +33,7 @@ public class UIConsoleEX : MonoBehaviour {
 	
 	void OnDestroy()
 	{
-
+		Application.logMessageReceived -= Add;
 	}
 
 	void OnEnable()

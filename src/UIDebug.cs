@@ -87,6 +87,8 @@ public class UIDebug : UIBase {
 
     #region View System
     public UITextList m_listTxt_System;
+    // The log console panel of the debug screen.
+    public UIConsoleEX m_Console;
     #endregion
 
     #region SHADER_SIMPLE_DISTORTION

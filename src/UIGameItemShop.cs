@@ -40,7 +40,7 @@ public class UIGameItemShop : UIBase
 		base.OnDisable();
 	}
 
-	// For the shop rows of the current stage: the price rate in percent, the shop id and the use count.
+	// For the shop rows of the current stage: the price rate in percent, the shop id and the use count (one).
 	public static void GetShopItemIndexs(ref int[] rates, ref int[] shop_ids, ref int[] counts)
 	{
 		int size = SingletonBase<GameDataMng>.Inst.nUseUtility.Length;
@@ -58,7 +58,8 @@ public class UIGameItemShop : UIBase
 			shop_ids[i] = (int)row.dwShop_index[shop_index];
 			_TABLE_SHOP tb_shop = TableManager.Inst.m_TABLE_SHOP.Find(shop_ids[i]);
 			rates[i] = tb_shop != null && tb_shop.fPriceValue > 0f ? Mathf.RoundToInt(UIGameItem.GetPrice(row, tb_shop) * 100f / tb_shop.fPriceValue) : 0;
-			counts[i] = tb_shop != null && tb_shop.dwBuyValue > 0 ? (int)tb_shop.dwBuyValue : 1;
+			// One of the row's item is used a start (dwBuyValue is what the row sells, not a count).
+			counts[i] = 1;
 		}
 	}
 

@@ -52,6 +52,7 @@ public class UILobbyTop : UIBase
 		{ LOBBY_STATE.ITEM_MAKE, UIMng.UIID.ITEM_MAKE },
 		{ LOBBY_STATE.GAME_ITEM_SHOP, UIMng.UIID.GAME_ITEM_SHOP },
 		{ LOBBY_STATE.GAME_ITEM_SHOP_MULTI_PLAY, UIMng.UIID.GAME_ITEM_SHOP },
+		{ LOBBY_STATE.GUILD, UIMng.UIID.GUILD },
 		{ LOBBY_STATE.GUILDWAR_START, UIMng.UIID.GUILDWAR_START },
 		{ LOBBY_STATE.GUILDWARRANKING, UIMng.UIID.GUILDWAR_START },
 		{ LOBBY_STATE.GUILDWAR_SETTING, UIMng.UIID.GUILDWAR_TEAM_SETTING },
@@ -96,6 +97,12 @@ public class UILobbyTop : UIBase
 		SetUserInfo();
 		SetActiveJewel(false);
 		ShowState(lobby_state_curr);
+	}
+
+	// The replies' handlers change the balances without telling the bar: it shows the player's current ones each frame.
+	void LateUpdate()
+	{
+		SetUserInfo();
 	}
 
 	static UILobbyTop Find()

@@ -892,5 +892,6 @@ public class UISetting : UIBase
 
 	public void OnClickDebug()
 	{
+		SingletonBase<UIMng>.Inst.OpenUI<UIDebug>(UIMng.UIID.DEBUG, true, true);
 	}
 }

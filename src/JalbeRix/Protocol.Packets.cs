@@ -1581,6 +1581,8 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nChannelID;
+            public int nServerID;
 
             public _PACKET_SERVER_CLIENT_CHANNEL()
             {

@@ -125,6 +125,7 @@ namespace GameServer
             // Only the catalogue is served: it lists no packs or patches.
             if (path.StartsWith(Catalogue.PatchPath)) return Reply.Data(catalogue.Database(path.Substring(Catalogue.PatchPath.Length)));
             if (path == "/users/lobbyserver") return Reply.Json(new { servers = catalogue.LobbyServers() });
+            if (path == TranslatePath) return Translate(body);
             if (path.StartsWith("/support/"))
             {
                 string lang;
@@ -142,6 +143,20 @@ namespace GameServer
                 }
             }
             return Reply.NotFound;
+        }
+
+        // The translation service's path (its host is mapped here): a plain stand-in that sends the text back marked with the
+        // target language, as the service's JSON answer.
+        public const string TranslatePath = "/language/translate/v2";
+
+        static Reply Translate(string body)
+        {
+            Dictionary<string, string> form = body.Split('&', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split('=', 2))
+                .ToDictionary(f => WebUtility.UrlDecode(f[0]), f => f.Length > 1 ? WebUtility.UrlDecode(f[1]) : "");
+            string text, target;
+            if (!form.TryGetValue("q", out text) || !form.TryGetValue("target", out target) || target == "")
+                return Reply.Json(new { error = new { code = 400, message = "Missing q or target" } });
+            return Reply.Json(new { data = new { translations = new[] { new { translatedText = "[" + target + "] " + text } } } });
         }
 
         Reply Support(string service, string lang)
@@ -277,11 +292,15 @@ namespace GameServer
                 }
                 case "tutorialplayers":
                     return Reply.Json(new { returncode = new JsonStruct._multiplaydatas() });
+                // The offers on sale (package tables, and the managed list with its images) and the packages the player bought.
                 case "packagetables":
-                case "packages":
+                    return Reply.Json(new { invites = Store.PackageTables });
                 case "loadtoolpackagetable2":
+                    return Reply.Json(new { invites = Store.Packages });
+                case "packages":
+                    return Reply.Json(new { invites = me == null ? new List<JsonStruct.PackageInfo>() : me.Packages });
                 case "shoppackage":
-                    return Reply.Json(new { invites = new object[0], package = new object[0] });
+                    return Reply.Json(new { package = me == null ? new List<JsonStruct.PackageInfo>() : me.Packages });
                 case "getpackagecount":
                     return Reply.Json(new JsonStruct.Count { returncode = common.SUCCESS });
                 case "packageboard":
@@ -298,7 +317,7 @@ namespace GameServer
                     return Reply.Json(new { returncode = common.SUCCESS, rank.stageid, rank.data });
                 }
                 case "arenas":
-                    return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = new List<JsonStruct._arena>() } });
+                    return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = ArenaRank((int?)q["arenaid"] ?? 0) } });
                 case "siegewarrecord":
                     return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = new List<JsonStruct._siege_record>(), defencerecord = new List<JsonStruct._siege_record>() } });
                 case "simplestage":
@@ -306,7 +325,12 @@ namespace GameServer
                 case "eventschedule":
                     return Reply.Json(new { event_schedule = Store.Schedules });
                 case "dungeonranking":
-                    return Reply.Json(new { dungeon_ranking = new object[0] });
+                {
+                    // The players by what the field dungeon gave them (its running experience total), most first.
+                    var ranks = Store.Players.Values.Where(p => p.Data.DungeonPlayData.nExp > 0).OrderByDescending(p => p.Data.DungeonPlayData.nExp)
+                        .Select((p, i) => new JsonStruct.FieldRank { playerid = (int)p.Id, nickname = p.Nickname, ranking = i + 1, score = p.Data.DungeonPlayData.nExp }).ToList();
+                    return Reply.Json(new { dungeon_ranking = ranks });
+                }
                 default:
                     return Reply.Json(Ok(me == null && q["playerid"] != null ? ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER : common.SUCCESS));
             }
@@ -381,6 +405,16 @@ namespace GameServer
                 string[] account = p.Accounts.First().Split(':', 2);
                 return new JsonStruct.SimpleGuildMemberInfo { playerid = p.Id, guildid = g.Info.guildid, nickname = p.Nickname, authtype = uint.Parse(account[0]), account = account[1] };
             }).ToList();
+        }
+
+        // The players of an arena (their _ARENA_DATA of that id) by arena points, most first, with their win/draw/loss record.
+        List<JsonStruct._arena> ArenaRank(int arenaId)
+        {
+            var rows = Store.Players.Values.Select(p => new { p, a = p.Data.ArenaData.FirstOrDefault(a => a.nArenaID == arenaId && arenaId != 0) }).Where(x => x.a != null)
+                .OrderByDescending(x => x.a.nArenaPoint).ToList();
+            return rows.Select((x, i) => new JsonStruct._arena { playerid = x.p.Id, nickname = x.p.Nickname, arenapoint = (uint)x.a.nArenaPoint, ranking = (uint)(i + 1),
+                avatarid = (uint)(Sockets.CurrentAvatar(x.p.Data)?.nAvatarID ?? 0),
+                raterecord = new List<int> { x.a.AttackRateRecord.nWin, x.a.AttackRateRecord.nDraw, x.a.AttackRateRecord.nLose } }).ToList();
         }
 
         // The players' best clear times of a stage, fastest first.

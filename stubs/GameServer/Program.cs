@@ -59,8 +59,9 @@ namespace GameServer
         public int GamePort { get { return m_Game.Port; } }
         public int WebPort { get { return m_Web.Port; } }
         public int ControlPort { get { return m_Control.Port; } }
-        // The value for the engine stand-in's host-mapping setting (UNITY_STANDIN_HOSTMAP) that sends the start-up CDN here.
-        public string HostMap { get { return "cdn.example=127.0.0.1:" + ControlPort; } }
+        // The value for the engine stand-in's host-mapping setting (UNITY_STANDIN_HOSTMAP) that sends the start-up CDN and the
+        // translation service here.
+        public string HostMap { get { return "cdn.example=127.0.0.1:" + ControlPort + ",translation.googleapis.com=127.0.0.1:" + ControlPort; } }
 
         Sockets m_Session, m_Game;
         Http m_Web, m_Control;

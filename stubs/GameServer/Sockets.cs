@@ -354,15 +354,33 @@ namespace GameServer
                     break;
                 case _PACKET_CLIENT_SERVER_RECV_MAIL_ID:
                 {
-                    // the reply carries the item the mail gave and the materials as they are now
+                    // the reply carries what the mail gave and the materials as they are now; a mail not in the box is refused
                     var r = (_PACKET_SERVER_CLIENT_RECV_MAIL)reply;
-                    r.ItemData = ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID) ?? r.ItemData;
+                    if (!ReceiveMail(p, ((_PACKET_CLIENT_SERVER_RECV_MAIL)request).dwMailID, r)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     r.MaterialData = d.MaterialData;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_RECV_MAIL_ALL_ID:
-                    foreach (uint mail in ((_PACKET_CLIENT_SERVER_RECV_MAIL_ALL)request).dwMailID.Where(m => m != 0)) ReceiveMail(p, mail);
+                {
+                    // the reply lists the mails taken (Fill copies the request's list)
+                    uint[] ids = ((_PACKET_CLIENT_SERVER_RECV_MAIL_ALL)request).dwMailID;
+                    uint[] taken = ids.Where(m => m != 0 && ReceiveMail(p, m, null)).ToArray();
+                    if (taken.Length == 0) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
+                    Array.Clear(ids);
+                    taken.CopyTo(ids, 0);
                     break;
+                }
+                case _PACKET_CLIENT_SERVER_TIME_COMPENSATION_REQUEST_ID:
+                {
+                    // Reward 1..3 of the player's TABLE_TIME_COMPENSATION row, given once, as a mail of its dwMailType would give it.
+                    int i = ((_PACKET_CLIENT_SERVER_TIME_COMPENSATION_REQUEST)request).nTimeCompensationList - 1;
+                    JToken row = m_Server.Catalogue.Row("TABLE_TIME_COMPENSATION", "nQuestId", d.nTimeCompensationTime);
+                    if (row == null || i < 0 || i >= d.nCompensation.Length || d.nCompensation[i] == 1) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
+                    d.nCompensation[i] = 1;
+                    Give(p, (Enum.eMAILTYPE)(int)row["dwMailType"][i], (uint)row["dwItemIndex"][i], (int)row["dwCompensationCount"][i], null);
+                    ((_PACKET_SERVER_CLIENT_TIME_COMPENSATION_REQUEST)reply).nCompensationCount = d.nCompensation;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SEND_GIFT_ID:
                 {
                     PlayerRecord friend = Store.Find(((_PACKET_CLIENT_SERVER_SEND_GIFT)request).dwFriendID);
@@ -407,7 +425,19 @@ namespace GameServer
                 }
                 case _PACKET_CLIENT_SERVER_TERRITORY_CHANGE_ID:
                     if (((_PACKET_CLIENT_SERVER_TERRITORY_CHANGE)request).nServerID is < 1 or > 3) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    p.Territory = ((_PACKET_CLIENT_SERVER_TERRITORY_CHANGE)request).nServerID;
                     break;
+                case _PACKET_CLIENT_SERVER_CHANNEL_ID:
+                {
+                    // Public channels are 1..100, private ones 101..200; -1 asks for the first of its kind.
+                    var q = (_PACKET_CLIENT_SERVER_CHANNEL)request;
+                    var r = (_PACKET_SERVER_CLIENT_CHANNEL)reply;
+                    int first = q.eChannelType == Enum.eCHANNELTYPE.CHANNELTYPE_PRIVATE ? 101 : 1;
+                    r.nChannelID = q.nChannelID == -1 ? first : q.nChannelID;
+                    if (r.nChannelID < first || r.nChannelID > first + 99) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    r.nServerID = p.Territory;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SIEGEWAR_HARVEST_ID:
                 {
                     // What the siege storage holds goes into the player's purse (the stand-in keeps one storage for both kinds).
@@ -470,41 +500,70 @@ namespace GameServer
             }
         }
 
-        // A received mail is taken from the store; the currencies it holds go to the player.
-        // Its currency, material or item goes to the player; an item comes back for the reply.
-        static _ITEM_DATA ReceiveMail(PlayerRecord p, uint mailId)
+        // A received mail is taken from the store and gives what it holds; a mail not in the box gives nothing.
+        static bool ReceiveMail(PlayerRecord p, uint mailId, _PACKET_SERVER_CLIENT_RECV_MAIL r)
         {
             JsonStruct.Mail mail = p.Mails.FirstOrDefault(m => m.mailid == mailId);
-            if (mail == null) return null;
+            if (mail == null) return false;
             p.Mails.Remove(mail);
+            Give(p, mail.mailtype, mail.itemid, mail.count, r);
+            return true;
+        }
+
+        // Currencies, points and materials go to the player's data; an item, monster or monster item takes a free slot and
+        // comes back in the reply.
+        static void Give(PlayerRecord p, Enum.eMAILTYPE type, uint itemId, int count, _PACKET_SERVER_CLIENT_RECV_MAIL r)
+        {
             _USER_DATA d = p.Data;
-            switch (mail.mailtype)
+            switch (type)
             {
                 case Enum.eMAILTYPE.MAILTYPE_ITEM:
+                case Enum.eMAILTYPE.MAILTYPE_MONSTERITEM:
                 {
                     _ITEM_DATA item = d.ItemData.FirstOrDefault(i => i.nSerial == 0);
-                    if (item == null) return null;
+                    if (item == null) return;
                     item.nSerial = p.NextSerial++;
-                    item.nItemID = (int)mail.itemid;
-                    item.nCount = Math.Max(mail.count, 1);
-                    return item;
+                    item.nItemID = (int)itemId;
+                    item.nCount = Math.Max(count, 1);
+                    if (r == null) return;
+                    if (type == Enum.eMAILTYPE.MAILTYPE_ITEM) r.ItemData = item;
+                    else r.MonsterItemData = new _MONSTER_ITEM_DATA { nSerial = item.nSerial, nItemID = item.nItemID, nCount = item.nCount };
+                    return;
+                }
+                case Enum.eMAILTYPE.MAILTYPE_GACHA:
+                {
+                    // the monster that the mail's draw holds
+                    _MONSTER_DATA monster = d.MonsterData.FirstOrDefault(m => m.nSerial == 0);
+                    if (monster == null) return;
+                    monster.nSerial = p.NextSerial++;
+                    monster.nMonsterID = (int)itemId;
+                    monster.nLevel = 1;
+                    if (r != null) r.MonsterData = monster;
+                    return;
                 }
                 case Enum.eMAILTYPE.MAILTYPE_MATERIAL:
+                case Enum.eMAILTYPE.MATILTYPE_CLEARTICKET:
                 {
-                    _MATERIAL_DATA m = d.MaterialData.FirstOrDefault(x => x.nItemID == (int)mail.itemid) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0);
-                    if (m == null) return null;
-                    m.nItemID = (int)mail.itemid;
-                    m.nCount += mail.count;
-                    break;
+                    _MATERIAL_DATA m = d.MaterialData.FirstOrDefault(x => x.nItemID == (int)itemId) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0);
+                    if (m == null) return;
+                    m.nItemID = (int)itemId;
+                    m.nCount += count;
+                    return;
                 }
-                case Enum.eMAILTYPE.MAILTYPE_TICKET: d.nTicket += mail.count; break;
-                case Enum.eMAILTYPE.MAILTYPE_SOCIAL: d.nSocial += mail.count; break;
-                case Enum.eMAILTYPE.MAILTYPE_GOLD: d.nGold += mail.count; break;
-                case Enum.eMAILTYPE.MAILTYPE_CASH: d.nCash += mail.count; break;
-                case Enum.eMAILTYPE.MAILTYPE_JEWEL: d.nJewel += mail.count; break;
-                case Enum.eMAILTYPE.MAILTYPE_RECOMPOSE: d.nRecomposePoint += mail.count; break;
+                case Enum.eMAILTYPE.MAILTYPE_EXP:
+                {
+                    _AVATAR_DATA avatar = CurrentAvatar(d);
+                    if (avatar != null) avatar.nExp += count;
+                    return;
+                }
+                case Enum.eMAILTYPE.MAILTYPE_TICKET: d.nTicket += count; break;
+                case Enum.eMAILTYPE.MAILTYPE_SOCIAL: d.nSocial += count; break;
+                case Enum.eMAILTYPE.MAILTYPE_GOLD: d.nGold += count; break;
+                case Enum.eMAILTYPE.MAILTYPE_CASH: d.nCash += count; break;
+                case Enum.eMAILTYPE.MAILTYPE_JEWEL: d.nJewel += count; break;
+                case Enum.eMAILTYPE.MAILTYPE_RECOMPOSE: d.nRecomposePoint += count; break;
+                case Enum.eMAILTYPE.MAILTYPE_VIP: d.nVipPoint += count; break;
             }
-            return null;
         }
 
         void JoinGuild(PlayerRecord p, GuildRecord g)

@@ -24,9 +24,13 @@ namespace GameServer
         // Gifts this player sent, by friend.
         public List<JsonStruct.GiifInfo> Gifts = new List<JsonStruct.GiifInfo>();
         public uint GuildId;
+        // Packages bought (real-money purchases are refused, so only a stored record holds any).
+        public List<JsonStruct.PackageInfo> Packages = new List<JsonStruct.PackageInfo>();
         // Rewards already given once: books, quests ("type:id").
         public HashSet<string> Claimed = new HashSet<string>();
         public int StageId;
+        // The territory (game server) the player is on, 1..3.
+        public int Territory = 1;
         public uint PlayKey;
         public int NextSerial = 1;
     }
@@ -56,6 +60,9 @@ namespace GameServer
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
         public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
+        // The package offers: their tables and the managed list with images.
+        public List<JsonStruct.PackageInfo> PackageTables = new List<JsonStruct.PackageInfo>();
+        public List<JsonStruct.Package> Packages = new List<JsonStruct.Package>();
         public uint NextMailId = 1;
 
         readonly string m_File;
