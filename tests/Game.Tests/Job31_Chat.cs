@@ -39,6 +39,8 @@ namespace Game.Tests
                 if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 19)
                 {
                     Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
+                    // the game's start ends in the lobby, whose load closes the screens open before it
+                    Assert.True(Wait(() => SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 600));
                     return p;
                 }
             }
@@ -83,7 +85,7 @@ namespace Game.Tests
             Assert.Equal("", chat.ui_input_message.value);
             Assert.True(Wait(() => History(CHANNEL.CHANNEL).Length == 1, 300));
             Assert.Equal(me.Nickname + ": hello all", History(CHANNEL.CHANNEL).Single());
-            Assert.Equal(History(CHANNEL.CHANNEL), History(CHANNEL.TOTAL));
+            Assert.Equal(History(CHANNEL.CHANNEL).Single(), History(CHANNEL.TOTAL).Last());
             Assert.Equal(new[] { CHANNEL.CHANNEL, CHANNEL.TOTAL }, shown);
             World.NoErrors();
         }
@@ -96,6 +98,11 @@ namespace Game.Tests
             LogIn();
             UIChat chat = OpenChat();
             ChatInfoMng info = SingletonBase<GameDataMng>.Inst.mChatInfoMng;
+            // a line of spaces is not sent and does not count towards the ban
+            for (int i = 0; i < 3; i++)
+                Say(chat, "   ");
+            Assert.False(info.bChatban);
+            Assert.Equal("   ", chat.ui_input_message.value);
             Say(chat, "one");
             Say(chat, "two");
             Say(chat, "three");
@@ -103,7 +110,7 @@ namespace Game.Tests
             Assert.True(Wait(() => History(CHANNEL.CHANNEL).Length == 2, 300));
             Engine.RunFrames(30);
             Assert.Equal(2, History(CHANNEL.CHANNEL).Length);
-            Assert.Equal("System: You are banned from chat for 30 seconds.", History(CHANNEL.NOTICE).Single());
+            Assert.Equal("System: You are banned from chat for 30 seconds.", History(CHANNEL.NOTICE).Last());
 
             Engine.RunFrames(5 * 30);
             Say(chat, "four");
@@ -117,24 +124,76 @@ namespace Game.Tests
             Assert.EndsWith(": five", History(CHANNEL.CHANNEL).Last());
         }
 
-        // A whisper reaches its recipient and comes back to its sender, shown with the recipient's name.
+        // Another player's game client: its own connection to the game server, signed in with LOGIN_2, keeping the chat
+        // lines that reach it.
+        sealed class Peer : IDisposable
+        {
+            readonly System.Net.Sockets.TcpClient m_Client = new System.Net.Sockets.TcpClient();
+            public readonly System.Collections.Generic.List<string> Lines = new System.Collections.Generic.List<string>();
+            public volatile bool LoggedIn;
+
+            public Peer(uint playerId)
+            {
+                m_Client.Connect("127.0.0.1", World.Server.GamePort);
+                byte[] frame = ProtocolProcessor.Pack(new JalbeRix.Protocol._PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = playerId });
+                m_Client.GetStream().Write(frame, 0, frame.Length);
+                new Thread(Read) { IsBackground = true }.Start();
+            }
+
+            void Read()
+            {
+                var framing = new ProtocolProcessor();
+                var buffer = new byte[16384];
+                try
+                {
+                    int n;
+                    while ((n = m_Client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                        framing.Parse(buffer, 0, n, body =>
+                        {
+                            int id = BitConverter.ToInt32(body, 0);
+                            LoggedIn |= id == JalbeRix.Protocol._PACKET_SERVER_CLIENT_LOGIN_2_ID;
+                            if (id != JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID) return;
+                            var b = new JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHAT_BROADCAST();
+                            CMarshal.getClassFromByte(b, body, 0);
+                            lock (Lines) Lines.Add(StringMng.ByteToString(b.szNickName) + ": " + StringMng.ByteToString(b.szMessage));
+                        });
+                }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
+
+            public string[] Heard() { lock (Lines) return Lines.ToArray(); }
+
+            public void Dispose() { m_Client.Close(); }
+        }
+
+        // A whisper reaches its recipient, another connected player, and comes back to its sender, shown with the
+        // recipient's name; a third connected player does not get it.
         [Fact]
         public void AWhisperGoesToItsRecipient()
         {
             GameServer.PlayerRecord me = LogIn();
             int rc;
             GameServer.PlayerRecord other = World.Server.Store.Register("5:other-" + Guid.NewGuid().ToString("N"), "Pal" + Guid.NewGuid().ToString("N").Substring(0, 6), out rc);
-            UIChat chat = OpenChat();
-            Say(chat, "psst", other.Nickname);
-            Assert.True(Wait(() => History(CHANNEL.WHISPER).Length == 1, 300));
-            ChatInfoMng._CHAT_MESSAGE line = SingletonBase<GameDataMng>.Inst.mChatInfoMng.chat_messages[CHANNEL.WHISPER].Single();
-            Assert.Equal(me.Nickname, line.name);
-            Assert.Equal(other.Nickname, line.strParameter);
-            Assert.Empty(History(CHANNEL.CHANNEL));
+            GameServer.PlayerRecord third = World.Server.Store.Register("5:third-" + Guid.NewGuid().ToString("N"), "Oth" + Guid.NewGuid().ToString("N").Substring(0, 6), out rc);
+            using (var pal = new Peer(other.Id))
+            using (var bystander = new Peer(third.Id))
+            {
+                Assert.True(Wait(() => pal.LoggedIn && bystander.LoggedIn, 300));
+                UIChat chat = OpenChat();
+                Say(chat, "psst", other.Nickname);
+                Assert.True(Wait(() => History(CHANNEL.WHISPER).Length == 1 && pal.Heard().Length == 1, 300));
+                Assert.Equal(me.Nickname + ": psst", pal.Heard().Single());
+                ChatInfoMng._CHAT_MESSAGE line = SingletonBase<GameDataMng>.Inst.mChatInfoMng.chat_messages[CHANNEL.WHISPER].Single();
+                Assert.Equal(me.Nickname, line.name);
+                Assert.Equal(other.Nickname, line.strParameter);
+                Assert.Empty(History(CHANNEL.CHANNEL));
+                Assert.Empty(bystander.Heard());
+            }
         }
 
-        // A guild-tab line goes to the guild's board through the API (as the chat's guild tab posts it); the board comes back
-        // into the guild channel only, oldest first, marked new, and a second fetch adds nothing.
+        // A line said on the chat's guild tab goes to the guild's board through the API, and the tab fetches the board
+        // again: it comes back into the guild channel only, oldest first, marked new; a second fetch adds nothing.
         [Fact]
         public void TheGuildBoardFillsTheGuildChannelOnce()
         {
@@ -150,21 +209,71 @@ namespace Game.Tests
                 p.Data.GuildData.dwGuildID = g.Info.guildid;
             });
             ChatInfoMng info = SingletonBase<GameDataMng>.Inst.mChatInfoMng;
-            var post = new System.Collections.Generic.Dictionary<string, object> { { "playerid", me.Id }, { "avatarid", 0u }, { "message", "meet at noon" } };
-            var ask = new System.Collections.Generic.Dictionary<string, object> { { "playerid", me.Id } };
-            int fetched = 0;
-            SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildBoardRegist(post, () =>
-                SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildBoardList(() => fetched++, ask))));
-            Assert.True(Wait(() => fetched == 1, 300));
+            Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.mGuildInfoMng.isGuildMember(), 300));
+            UIChat chat = OpenChat();
+            int total = History(CHANNEL.TOTAL).Length;
+            chat.toggle_tab.ui_toggle[(int)CHANNEL.GUILD].value = true;
+            Say(chat, "meet at noon");
+            Assert.True(Wait(() => History(CHANNEL.GUILD).Length == 2, 300));
             Assert.Equal(new[] { "Alpha: hello owls", me.Nickname + ": meet at noon" }, History(CHANNEL.GUILD));
             Assert.Equal("2026-12-01 10:00:00", info.chat_messages[CHANNEL.GUILD][0].strParameter);
-            Assert.Empty(History(CHANNEL.TOTAL));
+            Assert.Equal(total, History(CHANNEL.TOTAL).Length);
             Assert.True(info.NewGuildBoardChat);
             Assert.Equal(2, PlayerPrefs.GetInt("last_guildchatboardid"));
 
-            SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildBoardList(() => fetched++, ask));
-            Assert.True(Wait(() => fetched == 2, 300));
+            chat.OnClickChatTab((int)CHANNEL.GUILD);
+            Wait(() => false, 60);
             Assert.Equal(2, History(CHANNEL.GUILD).Length);
+            World.NoErrors();
+        }
+
+        // The chat's channel dialog: the channel the player is in is refused; another is asked of the game server, and
+        // its reply is kept (the settings' territory and channel) and announced in the notices.
+        [Fact]
+        public void AChannelChangeIsKeptAndAnnounced()
+        {
+            LogIn();
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            // the channel the login joined
+            Assert.True(Wait(() => data.saveChannel == 1, 300));
+            Assert.Equal("System: Territory 1, channel 1: you joined the chat room.", History(CHANNEL.NOTICE).Single());
+            UIChat chat = OpenChat();
+            UIMessageboxSelectChannel Ask(string channel)
+            {
+                chat.OnClickCannelChange();
+                Assert.True(World.Until(() => World.Find<UIMessageboxSelectChannel>() != null && World.Find<UIMessageboxSelectChannel>().gameObject.activeInHierarchy, 10));
+                UIMessageboxSelectChannel box = World.Find<UIMessageboxSelectChannel>();
+                box.txt_input_value.value = channel;
+                box.OnOkClick();
+                return box;
+            }
+            Assert.True(Ask("1").gameObject.activeSelf);
+            SingletonBase<UIMessageboxMng>.Inst.CloseMessageBox();
+            Engine.RunFrames(3);
+
+            Assert.False(Ask("7").gameObject.activeSelf);
+            Assert.True(Wait(() => data.saveChannel == 7, 300));
+            Assert.Equal(1, data.territoryNum);
+            Assert.Equal("System: Territory 1, channel 7: you joined the chat room.", History(CHANNEL.NOTICE).Last());
+            World.NoErrors();
+        }
+
+        // A line tapped in the chat is asked of the translation service (its host mapped to the server stand-in) in the
+        // player's language, and the cell shows the translation.
+        [Fact]
+        public void ALineTranslatesThroughTheService()
+        {
+            LogIn();
+            UIChat chat = OpenChat();
+            UIChatMessage cell = new GameObject("cell").AddComponent<UIChatMessage>();
+            cell.txt_message = cell.gameObject.AddComponent<UILabel>();
+            chat.ui_chat_messages.Add(cell);
+            Say(chat, "good morning");
+            Assert.True(Wait(() => cell.gameObject.activeSelf && cell.txt_message.text == "good morning", 300));
+            cell.OnClick();
+            Assert.True(Wait(() => cell.txt_message.text != "good morning", 300));
+            Assert.Equal("[" + I2.Loc.LocalizationManager.CurrentLanguageCode + "] good morning", cell.txt_message.text);
+            World.NoErrors();
         }
     }
 }
