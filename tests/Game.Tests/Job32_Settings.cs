@@ -61,6 +61,8 @@ namespace Game.Tests
                 if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 19)
                 {
                     Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
+                    // the game's start ends in the lobby, whose load closes the screens open before it
+                    Assert.True(Wait(() => SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 600));
                     return;
                 }
             }
@@ -71,20 +73,25 @@ namespace Game.Tests
             return SingletonBase<UIMng>.Inst.OpenUI<UISetting>(UIMng.UIID.SETTING, true, true);
         }
 
+        // The territory and channel come from the game server's replies: a territory change, then a channel change.
         [Fact]
         public void ALanguageChangeRelabelsTheScreen()
         {
-            Patched();
+            LogIn();
             LocalizationManager.CurrentLanguage = "English";
             try
             {
+                PacketManager packets = SingletonBase<SocketMng>.Inst.PacketManager;
+                // the channel that the login joined
+                Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.territoryNum == 1, 300));
+                packets.send_Territory_Change(2);
+                packets.Send_Channel(JalbeRix.Enum.eCHANNELTYPE.CHANNELTYPE_PUBLIC, 7, string.Empty);
+                Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.saveChannel == 7, 300));
                 UISetting setting = OpenSettings();
                 var label = new GameObject("txt_TerritoryNum");
                 label.transform.parent = setting.transform;
                 label.AddComponent<UILabel>();
                 setting.txt_TerritoryNum = label.AddComponent<UILabelLocalization>();
-                SingletonBase<GameDataMng>.Inst.territoryNum = 2;
-                SingletonBase<GameDataMng>.Inst.saveChannel = 7;
                 setting.gameObject.SetActive(false);
                 setting.gameObject.SetActive(true);
                 Assert.Equal("Territory 2, channel 7", setting.txt_TerritoryNum.label_text);
@@ -138,6 +145,22 @@ namespace Game.Tests
             Assert.True(SingletonBase<UIMessageboxMng>.Inst.IsTitle("Alert"));
         }
 
+        // The settings' debug button opens the debug screen, whose console shows the game's log from then on.
+        [Fact]
+        public void TheDebugScreensConsoleShowsTheLog()
+        {
+            Patched();
+            UISetting setting = OpenSettings();
+            int before = UIConsoleEX.loglist.Count;
+            setting.OnClickDebug();
+            UIDebug debug = SingletonBase<UIMng>.Inst.GetUI<UIDebug>(UIMng.UIID.DEBUG);
+            Assert.True(debug != null && debug.gameObject.activeInHierarchy);
+            // the engine's log (the game's own Debug class drops its lines)
+            UnityEngine.Debug.LogWarning("console line");
+            Assert.Contains(UIConsoleEX.loglist.Skip(before), l => l.type == LogType.Warning && l.message.StartsWith("console line"));
+            Assert.Same(debug.m_Console, UIConsoleEX.loglist.Last().ui_console);
+        }
+
         // The quality chosen on the settings screen is applied, hides what is not shown at that quality, and is kept
         // for the next start.
         [Fact]
@@ -183,7 +206,9 @@ namespace Game.Tests
             Assert.True(Wait(() => select.Territory_list.Count == 3, 300));
             Assert.Equal(new[] { true, true, true, false }, select.TerritoryNode.Take(4).Select(n => n.gameObject.activeSelf));
 
-            select.TerritoryNode[1].OnClickServer();
+            // another territory than the one the login's channel reply named (server ids 1..3 in node order)
+            Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.territoryNum != 0, 300));
+            select.TerritoryNode[SingletonBase<GameDataMng>.Inst.territoryNum % 3].OnClickServer();
             select.OnClockOk();
             Assert.True(Wait(() => Application.loadedLevelName == "Intro", 300));
             Assert.True(Time.time >= 3f);
