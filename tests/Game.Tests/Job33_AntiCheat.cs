@@ -74,13 +74,15 @@ namespace Game.Tests
 
         // Every started detector goes to the same dialog with its own message (wall hack and prefs are never started).
         [Theory]
-        [InlineData("OnSpeedHackDetected", "스피드 핵", "Speed Hack Detected")]
-        [InlineData("OnInjectionDetected", "DLL 변조", "DLL Injection Detected")]
-        public void EachDetectionLogsItsEventAndShowsItsMessage(string handler, string action, string message)
+        [InlineData(typeof(SpeedHackDetector), "스피드 핵", "Speed Hack Detected")]
+        [InlineData(typeof(InjectionDetector), "DLL 변조", "DLL Injection Detected")]
+        public void EachDetectionLogsItsEventAndShowsItsMessage(System.Type detector, string action, string message)
         {
             Boot();
-            // What the detector's callback runs when it detects.
-            SingletonBase<AntiCheatMng>.Get.SendMessage(handler);
+            // The detector reports a detection to the callback that AntiCheatMng registered with it.
+            ActDetectorBase running = (ActDetectorBase)detector.GetProperty("Instance").GetValue(null);
+            Assert.True(running.IsRunning);
+            typeof(ActDetectorBase).GetMethod("OnCheatingDetected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(running, null);
             lock (GoogleAnalyticsV4.Hits)
                 Assert.Equal(action, GoogleAnalyticsV4.Hits.Last(h => h.Type == "event").Action);
             Assert.True(World.Until(() => OpenBox() != null, 60));

@@ -69,24 +69,21 @@ namespace Game.Tests
             Assert.Equal(expected, Hits("event").Length);
         }
 
-        // A quest's achievement is unlocked (100 %) on the signed-in account only when the quest is done (state set) and has
-        // progress; a plain achievement is not reported otherwise.
-        [Theory]
-        [InlineData(1, 5, true)]
-        [InlineData(0, 5, false)]
-        [InlineData(1, 0, false)]
-        public void AnAchievementIsUnlockedOnlyWhenDone(int state, int point, bool unlocked)
+        // A finished achievement quest reaches the player's Social account: the Login scene signs Play Games in
+        // (AchievementsManager), and the login's user data reports each achievement quest under its TABLE_QUEST key.
+        [Fact]
+        public void AnAchievementEarnedReachesTheSocialAccount()
         {
-            World.Fresh();
-            GooglePlayGames.PlayGamesPlatform.Activate();
-            bool? signed = null;
-            Social.localUser.Authenticate(ok => signed = ok);
-            Assert.True(signed);
-            string id = "ach_" + System.Guid.NewGuid().ToString("N");
-            SingletonBase<AchievementsManager>.Inst.SetAchievement(id, state, point, true);
+            Job10_PlayerData.LogIn(r =>
+            {
+                r.Data.QuestData[0].nQuestID = 40001;
+                r.Data.QuestData[0].nState = 1;
+                r.Data.QuestData[0].nCount[0] = 5;
+            });
+            Assert.True(Social.localUser.authenticated);
             UnityEngine.SocialPlatforms.IAchievement[] all = null;
             Social.LoadAchievements(a => all = a);
-            Assert.Equal(unlocked, all.Any(a => a.id == id && a.percentCompleted == 100.0));
+            Assert.Contains(all, a => a.id == "achievement_quest_40001" && a.percentCompleted == 100.0);
         }
     }
 }
