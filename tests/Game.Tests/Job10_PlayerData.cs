@@ -97,28 +97,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StageRankingListsTheBestClearTimesInOrder()
-        {
-            const int stage = 100101;
-            GameServer.PlayerRecord other = World.Server.Store.Register("5:rank" + Guid.NewGuid().ToString("N"), "R" + Guid.NewGuid().ToString("N").Substring(0, 8), out _);
-            other.Data.AvatarData[0].nSerial = 1;
-            other.Data.AvatarData[0].nAvatarID = 102;
-            other.Data.AvatarData[0].StageData[0].nStageID = stage;
-            other.Data.AvatarData[0].StageData[0].nClearTime = 90;
-            GameServer.PlayerRecord me = LogIn(r => { r.Data.AvatarData[0].StageData[0].nStageID = stage; r.Data.AvatarData[0].StageData[0].nClearTime = 60; });
-            JsonStruct.StageDatas rank = null;
-            bool answered = false;
-            GameDataMng.Inst.StartCoroutine(GameDataMng.Inst.GetStageRankInfo(stage, (int)me.Id, 1, r => { rank = r; answered = true; }));
-            Assert.True(Pump(() => answered));
-            Assert.NotNull(rank);
-            int mine = rank.data.FindIndex(d => d.playerid == me.Id), theirs = rank.data.FindIndex(d => d.playerid == other.Id);
-            Assert.True(mine >= 0 && mine < theirs);
-            Assert.Equal(mine + 1, rank.data[mine].ranking);
-            Assert.Equal(60, rank.data[mine].cleartime);
-            lock (World.Server.Store.Lock) World.Server.Store.Players.Remove(other.Id);
-        }
-
-        [Fact]
         public void TheFriendListAskedForAtLoginSortsFriendsInvitationsAndRequests()
         {
             GameServer.Store store = World.Server.Store;

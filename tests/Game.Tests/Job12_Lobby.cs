@@ -60,5 +60,84 @@ namespace Game.Tests
             Assert.True(top.IsLobbyStateNext(UILobbyTop.LOBBY_STATE.LOBBY));
             World.NoErrors();
         }
+
+        static UILobbyTop LobbyTop()
+        {
+            UILobbyTop top = null;
+            Assert.True(Job10_PlayerData.Pump(() => (top = SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP)) != null));
+            return top;
+        }
+
+        // The top bar's guild tab opens the guild screen, whose search button opens the guild list; going back closes it.
+        [Fact]
+        public void TheGuildTabOpensTheGuildScreen()
+        {
+            Job10_PlayerData.LogIn();
+            UILobbyTop top = LobbyTop();
+            top.ChangeLobbyState(UILobbyTop.LOBBY_STATE.GUILD);
+            Engine.Step();
+            Assert.True(Shown(UIMng.UIID.GUILD));
+            SingletonBase<UIMng>.Inst.GetUI<UIGuild>(UIMng.UIID.GUILD).OnClickSearch();
+            Engine.Step();
+            Assert.True(Shown(UIMng.UIID.GUILD_SEARCH));
+            top.OnClickPrev();
+            Engine.Step();
+            Assert.False(Shown(UIMng.UIID.GUILD));
+            World.NoErrors();
+        }
+
+        // A player whose gold lies in a slide popup's range (TABLE_SLIDE_POPUP) sees it slide in over the lobby.
+        [Fact]
+        public void ASlidePopupShowsInTheLobby()
+        {
+            Job10_PlayerData.LogIn(r => r.Data.nGold = 5000);
+            LobbyTop();
+            UISliderPopup popup = World.Find<UISliderPopup>();
+            Assert.NotNull(popup);
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Assert.Equal(1u, popup.GetPopupIndex());
+        }
+
+        // A time compensation's reward is given once: the lobby's compensation panel claims it and disables its button,
+        // and a second claim is refused.
+        [Fact]
+        public void ATimeCompensationIsGivenOnce()
+        {
+            GameServer.PlayerRecord p = Job10_PlayerData.LogIn();
+            LobbyTop();
+            var go = new GameObject("time_compensation");
+            go.SetActive(false);
+            UITimeCompensation panel = go.AddComponent<UITimeCompensation>();
+            panel.ui_buttons = Enumerable.Range(0, 3).Select(i => new GameObject("reward" + i).AddComponent<UIButton>()).ToArray();
+            go.SetActive(true);
+            panel.OnRewardFirst();
+            Assert.True(Job10_PlayerData.Pump(() => GameDataMng.Inst.cur_player.user_data.nCompensation[0] == 1));
+            Assert.False(panel.ui_buttons[0].isEnabled);
+            Assert.True(panel.ui_buttons[1].isEnabled);
+            lock (World.Server.Store.Lock)
+                Assert.Equal(1, p.Data.MaterialData.Single(m => m.nItemID == 9302).nCount);
+
+            int? code = null;
+            PacketManager packets = SocketMng.Inst.PacketManager;
+            packets.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_TIME_COMPENSATION_REQUEST_ID, o => (int)(code = ((JalbeRix.Protocol._PACKET_SERVER_CLIENT_TIME_COMPENSATION_REQUEST)o).nReturnCode));
+            packets.Send_TimeCompensation(1);
+            Assert.True(Job10_PlayerData.Pump(() => code != null));
+            Assert.True(code < 0);
+            lock (World.Server.Store.Lock)
+                Assert.Equal(1, p.Data.MaterialData.Single(m => m.nItemID == 9302).nCount);
+            World.NoErrors();
+        }
+
+        // The waiting-room shop uses one of each chosen item a start: the count that GAME_START sends.
+        [Fact]
+        public void TheGameItemShopUsesOneOfEachChosenItem()
+        {
+            Job10_PlayerData.LogIn();
+            GameDataMng.Inst.stage_table_index = 100101;
+            int[] rates = null, shop_ids = null, counts = null;
+            UIGameItemShop.GetShopItemIndexs(ref rates, ref shop_ids, ref counts);
+            Assert.Equal(new[] { 303, 303, 303 }, shop_ids);
+            Assert.Equal(new[] { 1, 1, 1 }, counts);
+        }
     }
 }
