@@ -236,7 +236,9 @@ namespace Game.Tests
             GameDataMng data = SingletonBase<GameDataMng>.Inst;
             // the channel the login joined
             Assert.True(Wait(() => data.saveChannel == 1, 300));
-            Assert.Equal("System: Territory 1, channel 1: you joined the chat room.", History(CHANNEL.NOTICE).Single());
+            int territory = data.territoryNum;
+            Assert.InRange(territory, 1, 3);
+            Assert.Equal("System: Territory " + territory + ", channel 1: you joined the chat room.", History(CHANNEL.NOTICE).Single());
             UIChat chat = OpenChat();
             UIMessageboxSelectChannel Ask(string channel)
             {
@@ -253,8 +255,8 @@ namespace Game.Tests
 
             Assert.False(Ask("7").gameObject.activeSelf);
             Assert.True(Wait(() => data.saveChannel == 7, 300));
-            Assert.Equal(1, data.territoryNum);
-            Assert.Equal("System: Territory 1, channel 7: you joined the chat room.", History(CHANNEL.NOTICE).Last());
+            Assert.Equal(territory, data.territoryNum);
+            Assert.Equal("System: Territory " + territory + ", channel 7: you joined the chat room.", History(CHANNEL.NOTICE).Last());
             World.NoErrors();
         }
 

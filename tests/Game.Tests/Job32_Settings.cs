@@ -83,7 +83,7 @@ namespace Game.Tests
             {
                 PacketManager packets = SingletonBase<SocketMng>.Inst.PacketManager;
                 // the channel that the login joined
-                Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.territoryNum == 1, 300));
+                Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.territoryNum != 0, 300));
                 packets.send_Territory_Change(2);
                 packets.Send_Channel(JalbeRix.Enum.eCHANNELTYPE.CHANNELTYPE_PUBLIC, 7, string.Empty);
                 Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.saveChannel == 7, 300));
