@@ -4,6 +4,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -12,6 +14,7 @@ namespace Host
     {
         public const string Syntax =
             "  send OBJECT MESSAGE [ARG]   SendMessage by name to the first active object so named (ARG: int, float, true/false, else text)\n" +
+            "  send OBJECT METHOD ARG ARG...  calls the method with these arguments, as a wired button's delegate does (an enum by name or number)\n" +
             "  toggle OBJECT true|false    sets the UIToggle on the object\n" +
             "  input OBJECT TEXT           types TEXT into the UIInput on the object\n" +
             "  wait OBJECT                 waits until the object is up\n" +
@@ -83,6 +86,8 @@ namespace Host
                         throw new FormatException("no message named");
                     if (go == null)
                         return null;
+                    if (words.Count > 4)
+                        return Delegate(go, Unquote(rest), words.Skip(3).Select(Argument).ToArray());
                     object arg = words.Count > 3 ? Argument(words[3]) : null;
                     return () => go.SendMessage(Unquote(rest), arg, SendMessageOptions.RequireReceiver);
                 case "toggle":
@@ -104,6 +109,38 @@ namespace Host
                     return () => input.value = Unquote(rest ?? "");
             }
             throw new FormatException("unknown action " + verb);
+        }
+
+        // A button's delegate with its arguments set in the inspector: the public method of that name and as many parameters on
+        // one of the object's scripts.
+        static Action Delegate(GameObject go, string method, object[] args)
+        {
+            foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = script.GetType().GetMethods().FirstOrDefault(x => x.Name == method && !x.IsGenericMethodDefinition && x.GetParameters().Length == args.Length);
+                if (m == null)
+                    continue;
+                ParameterInfo[] ps = m.GetParameters();
+                object[] values = new object[args.Length];
+                for (int i = 0; i < args.Length; i++)
+                {
+                    Type type = ps[i].ParameterType;
+                    values[i] = type.IsEnum ? (args[i] is string ? Enum.Parse(type, (string)args[i]) : Enum.ToObject(type, args[i])) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+                }
+                return () =>
+                {
+                    try
+                    {
+                        m.Invoke(script, values);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        lock (Engine.Errors)
+                            Engine.Errors.Add(e.InnerException ?? e);
+                    }
+                };
+            }
+            throw new FormatException("no " + method + " with " + args.Length + " arguments on " + go.name);
         }
 
         // Splits at spaces; "a quoted part" stays one word, quotes kept.

@@ -35,7 +35,73 @@ namespace Host
             { "UILobbyCharacter.characters", -8 },
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },
+            // The shop's eight tabs (a table and a toggle each, table i filled from shop group i + 1; UISliderPopup opens
+            // tabs 0 to 7) and the first of its money toggles, which Awake switches on; the costume shop's three tabs.
+            { "UIShop.tables", 8 },
+            { "UIShop.toggles", 8 },
+            { "UIShop.ui_money_toggles", 1 },
+            { "UICostumeShop.tables", 3 },
+            { "UICostumeShop.toggles", 3 },
+            // The enchant screen's slots, one per UIEnchant.SLOT (to COSTUME_MATERIAL_2); the enchant result's before,
+            // current and enchanted items.
+            { "UIEnchant.UIItem_slots", 16 },
+            { "UIEnchantEffect.UIItem_slots", 3 },
+            // Item mix: the output and four material slots (resetMixData), and a recipe table per tab of its toggle tab:
+            // categories 1 to 3 and the monster-item tab that SetMode keeps last.
+            { "UIItemMix.slot_data", 5 },
+            { "UIItemMix.ui_item_mix_table", 4 },
+            { "UIItemMix.ui_toggle_tab.ui_toggle", 4 },
+            // The key settings: a label and a toggle per KEY_AXIS and per KEY_BUTTON (the toggles' order follows the enums).
+            { "UIInputCustomize.txt_axises", 6 },
+            { "UIInputCustomize.txt_buttons", 8 },
+            { "UIInputCustomize.toggle_tab_axis_weight.ui_toggle", 6 },
+            { "UIInputCustomize.toggle_tab_axis.ui_toggle", 6 },
+            { "UIInputCustomize.toggle_tab_button.ui_toggle", 8 },
+            // A shop row's price icon per money type it shows (cash, gold, social, jewel, VIP point, recompose point).
+            { "UIShopItem.itemValueType", 6 },
         };
+
+        // Blank children that an object holds where the code takes them by index (the enchant result's before, current
+        // and enchanted views under item_obj).
+        public static readonly Dictionary<string, int> ChildCounts = new Dictionary<string, int>
+        {
+            { "UIEnchantEffect.item_obj", 3 },
+        };
+
+        // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
+        // widget's parent (the enchant result's price and point boxes).
+        public static readonly Dictionary<string, string> Groups = new Dictionary<string, string>
+        {
+            { "UIEnchantEffect.txt_cash", "obj_cash" },
+            { "UIEnchantEffect.txt_point", "obj_point" },
+        };
+
+        // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
+        // server name on its server button.
+        public static readonly Dictionary<string, Type> PanelScripts = new Dictionary<string, Type>
+        {
+            { "Login.m_ServerList", typeof(ServerPanel) },
+            { "Login.m_ServerChanger", typeof(ServerName) },
+        };
+
+        // Values that a scene or prefab sets in the inspector: Login's server list takes its node prefab from Resources
+        // (there is no ResourceManager before the patch).
+        public static readonly Dictionary<string, object> Values = new Dictionary<string, object>
+        {
+            { "ServerPanel.internal_resource", true },
+        };
+
+        // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
+        // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig.
+        public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>
+        {
+            { "UI/Prefab/Attend/UIAttendIcon", typeof(UIAttendCheckIcon) },
+            { "Server", typeof(ServerNode) },
+            { "Stage/Cut_Scene_Camera", typeof(CameraForCutScene) },
+        };
+
+        // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it.
+        public static readonly HashSet<string> InactivePrefabs = new HashSet<string> { "Stage/Cut_Scene_Camera" };
 
         const int MaxDepth = 4;
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -68,6 +134,12 @@ namespace Host
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
             UIMng.OnScreenCreated = OnScreenCreated;
+            foreach (KeyValuePair<string, Type> prefab in Prefabs)
+            {
+                string path = prefab.Key;
+                Type script = prefab.Value;
+                Resources.RegisterPrefab(path, () => Placeholder(path, script));
+            }
             s_SceneRoot = null;
             s_Screens.Clear();
             s_Labels.Clear();
@@ -103,6 +175,15 @@ namespace Host
             return root;
         }
 
+        static GameObject Placeholder(string path, Type script)
+        {
+            var go = new GameObject(Path.GetFileName(path));
+            go.SetActive(false);
+            FillInspectorFields(go, go.AddComponent(script));
+            go.SetActive(!InactivePrefabs.Contains(path));
+            return go;
+        }
+
         // The intro logo's animation: it plays when the logo shows, and the event on its last frame calls the scene's
         // OnJalberixFinish.
         sealed class LogoAnimation : MonoBehaviour
@@ -133,9 +214,12 @@ namespace Host
             go.transform.parent = root.transform;
             go.tag = "MainCamera";
             go.SetActive(false);
-            go.AddComponent<Camera>();
+            Camera camera = go.AddComponent<Camera>();
             go.AddComponent<CameraVariable>();
-            FillInspectorFields(root, go.AddComponent<CameraControl>());
+            CameraControl control = go.AddComponent<CameraControl>();
+            // The controller moves the camera on its own object.
+            control.target_camera = camera;
+            FillInspectorFields(root, control);
             go.SetActive(true);
         }
 
@@ -159,7 +243,7 @@ namespace Host
                     Fill(root, comp.gameObject, other, 0);
         }
 
-        static void Fill(GameObject root, GameObject owner, object target, int depth)
+        static void Fill(GameObject root, GameObject owner, object target, int depth, string scope = null)
         {
             for (Type t = target.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
             {
@@ -167,14 +251,31 @@ namespace Host
                 {
                     if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         continue;
-                    if (f.GetValue(target) != null)
+                    string key = Key(target, t, f.Name, scope);
+                    object preset;
+                    if (Values.TryGetValue(key, out preset))
+                        f.SetValue(target, preset);
+                    object current = f.GetValue(target);
+                    Array empty = current as Array;
+                    if (current != null && !(empty != null && empty.Length == 0 && ArraySizes.ContainsKey(key)))
                         continue;
                     bool objects = depth < MaxDepth && !f.IsDefined(typeof(HideInInspector), false);
-                    object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, t.Name + "." + f.Name);
+                    object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, key);
                     if (value != null)
                         f.SetValue(target, value);
                 }
             }
+        }
+
+        // A field's layout key: the key of the field that holds the object followed by ".field" (a toggle tab's toggles on
+        // one screen), else "Script.field" with the script's own class, else with the class that declares the field (a
+        // derived screen may hold another layout than its base: the costume shop's three tabs); the first that a layout names.
+        static string Key(object target, Type declaring, string field, string scope)
+        {
+            foreach (string key in new[] { scope + "." + field, target.GetType().Name + "." + field })
+                if (ArraySizes.ContainsKey(key) || ChildCounts.ContainsKey(key) || Groups.ContainsKey(key) || PanelScripts.ContainsKey(key) || Values.ContainsKey(key))
+                    return key;
+            return declaring.Name + "." + field;
         }
 
         static object Blank(GameObject root, GameObject owner, string name, Type type, int depth, bool objects, string key)
@@ -198,9 +299,9 @@ namespace Host
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
             if (type == typeof(GameObject))
-                return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth) : null;
+                return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth, key) : null;
             if (typeof(Component).IsAssignableFrom(type))
-                return objects ? Named(root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth) : null;
+                return objects ? Named(root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth, key) : null;
             if (typeof(Object).IsAssignableFrom(type))
                 return objects ? Asset(name, type) : null;
             if (depth < MaxDepth && !type.IsValueType && type.Assembly == s_Game && Serializable(type) && type.GetConstructor(Type.EmptyTypes) != null)
@@ -255,22 +356,48 @@ namespace Host
             return go;
         }
 
-        static GameObject Panel(GameObject root, GameObject owner, string name, int depth)
+        static GameObject Panel(GameObject root, GameObject owner, string name, int depth, string key)
         {
             GameObject go = Child(owner, name);
-            Type script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
+            Type script;
+            if (key == null || !PanelScripts.TryGetValue(key, out script))
+                script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
             if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract)
                 Fill(root, go, go.AddComponent(script), depth + 1);
+            Children(go, key);
             return go;
         }
 
-        static object Widget(GameObject root, GameObject owner, string name, Type type, int depth)
+        static void Children(GameObject go, string key)
+        {
+            int count;
+            if (key != null && ChildCounts.TryGetValue(key, out count))
+                for (int i = 0; i < count; i++)
+                    Child(go, go.name + "[" + i + "]");
+        }
+
+        // The group that a widget sits in: an object of that name under the owner, shown.
+        static GameObject Group(GameObject owner, string key)
+        {
+            string name;
+            if (key == null || !Groups.TryGetValue(key, out name))
+                return owner;
+            Transform group = owner.transform.Find(name);
+            if (group != null)
+                return group.gameObject;
+            GameObject go = Child(owner, name);
+            go.SetActive(true);
+            return go;
+        }
+
+        static object Widget(GameObject root, GameObject owner, string name, Type type, int depth, string key = null)
         {
             if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
                 return null;
-            GameObject go = Child(owner, name);
+            GameObject go = Child(Group(owner, key), name);
+            Children(go, key);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-            Fill(root ?? go, go, c, depth + 1);
+            Fill(root ?? go, go, c, depth + 1, key);
             go.SetActive(true);
             return c;
         }

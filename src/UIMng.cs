@@ -253,14 +253,16 @@ public class UIMng : SingletonBase<UIMng>
 	}
 
 	// The one rule that makes a screen: load the prefab at its path through ResourceManager (Resources before the patch) and instantiate it; when the
-	// object lacks the screen's component (an art-only placeholder), add it. The object stays inactive until the hook ran.
-	public static Component CreateScreen(string path, Type type, UIID id)
+	// object lacks the screen's component (an art-only placeholder), add it. The object stays inactive until the hook ran;
+	// keep_active then gives it back the prefab's own active state.
+	public static Component CreateScreen(string path, Type type, UIID id, bool keep_active = false)
 	{
 		// Before the patch has stored the bundle catalogue (Intro, Login) there is no ResourceManager: the screen comes from Resources.
 		ResourceManager assets = SingletonBase<ResourceManager>.Get;
 		GameObject prefab = assets != null ? assets.Load<GameObject>(path, false) : Resources.Load<GameObject>(AssetBundleCommon.GetFilePathWithoutExtension(path));
 		GameObject go = prefab ? (GameObject)UnityEngine.Object.Instantiate(prefab) : new GameObject(type.Name);
 		go.name = type.Name;
+		bool active = go.activeSelf;
 		Component comp = go.GetComponent(type);
 		if (comp == null)
 		{
@@ -272,12 +274,14 @@ public class UIMng : SingletonBase<UIMng>
 			ui.m_UIID = id;
 		if (OnScreenCreated != null)
 			OnScreenCreated(go, comp);
+		if (keep_active)
+			go.SetActive(active);
 		return comp;
 	}
 
-	public static T InstantiateUI<T>(string path) where T : Component
+	public static T InstantiateUI<T>(string path, bool keep_active = false) where T : Component
 	{
-		return (T)CreateScreen(path, typeof(T), UIID.NONE);
+		return (T)CreateScreen(path, typeof(T), UIID.NONE, keep_active);
 	}
 
 	T Create<T>(UIID id, bool is_popup, bool is_parent) where T : Component

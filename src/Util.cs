@@ -282,12 +282,10 @@ public static partial class Util
         return go.GetComponent(typeof(T)) as T;
     }
 
-    // A prefab that is art only gets its component added, as screens do.
+    // A prefab that is art only gets its component added, as screens do; the instance keeps the prefab's active state.
     public static T InstantiateComponent<T>(string path) where T : Component
     {
-        T comp = UIMng.InstantiateUI<T>(path);
-        comp.gameObject.SetActive(true);
-        return comp;
+        return UIMng.InstantiateUI<T>(path, true);
     }
 
     public static T InstantiateComponent<T>(T original) where T : Component

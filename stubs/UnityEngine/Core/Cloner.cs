@@ -98,7 +98,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
-            if (t.Assembly == s_Engine) return t.IsValueType || t == typeof(AnimationCurve);
+            if (t.Assembly == s_Engine) return t.IsValueType || t == typeof(AnimationCurve) || t == typeof(Gradient);
             return !t.IsGenericType && !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t) && t.IsSerializable;
         }
 
@@ -112,6 +112,12 @@ namespace UnityEngine
         {
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out object m) ? m : o;
+            if (v is Gradient g)
+            {
+                var ramp = new Gradient();
+                ramp.SetKeys(g.colorKeys, g.alphaKeys);
+                return ramp;
+            }
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string) return v;
             if (depth > 8) return null;

@@ -17,7 +17,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            Message m = Messages.Find(GetType(), methodName, value != null);
+            Message m = Messages.Find(GetType(), methodName, value != null, value?.GetType());
             if (m == null || !m.IsRoutine)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
