@@ -59,6 +59,9 @@ namespace Host
             { "UIInputCustomize.toggle_tab_button.ui_toggle", 8 },
             // A shop row's price icon per money type it shows (cash, gold, social, jewel, VIP point, recompose point).
             { "UIShopItem.itemValueType", 6 },
+            // The attendance board's two kinds (normal or new-user, premium); a day icon shows the day's first reward.
+            { "UIAttendCheck.obj_attend_type", 2 },
+            { "UIAttendCheckIcon.ui_icon", 1 },
         };
 
         // Blank children that an object holds where the code takes them by index (the enchant result's before, current
@@ -74,6 +77,13 @@ namespace Host
         {
             { "UIEnchantEffect.txt_cash", "obj_cash" },
             { "UIEnchantEffect.txt_point", "obj_point" },
+        };
+
+        // Other components that a field's object carries beside its own (the day icon's toggle has the collider that its
+        // Awake switches off).
+        public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>
+        {
+            { "UIAttendCheckIcon.ui_toggle", new[] { typeof(BoxCollider) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -273,7 +283,7 @@ namespace Host
         static string Key(object target, Type declaring, string field, string scope)
         {
             foreach (string key in new[] { scope + "." + field, target.GetType().Name + "." + field })
-                if (ArraySizes.ContainsKey(key) || ChildCounts.ContainsKey(key) || Groups.ContainsKey(key) || PanelScripts.ContainsKey(key) || Values.ContainsKey(key))
+                if (ArraySizes.ContainsKey(key) || ChildCounts.ContainsKey(key) || Groups.ContainsKey(key) || Components.ContainsKey(key) || PanelScripts.ContainsKey(key) || Values.ContainsKey(key))
                     return key;
             return declaring.Name + "." + field;
         }
@@ -364,12 +374,17 @@ namespace Host
                 script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
             if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract)
                 Fill(root, go, go.AddComponent(script), depth + 1);
-            Children(go, key);
+            Contents(go, key);
             return go;
         }
 
-        static void Children(GameObject go, string key)
+        // What the object of a field holds beside its own script: other components and blank children, as the layout says.
+        static void Contents(GameObject go, string key)
         {
+            Type[] components;
+            if (key != null && Components.TryGetValue(key, out components))
+                foreach (Type type in components)
+                    go.AddComponent(type);
             int count;
             if (key != null && ChildCounts.TryGetValue(key, out count))
                 for (int i = 0; i < count; i++)
@@ -395,7 +410,7 @@ namespace Host
             if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
                 return null;
             GameObject go = Child(Group(owner, key), name);
-            Children(go, key);
+            Contents(go, key);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
             Fill(root ?? go, go, c, depth + 1, key);
             go.SetActive(true);
