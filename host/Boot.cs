@@ -101,6 +101,10 @@ namespace Host
             { "ServerPanel.internal_resource", true },
         };
 
+        // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
+        // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out).
+        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info" };
+
         // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
         // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig.
         public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>
@@ -134,6 +138,11 @@ namespace Host
             }
         }
 
+        public static string PictureHost
+        {
+            get { return new Uri(MgSocialMng.GetFacebookTextureUrl("0", null, 1)).Host; }
+        }
+
         public static void Setup(string dataDir, string cdn = null)
         {
             Engine.PersistentDataPath = Path.GetFullPath(dataDir);
@@ -141,6 +150,9 @@ namespace Host
             Engine.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             if (cdn != null || !Engine.HostMap.ContainsKey(CdnHost))
                 Engine.HostMap[CdnHost] = cdn ?? "127.0.0.1:" + common.YG2_CONTORL_PORT;
+            // The profile pictures' host (MgSocialMng.GetFacebookTextureUrl) goes to the same server stand-in.
+            if (cdn != null || !Engine.HostMap.ContainsKey(PictureHost))
+                Engine.HostMap[PictureHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
             UIMng.OnScreenCreated = OnScreenCreated;
@@ -262,6 +274,8 @@ namespace Host
                     if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         continue;
                     string key = Key(target, t, f.Name, scope);
+                    if (Unset.Contains(key))
+                        continue;
                     object preset;
                     if (Values.TryGetValue(key, out preset))
                         f.SetValue(target, preset);

@@ -1,8 +1,10 @@
 // Stand-in for the game's servers, the HTTP side on 127.0.0.1: the CDN (start-up config, patch catalogue), the control server (/users/lobbyserver), the support service (/support/...) and the JSON API (/users/...), each answer computed from the request and the store.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -131,6 +133,14 @@ namespace GameServer
                 query.TryGetValue("lang", out lang);
                 return Support(path.Substring("/support/".Length), lang ?? "");
             }
+            // The social network's profile picture (graph.facebook.com/<account>/picture?width=&height=) of a player
+            // signed in with that account: a plain picture of the size asked for.
+            if (path.EndsWith("/picture") && path.Count(c => c == '/') == 2)
+            {
+                string account = path.Substring(1, path.Length - "/picture".Length - 1);
+                if (Store.FindAccount(Store.AccountKey((int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, account)) == null) return Reply.NotFound;
+                return new Reply { Type = "image/png", Body = Picture(Size(query, "width"), Size(query, "height")) };
+            }
             if (path.StartsWith("/users/"))
             {
                 JObject json = string.IsNullOrWhiteSpace(body) ? null : JToken.Parse(body) as JObject;
@@ -142,6 +152,53 @@ namespace GameServer
                 }
             }
             return Reply.NotFound;
+        }
+
+        static int Size(Dictionary<string, string> query, string name)
+        {
+            string value;
+            int size;
+            return query.TryGetValue(name, out value) && int.TryParse(value, out size) && size > 0 && size <= 1024 ? size : 50;
+        }
+
+        // A grey PNG of that size (8-bit greyscale, no filter).
+        static byte[] Picture(int width, int height)
+        {
+            var raw = new MemoryStream();
+            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+                for (int y = 0; y < height; y++)
+                {
+                    z.WriteByte(0);
+                    z.Write(Enumerable.Repeat((byte)0x80, width).ToArray(), 0, width);
+                }
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            var header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, width);
+            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            header[8] = 8;
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void Chunk(Stream png, string type, byte[] data)
+        {
+            byte[] body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            var number = new byte[4];
+            BinaryPrimitives.WriteInt32BigEndian(number, data.Length);
+            png.Write(number, 0, 4);
+            png.Write(body, 0, body.Length);
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in body)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                    crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
+            }
+            BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
+            png.Write(number, 0, 4);
         }
 
         Reply Support(string service, string lang)

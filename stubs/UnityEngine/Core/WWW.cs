@@ -48,7 +48,12 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Texture == null) { m_Texture = (Texture2D)Engine.CreateBlank(typeof(Texture2D)); m_Texture.name = m_Url; }
+                if (m_Texture == null)
+                {
+                    m_Texture = (Texture2D)Engine.CreateBlank(typeof(Texture2D));
+                    m_Texture.name = m_Url;
+                    if (isDone && m_Bytes != null) m_Texture.LoadImage(m_Bytes);
+                }
                 return m_Texture;
             }
         }
