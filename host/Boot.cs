@@ -59,6 +59,26 @@ namespace Host
             { "UIInputCustomize.toggle_tab_button.ui_toggle", 8 },
             // A shop row's price icon per money type it shows (cash, gold, social, jewel, VIP point, recompose point).
             { "UIShopItem.itemValueType", 6 },
+            // The monster book: its two popups, a row's three buttons, a popup's nine items and two state labels, an item's
+            // nine infos, and an info's five skills with their commands.
+            { "UIMonsterBook.ui_book_popups", 2 },
+            { "UIBookInfo.obj_btn", 3 },
+            { "UIBookPopup.ui_book_items", 9 },
+            { "UIBookPopup.txt_states", 2 },
+            { "UIBookItem.ui_book_item_infos", 9 },
+            { "UIBookSelectItemInfo.icon_skills", 5 },
+            { "UIBookSelectItemInfo.txt_skill_command", 5 },
+            // The skill screen's three combo lists, a list's two positions, the combo info's three skills a side.
+            { "UINewSkillList.ui_skill_combo_list", 3 },
+            { "UISkillComboList.positions", 2 },
+            { "UISkillComboInfo.ui_left_skill_infos", 3 },
+            { "UISkillComboInfo.ui_right_skill_infos", 3 },
+            // An event quest row's three button states; the territory screen's twenty nodes.
+            { "UIEventInfo.btn_state", 3 },
+            { "UITerritorySelect.TerritoryNode", 20 },
+            // The talk box's six shows (UITalk.Set picks one by the talk's kind); the NPC talk's two.
+            { "UITalk.show_tween", 6 },
+            { "UINpcTalk.show_tween", 2 },
             // The attendance board's two kinds (normal or new-user, premium); a day icon shows the day's first reward.
             { "UIAttendCheck.obj_attend_type", 2 },
             { "UIAttendCheckIcon.ui_icon", 1 },
@@ -84,6 +104,9 @@ namespace Host
         public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>
         {
             { "UIAttendCheckIcon.ui_toggle", new[] { typeof(BoxCollider) } },
+            // The talk box's touch blockers are sprites that Init makes nearly clear.
+            { "UITalk.touch_block", new[] { typeof(UISprite) } },
+            { "UITalk.touch_block2", new[] { typeof(UISprite) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -95,10 +118,13 @@ namespace Host
         };
 
         // Values that a scene or prefab sets in the inspector: Login's server list takes its node prefab from Resources
-        // (there is no ResourceManager before the patch).
+        // (there is no ResourceManager before the patch); a screen's kind.
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>
         {
             { "ServerPanel.internal_resource", true },
+            // Screens whose prefabs are popups (the back key closes the last one opened).
+            { "UIQuest.ui_type", UIBase.UI_TYPE.POPUP },
+            { "UIArenaRankHelp.ui_type", UIBase.UI_TYPE.POPUP },
         };
 
         // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players

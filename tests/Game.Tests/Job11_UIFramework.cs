@@ -75,9 +75,6 @@ namespace Game.Tests
                 me.Data.TeamData[me.Data.nTeam].nAvatar = slot.nSerial;
                 setup?.Invoke(me.Data);
             }
-            // the lobby character prefab holds a slot per preview (avatar, monsters, book, creator, enchant, boss)
-            var fill = UIMng.OnScreenCreated;
-            UIMng.OnScreenCreated = (go, c) => { fill(go, c); if (c is UILobbyCharacter l) l.characters = new Character[8]; };
             GameDataMng.Inst.my_player_id = me.Id;
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
@@ -154,8 +151,6 @@ namespace Game.Tests
         public void BackKeyClosesTheLastPopupOpened()
         {
             Fresh();
-            var fill = UIMng.OnScreenCreated;
-            UIMng.OnScreenCreated = (go, c) => { fill(go, c); if (c is UIBase b) b.ui_type = UIBase.UI_TYPE.POPUP; };
             var quest = UIMng.Inst.OpenUI<UIQuest>(UIMng.UIID.QUEST, true, true);
             var help = UIMng.Inst.OpenUI<UIArenaRankHelp>(UIMng.UIID.ARENA_RANK_HELP, true, true);
             Engine.RunFrames(2);

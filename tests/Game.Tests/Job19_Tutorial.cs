@@ -45,22 +45,6 @@ namespace Game.Tests
             typeof(PatchManager).GetField("ActiveState", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
             CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
             CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
-            // The lobby's 3D stage as its prefab holds it: slots for the avatar and its two monsters.
-            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.LOBBY_CHARACTER, typeof(UILobbyCharacter)).Replace(".prefab", ""), () =>
-            {
-                var go = new GameObject("UILobbyCharacter");
-                go.SetActive(false);
-                go.AddComponent<UILobbyCharacter>().characters = new Character[3];
-                return go;
-            });
-            // The loading screen that the lobby load shows, as its prefab holds it.
-            Resources.RegisterPrefab("ui/prefab/Loading/bas_loading_progress", () =>
-            {
-                var go = new GameObject("bas_loading_progress");
-                go.SetActive(false);
-                Host.Boot.FillInspectorFields(go, go.AddComponent<UILoadingProgress>());
-                return go;
-            });
             PlayerRecord p = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "td" + Environment.TickCount % 1000000, out int rc);
             p.Data.AvatarData[0].nSerial = 1;
             p.Data.AvatarData[0].nAvatarID = 101;
@@ -80,24 +64,6 @@ namespace Game.Tests
 
     public class Job19_Tutorial
     {
-        // The talk screen's prefab: six tween panels (rolling, free position, subtitle...) and the touch block.
-        static GameObject TalkPrefab()
-        {
-            var go = new GameObject("UITalk");
-            go.SetActive(false);
-            UITalk talk = go.AddComponent<UITalk>();
-            talk.show_tween = new GameObject[6];
-            for (int i = 0; i < 6; i++)
-            {
-                talk.show_tween[i] = new GameObject("tween" + i);
-                talk.show_tween[i].transform.parent = go.transform;
-            }
-            talk.touch_block = new GameObject("touch_block");
-            talk.touch_block.AddComponent<UISprite>();
-            talk.touch_block.transform.parent = go.transform;
-            return go;
-        }
-
         // The town tutorial's first step as a stage or lobby scene holds it: it points at the stage button, shows talks 1-2 and sends step 1.
         static TriggerTutorial Step(GameObject button)
         {
@@ -131,7 +97,6 @@ namespace Game.Tests
         [Fact]
         public void StepShowsItsTalkAndSendsItsProgress()
         {
-            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.TALK, typeof(UITalk)).Replace(".prefab", ""), TalkPrefab);
             PlayerRecord me = TdLogin.LogIn(p =>
             {
                 p.Data.nTutorial[(int)TutorialMng.eTUTORIAL.CHARACTER_CREATE] = 1000;
@@ -197,7 +162,6 @@ namespace Game.Tests
         [Fact]
         public void ManagerTurnsOnTheStepWhoseFlagHolds()
         {
-            Resources.RegisterPrefab(UIMng.GetPrefabPath(UIMng.UIID.TALK, typeof(UITalk)).Replace(".prefab", ""), TalkPrefab);
             var user = Player(0);
             Terms();
             var root = new GameObject("TriggerTutorialMng");

@@ -14,7 +14,6 @@ namespace Game.Tests
         // A shop row as UIShop.AddItem makes it: the UIShopItem prefab (its price-sprite array holds six sprites), then Set.
         static UIShopItem Row(uint shopId)
         {
-            Host.Boot.ArraySizes["UIShopItem.itemValueType"] = 6;
             UIShopItem item = UIMng.InstantiateUI<UIShopItem>("UI/Prefab/Shop/UIShopItem.prefab");
             item.gameObject.SetActive(true);
             item.Set(TableManager.Inst.m_TABLE_SHOP.Find(shopId), UIShopItem.GAIN_TYPE.BUY);

@@ -19,16 +19,6 @@ namespace Game.Tests
                 d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1; d.ItemData[0].nPoint = 95;
                 d.ItemData[1].nSerial = Helmet; d.ItemData[1].nItemID = 10003; d.ItemData[1].nCount = 1;
             });
-            Host.Boot.ArraySizes["UIEnchant.UIItem_slots"] = 16;
-            // the result prefab: three item slots, and under its item panel the before / current / enchanted views
-            Host.Boot.ArraySizes["UIEnchantEffect.UIItem_slots"] = 3;
-            var fill = UIMng.OnScreenCreated;
-            UIMng.OnScreenCreated = (go, c) =>
-            {
-                fill(go, c);
-                if (c is UIEnchantEffect e)
-                    for (int i = 0; i < 3; i++) new GameObject("view" + i).transform.parent = e.item_obj.transform;
-            };
             UIEnchant enchant = UIMng.Inst.OpenUI<UIEnchant>(UIMng.UIID.ENCHANT, true, true);
             Engine.RunFrames(2);
             uint pid = (uint)GameDataMng.Inst.cur_player_id;

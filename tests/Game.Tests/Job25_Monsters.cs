@@ -11,13 +11,6 @@ namespace Game.Tests
         // The book screen as the lobby opens it, and one of its rows (a UIReuseTable cell of the prefab) showing book 1.
         static UIBookInfo BookRow(int book)
         {
-            Host.Boot.ArraySizes["UIMonsterBook.ui_book_popups"] = 2;
-            Host.Boot.ArraySizes["UIBookInfo.obj_btn"] = 3;
-            Host.Boot.ArraySizes["UIBookPopup.ui_book_items"] = 9;
-            Host.Boot.ArraySizes["UIBookPopup.txt_states"] = 2;
-            Host.Boot.ArraySizes["UIBookItem.ui_book_item_infos"] = 9;
-            Host.Boot.ArraySizes["UIBookSelectItemInfo.icon_skills"] = 5;
-            Host.Boot.ArraySizes["UIBookSelectItemInfo.txt_skill_command"] = 5;
             UIMonsterBook screen = UIMng.Inst.OpenUI<UIMonsterBook>(UIMng.UIID.MONSTERBOOK, true, true);
             Engine.RunFrames(2);
             UIBookInfo row = UIMng.InstantiateUI<UIBookInfo>("UI/Prefab/Lobby/MonsterBook/UIBookInfo.prefab");

@@ -11,10 +11,6 @@ namespace Game.Tests
         // Tree 1 of the warrior's skill book (TABLE_SKILL_BOOK 101) holds the skill-point nodes 101 and 102, up to level 3.
         static PlayerRecord SignIn(int points, int level101)
         {
-            Host.Boot.ArraySizes["UINewSkillList.ui_skill_combo_list"] = 3;
-            Host.Boot.ArraySizes["UISkillComboList.positions"] = 2;
-            Host.Boot.ArraySizes["UISkillComboInfo.ui_left_skill_infos"] = 3;
-            Host.Boot.ArraySizes["UISkillComboInfo.ui_right_skill_infos"] = 3;
             return Job11_UIFramework.SignIn(d =>
             {
                 // as Patch leaves them: the lobby's character loader adds its animators to the ignored assets

@@ -14,7 +14,6 @@ namespace Game.Tests
         // An event page's quest row as its UIReuseTable fills it: the page's quest list, then the row's index.
         static UIEventInfo QuestRow(uint quest)
         {
-            Host.Boot.ArraySizes["UIEventInfo.btn_state"] = 3;
             UIEventInfo row = UIMng.InstantiateUI<UIEventInfo>("UI/Prefab/Event/UIEventInfo.prefab");
             row.gameObject.SetActive(true);
             row.ui_event.tb_quests.Add(TableManager.Inst.m_TABLE_QUEST.Find(quest));

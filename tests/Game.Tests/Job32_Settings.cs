@@ -178,7 +178,6 @@ namespace Game.Tests
         public void ATerritoryChangeRestartsTheGame()
         {
             LogIn();
-            Host.Boot.ArraySizes["UITerritorySelect.TerritoryNode"] = 20;
             UITerritorySelect select = SingletonBase<UIMng>.Inst.OpenUI<UITerritorySelect>(UIMng.UIID.TERRITORY_SELECT, true, true);
             Assert.True(Wait(() => select.Territory_list.Count == 3, 300));
             Assert.Equal(new[] { true, true, true, false }, select.TerritoryNode.Take(4).Select(n => n.gameObject.activeSelf));
