@@ -73,6 +73,29 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A mesh unit's colour ramp, held in the pack's prefab, colours the unit that the pack plays.
+        [Fact]
+        public void ColourRampOfThePrefabColoursTheUnit()
+        {
+            World.StoreCatalogue(World.Fresh(false));
+            Resources.RegisterPrefab(Path_ + "_ramp", () =>
+            {
+                var unit = new GameObject("mesh");
+                unit.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Custom/Fx"));
+                unit.AddComponent<csFxMeshEffector>().ColorSetting.colorGradient.SetKeys(
+                    new[] { new GradientColorKey(Color.red, 0f), new GradientColorKey(Color.red, 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+                var go = new GameObject("fxPack_td_ramp");
+                go.AddComponent<csFxPack>().FXLIST = new[] { new csFxUnit { FxUnit = unit } };
+                return go;
+            });
+            csFxUnit fired = FXMng.Inst.FirePack(Path_ + "_ramp", Vector3.zero).FXLIST[0];
+            Assert.True(Frames(() => fired.bFired));
+            Engine.RunFrames(2);
+            Material material = fired.FxUnitInstantiated.GetComponent<MeshRenderer>().material;
+            Assert.Equal(Color.red, material.GetColor(csFxUTIL.GetColorPropertyName(material)));
+            World.NoErrors();
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

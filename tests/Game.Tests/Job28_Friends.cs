@@ -119,5 +119,25 @@ namespace Game.Tests
             Assert.True(GameDataMng.Inst.mSocialMng.IsAuthentication(eAUTHTYPE.AUTHTYPE_FACEBOOK));
             World.NoErrors();
         }
+
+        // A friend signed in with the social network shows its profile picture: DownloadTextureMng fetches the URL that the
+        // friend's data gives from the server stand-in; a picture the server does not have comes back empty.
+        [Fact]
+        public void AFriendsProfilePictureDownloads()
+        {
+            SignIn("td_face");
+            string account = Guid.NewGuid().ToString("N").Substring(0, 12);
+            World.Server.Store.Register(Store.AccountKey((int)eAUTHTYPE.AUTHTYPE_FACEBOOK, account), "td_fb" + account.Substring(0, 6), out int code);
+            var pal = new JsonStruct.SimpleFriendInfo { authtype = (uint)eAUTHTYPE.AUTHTYPE_FACEBOOK, account = account };
+            var stranger = new JsonStruct.SimpleFriendInfo { authtype = (uint)eAUTHTYPE.AUTHTYPE_FACEBOOK, account = "unknown" + account };
+            Texture face = null, none = null;
+            bool done = false, missing = false;
+            GameDataMng.Inst.mTextureMng.GetTexture(pal.GetTextureUrl(), pal.GetTextureUrl(), (url, tex) => { face = tex; done = true; });
+            GameDataMng.Inst.mTextureMng.GetTexture(stranger.GetTextureUrl(), stranger.GetTextureUrl(), (url, tex) => { none = tex; missing = true; });
+            Assert.True(Pump(() => done && missing));
+            Assert.Equal(64, face.width);
+            Assert.Null(none);
+            World.NoErrors();
+        }
     }
 }
