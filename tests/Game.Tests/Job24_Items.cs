@@ -51,6 +51,26 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // An item mail claimed from the mail screen: the enchant result shows the item, the mail goes and the loading circle
+        // of the request closes.
+        [Fact]
+        public void AClaimedItemMailShowsItsItemAndGoes()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { });
+            JsonStruct.Mail mail = World.Server.Store.AddMail(me, new JsonStruct.Mail { mailtype = JalbeRix.Enum.eMAILTYPE.MAILTYPE_ITEM, itemid = 10001, count = 1, title = "t", nickname = "GM", expiretime = System.DateTime.UtcNow.AddDays(3) });
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.MAIL_LIST);
+            UIMailInfo row = null;
+            Assert.True(Job11_UIFramework.Pump(() => (row = Object.FindObjectsOfType<UIMailInfo>().FirstOrDefault(r => r.gameObject.activeInHierarchy)) != null, 300));
+            row.OnClickGet();
+            Job11_UIFramework.Replies();
+            UIEnchantEffect effect = UIMng.Inst.GetUI<UIEnchantEffect>(UIMng.UIID.ENCHANT_EFFECT);
+            Assert.Equal(10001, (int)effect.current_item.item.tb_item.dwID);
+            Assert.True(effect.gameObject.activeInHierarchy);
+            Assert.DoesNotContain(GameDataMng.Inst.m_Mails.Where(l => l != null).SelectMany(l => l), m => m.mailid == mail.mailid);
+            Assert.Null(UILoading.Inst.uiLoadingCircle);
+            World.NoErrors();
+        }
+
         // Too little gold for the materials: the screen says so and sends nothing.
         [Fact]
         public void TooLittleGoldSendsNothing()
