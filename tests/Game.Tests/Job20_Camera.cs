@@ -84,6 +84,26 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A stage as the scene holds it: its controller moves the main camera onto the player, and the cut-scene rig waits,
+        // inactive, until a cut scene starts it, so nothing is paused.
+        [Fact]
+        public void TheStageCameraFollowsThePlayerAndTheCutSceneRigWaits()
+        {
+            StagePlay.StartStage();
+            CameraControl control = CameraMng.Inst.controller;
+            Assert.Same(CameraMng.Inst.main, control.Target_Camera);
+            Assert.True(StagePlay.Wait(() => control.Target != null));
+            Engine.RunFrames(2);
+            Transform cam = CameraMng.Inst.main.transform;
+            Near(control.m_vEyePos, cam.position);
+            Assert.NotEqual(Vector3.zero, cam.position);
+            CameraForCutScene rig = CameraMng.Inst.cutscene;
+            Engine.RunFrames(2);
+            Assert.False(rig.gameObject.activeSelf);
+            Assert.False(PlayerControllerMng.Inst.is_cut_scene);
+            World.NoErrors();
+        }
+
         [Fact]
         public void CutScenePausesAiAndRestoresIt()
         {
