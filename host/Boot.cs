@@ -131,6 +131,10 @@ namespace Host
         // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out).
         public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info" };
 
+        // Fields that hold an object of their own rather than one of that name elsewhere in the prefab: each localized label
+        // has its own label.
+        public static readonly HashSet<string> Own = new HashSet<string> { "UILabelLocalization.ui_label" };
+
         // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
         // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig.
         public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>
@@ -351,7 +355,7 @@ namespace Host
             if (type == typeof(GameObject))
                 return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth, key) : null;
             if (typeof(Component).IsAssignableFrom(type))
-                return objects ? Named(root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth, key) : null;
+                return objects ? Named(Own.Contains(key) ? owner : root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth, key) : null;
             if (typeof(Object).IsAssignableFrom(type))
                 return objects ? Asset(name, type) : null;
             if (depth < MaxDepth && !type.IsValueType && type.Assembly == s_Game && Serializable(type) && type.GetConstructor(Type.EmptyTypes) != null)

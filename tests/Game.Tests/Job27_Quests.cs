@@ -45,6 +45,21 @@ namespace Game.Tests
             lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
         }
 
+        // At login a new user's attendance board opens over the lobby with a day per attendance quest; the day whose reward
+        // is due is claimed as it shows.
+        [Fact]
+        public void TheAttendanceBoardShowsItsDaysAndClaimsTheDayDue()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 110001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
+            UIAttendCheckIcon day = null;
+            Assert.True(Job11_UIFramework.Pump(() => (day = Object.FindObjectOfType<UIAttendCheckIcon>()) != null, 300));
+            Assert.Equal("1", day.txt_attend_day.label_text);
+            Assert.True(day.ui_toggle.value);
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
+            World.NoErrors();
+        }
+
         // A quest still running cannot be claimed: the server refuses and the row stays as it was.
         [Fact]
         public void UnfinishedQuestIsRefused()
