@@ -25,9 +25,10 @@ namespace Game.Tests
             World.Fresh();
             Host.Boot.Start();
             Host.Actions acts = Actions("send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true",
-                "send m_EndUserLicense OnOK", "wait m_Android", "send Login OnClickPhoneDevice");
+                "send m_EndUserLicense OnOK", "wait m_Android", "send Server OnClickServer", "send m_ServerList OnClickSelect", "send Login OnClickPhoneDevice");
             Assert.True(Run(acts, () => Application.loadedLevelName == "Patch"), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
-            // the control server's list (lobbyserver) gave server 1: its session endpoint and its HTTP API
+            // the control server's list (lobbyserver) gave server 1, chosen in the server list: its session endpoint and its HTTP API
+            Assert.Equal(1, PlayerPrefs.GetInt("server_id"));
             var points = (EndPoint[])typeof(SocketMng).GetField("m_Points", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Assert.Equal(World.Server.SessionPort, points[(int)SocketMng.Server.Session].port);
             Assert.Equal("http://127.0.0.1:" + World.Server.WebPort, JsProtocol.url);
