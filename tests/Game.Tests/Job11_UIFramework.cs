@@ -165,5 +165,25 @@ namespace Game.Tests
                 Assert.Equal(open, UIMng.Inst.IsOpenUI<UIQuest>(UIMng.UIID.QUEST));
             }
         }
+
+        // The screens the lobby opens come up with what their prefabs hold: the shop on each of its tabs, the costume shop,
+        // the inventory, enchant, item mix and key settings, each taken by the player's actions from the lobby.
+        [Fact]
+        public void LobbyScreensComeUpWithWhatTheirPrefabsHold()
+        {
+            SignIn();
+            var acts = new Host.Actions();
+            for (int tab = 0; tab < 8; tab++)
+                acts.Add("send UILobbyTop OnClickShop " + tab);
+            foreach (string line in new[] { "send UILobbyTop OnClickPrev", "send UILobbyTop OnClickCostumeShop 2", "send UILobbyTop ChangeLobbyState 8",
+                "send UILobbyTop ChangeLobbyState 9", "send Singleton OpenUI ITEM_MIX true", "send Singleton OpenUI SETTING true", "send UISetting OnClickInputCustomize" })
+                acts.Add(line);
+            Assert.True(World.Pump(() => acts.Pending.Count == 0, 300, 1, acts));
+            Engine.RunFrames(3);
+            Assert.True(UIMng.Inst.GetUI<UICostumeShop>(UIMng.UIID.COSTUME_SHOP).toggles[2].value);
+            foreach (UIMng.UIID id in new[] { UIMng.UIID.ENCHANT, UIMng.UIID.ITEM_MIX, UIMng.UIID.INPUT_CUSTOMIZE })
+                Assert.True(UIMng.Inst.GetUI(id).gameObject.activeInHierarchy, id.ToString());
+            World.NoErrors();
+        }
     }
 }
