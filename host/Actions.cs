@@ -125,7 +125,14 @@ namespace Host
                 for (int i = 0; i < args.Length; i++)
                 {
                     Type type = ps[i].ParameterType;
-                    values[i] = type.IsEnum ? (args[i] is string ? Enum.Parse(type, (string)args[i]) : Enum.ToObject(type, args[i])) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+                    try
+                    {
+                        values[i] = type.IsEnum ? (args[i] is string ? Enum.Parse(type, (string)args[i]) : Enum.ToObject(type, args[i])) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+                    }
+                    catch (Exception e) when (e is ArgumentException || e is InvalidCastException || e is OverflowException)
+                    {
+                        throw new FormatException(args[i] + " is no " + type.Name);
+                    }
                 }
                 return () =>
                 {
