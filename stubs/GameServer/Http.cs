@@ -1,4 +1,4 @@
-// Stand-in for the game's servers, the HTTP side on 127.0.0.1: the CDN (start-up config, patch catalogue), the control server (/users/lobbyserver), the support service (/support/...) and the JSON API (/users/...), each answer computed from the request and the store.
+// Stand-in for the game's servers, the HTTP side on 127.0.0.1: the CDN (start-up config, patch catalogue), the control server (/users/lobbyserver), the support service (/support/...), the JSON API (/users/...) and the social network's profile pictures, each answer computed from the request and the store.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
