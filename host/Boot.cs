@@ -39,12 +39,52 @@ namespace Host
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },
             // The shop's eight tabs (a table and a toggle each, table i filled from shop group i + 1; UISliderPopup opens
-            // tabs 0 to 7) and the first of its money toggles, which Awake switches on.
+            // tabs 0 to 7) and the first of its money toggles, which Awake switches on; the costume shop's three tabs.
             { "UIShop.tables", 8 },
             { "UIShop.toggles", 8 },
             { "UIShop.ui_money_toggles", 1 },
-            // A shop row's price sprites, one per price type it shows (cash, gold, social, jewel, VIP point, recompose point).
+            { "UICostumeShop.tables", 3 },
+            { "UICostumeShop.toggles", 3 },
+            // The enchant screen's slots, one per UIEnchant.SLOT (to COSTUME_MATERIAL_2); the enchant result's before,
+            // current and enchanted items.
+            { "UIEnchant.UIItem_slots", 16 },
+            { "UIEnchantEffect.UIItem_slots", 3 },
+            // Item mix: the output and four material slots (resetMixData), and a recipe table per tab of its toggle tab:
+            // categories 1 to 3 and the monster-item tab that SetMode keeps last.
+            { "UIItemMix.slot_data", 5 },
+            { "UIItemMix.ui_item_mix_table", 4 },
+            { "UIItemMix.ui_toggle_tab.ui_toggle", 4 },
+            // The key settings: a label and a toggle per KEY_AXIS and per KEY_BUTTON (the toggles' order follows the enums).
+            { "UIInputCustomize.txt_axises", 6 },
+            { "UIInputCustomize.txt_buttons", 8 },
+            { "UIInputCustomize.toggle_tab_axis_weight.ui_toggle", 6 },
+            { "UIInputCustomize.toggle_tab_axis.ui_toggle", 6 },
+            { "UIInputCustomize.toggle_tab_button.ui_toggle", 8 },
+            // A shop row's price icon per money type it shows (cash, gold, social, jewel, VIP point, recompose point).
             { "UIShopItem.itemValueType", 6 },
+            // The monster book: its two popups, a row's three buttons, a popup's nine items and two state labels, an item's
+            // nine infos, and an info's five skills with their commands.
+            { "UIMonsterBook.ui_book_popups", 2 },
+            { "UIBookInfo.obj_btn", 3 },
+            { "UIBookPopup.ui_book_items", 9 },
+            { "UIBookPopup.txt_states", 2 },
+            { "UIBookItem.ui_book_item_infos", 9 },
+            { "UIBookSelectItemInfo.icon_skills", 5 },
+            { "UIBookSelectItemInfo.txt_skill_command", 5 },
+            // The skill screen's three combo lists, a list's two positions, the combo info's three skills a side.
+            { "UINewSkillList.ui_skill_combo_list", 3 },
+            { "UISkillComboList.positions", 2 },
+            { "UISkillComboInfo.ui_left_skill_infos", 3 },
+            { "UISkillComboInfo.ui_right_skill_infos", 3 },
+            // An event quest row's three button states; the territory screen's twenty nodes.
+            { "UIEventInfo.btn_state", 3 },
+            { "UITerritorySelect.TerritoryNode", 20 },
+            // The talk box's six shows (UITalk.Set picks one by the talk's kind); the NPC talk's two.
+            { "UITalk.show_tween", 6 },
+            { "UINpcTalk.show_tween", 2 },
+            // The attendance board's two kinds (normal or new-user, premium); a day icon shows the day's first reward.
+            { "UIAttendCheck.obj_attend_type", 2 },
+            { "UIAttendCheckIcon.ui_icon", 1 },
             { "UIInstantStageClearResult.character_info", 3 },
             // The battle HUD's character bar: a card for the hero and each of its two monsters.
             { "UICharacterChange.uiPlayers", 3 },
@@ -66,6 +106,69 @@ namespace Host
         {
             { typeof(PlayerControllerInfo), new[] { typeof(UIHPMng), typeof(UICombo), typeof(UIMiniMap), typeof(UINavigationMng), typeof(UICharacterChangeMng) } },
         };
+
+        // Blank children that an object holds where the code takes them by index (the enchant result's before, current
+        // and enchanted views under item_obj).
+        public static readonly Dictionary<string, int> ChildCounts = new Dictionary<string, int>
+        {
+            { "UIEnchantEffect.item_obj", 3 },
+        };
+
+        // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
+        // widget's parent (the enchant result's price and point boxes).
+        public static readonly Dictionary<string, string> Groups = new Dictionary<string, string>
+        {
+            { "UIEnchantEffect.txt_cash", "obj_cash" },
+            { "UIEnchantEffect.txt_point", "obj_point" },
+        };
+
+        // Other components that a field's object carries beside its own (the day icon's toggle has the collider that its
+        // Awake switches off).
+        public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>
+        {
+            { "UIAttendCheckIcon.ui_toggle", new[] { typeof(BoxCollider) } },
+            // The talk box's touch blockers are sprites that Init makes nearly clear.
+            { "UITalk.touch_block", new[] { typeof(UISprite) } },
+            { "UITalk.touch_block2", new[] { typeof(UISprite) } },
+        };
+
+        // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
+        // server name on its server button.
+        public static readonly Dictionary<string, Type> PanelScripts = new Dictionary<string, Type>
+        {
+            { "Login.m_ServerList", typeof(ServerPanel) },
+            { "Login.m_ServerChanger", typeof(ServerName) },
+        };
+
+        // Values that a scene or prefab sets in the inspector: Login's server list takes its node prefab from Resources
+        // (there is no ResourceManager before the patch); a screen's kind.
+        public static readonly Dictionary<string, object> Values = new Dictionary<string, object>
+        {
+            { "ServerPanel.internal_resource", true },
+            // Screens whose prefabs are popups (the back key closes the last one opened).
+            { "UIQuest.ui_type", UIBase.UI_TYPE.POPUP },
+            { "UIArenaRankHelp.ui_type", UIBase.UI_TYPE.POPUP },
+        };
+
+        // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
+        // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out).
+        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info" };
+
+        // Fields that hold an object of their own rather than one of that name elsewhere in the prefab: each localized label
+        // has its own label.
+        public static readonly HashSet<string> Own = new HashSet<string> { "UILabelLocalization.ui_label" };
+
+        // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
+        // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig.
+        public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>
+        {
+            { "UI/Prefab/Attend/UIAttendIcon", typeof(UIAttendCheckIcon) },
+            { "Server", typeof(ServerNode) },
+            { "Stage/Cut_Scene_Camera", typeof(CameraForCutScene) },
+        };
+
+        // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it.
+        public static readonly HashSet<string> InactivePrefabs = new HashSet<string> { "Stage/Cut_Scene_Camera" };
 
         const int MaxDepth = 4;
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -90,6 +193,10 @@ namespace Host
         }
 
         const string TranslationHost = "translation.googleapis.com";
+        public static string PictureHost
+        {
+            get { return new Uri(MgSocialMng.GetFacebookTextureUrl("0", null, 1)).Host; }
+        }
 
         public static void Setup(string dataDir, string cdn = null)
         {
@@ -101,10 +208,19 @@ namespace Host
             // The translation service that TranslationMng posts to is answered by the same stand-in as the CDN.
             if (cdn != null || !Engine.HostMap.ContainsKey(TranslationHost))
                 Engine.HostMap[TranslationHost] = Engine.HostMap[CdnHost];
+            // The profile pictures' host (MgSocialMng.GetFacebookTextureUrl) goes to the same server stand-in.
+            if (cdn != null || !Engine.HostMap.ContainsKey(PictureHost))
+                Engine.HostMap[PictureHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
             UIMng.OnScreenCreated = OnScreenCreated;
             TutorialCreator.Register();
+            foreach (KeyValuePair<string, Type> prefab in Prefabs)
+            {
+                string path = prefab.Key;
+                Type script = prefab.Value;
+                Resources.RegisterPrefab(path, () => Placeholder(path, script));
+            }
             s_SceneRoot = null;
             s_Screens.Clear();
             s_Labels.Clear();
@@ -143,6 +259,15 @@ namespace Host
             }
             s_SceneRoot = root;
             return root;
+        }
+
+        static GameObject Placeholder(string path, Type script)
+        {
+            var go = new GameObject(Path.GetFileName(path));
+            go.SetActive(false);
+            FillInspectorFields(go, go.AddComponent(script));
+            go.SetActive(!InactivePrefabs.Contains(path));
+            return go;
         }
 
         // The intro logo's animation: it plays when the logo shows, and the event on its last frame calls the scene's
@@ -207,12 +332,12 @@ namespace Host
             go.transform.parent = root.transform;
             go.tag = "MainCamera";
             go.SetActive(false);
-            go.AddComponent<Camera>();
+            Camera camera = go.AddComponent<Camera>();
             go.AddComponent<CameraVariable>();
             CameraControl control = go.AddComponent<CameraControl>();
+            // The controller moves the camera on its own object.
+            control.target_camera = camera;
             FillInspectorFields(root, control);
-            Object.Destroy(control.m_txt_camera_info.gameObject);
-            control.m_txt_camera_info = null;
             go.SetActive(true);
         }
 
@@ -240,7 +365,7 @@ namespace Host
                     Fill(root, comp.gameObject, other, 0);
         }
 
-        static void Fill(GameObject root, GameObject owner, object target, int depth)
+        static void Fill(GameObject root, GameObject owner, object target, int depth, string scope = null)
         {
             for (Type t = target.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
             {
@@ -248,14 +373,33 @@ namespace Host
                 {
                     if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         continue;
-                    if (f.GetValue(target) != null)
+                    string key = Key(target, t, f.Name, scope);
+                    if (Unset.Contains(key))
+                        continue;
+                    object preset;
+                    if (Values.TryGetValue(key, out preset))
+                        f.SetValue(target, preset);
+                    object current = f.GetValue(target);
+                    Array empty = current as Array;
+                    if (current != null && !(empty != null && empty.Length == 0 && ArraySizes.ContainsKey(key)))
                         continue;
                     bool objects = depth < MaxDepth && !f.IsDefined(typeof(HideInInspector), false);
-                    object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, t.Name + "." + f.Name);
+                    object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, key);
                     if (value != null)
                         f.SetValue(target, value);
                 }
             }
+        }
+
+        // A field's layout key: the key of the field that holds the object followed by ".field" (a toggle tab's toggles on
+        // one screen), else "Script.field" with the script's own class, else with the class that declares the field (a
+        // derived screen may hold another layout than its base: the costume shop's three tabs); the first that a layout names.
+        static string Key(object target, Type declaring, string field, string scope)
+        {
+            foreach (string key in new[] { scope + "." + field, target.GetType().Name + "." + field })
+                if (ArraySizes.ContainsKey(key) || ChildCounts.ContainsKey(key) || Groups.ContainsKey(key) || Components.ContainsKey(key) || PanelScripts.ContainsKey(key) || Values.ContainsKey(key))
+                    return key;
+            return declaring.Name + "." + field;
         }
 
         static object Blank(GameObject root, GameObject owner, string name, Type type, int depth, bool objects, string key)
@@ -288,9 +432,9 @@ namespace Host
                 return shown;
             }
             if (type == typeof(GameObject))
-                return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth) : null;
+                return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth, key) : null;
             if (typeof(Component).IsAssignableFrom(type))
-                return objects ? Named(root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth) : null;
+                return objects ? Named(Own.Contains(key) ? owner : root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth, key) : null;
             if (typeof(Object).IsAssignableFrom(type))
                 return objects ? Asset(name, type) : null;
             if (depth < MaxDepth && !type.IsValueType && type.Assembly == s_Game && Serializable(type) && type.GetConstructor(Type.EmptyTypes) != null)
@@ -345,22 +489,53 @@ namespace Host
             return go;
         }
 
-        static GameObject Panel(GameObject root, GameObject owner, string name, int depth)
+        static GameObject Panel(GameObject root, GameObject owner, string name, int depth, string key)
         {
             GameObject go = Child(owner, name);
-            Type script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
+            Type script;
+            if (key == null || !PanelScripts.TryGetValue(key, out script))
+                script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
             if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract)
                 Fill(root, go, go.AddComponent(script), depth + 1);
+            Contents(go, key);
             return go;
         }
 
-        static object Widget(GameObject root, GameObject owner, string name, Type type, int depth)
+        // What the object of a field holds beside its own script: other components and blank children, as the layout says.
+        static void Contents(GameObject go, string key)
+        {
+            Type[] components;
+            if (key != null && Components.TryGetValue(key, out components))
+                foreach (Type type in components)
+                    go.AddComponent(type);
+            int count;
+            if (key != null && ChildCounts.TryGetValue(key, out count))
+                for (int i = 0; i < count; i++)
+                    Child(go, go.name + "[" + i + "]");
+        }
+
+        // The group that a widget sits in: an object of that name under the owner, shown.
+        static GameObject Group(GameObject owner, string key)
+        {
+            string name;
+            if (key == null || !Groups.TryGetValue(key, out name))
+                return owner;
+            Transform group = owner.transform.Find(name);
+            if (group != null)
+                return group.gameObject;
+            GameObject go = Child(owner, name);
+            go.SetActive(true);
+            return go;
+        }
+
+        static object Widget(GameObject root, GameObject owner, string name, Type type, int depth, string key = null)
         {
             if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
                 return null;
-            GameObject go = Child(owner, name);
+            GameObject go = Child(Group(owner, key), name);
+            Contents(go, key);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-            Fill(root ?? go, go, c, depth + 1);
+            Fill(root ?? go, go, c, depth + 1, key);
             go.SetActive(true);
             return c;
         }

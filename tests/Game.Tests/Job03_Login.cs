@@ -35,11 +35,14 @@ namespace Game.Tests
             Engine.Output = line => { lock (shown) shown.Add(line); };
             Host.Actions acts = Actions("send m_EndUserNotice OnOK", "toggle m_License[0] true", "toggle m_License[1] true",
                 "send m_EndUserLicense OnOK", "wait m_Android", "key Escape", "wait UIMessagebox", "send UIMessagebox OnCancelClick",
-                "key Escape", "wait UIMessagebox", "send UIMessagebox OnCancelClick", "send Login OnClickTypeSDK");
+                "key Escape", "wait UIMessagebox", "send UIMessagebox OnCancelClick", "send Server OnClickServer", "send m_ServerList OnClickSelect",
+                "send Login OnClickTypeSDK");
             Assert.True(Run(acts, () => { Host.Boot.Report(); return Application.loadedLevelName == "Patch"; }), Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
             lock (shown)
                 Assert.Equal(2, shown.FindAll(l => l.StartsWith("[screen] UIMessagebox:") && l.Contains(I2.Loc.ScriptLocalization.Get("QuitTheGame"))).Count);
             Assert.False(Engine.QuitRequested);
+            // the control server's list (lobbyserver) gave server 1, chosen in the server list: its session endpoint and its HTTP API
+            Assert.Equal(1, PlayerPrefs.GetInt("server_id"));
             var points = (EndPoint[])typeof(SocketMng).GetField("m_Points", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Assert.Equal(World.Server.SessionPort, points[(int)SocketMng.Server.Session].port);
             Assert.Equal("http://127.0.0.1:" + World.Server.WebPort, JsProtocol.url);

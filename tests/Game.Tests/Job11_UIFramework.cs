@@ -75,9 +75,6 @@ namespace Game.Tests
                 me.Data.TeamData[me.Data.nTeam].nAvatar = slot.nSerial;
                 setup?.Invoke(me.Data);
             }
-            // the lobby character prefab holds a slot per preview (avatar, monsters, book, creator, enchant, boss)
-            var fill = UIMng.OnScreenCreated;
-            UIMng.OnScreenCreated = (go, c) => { fill(go, c); if (c is UILobbyCharacter l) l.characters = new Character[8]; };
             GameDataMng.Inst.my_player_id = me.Id;
             SocketMng.SetServerEndPoint(SocketMng.Server.Game, new EndPoint("127.0.0.1", World.Server.GamePort));
             JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
@@ -154,8 +151,6 @@ namespace Game.Tests
         public void BackKeyClosesTheLastPopupOpened()
         {
             Fresh();
-            var fill = UIMng.OnScreenCreated;
-            UIMng.OnScreenCreated = (go, c) => { fill(go, c); if (c is UIBase b) b.ui_type = UIBase.UI_TYPE.POPUP; };
             var quest = UIMng.Inst.OpenUI<UIQuest>(UIMng.UIID.QUEST, true, true);
             var help = UIMng.Inst.OpenUI<UIArenaRankHelp>(UIMng.UIID.ARENA_RANK_HELP, true, true);
             Engine.RunFrames(2);
@@ -169,6 +164,26 @@ namespace Game.Tests
                 Assert.False(help.gameObject.activeSelf);
                 Assert.Equal(open, UIMng.Inst.IsOpenUI<UIQuest>(UIMng.UIID.QUEST));
             }
+        }
+
+        // The screens the lobby opens come up with what their prefabs hold: the shop on each of its tabs, the costume shop,
+        // the inventory, enchant, item mix and key settings, each taken by the player's actions from the lobby.
+        [Fact]
+        public void LobbyScreensComeUpWithWhatTheirPrefabsHold()
+        {
+            SignIn();
+            var acts = new Host.Actions();
+            for (int tab = 0; tab < 8; tab++)
+                acts.Add("send UILobbyTop OnClickShop " + tab);
+            foreach (string line in new[] { "send UILobbyTop OnClickPrev", "send UILobbyTop OnClickCostumeShop 2", "send UILobbyTop ChangeLobbyState 8",
+                "send UILobbyTop ChangeLobbyState 9", "send Singleton OpenUI ITEM_MIX true", "send Singleton OpenUI SETTING true", "send UISetting OnClickInputCustomize" })
+                acts.Add(line);
+            Assert.True(World.Pump(() => acts.Pending.Count == 0, 300, 1, acts));
+            Engine.RunFrames(3);
+            Assert.True(UIMng.Inst.GetUI<UICostumeShop>(UIMng.UIID.COSTUME_SHOP).toggles[2].value);
+            foreach (UIMng.UIID id in new[] { UIMng.UIID.ENCHANT, UIMng.UIID.ITEM_MIX, UIMng.UIID.INPUT_CUSTOMIZE })
+                Assert.True(UIMng.Inst.GetUI(id).gameObject.activeInHierarchy, id.ToString());
+            World.NoErrors();
         }
     }
 }

@@ -19,16 +19,6 @@ namespace Game.Tests
                 d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1; d.ItemData[0].nPoint = 95;
                 d.ItemData[1].nSerial = Helmet; d.ItemData[1].nItemID = 10003; d.ItemData[1].nCount = 1;
             });
-            Host.Boot.ArraySizes["UIEnchant.UIItem_slots"] = 16;
-            // the result prefab: three item slots, and under its item panel the before / current / enchanted views
-            Host.Boot.ArraySizes["UIEnchantEffect.UIItem_slots"] = 3;
-            var fill = UIMng.OnScreenCreated;
-            UIMng.OnScreenCreated = (go, c) =>
-            {
-                fill(go, c);
-                if (c is UIEnchantEffect e)
-                    for (int i = 0; i < 3; i++) new GameObject("view" + i).transform.parent = e.item_obj.transform;
-            };
             UIEnchant enchant = UIMng.Inst.OpenUI<UIEnchant>(UIMng.UIID.ENCHANT, true, true);
             Engine.RunFrames(2);
             uint pid = (uint)GameDataMng.Inst.cur_player_id;
@@ -63,6 +53,26 @@ namespace Game.Tests
             Assert.True(Job11_UIFramework.Pump(() => (effect = UIMng.Inst.GetUI<UIEnchantEffect>(UIMng.UIID.ENCHANT_EFFECT)) != null, 300));
             Assert.Equal(Blade, effect.upgrade_item.item.item_data.nSerial);
             Assert.True(effect.item_obj.transform.GetChild(2).gameObject.activeSelf);
+            World.NoErrors();
+        }
+
+        // An item mail claimed from the mail screen: the enchant result shows the item, the mail goes and the loading circle
+        // of the request closes.
+        [Fact]
+        public void AClaimedItemMailShowsItsItemAndGoes()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { });
+            JsonStruct.Mail mail = World.Server.Store.AddMail(me, new JsonStruct.Mail { mailtype = JalbeRix.Enum.eMAILTYPE.MAILTYPE_ITEM, itemid = 10001, count = 1, title = "t", nickname = "GM", expiretime = System.DateTime.UtcNow.AddDays(3) });
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.MAIL_LIST);
+            UIMailInfo row = null;
+            Assert.True(Job11_UIFramework.Pump(() => (row = Object.FindObjectsOfType<UIMailInfo>().FirstOrDefault(r => r.gameObject.activeInHierarchy)) != null, 300));
+            row.OnClickGet();
+            Job11_UIFramework.Replies();
+            UIEnchantEffect effect = UIMng.Inst.GetUI<UIEnchantEffect>(UIMng.UIID.ENCHANT_EFFECT);
+            Assert.Equal(10001, (int)effect.current_item.item.tb_item.dwID);
+            Assert.True(effect.gameObject.activeInHierarchy);
+            Assert.DoesNotContain(GameDataMng.Inst.m_Mails.Where(l => l != null).SelectMany(l => l), m => m.mailid == mail.mailid);
+            Assert.Null(UILoading.Inst.uiLoadingCircle);
             World.NoErrors();
         }
 

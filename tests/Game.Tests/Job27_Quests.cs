@@ -14,7 +14,6 @@ namespace Game.Tests
         // An event page's quest row as its UIReuseTable fills it: the page's quest list, then the row's index.
         static UIEventInfo QuestRow(uint quest)
         {
-            Host.Boot.ArraySizes["UIEventInfo.btn_state"] = 3;
             UIEventInfo row = UIMng.InstantiateUI<UIEventInfo>("UI/Prefab/Event/UIEventInfo.prefab");
             row.gameObject.SetActive(true);
             row.ui_event.tb_quests.Add(TableManager.Inst.m_TABLE_QUEST.Find(quest));
@@ -48,6 +47,21 @@ namespace Game.Tests
             Assert.Null(Shown());
             lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
             Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
+        }
+
+        // At login a new user's attendance board opens over the lobby with a day per attendance quest; the day whose reward
+        // is due is claimed as it shows.
+        [Fact]
+        public void TheAttendanceBoardShowsItsDaysAndClaimsTheDayDue()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 110001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
+            UIAttendCheckIcon day = null;
+            Assert.True(Job11_UIFramework.Pump(() => (day = Object.FindObjectOfType<UIAttendCheckIcon>()) != null, 300));
+            Assert.Equal("1", day.txt_attend_day.label_text);
+            Assert.True(day.ui_toggle.value);
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
+            World.NoErrors();
         }
 
         // A quest still running cannot be claimed: the server refuses and the row stays as it was.

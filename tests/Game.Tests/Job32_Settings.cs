@@ -52,8 +52,16 @@ namespace Game.Tests
                 MgSocial social = data.mSocialMng.MainSocial();
                 string key = GameServer.Store.AccountKey((int)social.socialType, social.AccountID);
                 int rc;
-                if (World.Server.Store.FindAccount(key) == null)
-                    World.Server.Store.Register(key, "Set" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+                GameServer.PlayerRecord me = World.Server.Store.FindAccount(key) ?? World.Server.Store.Register(key, "Set" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+                // past the tutorial: its character made
+                lock (World.Server.Store.Lock)
+                    if (me.Data.AvatarData[0].nSerial == 0)
+                    {
+                        me.Data.AvatarData[0].nSerial = me.NextSerial++;
+                        me.Data.AvatarData[0].nAvatarID = 101;
+                        me.Data.AvatarData[0].nLevel = 1;
+                        me.Data.TeamData[0].nAvatar = me.Data.AvatarData[0].nSerial;
+                    }
                 SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
                 JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
                 SocketMng socket = SingletonBase<SocketMng>.Inst;
@@ -201,7 +209,6 @@ namespace Game.Tests
         public void ATerritoryChangeRestartsTheGame()
         {
             LogIn();
-            Host.Boot.ArraySizes["UITerritorySelect.TerritoryNode"] = 20;
             UITerritorySelect select = SingletonBase<UIMng>.Inst.OpenUI<UITerritorySelect>(UIMng.UIID.TERRITORY_SELECT, true, true);
             Assert.True(Wait(() => select.Territory_list.Count == 3, 300));
             Assert.Equal(new[] { true, true, true, false }, select.TerritoryNode.Take(4).Select(n => n.gameObject.activeSelf));
