@@ -165,6 +165,8 @@ namespace Host
             { "UI/Prefab/Attend/UIAttendIcon", typeof(UIAttendCheckIcon) },
             { "Server", typeof(ServerNode) },
             { "Stage/Cut_Scene_Camera", typeof(CameraForCutScene) },
+            // The credits' line (UICredits.LoadXML): a label.
+            { "UI/Prefab/Lobby/UILabel", typeof(UILabel) },
         };
 
         // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it.
