@@ -35,6 +35,8 @@ namespace Host
             { "UILobbyCharacter.characters", -8 },
             // The result screen's three character panels (avatar and two monsters).
             { "UIAdventureResult.character_info", 3 },
+            // The guild-war start screen's twenty member icons.
+            { "UIGuildWar_Start.guildWarStart_Memberinfo", 20 },
         };
 
         const int MaxDepth = 4;

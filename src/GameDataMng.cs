@@ -20,7 +20,6 @@ public class GameDataMng : SingletonBase<GameDataMng>
         SIEGE = 5,
         FIELD = 6,
         CHARACTER_CREATE = 7,
-        PARTY_READY = (int)JalbeRix.Enum.eREADY.READY_START,
     }
 
     public  double                      server_time_gap = -10800f;

@@ -361,6 +361,27 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID:
 			Parse_Territory(id, o);
 			break;
+		case _PACKET_SERVER_CLIENT_ENTER_AGORA_ID:
+			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_ENTER_AGORA)o).nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_LOAD_AGORA_ID:
+			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_LOAD_AGORA)o).nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_AGORA_JOIN_ID:
+			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_AGORA_JOIN)o).nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN_ID:
+			Parse_Guildwar_Buff(id, ((_PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN)o).nReturnCode, ((_PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN)o).GuildWarBuff, Pending(id - 1) as _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN);
+			break;
+		case _PACKET_SERVER_CLIENT_GUILDWAR_BUFF_REGIST_ID:
+			Parse_Guildwar_Buff(id, ((_PACKET_SERVER_CLIENT_GUILDWAR_BUFF_REGIST)o).nReturnCode, ((_PACKET_SERVER_CLIENT_GUILDWAR_BUFF_REGIST)o).GuildWarBuff, null);
+			break;
+		case _PACKET_SERVER_CLIENT_GUILDWAR_SEARCH_ID:
+			Parse_Guildwar_Search((_PACKET_SERVER_CLIENT_GUILDWAR_SEARCH)o);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_UPGRADE_SLOT_ID:
+			Parse_Siege_Upgrade_Slot((_PACKET_SERVER_CLIENT_SIEGE_UPGRADE_SLOT)o);
+			break;
 		}
 
 		bool pending;

@@ -267,7 +267,7 @@ public sealed partial class PacketManager
 			if( packet.MultiPlayer[i].dwPlayerID > 0 )
 			{
 				++player_cnt;
-				if( packet.MultiPlayer[i].nReady == (int)GameDataMng.GAME_STATE.PARTY_READY )
+				if( packet.MultiPlayer[i].nReady == (int)eREADY.READY_START )
 				{
 					// The local player's own ready flag is tracked apart from the others so it
 					// does not add to play_ready_cnt.

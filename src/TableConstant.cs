@@ -7,6 +7,7 @@ public class TableConstant
         PARTY = 2,
         EVENT = 3,
         PVP = 4,
+        SIEGE = 6,
         CHALLENGE = 14,
     }
 }

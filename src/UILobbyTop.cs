@@ -53,7 +53,7 @@ public class UILobbyTop : UIBase
 		{ LOBBY_STATE.GAME_ITEM_SHOP, UIMng.UIID.GAME_ITEM_SHOP },
 		{ LOBBY_STATE.GAME_ITEM_SHOP_MULTI_PLAY, UIMng.UIID.GAME_ITEM_SHOP },
 		{ LOBBY_STATE.GUILDWAR_START, UIMng.UIID.GUILDWAR_START },
-		{ LOBBY_STATE.GUILDWARRANKING, UIMng.UIID.GUILDWAR_START },
+		{ LOBBY_STATE.GUILDWARRANKING, UIMng.UIID.GUILDWAR_RANKING },
 		{ LOBBY_STATE.GUILDWAR_SETTING, UIMng.UIID.GUILDWAR_TEAM_SETTING },
 		{ LOBBY_STATE.MAIL_LIST, UIMng.UIID.MAIL_LIST },
 		{ LOBBY_STATE.QUEST_LIST, UIMng.UIID.QUEST },
@@ -215,6 +215,11 @@ public class UILobbyTop : UIBase
 		UICostumeShop shop = SingletonBase<UIMng>.Inst.OpenUI<UICostumeShop>(UIMng.UIID.COSTUME_SHOP, true, true);
 		if (shop)
 			shop.SetToggle(tab);
+	}
+
+	public void OnClickAgora()
+	{
+		SingletonBase<SocketMng>.Inst.PacketManager.Send_Enter_Agora();
 	}
 
 	public void OnClickMailList()

@@ -12,6 +12,8 @@ namespace GameDataStruct
         public uint room_master_player_id;
         public uint stage_table_index;
         public int party_score;
+        // The room slot that the next Add fills (the room update adds every slot, empty ones too).
+        private int next_slot;
 
         private static uint my_player_id { get { return (uint)SingletonBase<GameDataMng>.Inst.cur_player_id; } }
 
@@ -26,6 +28,7 @@ namespace GameDataStruct
         {
             player_datas.Clear();
             party_score = 0;
+            next_slot = 0;
         }
 
         public void InitScore(uint stage)
@@ -51,10 +54,14 @@ namespace GameDataStruct
             return data;
         }
 
-        // A room slot; empty slots (player id 0) hold no player.
+        // A room slot; empty slots (player id 0) hold no player. The first member is the room master; in a PvP room the
+        // first GetPersonMax slots are one side (party 1) and the rest the other (party 2).
         public void Add(_MULTIPLAY_PLAYER player)
         {
+            int slot = next_slot++;
             if (player == null || player.dwPlayerID == 0) return;
+            if (room_master_player_id == 0) room_master_player_id = player.dwPlayerID;
+            uint stage = (uint)SingletonBase<GameDataMng>.Inst.stage_table_index;
             MULTI_PLAY_PLAYER_DATA data = Get(player.dwPlayerID);
             data.nick_name = StringMng.ByteToString(player.szNickName);
             data.avatar_id = player.nAvatarID;
@@ -62,7 +69,7 @@ namespace GameDataStruct
             data.claer_count = player.nClearCount;
             data.is_ready = player.nReady != 0;
             data.is_online = player.nOnline != 0;
-            data.party_id = 1;
+            data.party_id = _TABLE_STAGE.IsPvPStage(stage) ? 1 + slot / _TABLE_STAGE.GetPersonMax(stage) : 1;
             data.party_sequence_id = new List<uint>(player_datas.Keys).IndexOf(player.dwPlayerID);
         }
 

@@ -2111,10 +2111,12 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public Struct._GUILDWAR_BUFF[] GuildWarBuff = new Struct._GUILDWAR_BUFF[4];
 
             public _PACKET_SERVER_CLIENT_GUILDWAR_BUFF_REGIST()
             {
                 nID = _PACKET_SERVER_CLIENT_GUILDWAR_BUFF_REGIST_ID;
+                for (int i = 0; i < GuildWarBuff.Length; ++i) GuildWarBuff[i] = new Struct._GUILDWAR_BUFF();
             }
         }
 
@@ -2123,10 +2125,12 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public Struct._GUILDWAR_BUFF[] GuildWarBuff = new Struct._GUILDWAR_BUFF[4];
 
             public _PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN()
             {
                 nID = _PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN_ID;
+                for (int i = 0; i < GuildWarBuff.Length; ++i) GuildWarBuff[i] = new Struct._GUILDWAR_BUFF();
             }
         }
 
@@ -2147,6 +2151,8 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nType;
+            public Struct._GUILDWAR_PLAYER GuildWarPlayer = new Struct._GUILDWAR_PLAYER();
 
             public _PACKET_SERVER_CLIENT_GUILDWAR_SEARCH()
             {

@@ -174,6 +174,12 @@ namespace GameServer
         // The row of a game table (Table/<table>.json) whose column key holds id.
         public JToken Row(string table, string key, long id)
         {
+            return Rows(table).FirstOrDefault(r => (long?)r[key] == id);
+        }
+
+        // A table's rows (Table/<table>.json), read once.
+        public JArray Rows(string table)
+        {
             JArray rows;
             lock (m_Tables)
                 if (!m_Tables.TryGetValue(table, out rows))
@@ -181,7 +187,7 @@ namespace GameServer
                     string file = Path.Combine(m_TablesDir ?? "", table + ".json");
                     m_Tables[table] = rows = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
                 }
-            return rows.FirstOrDefault(r => (long?)r[key] == id);
+            return rows;
         }
 
         // A guild's four guild-war buff slots; it starts with the buffs of the game's table (Table/TABLE_GUILD_BUFF.json) that

@@ -298,7 +298,38 @@ namespace GameServer
                     return Reply.Json(new { returncode = common.SUCCESS, rank.stageid, rank.data });
                 }
                 case "arenas":
-                    return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = new List<JsonStruct._arena>() } });
+                {
+                    // The players with a record of that arena (type 1: the player and his friends), best arena point first.
+                    int arenaId = (int?)q["arenaid"] ?? 0;
+                    var list = Store.Players.Values.Where(p => (int?)q["type"] != 1 || me != null && (p == me || me.Friends.Contains(p.Id)))
+                        .Select(p => new { p, a = p.Data.ArenaData.FirstOrDefault(a => a.nArenaID == arenaId && arenaId != 0) }).Where(x => x.a != null)
+                        .OrderByDescending(x => x.a.nArenaPoint).ToList();
+                    return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = list.Select((x, i) => new JsonStruct._arena { playerid = x.p.Id, arenapoint = (uint)x.a.nArenaPoint, ranking = (uint)(i + 1),
+                        avatarid = (uint)(Sockets.CurrentAvatar(x.p.Data)?.nAvatarID ?? 0), nickname = x.p.Nickname }).ToList() } });
+                }
+                case "guildwarmatching":
+                case "guildwarrank":
+                case "findguildinfo":
+                {
+                    // The guild of the player (findguildinfo: the guild asked for), else the game's code for no guild.
+                    GuildRecord g;
+                    uint guildId = name == "findguildinfo" ? (uint?)q["guildid"] ?? 0 : me == null ? 0 : me.GuildId;
+                    if (!Store.Guilds.TryGetValue(guildId, out g)) return Reply.Json(Ok(ErrorCode.ERROR_GUILD_NOT_EXIST));
+                    if (name == "findguildinfo") return Reply.Json(new { returncode = common.SUCCESS, data = new JsonStruct.guildwarguildinfo { guild = g.Info } });
+                    if (name == "guildwarrank")
+                        return Reply.Json(new { returncode = common.SUCCESS, data = GuildWarRank(g) });
+                    // The war's opponent is another guild of the store; with none, the game's no-match code comes with the guild's own side.
+                    GuildRecord enemy = Store.Guilds.Values.FirstOrDefault(x => x != g && x.Members.Count > 0);
+                    var info = new JsonStruct.guildwarmatchingInfo { guildid = g.Info.guildid, name = g.Info.name, mark = g.Info.mark, guildwarrecord = new List<uint> { 0, 0, 0 },
+                        alience = new JsonStruct.guildwarMemberid { guildmember = g.Members.ToList() }, aliencememberdata = WarMembers(g), openui = (uint?)q["openui"] ?? 0 };
+                    if (enemy != null)
+                    {
+                        info.enermy = new JsonStruct.guild_data { dwGuildID = enemy.Info.guildid, name = enemy.Info.name, mark = enemy.Info.mark, level = enemy.Info.level,
+                            guildwarrecord = new List<uint> { 0, 0, 0 }, guildmember = enemy.Members.ToList() };
+                        info.enermymemberdata = WarMembers(enemy);
+                    }
+                    return Reply.Json(new { returncode = enemy == null ? ErrorCode.ERROR_GUILDWAR_NOT_MATCH_GUILD : common.SUCCESS, data = info });
+                }
                 case "siegewarrecord":
                     return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = new List<JsonStruct._siege_record>(), defencerecord = new List<JsonStruct._siege_record>() } });
                 case "simplestage":
@@ -381,6 +412,35 @@ namespace GameServer
                 string[] account = p.Accounts.First().Split(':', 2);
                 return new JsonStruct.SimpleGuildMemberInfo { playerid = p.Id, guildid = g.Info.guildid, nickname = p.Nickname, authtype = uint.Parse(account[0]), account = account[1] };
             }).ToList();
+        }
+
+        // A guild's members as the guild war shows them: character, tokens and guild-war points.
+        List<JsonStruct.guildwarMemberinfo> WarMembers(GuildRecord g)
+        {
+            return g.Members.Select(Store.Find).Where(p => p != null).Select(p =>
+            {
+                _AVATAR_DATA avatar = Sockets.CurrentAvatar(p.Data);
+                _ARENA_DATA war = p.Data.ArenaData[p.Data.ArenaData.Length - 1];
+                return new JsonStruct.guildwarMemberinfo { playerid = p.Id, nickname = p.Nickname,
+                    avatar = new JsonStruct._guildwarAvatar { avatarid = (uint)(avatar?.nAvatarID ?? 0), level = (uint)(avatar?.nLevel ?? 0) },
+                    arena = new JsonStruct._guildwarArena { arenapoint = (uint)war.nArenaPoint, guildwartoken = (uint)war.nToken, joincount = (uint)war.nJoinCount } };
+            }).ToList();
+        }
+
+        // The guild's members by guild-war point, and every guild by its members' points (the stand-in keeps no month apart).
+        JsonStruct.guildwarrankinfo GuildWarRank(GuildRecord mine)
+        {
+            Func<PlayerRecord, int> points = p => p.Data.ArenaData[p.Data.ArenaData.Length - 1].nArenaPoint;
+            var rank = new JsonStruct.guildwarrankinfo { player = new List<JsonStruct.guildwarRank_Memberinfo>(), guildwarrank = new List<JsonStruct.guildwarRank_Guildinfo>() };
+            foreach (PlayerRecord p in mine.Members.Select(Store.Find).Where(p => p != null).OrderByDescending(points))
+            {
+                _AVATAR_DATA avatar = Sockets.CurrentAvatar(p.Data);
+                rank.player.Add(new JsonStruct.guildwarRank_Memberinfo { playerid = p.Id, nickname = p.Nickname, avatarid = (uint)(avatar?.nAvatarID ?? 0), avatarlevel = (uint)(avatar?.nLevel ?? 0), arenapoint = (uint)points(p) });
+            }
+            var guilds = Store.Guilds.Values.Select(g => new { g, total = g.Members.Select(Store.Find).Where(p => p != null).Sum(points) }).OrderByDescending(x => x.total).ToList();
+            for (int i = 0; i < guilds.Count; i++)
+                rank.guildwarrank.Add(new JsonStruct.guildwarRank_Guildinfo { guildid = guilds[i].g.Info.guildid, name = guilds[i].g.Info.name, mark = guilds[i].g.Info.mark, guildwartotalpoint = (uint)guilds[i].total, guildwarrank = (uint)(i + 1) });
+            return rank;
         }
 
         // The players' best clear times of a stage, fastest first.

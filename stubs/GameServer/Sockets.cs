@@ -54,12 +54,14 @@ namespace GameServer
         readonly bool m_Game;
         readonly TcpListener m_Listener;
         readonly List<Connection> m_Connections = new List<Connection>();
+        readonly Rooms m_Rooms;
         public readonly int Port;
 
         public Sockets(Server server, int port, bool game)
         {
             m_Server = server;
             m_Game = game;
+            m_Rooms = new Rooms(id => m_Server.Store.Find(id));
             m_Listener = new TcpListener(IPAddress.Loopback, port);
             m_Listener.Start();
             Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
@@ -119,6 +121,16 @@ namespace GameServer
             {
                 lock (m_Connections) m_Connections.Remove(c);
                 c.Client.Close();
+                if (c.Player != null)
+                {
+                    KeyValuePair<PlayerRecord, object>[] sends;
+                    lock (Store.Lock)
+                    {
+                        m_Rooms.Leave(c.Player);
+                        sends = TakeSends();
+                    }
+                    Push(sends);
+                }
             }
         }
 
@@ -131,21 +143,53 @@ namespace GameServer
             object request = Activator.CreateInstance(type);
             CMarshal.getClassFromByte(request, body, 0);
 
-            byte[] frame;
+            byte[] frame = null;
+            KeyValuePair<PlayerRecord, object>[] sends;
             lock (Store.Lock)
             {
                 object reply = Answer(c, id, request);
-                if (reply == null) return;
-                Complete(reply);
-                frame = ProtocolProcessor.Pack(reply);
+                if (reply != null)
+                {
+                    Complete(reply);
+                    frame = ProtocolProcessor.Pack(reply);
+                }
+                sends = TakeSends();
             }
-            lock (c) c.Stream.Write(frame, 0, frame.Length);
+            if (frame != null) lock (c) c.Stream.Write(frame, 0, frame.Length);
+            Push(sends);
+            if (frame == null) return;
             if (id == _PACKET_CLIENT_SERVER_CHAT_MESSAGE_ID && c.Player != null) Chat(c.Player, (_PACKET_CLIENT_SERVER_CHAT_MESSAGE)request);
             if (id != _PACKET_CLIENT_SERVER_HEART_BEAT_2_ID && id != _PACKET_CLIENT_SERVER_STATE_ID) Store.Save();
         }
 
-        // Only a packet named as sent by the client gets the reply that follows its id; peer broadcasts (relayed to
-        // the other players of a room, of which the stand-in has none) get none.
+        // What the rooms send the other players, taken under the store's lock.
+        KeyValuePair<PlayerRecord, object>[] TakeSends()
+        {
+            KeyValuePair<PlayerRecord, object>[] sends = m_Rooms.Out.ToArray();
+            m_Rooms.Out.Clear();
+            return sends;
+        }
+
+        // Each packet to the connections of its player.
+        void Push(KeyValuePair<PlayerRecord, object>[] sends)
+        {
+            foreach (KeyValuePair<PlayerRecord, object> s in sends)
+            {
+                Complete(s.Value);
+                byte[] frame = ProtocolProcessor.Pack(s.Value);
+                Connection[] targets;
+                lock (m_Connections) targets = m_Connections.Where(x => x.Player != null && x.Player.Id == s.Key.Id).ToArray();
+                foreach (Connection t in targets)
+                {
+                    try { lock (t) t.Stream.Write(frame, 0, frame.Length); }
+                    catch (IOException) { }
+                    catch (ObjectDisposedException) { }
+                }
+            }
+        }
+
+        // Only a packet named as sent by the client gets the reply that follows its id; peer broadcasts are relayed to
+        // the other players of the sender's room instead.
         static object CreateReply(int id, object request)
         {
             Type type;
@@ -192,7 +236,11 @@ namespace GameServer
             }
 
             object reply = CreateReply(id, request);
-            if (reply == null) return null;
+            if (reply == null)
+            {
+                if (c.Player != null) m_Rooms.Relay(c.Player, request);
+                return null;
+            }
             if (c.Player == null)
             {
                 SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER);
@@ -393,9 +441,126 @@ namespace GameServer
                     GuildRecord g;
                     JsonStruct.guildwarbuff slot = Store.Guilds.TryGetValue(p.GuildId, out g) ? m_Server.Catalogue.GuildWarBuffs(g).FirstOrDefault(b => b.index == q.nBuffIndex && b.buffid == q.nBuffID) : null;
                     _ARENA_DATA tokens = d.ArenaData[d.ArenaData.Length - 1];
+                    // No buff takes more than its table row's dwReqguildcoin.
+                    JToken row = slot == null ? null : m_Server.Catalogue.Row("TABLE_GUILD_BUFF", "dwId", slot.buffid);
                     if (slot == null || q.nTokenCount < 1 || q.nTokenCount > tokens.nToken) { SetField(reply, "nReturnCode", common.FAIL); return; }
+                    if (row == null || slot.buffpoint + q.nTokenCount > (long)row["dwReqguildcoin"]) { SetField(reply, "nReturnCode", ErrorCode.ERROR_GUILDWAR_BUFF_MAX); return; }
                     tokens.nToken -= q.nTokenCount;
                     slot.buffpoint += (uint)q.nTokenCount;
+                    Buffs(g, ((_PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN)reply).GuildWarBuff);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GUILDWAR_BUFF_REGIST_ID:
+                {
+                    // The guild master raises a funded buff to its next row (buffid + 1), which starts unfunded.
+                    var q = (_PACKET_CLIENT_SERVER_GUILDWAR_BUFF_REGIST)request;
+                    GuildRecord g;
+                    JsonStruct.guildwarbuff slot = Store.Guilds.TryGetValue(p.GuildId, out g) && g.Info.guildmaster == p.Nickname ? m_Server.Catalogue.GuildWarBuffs(g).FirstOrDefault(b => b.index == q.nBuffIndex && b.buffid == q.nGuildwarBuffID) : null;
+                    JToken row = slot == null ? null : m_Server.Catalogue.Row("TABLE_GUILD_BUFF", "dwId", slot.buffid);
+                    if (row == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_GUILD_NOT_GUILDMASTER); return; }
+                    if (slot.buffpoint < (long)row["dwReqguildcoin"] || m_Server.Catalogue.Row("TABLE_GUILD_BUFF", "dwId", slot.buffid + 1) == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_GUILDWAR_BUFF_MAX); return; }
+                    slot.buffid++;
+                    slot.buffpoint = 0;
+                    Buffs(g, ((_PACKET_SERVER_CLIENT_GUILDWAR_BUFF_REGIST)reply).GuildWarBuff);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_GUILDWAR_SEARCH_ID:
+                {
+                    // The guild-war record of the player asked for.
+                    PlayerRecord other = Store.Find(((_PACKET_CLIENT_SERVER_GUILDWAR_SEARCH)request).dwPlayerID);
+                    if (other == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
+                    var r = ((_PACKET_SERVER_CLIENT_GUILDWAR_SEARCH)reply).GuildWarPlayer;
+                    r.dwPlayerID = other.Id;
+                    StringMng.StringToByte(other.Nickname, ref r.szNickName);
+                    r.nTeamMax = other.Data.nTeamMax;
+                    r.GuildWarAttackTeamData = other.Data.GuildwarData.GuildWarAttackTeam;
+                    r.GuildWarDefenceTeamData = other.Data.GuildwarData.GuildwarDefenceTeam;
+                    r.AvatarData = other.Data.AvatarData;
+                    r.MonsterData = other.Data.MonsterData;
+                    r.CostumeData = other.Data.CostumeData;
+                    r.ItemData = other.Data.ItemData;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_SIEGEWAR_ID:
+                    ((_PACKET_SERVER_CLIENT_SIEGEWAR)reply).SiegeWarData = d.SiegeWarData;
+                    break;
+                case _PACKET_CLIENT_SERVER_SIEGEWAR_SEARCH_ID:
+                {
+                    // Another stored player to attack, with his siege.
+                    PlayerRecord other = Store.Players.Values.Where(x => x.Id != p.Id).OrderBy(x => Guid.NewGuid()).FirstOrDefault();
+                    if (other == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
+                    var r = ((_PACKET_SERVER_CLIENT_SIEGEWAR_SEARCH)reply).SiegeWarPlayer;
+                    _AVATAR_DATA avatar = CurrentAvatar(other.Data);
+                    r.dwPlayerID = other.Id;
+                    StringMng.StringToByte(other.Nickname, ref r.szNickName);
+                    r.nAvatarID = avatar == null ? 0 : avatar.nAvatarID;
+                    r.nTeamMax = other.Data.nTeamMax;
+                    r.nSiegeGold = other.Data.SiegeWarData.SiegeWarStorage.nGold;
+                    r.nSiegeJewel = other.Data.SiegeWarData.SiegeWarStorage.nJewel;
+                    r.SiegeWarData = other.Data.SiegeWarData;
+                    r.AvatarData = other.Data.AvatarData;
+                    r.MonsterData = other.Data.MonsterData;
+                    r.CostumeData = other.Data.CostumeData;
+                    r.ItemData = other.Data.ItemData;
+                    r.SiegeTrapData = other.Data.SiegeTrapData;
+                    r.SiegeGuardData = other.Data.SiegeGuardData;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_SIEGE_UPGRADE_SLOT_ID:
+                {
+                    // A slot more for the shop row that follows the slots already bought (10036 + count).
+                    int type, price;
+                    if (!m_Server.Catalogue.ShopPrice(10036 + d.nMaxSiegeUpgradeSlot, out type, out price)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    if (d.nCash < price) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_CASH); return; }
+                    Pay(d, type, price);
+                    ((_PACKET_SERVER_CLIENT_SIEGE_UPGRADE_SLOT)reply).nMaxSiegeUpgradeSlot = ++d.nMaxSiegeUpgradeSlot;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_MATCH_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_MULTIPLAY_MATCH)request;
+                    if (m_Server.Catalogue.Stage(q.nStageID) == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    m_Rooms.Match(p, q.nStageID, q.nAutoMatch != 0);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_JOIN_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_MULTIPLAY_JOIN)request;
+                    if (!m_Rooms.Join(p, q.nStageID, StringMng.ByteToString(q.szPartyCode))) SetField(reply, "nReturnCode", common.FAIL);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_WAIT_ID:
+                    m_Rooms.Wait(p, ((_PACKET_CLIENT_SERVER_MULTIPLAY_WAIT)request).nStageID);
+                    break;
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_WAIT_CANCEL_ID:
+                    m_Rooms.CancelWait(p);
+                    break;
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_READY_ID:
+                    if (!m_Rooms.Ready(p)) SetField(reply, "nReturnCode", common.FAIL);
+                    break;
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_KICKOUT_ID:
+                    if (!m_Rooms.KickOut(p, ((_PACKET_CLIENT_SERVER_MULTIPLAY_KICKOUT)request).dwPlayerID, (_PACKET_SERVER_CLIENT_MULTIPLAY_KICKOUT)reply)) SetField(reply, "nReturnCode", common.FAIL);
+                    break;
+                case _PACKET_CLIENT_SERVER_GOTO_LOBBY_ID:
+                    m_Rooms.Leave(p);
+                    break;
+                case _PACKET_CLIENT_SERVER_ENTER_AGORA_ID:
+                {
+                    // The agora's stage is the stage table's first of its type.
+                    JToken agora = m_Server.Catalogue.Rows("TABLE_STAGE").FirstOrDefault(s => _TABLE_STAGE.IsAgora((uint)s["dwID"]));
+                    if (agora == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    m_Rooms.EnterAgora(p, (int)agora["dwID"]);
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_ARENA_ID:
+                {
+                    // The player's record of that arena (the last slot holds the guild-war tokens); a first visit has full tickets.
+                    int arenaId = ((_PACKET_CLIENT_SERVER_MULTIPLAY_ARENA)request).nArenaID;
+                    _ARENA_DATA[] arenas = d.ArenaData.Take(d.ArenaData.Length - 1).ToArray();
+                    _ARENA_DATA arena = arenas.FirstOrDefault(a => a.nArenaID == arenaId && arenaId != 0) ?? arenas.FirstOrDefault(a => a.nArenaID == 0);
+                    if (arena == null || m_Server.Catalogue.Stage(arenaId) == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    if (arena.nArenaID == 0) { arena.nArenaID = arenaId; arena.nTicket = Define.MAX_ARENA_TICKET; }
+                    ((_PACKET_SERVER_CLIENT_MULTIPLAY_ARENA)reply).ArenaData = arena;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_TERRITORY_LIST_ID:
@@ -449,6 +614,14 @@ namespace GameServer
                     break;
                 }
             }
+        }
+
+        // A guild's four buff slots as the packets carry them.
+        void Buffs(GuildRecord g, _GUILDWAR_BUFF[] buffs)
+        {
+            List<JsonStruct.guildwarbuff> slots = m_Server.Catalogue.GuildWarBuffs(g);
+            for (int i = 0; i < buffs.Length && i < slots.Count; i++)
+                buffs[i] = new _GUILDWAR_BUFF { nBuffid = (int)slots[i].buffid, nBuffPoint = (int)slots[i].buffpoint };
         }
 
         public static _AVATAR_DATA CurrentAvatar(_USER_DATA d)

@@ -15,7 +15,7 @@ namespace Game.Tests
 
         static _MULTIPLAY_PLAYER Member(PlayerRecord p, bool ready)
         {
-            var m = new _MULTIPLAY_PLAYER { dwPlayerID = p.Id, nAvatarID = 101, nLevel = 1, nReady = ready ? (int)GameDataMng.GAME_STATE.PARTY_READY : 0, nOnline = 1 };
+            var m = new _MULTIPLAY_PLAYER { dwPlayerID = p.Id, nAvatarID = 101, nLevel = 1, nReady = (int)(ready ? JalbeRix.Enum.eREADY.READY_START : JalbeRix.Enum.eREADY.READY_WAIT), nOnline = 1 };
             StringMng.StringToByte(p.Nickname, ref m.szNickName);
             return m;
         }
