@@ -217,6 +217,11 @@ public class UILobbyTop : UIBase
 			shop.SetToggle(tab);
 	}
 
+	public void OnClickPartyStageList()
+	{
+		SingletonBase<UIMng>.Inst.OpenUI(UIMng.UIID.PARTY_STAGE_LIST, true);
+	}
+
 	public void OnClickAgora()
 	{
 		SingletonBase<SocketMng>.Inst.PacketManager.Send_Enter_Agora();
