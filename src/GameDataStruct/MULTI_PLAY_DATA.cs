@@ -67,7 +67,7 @@ namespace GameDataStruct
             data.avatar_id = player.nAvatarID;
             data.avatar_level = player.nLevel;
             data.claer_count = player.nClearCount;
-            data.is_ready = player.nReady != 0;
+            data.is_ready = player.nReady == (int)JalbeRix.Enum.eREADY.READY_START;
             data.is_online = player.nOnline != 0;
             data.party_id = _TABLE_STAGE.IsPvPStage(stage) ? 1 + slot / _TABLE_STAGE.GetPersonMax(stage) : 1;
             data.party_sequence_id = new List<uint>(player_datas.Keys).IndexOf(player.dwPlayerID);

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using GameServer;
 using JalbeRix.Struct;
 using UnityEngine;
@@ -12,6 +15,7 @@ namespace Game.Tests
     public class Job29_Multiplayer
     {
         const int PartyStage = 200101;
+        const int ArenaStage = 400000;
 
         static _MULTIPLAY_PLAYER Member(PlayerRecord p, bool ready)
         {
@@ -29,10 +33,9 @@ namespace Game.Tests
             return d;
         }
 
-        // The other member's data comes in the START packet, or, when its slot is empty, from the web API.
+        // The other member's data comes in the START packet (the rooms' own START leaves it to the web API).
         [Theory]
         [InlineData(true)]
-        [InlineData(false)]
         public void MatchReplyOpensTheRoomAndStartLoadsTheStageWithBothPlayers(bool dataInStart)
         {
             PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
@@ -88,6 +91,188 @@ namespace Game.Tests
             pm.Parse(_PACKET_MOVE_ID, move);
             Assert.Equal(other.cached_transform.position + new Vector3(2, 0, 1), other.nav_agent.destination);
             World.NoErrors();
+        }
+
+        // A second player on his own connection to the stand-in's game socket: packets as bytes, the replies and room packets
+        // it gets kept by id.
+        sealed class Peer : IDisposable
+        {
+            readonly TcpClient m_Client = new TcpClient();
+            public readonly List<int> Received = new List<int>();
+
+            public Peer(PlayerRecord p)
+            {
+                m_Client.Connect("127.0.0.1", World.Server.GamePort);
+                new Thread(Read) { IsBackground = true }.Start();
+                Send(new _PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = p.Id });
+                Assert.True(TdLogin.Pump(() => Got(_PACKET_SERVER_CLIENT_LOGIN_2_ID), 200));
+            }
+
+            public void Send(object packet)
+            {
+                byte[] frame = ProtocolProcessor.Pack(packet);
+                m_Client.GetStream().Write(frame, 0, frame.Length);
+            }
+
+            public bool Got(int id)
+            {
+                lock (Received) return Received.Contains(id);
+            }
+
+            void Read()
+            {
+                var framing = new ProtocolProcessor();
+                var buffer = new byte[16384];
+                try
+                {
+                    int n;
+                    while ((n = m_Client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                        framing.Parse(buffer, 0, n, body => { lock (Received) Received.Add(BitConverter.ToInt32(body, 0)); });
+                }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
+
+            public void Dispose()
+            {
+                m_Client.Close();
+            }
+        }
+
+        static PlayerRecord Pal()
+        {
+            PlayerRecord pal = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tdpal" + Environment.TickCount % 100000, out int rc);
+            pal.Data.AvatarData[0].nSerial = 1;
+            pal.Data.AvatarData[0].nAvatarID = 102;
+            pal.Data.AvatarData[0].nLevel = 3;
+            pal.Data.TeamData[0].nAvatar = 1;
+            // his party and arena teams, as the team screen sets them
+            pal.Data.TeamData[(int)GameDefine.StageKindType.STAGE_RAID].nAvatar = 1;
+            pal.Data.TeamData[(int)GameDefine.StageKindType.STAGE_PVP].nAvatar = 1;
+            pal.Data.nTicket = 5;
+            return pal;
+        }
+
+        static T Shown<T>(UIMng.UIID id) where T : UnityEngine.Component
+        {
+            T ui = UIMng.Inst.GetUI<T>(id);
+            return ui != null && ui.gameObject.activeInHierarchy ? ui : null;
+        }
+
+        // The room's START as the ticket screen takes it, then the stage with every member.
+        static void Play(GameDataMng data, string scene)
+        {
+            UITicketUse ticket = null;
+            Assert.True(TdLogin.Pump(() => (ticket = Shown<UITicketUse>(UIMng.UIID.TICKET_USE)) != null), string.Join("\n", Engine.Errors));
+            ticket.OnTweenEnd();
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == scene && data.is_game_start), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+        }
+
+        // Two players in one party room through the stand-in's rooms: the maker is the room master, whose Start (once the
+        // other is ready) starts both; in the stage, the other's moves come through the server.
+        [Fact]
+        public void APartyRoomStartsBothPlayersAndRelaysTheirMoves()
+        {
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            PlayerRecord pal = Pal();
+            GameDataMng data = GameDataMng.Inst;
+            using (var peer = new Peer(pal))
+            {
+                SocketMng.Inst.PacketManager.Send_Multi_Play_Match(PartyStage, 0, 0);
+                Assert.True(TdLogin.Pump(() => Shown<UIMultiPlayInfo>(UIMng.UIID.MULTI_PLAY_INFO) != null));
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_MATCH { nStageID = PartyStage, nAutoMatch = 1 });
+                Assert.True(TdLogin.Pump(() => data.multi_play_data.IsInMultiPlay(pal.Id)));
+                Assert.True(data.multi_play_data.IsRoomMaster());
+                UIGameItemShop shop = UIMng.Inst.GetUI<UIGameItemShop>(UIMng.UIID.GAME_ITEM_SHOP);
+                Assert.False(shop.btn_start.isEnabled);
+
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_READY());
+                Assert.True(TdLogin.Pump(() => shop.btn_start.isEnabled));
+                shop.OnClickStart();
+                Play(data, "Stage_Party_01");
+                Assert.True(peer.Got(_PACKET_SERVER_CLIENT_MULTIPLAY_START_ID));
+                Assert.True(PlayerSyncMng.Inst.is_room_master);
+                var players = PlayerRegister.Inst.GetPlayers();
+                Assert.Contains(players, p => p != null && p.character.info.player_id == me.Id);
+                Character other = players.First(p => p != null && p.character.info.player_id == pal.Id).character;
+
+                var move = new _PACKET_MOVE();
+                move.character_info.is_player = true;
+                move.character_info.player_id = pal.Id;
+                move.character_info.team_id = other.info.team_id;
+                move.character_info.sequence_id = other.info.sequence_id;
+                Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
+                peer.Send(move);
+                Assert.True(TdLogin.Pump(() => other.nav_agent.destination == other.cached_transform.position + new Vector3(2, 0, 1), 300));
+            }
+            World.NoErrors();
+        }
+
+        // The arena list asks for the hero battle; two players matched there are on opposite sides, each his own party.
+        [Fact]
+        public void ArenaPlayersAreOnOppositeSides()
+        {
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            PlayerRecord pal = Pal();
+            GameDataMng data = GameDataMng.Inst;
+            using (var peer = new Peer(pal))
+            {
+                UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+                UIArenaList list = Shown<UIArenaList>(UIMng.UIID.ARENA_LIST);
+                list.OnClickPVP();
+                UIArenaRankDetail detail = null;
+                Assert.True(TdLogin.Pump(() => (detail = Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL)) != null));
+                Assert.Equal(ArenaStage, (int)(uint)data.multi_play_stage_table_index);
+                Assert.Equal(JalbeRix.Define.MAX_ARENA_TICKET, data.cur_player.cur_arena_ticket);
+                detail.OnClickStart();
+                Assert.True(TdLogin.Pump(() => Shown<UIMultiPlayInfo>(UIMng.UIID.MULTI_PLAY_INFO) != null));
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_MATCH { nStageID = ArenaStage });
+                Assert.True(TdLogin.Pump(() => data.multi_play_data.IsInMultiPlay(pal.Id)));
+                Assert.Equal(1, data.multi_play_data.player_datas[me.Id].party_id);
+                Assert.Equal(2, data.multi_play_data.player_datas[pal.Id].party_id);
+
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_READY());
+                UIGameItemShop shop = UIMng.Inst.GetUI<UIGameItemShop>(UIMng.UIID.GAME_ITEM_SHOP);
+                Assert.True(TdLogin.Pump(() => shop.btn_start.isEnabled));
+                shop.OnClickStart();
+                Play(data, "Stage_Arena_01");
+                Assert.Equal(1, (int)data.cur_party_id);
+                var players = PlayerRegister.Inst.GetPlayers();
+                Character mine = players.First(p => p != null && p.character.info.player_id == me.Id).character;
+                Character other = players.First(p => p != null && p.character.info.player_id == pal.Id).character;
+                Assert.True(mine.info.is_cur_party);
+                Assert.False(other.info.is_cur_party);
+                Assert.NotEqual(mine.info.party_id, other.info.party_id);
+            }
+            World.NoErrors();
+        }
+
+        // Ready in an arena room takes the arena's tickets: with none left the player is told so and stays unready.
+        [Fact]
+        public void AnArenaReadyWithoutArenaTicketsIsRefused()
+        {
+            TdLogin.LogIn(p =>
+            {
+                p.Data.nTicket = 5;
+                p.Data.nTicketMax = 10;
+                p.Data.ArenaData[0].nArenaID = ArenaStage;
+            });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+            Shown<UIArenaList>(UIMng.UIID.ARENA_LIST).OnClickPVP();
+            UIArenaRankDetail detail = null;
+            Assert.True(TdLogin.Pump(() => (detail = Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL)) != null));
+            detail.OnClickStart();
+            Assert.True(TdLogin.Pump(() => Shown<UIMultiPlayInfo>(UIMng.UIID.MULTI_PLAY_INFO) != null));
+            UIGameItemShop shop = UIMng.Inst.GetUI<UIGameItemShop>(UIMng.UIID.GAME_ITEM_SHOP);
+            shop.OnClickStart();
+            Assert.True(UIMessageboxMng.Inst.IsOpen());
+            var box = (UIMessagebox)typeof(UIMessageboxMng).GetField("m_Cur_uiMessagebox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIMessageboxMng.Inst);
+            Assert.Equal("You do not have enough tickets.", box.m_txt_Msg.text);
+            TdLogin.Pump(() => false, 30);
+            Assert.False(GameDataMng.Inst.multi_play_data.cur_player.is_ready);
         }
 
         // Without the party stage's ticket the match is not asked for: the lobby stays and says why.
