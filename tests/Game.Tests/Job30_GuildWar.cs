@@ -15,7 +15,7 @@ namespace Game.Tests
 
         // A new device account that is a member of a guild with a guild-war log and 20 guild-war tokens, signed in through the
         // socket flow to GameProcess after a patch (catalogue and tables there); a start that stalls is made again.
-        static GameServer.PlayerRecord LogIn()
+        static GameServer.PlayerRecord LogIn(bool inGuild = true)
         {
             for (int attempt = 0; ; attempt++)
             {
@@ -32,7 +32,7 @@ namespace Game.Tests
                 data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
                 Assert.True(Wait(() => signed == true, 30));
                 MgSocial social = data.mSocialMng.MainSocial();
-                GameServer.PlayerRecord p = Member(GameServer.Store.AccountKey((int)social.socialType, social.AccountID));
+                GameServer.PlayerRecord p = Member(GameServer.Store.AccountKey((int)social.socialType, social.AccountID), inGuild);
                 SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
                 JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
                 SocketMng socket = SingletonBase<SocketMng>.Inst;
@@ -54,13 +54,20 @@ namespace Game.Tests
 
         // The store as earlier play left it: a new guild (another player leads it) whose war log has two attacks and a defence,
         // 1000 gold, and a siege storage of 1500 gold and 7 jewels.
-        static GameServer.PlayerRecord Member(string account)
+        static GameServer.PlayerRecord Member(string account, bool inGuild)
         {
             GameServer.Store store = World.Server.Store;
             int rc;
             GameServer.PlayerRecord p = store.FindAccount(account) ?? store.Register(account, "War" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
             lock (store.Lock)
             {
+                p.Data.SiegeWarData.SiegeWarStorage.nGold = 1500;
+                p.Data.SiegeWarData.SiegeWarStorage.nJewel = 7;
+                // the device's account may be in a guild from an earlier test
+                p.GuildId = 0;
+                p.Data.GuildData = new JalbeRix.Struct._GUILD_DATA();
+                if (!inGuild)
+                    return p;
                 var g = new GameServer.GuildRecord();
                 g.Info.guildid = store.Guilds.Count == 0 ? 1 : store.Guilds.Keys.Max() + 1;
                 g.Info.name = "Wolves";
@@ -74,8 +81,6 @@ namespace Game.Tests
                 p.Data.GuildData.dwGuildID = g.Info.guildid;
                 p.Data.ArenaData[5].nToken = 20;
                 p.Data.nGold = 1000;
-                p.Data.SiegeWarData.SiegeWarStorage.nGold = 1500;
-                p.Data.SiegeWarData.SiegeWarStorage.nJewel = 7;
             }
             return p;
         }
@@ -110,6 +115,18 @@ namespace Game.Tests
             GameServer.PlayerRecord me = LogIn();
             GameServer.GuildRecord guild = World.Server.Store.Guilds[me.GuildId];
 
+            // The war start screen from the guild's matching, then its ranking: the guild's members and the guilds.
+            GuildWarInfoMng war = SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng;
+            war.openGuildWarStartUI(0);
+            Assert.True(Wait(() => Shown<UIGuildWar_Start>() != null));
+            Assert.Equal(me.Nickname, Shown<UIGuildWar_Start>().guildWarStart_Memberinfo[0].txt_name.text);
+            Shown<UIGuildWar_Start>().OnClick_GotoRanking();
+            Assert.True(Wait(() => Shown<UIGuildWarRanking>() != null));
+            UIGuildwarRankingInfo[] rows = Shown<UIGuildWarRanking>().table_member.GetComponentsInChildren<UIGuildwarRankingInfo>();
+            Assert.Equal(new[] { me.Nickname }, rows.Select(r => r.txt_name.text));
+            Assert.Contains("Wolves", Shown<UIGuildWarRanking>().table_guild_week.GetComponentsInChildren<UIGuildwarRankingInfo>().Select(r => r.txt_name.text));
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.LOBBY);
+
             // What the war screen's battle-info button asks for.
             SingletonBase<JsProtocol>.Inst.StartCoroutine(JsProtocol.RequestGuildwarboardinfo(MyGuild()));
             Assert.True(Wait(() => Shown<UIGuildWarStartBattleResultInfo>() != null));
@@ -126,6 +143,8 @@ namespace Game.Tests
             Box().OnOkClick();
             Assert.True(Wait(() => guild.WarBuffs[0].buffpoint == 3, 300));
             Assert.Equal(17, me.Data.ArenaData[5].nToken);
+            Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.my_player.user_data.ArenaData[5].nToken == 17, 100));
+            Assert.Equal(3u, SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.mGuildWarBuffInfo[0].buffpoint);
 
             // The buff screen shows the given tokens when it is opened again.
             buffs.OnClickClose();
@@ -153,6 +172,34 @@ namespace Game.Tests
             Engine.RunFrames(30);
             Assert.Equal(20, me.Data.ArenaData[5].nToken);
             Assert.Equal(0u, World.Server.Store.Guilds[me.GuildId].WarBuffs[0].buffpoint);
+        }
+
+        // Without a guild the war start screen does not open: the game's message for no guild comes instead.
+        [Fact]
+        public void APlayerWithoutAGuildIsToldSo()
+        {
+            LogIn(false);
+            SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.openGuildWarStartUI(0);
+            Assert.True(Wait(() => Box() != null, 300));
+            Assert.Equal("You are not in a guild.", Box().m_txt_Msg.text);
+            Assert.Null(Shown<UIGuildWar_Start>());
+            World.NoErrors();
+        }
+
+        // The arena list's siege asks for the siege info, which keeps the storage the server holds and sets the siege stage.
+        [Fact]
+        public void TheSiegeInfoKeepsTheStorage()
+        {
+            LogIn();
+            GameDataMng data = SingletonBase<GameDataMng>.Inst;
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+            Shown<UIArenaList>().OnClickSiege();
+            UILobbyTop top = SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP);
+            Assert.True(Wait(() => top.lobby_state_curr == UILobbyTop.LOBBY_STATE.ARENA_SIEGE_CUR, 300));
+            Assert.Equal(1500, data.cur_player.siege_data.SiegeWarStorage.nGold);
+            Assert.Equal(7, data.cur_player.siege_data.SiegeWarStorage.nJewel);
+            Assert.True(_TABLE_STAGE.IsSiegeStage((uint)data.multi_play_stage_table_index));
+            World.NoErrors();
         }
 
         // A siege harvest empties the storage into the purse and the reply brings the new amounts.
