@@ -15,6 +15,7 @@ namespace Host
             "  toggle OBJECT true|false    sets the UIToggle on the object\n" +
             "  input OBJECT TEXT           types TEXT into the UIInput on the object\n" +
             "  wait OBJECT                 waits until the object is up\n" +
+            "  move OBJECT X Z             the character on the object walks to (X, Z), as a touch on the floor sends it\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
@@ -95,6 +96,14 @@ namespace Host
                     if (toggle == null)
                         throw new FormatException("no UIToggle on " + go.name);
                     return () => toggle.value = on;
+                case "move":
+                    float x, z;
+                    if (words.Count < 4 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+                        throw new FormatException("move takes X and Z");
+                    Character character = go != null ? go.GetComponent<Character>() : null;
+                    if (character == null)
+                        return null;
+                    return () => character.Move(new Vector3(x, character.cached_transform.position.y, z));
                 case "input":
                     if (go == null)
                         return null;

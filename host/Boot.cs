@@ -46,6 +46,7 @@ namespace Host
         static GameObject s_SceneRoot;
         static readonly Dictionary<Component, bool> s_Screens = new Dictionary<Component, bool>();
         static readonly Dictionary<UILabel, string> s_Labels = new Dictionary<UILabel, string>();
+        static readonly Dictionary<Character, Vector3> s_Characters = new Dictionary<Character, Vector3>();
         static int s_ErrorsSeen;
         static string s_SocketState;
 
@@ -73,6 +74,7 @@ namespace Host
             s_SceneRoot = null;
             s_Screens.Clear();
             s_Labels.Clear();
+            s_Characters.Clear();
             s_ErrorsSeen = 0;
             s_SocketState = null;
         }
@@ -327,6 +329,25 @@ namespace Host
                         Engine.Show(s_SceneRoot.name, label.text);
                     s_Labels[label] = label.text;
                 }
+            }
+            // Each player's character as it comes into the stage (with its side), where it is sent to walk, and when it goes.
+            Character[] present = Object.FindObjectsOfType<Character>();
+            foreach (Character c in s_Characters.Keys.Where(c => !present.Contains(c)).ToArray())
+            {
+                Engine.Show("character", (c == null ? "?" : c.name) + " is gone");
+                s_Characters.Remove(c);
+            }
+            foreach (Character c in present)
+            {
+                if (c.info == null || !c.info.is_player)
+                    continue;
+                Vector3 to = c.nav_agent ? c.nav_agent.destination : c.cached_transform.position;
+                Vector3 last;
+                if (!s_Characters.TryGetValue(c, out last))
+                    Engine.Show("character", c.name + ": player " + c.info.player_id + ", party " + c.info.party_id);
+                else if (to != last)
+                    Engine.Show("character", c.name + " walks to (" + to.x.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + ", " + to.z.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + ")");
+                s_Characters[c] = to;
             }
             SocketMng socket = SingletonBase<SocketMng>.Get;
             string state = socket != null ? socket.behaviorState.ToString() : null;

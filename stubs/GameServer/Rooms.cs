@@ -161,7 +161,7 @@ namespace GameServer
             r.Members.Add(p);
         }
 
-        // A member's in-stage packet goes to the room's other members.
+        // A member's in-stage packet (and the word that his stage is loaded) goes to the room's other members.
         public void Relay(PlayerRecord p, object packet)
         {
             Room r = Of(p);

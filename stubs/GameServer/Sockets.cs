@@ -541,6 +541,9 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_KICKOUT_ID:
                     if (!m_Rooms.KickOut(p, ((_PACKET_CLIENT_SERVER_MULTIPLAY_KICKOUT)request).dwPlayerID, (_PACKET_SERVER_CLIENT_MULTIPLAY_KICKOUT)reply)) SetField(reply, "nReturnCode", common.FAIL);
                     break;
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_LOAD_ID:
+                    m_Rooms.Relay(p, new _PACKET_STAGE_READY { player_id = p.Id });
+                    break;
                 case _PACKET_CLIENT_SERVER_GOTO_LOBBY_ID:
                     m_Rooms.Leave(p);
                     break;
