@@ -152,12 +152,12 @@ namespace GameServer
                 Update(r);
         }
 
-        // The agora is one room that anyone enters and that never starts.
+        // The agora is one room that anyone enters; it is no match (nobody readies or starts there), so it sends no room updates.
         public void EnterAgora(PlayerRecord p, int stageId)
         {
             Leave(p);
             Room r = m_Rooms.FirstOrDefault(x => x.StageId == stageId && _TABLE_STAGE.IsAgora((uint)stageId));
-            if (r == null) m_Rooms.Add(r = new Room { StageId = stageId, Size = int.MaxValue });
+            if (r == null) m_Rooms.Add(r = new Room { StageId = stageId, Size = int.MaxValue, Started = true });
             r.Members.Add(p);
         }
 
