@@ -37,6 +37,8 @@ namespace Host
             { "UIAdventureResult.character_info", 3 },
             // The guild-war start screen's twenty member icons.
             { "UIGuildWar_Start.guildWarStart_Memberinfo", 20 },
+            // A siege upgrade slot's four states: locked, empty, upgrading, complete.
+            { "UISiegeUpgradeInfo.activers", 4 },
         };
 
         const int MaxDepth = 4;

@@ -55,5 +55,8 @@ public sealed partial class PacketManager
 			return;
 		}
 		SingletonBase<GameDataMng>.Inst.cur_player.user_data.nMaxSiegeUpgradeSlot = packet.nMaxSiegeUpgradeSlot;
+		UISiegeSetting ui = SingletonBase<UIMng>.Inst.GetUI<UISiegeSetting>(UIMng.UIID.SIEGE_SETTING);
+		if (ui != null)
+			ui.SetUpgradeSlots();
 	}
 }

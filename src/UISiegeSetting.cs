@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using JalbeRix.Struct;
 
@@ -14,6 +16,10 @@ public class UISiegeSetting : UIBase
 	public UIButton[] btn_teams;
 	public UIButton btn_search;
 	public UIButton btn_start;
+	// The siege upgrade slots: one panel for each slot bought, and a locked one to buy the next.
+	public UITable table_upgrade_slots;
+
+	const string UPGRADE_INFO_PATH = "UI/Prefab/Lobby/Siege/UISiegeUpgradeInfo.prefab";
 
 	void Awake()
 	{
@@ -59,6 +65,34 @@ public class UISiegeSetting : UIBase
 		}
 		if (btn_start)
 			btn_start.gameObject.SetActive(is_enemy);
+		SetUpgradeSlots();
+	}
+
+	// The items being upgraded, in the player's siege traps, guards, ordnance and servants, fill the slots in turn.
+	public void SetUpgradeSlots()
+	{
+		if (table_upgrade_slots == null)
+			return;
+		GameDataMng data = SingletonBase<GameDataMng>.Inst;
+		ItemMng items = SingletonBase<ItemMng>.Inst;
+		List<Item> upgrading = new List<Item>();
+		foreach (Dictionary<uint, Dictionary<int, Item>> kind in new[] { items.siege_traps, items.siege_guards, items.siege_ordnances, items.siege_servants })
+		{
+			Dictionary<int, Item> mine;
+			if (kind.TryGetValue(data.cur_player.player_id, out mine))
+				upgrading.AddRange(mine.Values.Where(x => x.Is_Upgrading || x.Is_Upgrade_Complete));
+		}
+		int slots = data.cur_player.user_data.nMaxSiegeUpgradeSlot;
+		UISiegeUpgradeInfo[] infos = table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>(true);
+		for (int i = 0; i <= slots; ++i)
+		{
+			UISiegeUpgradeInfo info = i < infos.Length ? infos[i] : UIMng.InstantiateUI<UISiegeUpgradeInfo>(UPGRADE_INFO_PATH);
+			if (i >= infos.Length)
+				NGUITools.SetChild(table_upgrade_slots.gameObject, info.gameObject);
+			info.gameObject.SetActive(!is_enemy);
+			info.Set(i < upgrading.Count ? upgrading[i] : null, i, i >= slots);
+		}
+		table_upgrade_slots.repositionNow = true;
 	}
 
 	public void SetGoldJewel()

@@ -63,6 +63,8 @@ namespace Game.Tests
             {
                 p.Data.SiegeWarData.SiegeWarStorage.nGold = 1500;
                 p.Data.SiegeWarData.SiegeWarStorage.nJewel = 7;
+                p.Data.nCash = 150;
+                p.Data.nMaxSiegeUpgradeSlot = 0;
                 // the device's account may be in a guild from an earlier test
                 p.GuildId = 0;
                 p.Data.GuildData = new JalbeRix.Struct._GUILD_DATA();
@@ -190,7 +192,7 @@ namespace Game.Tests
         [Fact]
         public void TheSiegeInfoKeepsTheStorage()
         {
-            LogIn();
+            GameServer.PlayerRecord me = LogIn();
             GameDataMng data = SingletonBase<GameDataMng>.Inst;
             UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
             Shown<UIArenaList>().OnClickSiege();
@@ -199,6 +201,16 @@ namespace Game.Tests
             Assert.Equal(1500, data.cur_player.siege_data.SiegeWarStorage.nGold);
             Assert.Equal(7, data.cur_player.siege_data.SiegeWarStorage.nJewel);
             Assert.True(_TABLE_STAGE.IsSiegeStage((uint)data.multi_play_stage_table_index));
+
+            // Its upgrade slots: none bought, so one locked panel, whose purchase (the first slot's shop row, 100 gems) adds one.
+            UISiegeSetting siege = Shown<UISiegeSetting>();
+            Assert.True(Wait(() => siege.table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>().Length == 1, 30));
+            siege.table_upgrade_slots.GetComponentInChildren<UISiegeUpgradeInfo>().OnClickUpgradeSlot();
+            Assert.True(Wait(() => Box() != null, 10));
+            Box().OnOkClick();
+            Assert.True(Wait(() => data.cur_player.user_data.nMaxSiegeUpgradeSlot == 1, 300));
+            Assert.Equal(2, siege.table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>().Length);
+            Assert.Equal(50, me.Data.nCash);
             World.NoErrors();
         }
 
