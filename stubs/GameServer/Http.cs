@@ -331,7 +331,12 @@ namespace GameServer
                     return Reply.Json(new { returncode = enemy == null ? ErrorCode.ERROR_GUILDWAR_NOT_MATCH_GUILD : common.SUCCESS, data = info });
                 }
                 case "siegewarrecord":
-                    return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = new List<JsonStruct._siege_record>(), defencerecord = new List<JsonStruct._siege_record>() } });
+                {
+                    // The player's siege battles: those he fought and those fought against him, newest first.
+                    uint id = me == null ? 0 : me.Id;
+                    IEnumerable<JsonStruct._siege_record> records = Enumerable.Reverse(Store.SiegeRecords);
+                    return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = records.Where(r => r.playerid == id).ToList(), defencerecord = records.Where(r => r.enemyid == id).ToList() } });
+                }
                 case "simplestage":
                     return Reply.Json(new { friendstages = new object[0] });
                 case "eventschedule":

@@ -315,6 +315,10 @@ namespace GameServer
                     var r = (_PACKET_SERVER_CLIENT_GAME_END)reply;
                     d.nGold += q.nGold;
                     _AVATAR_DATA avatar = CurrentAvatar(d);
+                    // A siege stage's end is a battle against the player the search found.
+                    if (_TABLE_STAGE.IsSiegeStage((uint)q.nStageID) && p.SiegeEnemyId != 0)
+                        Store.SiegeRecords.Add(new JsonStruct._siege_record { playerid = p.Id, recordid = (uint)Store.SiegeRecords.Count + 1, result = (uint)q.nClear, enemyid = p.SiegeEnemyId,
+                            avatarid = (uint)(avatar?.nAvatarID ?? 0), nickname = p.Nickname, point = q.nDestroyCount, gold = q.nGold, recordtime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
                     if (avatar != null)
                     {
                         avatar.nExp += q.nExp;
@@ -491,6 +495,7 @@ namespace GameServer
                     if (other == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
                     var r = ((_PACKET_SERVER_CLIENT_SIEGEWAR_SEARCH)reply).SiegeWarPlayer;
                     _AVATAR_DATA avatar = CurrentAvatar(other.Data);
+                    p.SiegeEnemyId = other.Id;
                     r.dwPlayerID = other.Id;
                     StringMng.StringToByte(other.Nickname, ref r.szNickName);
                     r.nAvatarID = avatar == null ? 0 : avatar.nAvatarID;

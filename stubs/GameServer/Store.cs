@@ -28,6 +28,8 @@ namespace GameServer
         public HashSet<string> Claimed = new HashSet<string>();
         public int StageId;
         public uint PlayKey;
+        // The player that the last siege search found, whom a siege stage attacks.
+        public uint SiegeEnemyId;
         public int NextSerial = 1;
     }
 
@@ -56,6 +58,8 @@ namespace GameServer
         public SupportService.Popups Popups = new SupportService.Popups();
         public List<int> Ends = new List<int>();
         public List<JsonStruct.EventSchedule> Schedules = new List<JsonStruct.EventSchedule>();
+        // Siege battles: playerid attacked enemyid.
+        public List<JsonStruct._siege_record> SiegeRecords = new List<JsonStruct._siege_record>();
         public uint NextMailId = 1;
 
         readonly string m_File;
