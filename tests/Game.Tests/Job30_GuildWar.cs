@@ -127,7 +127,8 @@ namespace Game.Tests
             Assert.True(Wait(() => Shown<UIGuildWarRanking>() != null));
             UIGuildwarRankingInfo[] rows = Shown<UIGuildWarRanking>().table_member.GetComponentsInChildren<UIGuildwarRankingInfo>();
             Assert.Equal(new[] { me.Nickname }, rows.Select(r => r.txt_name.text));
-            Assert.Contains("Wolves", Shown<UIGuildWarRanking>().table_guild_week.GetComponentsInChildren<UIGuildwarRankingInfo>().Select(r => r.txt_name.text));
+            Assert.Contains(guild.Info.guildid, war.rank_Guild_Week.Select(g => g.guildid));
+            Assert.Equal(war.rank_Guild_Week[0].name, Shown<UIGuildWarRanking>().table_guild_week.GetComponentInChildren<UIGuildwarRankingInfo>().txt_name.text);
             UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.LOBBY);
 
             // What the war screen's battle-info button asks for.
