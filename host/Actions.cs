@@ -21,6 +21,7 @@ namespace Host
             "  key KEY                     presses the key (a KeyCode name; Escape is the back key), let go in the next frame\n" +
             "  gone OBJECT                 waits until no object so named is up\n" +
             "  stick OBJECT X Y            holds the UIJoyStick on OBJECT toward X,Y (0 0 lets go): it sends its move each frame\n" +
+            "  move OBJECT X Z             the character on the object walks to (X, Z), as a touch on the floor sends it\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
@@ -140,6 +141,14 @@ namespace Host
                         s_Stick = s_Held == Vector2.zero ? null : stick;
                         stick.SendMessage("CreateEvent", s_Stick != null ? "On_JoystickMove" : "On_JoystickMoveEnd");
                     };
+                case "move":
+                    float mx, mz;
+                    if (words.Count < 4 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out mx) || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out mz))
+                        throw new FormatException("move takes X and Z");
+                    Character character = go != null ? go.GetComponent<Character>() : null;
+                    if (character == null)
+                        return null;
+                    return () => character.Move(new Vector3(mx, character.cached_transform.position.y, mz));
                 case "input":
                     if (go == null)
                         return null;

@@ -58,6 +58,7 @@ public class UIMng : SingletonBase<UIMng>
 		GIFT_FRIEND_LIST,
 		GUILD,
 		GUILDWAR_BUFF,
+		GUILDWAR_RANKING,
 		GUILDWAR_START,
 		GUILDWAR_START_BATTLERESULTINFO,
 		GUILDWAR_TEAM_SETTING,
@@ -160,6 +161,7 @@ public class UIMng : SingletonBase<UIMng>
 		"Chat CHAT=UIChat CHAT_MINI=UIChat_mini CHAT_NOTIFICATION=UIChatNotification",
 		"Messagebox MESSAGE_SIMPLE=UIMessageSimple",
 		"Lobby AGORA=UIAgora ARENA_RANK=UIArenaRank ARENA_RANK_DETAIL=UIArenaRankDetail ARENA_RANK_HELP=UIArenaRankHelp ARENA_RANK_REWARD=UIArenaRankReward ATTEND_CHECK=UIAttendCheck NEW_ATTEND_CHECK=UIAttendCheck AUTO_PLAY_POPUP_1_1=UIAutoPlayPopup AUTO_PLAY_POPUP_3_3=UIAutoPlayPopup BANNER=UIPopupBanner CHALLENGE_STAGE_LIST=UIChallengeStageList CHARACTER_CREATOR=UICharacterCreator CHARACTER_INFO=UICharacterInfo COMPOSE=UIComposeBox COSTUME_SHOP=UICostumeShop CREDITS=UICredits DAY_STAGE_ENTER=UIDayStageEnter DAY_STAGE_LIST=UIDayStageList DEBUG=UIDebug ENCHANT=UIEnchant ENCHANT_EFFECT=UIEnchantEffect EVENT_POPUP=UIEventPopup EVENT_STAGE=UIEventStage EVENT_STAGE_LIST=UIEventStageList EVOLVE=UIEvolveBox FRIEND_COMPANION=UIFriendCompanion FRIEND_INFO=UIFriendInfo FRIEND_INFO_PERMITION=UIFriendInfo_Permition FRIEND_INFO_RECOMMEND=UIFriendInfo_Recommend FRIEND_LIST=UIFriendlist GAME_ITEM_SHOP=UIGameItemShop GIFT_FRIEND_LIST=UIGiftFriendList GUILD=UIGuild GUILD_SEARCH=UIGuildSearch GUILDWAR_BUFF=UIGuildWar_Buff GUILDWAR_START=UIGuildWar_Start GUILDWAR_START_BATTLERESULTINFO=UIGuildWarStartBattleResultInfo GUILDWAR_TEAM_SETTING=UIGuildwarTeamSetting GUILD_SKILL_POPUP=UISkillGuildPopup INPUT_CUSTOMIZE=UIInputCustomize INSTANT_STAGE_CLEAR=UIInstantStageClear INVENTORY=UIInventory INVENTORY_ITEM_INFO=UIInventoryItemInfo ITEM_MAKE=UIItemMake ITEM_MIX=UIItemMix LOBBY=UILobby LOBBY_CHARACTER=UILobbyCharacter LOBBY_HELP_WINDOW=UILobbyHelpWindow LOBBY_TOP=UILobbyTop MAIL_LIST=UIMailList MONSTERBOOK=UIMonsterBook MONSTER_EVOLUTIONSELECT=UIMonsterEvolutionSelect MONSTER_MIX=UIMix MONSTER_MIX_HELP_INFO=UIMixHelpInfo MONSTER_WAKE=UIWake MOVIE=UIMovie MULTI_PLAY_INFO=UIMultiPlayInfo MULTI_PLAY_INVITE=UIMultiPlayInvite NETWORK_STATE=UINetworkState NOTICE=UINotice PARTY_STAGE_LIST=UIPartyStageList POINT_SHOP=UIPointShop QUEST=UIQuest REVIEW=UIReview ROULETTE=UIRoulette SCREEN_SHOOT=UIScreenShotToTexture SELECT_PACKAGE=UISelectPackage SERVER_SELECT=UIServerSelect SETTING=UISetting SETTINGS_LANGUAGE=UISettingsLanguage SHOP=UIShop SHOP_MINI=UIShopMini SIEGE_SETTING=UISiegeSetting SIEGE_SKILL_LIST=UISiegeSkillList SKILL_COMBO_INFO=UISkillComboInfo SKILL_LIST=UINewSkillList SPECIAL_PACKAGE=UISpecialPackage STAGE_LIST=UINewStageList STAGE_RANK=UIStageRank TEAM_FORMATION=UITeamFormation TEAM_FORMATION_SKILL_NOTICE=UITeamFormationSkillNotice TERRITORY_SELECT=UITerritorySelect TEXTVIEWER=UITextViewer UPGRADE=UIUpgradeBox USER_FACE_POPUP=UIUserFacePopup VIP=UIVIPPopup WEB_PACKAGE=UIShopPackage WEB_VIEW=UIWebView",
+		"Lobby ARENA_LIST=UIArenaList GUILDWAR_RANKING=UIGuildWarRanking",
 	};
 	static Dictionary<UIID, string> screens;
 
@@ -792,7 +794,7 @@ public class UIMng : SingletonBase<UIMng>
 			return false;
 		int need = (int)tb_stage.GetTicketCount(is_master);
 		if (check_arena_ticket && _TABLE_STAGE.IsPvPStage((uint)stage_table_index))
-			return Check(player.cur_arena_data.nToken, need, true, "NotEnoughTicket");
+			return Check(player.cur_arena_ticket, need, true, "NotEnoughTicket");
 		return Check(player.ticket, need, true, "NotEnoughTicket");
 	}
 

@@ -399,8 +399,36 @@ namespace GameServer
                 }
                 case "arenas":
                     return Reply.Json(new { returncode = new JsonStruct._arenas { arenas = ArenaRank((int?)q["arenaid"] ?? 0) } });
+                case "guildwarmatching":
+                case "guildwarrank":
+                case "findguildinfo":
+                {
+                    // The guild of the player (findguildinfo: the guild asked for), else the game's code for no guild.
+                    GuildRecord g;
+                    uint guildId = name == "findguildinfo" ? (uint?)q["guildid"] ?? 0 : me == null ? 0 : me.GuildId;
+                    if (!Store.Guilds.TryGetValue(guildId, out g)) return Reply.Json(Ok(ErrorCode.ERROR_GUILD_NOT_EXIST));
+                    if (name == "findguildinfo") return Reply.Json(new { returncode = common.SUCCESS, data = new JsonStruct.guildwarguildinfo { guild = g.Info } });
+                    if (name == "guildwarrank")
+                        return Reply.Json(new { returncode = common.SUCCESS, data = GuildWarRank(g) });
+                    // The war's opponent is another guild of the store; with none, the game's no-match code comes with the guild's own side.
+                    GuildRecord enemy = Store.Guilds.Values.FirstOrDefault(x => x != g && x.Members.Count > 0);
+                    var info = new JsonStruct.guildwarmatchingInfo { guildid = g.Info.guildid, name = g.Info.name, mark = g.Info.mark, guildwarrecord = new List<uint> { 0, 0, 0 },
+                        alience = new JsonStruct.guildwarMemberid { guildmember = g.Members.ToList() }, aliencememberdata = WarMembers(g), openui = (uint?)q["openui"] ?? 0 };
+                    if (enemy != null)
+                    {
+                        info.enermy = new JsonStruct.guild_data { dwGuildID = enemy.Info.guildid, name = enemy.Info.name, mark = enemy.Info.mark, level = enemy.Info.level,
+                            guildwarrecord = new List<uint> { 0, 0, 0 }, guildmember = enemy.Members.ToList() };
+                        info.enermymemberdata = WarMembers(enemy);
+                    }
+                    return Reply.Json(new { returncode = enemy == null ? ErrorCode.ERROR_GUILDWAR_NOT_MATCH_GUILD : common.SUCCESS, data = info });
+                }
                 case "siegewarrecord":
-                    return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = new List<JsonStruct._siege_record>(), defencerecord = new List<JsonStruct._siege_record>() } });
+                {
+                    // The player's siege battles: those he fought and those fought against him, newest first.
+                    uint id = me == null ? 0 : me.Id;
+                    IEnumerable<JsonStruct._siege_record> records = Enumerable.Reverse(Store.SiegeRecords);
+                    return Reply.Json(new { returncode = new JsonStruct.SiegeRecords { attackrecord = records.Where(r => r.playerid == id).ToList(), defencerecord = records.Where(r => r.enemyid == id).ToList() } });
+                }
                 case "simplestage":
                     return Reply.Json(new { friendstages = new object[0] });
                 case "eventschedule":
@@ -497,6 +525,35 @@ namespace GameServer
             return rows.Select((x, i) => new JsonStruct._arena { playerid = x.p.Id, nickname = x.p.Nickname, arenapoint = (uint)x.a.nArenaPoint, ranking = (uint)(i + 1),
                 avatarid = (uint)(Sockets.CurrentAvatar(x.p.Data)?.nAvatarID ?? 0),
                 raterecord = new List<int> { x.a.AttackRateRecord.nWin, x.a.AttackRateRecord.nDraw, x.a.AttackRateRecord.nLose } }).ToList();
+        }
+
+        // A guild's members as the guild war shows them: character, tokens and guild-war points.
+        List<JsonStruct.guildwarMemberinfo> WarMembers(GuildRecord g)
+        {
+            return g.Members.Select(Store.Find).Where(p => p != null).Select(p =>
+            {
+                _AVATAR_DATA avatar = Sockets.CurrentAvatar(p.Data);
+                _ARENA_DATA war = p.Data.ArenaData[p.Data.ArenaData.Length - 1];
+                return new JsonStruct.guildwarMemberinfo { playerid = p.Id, nickname = p.Nickname,
+                    avatar = new JsonStruct._guildwarAvatar { avatarid = (uint)(avatar?.nAvatarID ?? 0), level = (uint)(avatar?.nLevel ?? 0) },
+                    arena = new JsonStruct._guildwarArena { arenapoint = (uint)war.nArenaPoint, guildwartoken = (uint)war.nToken, joincount = (uint)war.nJoinCount } };
+            }).ToList();
+        }
+
+        // The guild's members by guild-war point, and every guild by its members' points (the stand-in keeps no month apart).
+        JsonStruct.guildwarrankinfo GuildWarRank(GuildRecord mine)
+        {
+            Func<PlayerRecord, int> points = p => p.Data.ArenaData[p.Data.ArenaData.Length - 1].nArenaPoint;
+            var rank = new JsonStruct.guildwarrankinfo { player = new List<JsonStruct.guildwarRank_Memberinfo>(), guildwarrank = new List<JsonStruct.guildwarRank_Guildinfo>() };
+            foreach (PlayerRecord p in mine.Members.Select(Store.Find).Where(p => p != null).OrderByDescending(points))
+            {
+                _AVATAR_DATA avatar = Sockets.CurrentAvatar(p.Data);
+                rank.player.Add(new JsonStruct.guildwarRank_Memberinfo { playerid = p.Id, nickname = p.Nickname, avatarid = (uint)(avatar?.nAvatarID ?? 0), avatarlevel = (uint)(avatar?.nLevel ?? 0), arenapoint = (uint)points(p) });
+            }
+            var guilds = Store.Guilds.Values.Select(g => new { g, total = g.Members.Select(Store.Find).Where(p => p != null).Sum(points) }).OrderByDescending(x => x.total).ToList();
+            for (int i = 0; i < guilds.Count; i++)
+                rank.guildwarrank.Add(new JsonStruct.guildwarRank_Guildinfo { guildid = guilds[i].g.Info.guildid, name = guilds[i].g.Info.name, mark = guilds[i].g.Info.mark, guildwartotalpoint = (uint)guilds[i].total, guildwarrank = (uint)(i + 1) });
+            return rank;
         }
 
         // The players' best clear times of a stage, fastest first.

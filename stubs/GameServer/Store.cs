@@ -32,6 +32,8 @@ namespace GameServer
         // The territory (game server) the player is on, 1..3.
         public int Territory = 1;
         public uint PlayKey;
+        // The player that the last siege search found, whom a siege stage attacks.
+        public uint SiegeEnemyId;
         public int NextSerial = 1;
         // The coupon redeemed and the daily packages bought (packageboard).
         public JsonStruct.DailyReward DailyReward = new JsonStruct.DailyReward();
@@ -68,6 +70,8 @@ namespace GameServer
         // The package offers: their tables and the managed list with images.
         public List<JsonStruct.PackageInfo> PackageTables = new List<JsonStruct.PackageInfo>();
         public List<JsonStruct.Package> Packages = new List<JsonStruct.Package>();
+        // Siege battles: playerid attacked enemyid.
+        public List<JsonStruct._siege_record> SiegeRecords = new List<JsonStruct._siege_record>();
         public uint NextMailId = 1;
         // Coupons by number, each with the reward it gives; a redeemed one holds its player.
         public Dictionary<string, JsonStruct.RewardInfo> Coupons = new Dictionary<string, JsonStruct.RewardInfo>();
