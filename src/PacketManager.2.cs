@@ -764,7 +764,7 @@ public sealed partial class PacketManager
 	// 이벤트 스테이지
 	public void Send_Event_Stage_Data( int nEventStageID )
 	{
-		Protocol._PACKET_CLIENT_SERVER_EVENT_STAGE_DATA packet = CreateSendPacket< Protocol._PACKET_CLIENT_SERVER_EVENT_STAGE_DATA >( );
+		Protocol._PACKET_CLIENT_SERVER_EVENET_STAGE_DATA packet = CreateSendPacket< Protocol._PACKET_CLIENT_SERVER_EVENET_STAGE_DATA >( );
 
 		packet.nEventStageID = nEventStageID;
 

@@ -271,7 +271,7 @@ public sealed partial class PacketManager
 
 	public void Send_Guildwar_GiveToken(int nBuffID, int nBuffIndex, int nTokenCount)
 	{
-		_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN packet = this.CreateSendPacket<_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN>();
+		_PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN packet = this.CreateSendPacket<_PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN>();
 		packet.nBuffID = nBuffID;
 		packet.nBuffIndex = nBuffIndex;
 		packet.nTokenCount = nTokenCount;

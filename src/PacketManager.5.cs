@@ -176,7 +176,7 @@ public sealed partial class PacketManager {
             case 20012: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_GAME_REWARD>(buffer); break;
             // The type name is spelled here exactly as declared. A case copied from this one must
             // keep that spelling or it will not compile.
-            case 20014: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_CLEARTICKET>(buffer); break;
+            case 20014: ret = Parse<JalbeRix.Protocol._PACEKT_SERVER_CLIENT_CLEARTICKET>(buffer); break;
             case 20026: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHANGE_STAGE_RANK>(buffer); break;
             case 20027: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_STAGE_RANK>(buffer); break;
             case 20029: ret = Parse<JalbeRix.Protocol._PACKET_SERVER_CLIENT_EVENT_STAGE_DATA>(buffer); break;

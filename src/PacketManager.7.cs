@@ -354,7 +354,7 @@ public sealed partial class PacketManager
 
     private void Parse_Clear_Ticket(System.Object o, ref int nReturnCode)
     {
-        _PACKET_SERVER_CLIENT_CLEARTICKET read_data = (_PACKET_SERVER_CLIENT_CLEARTICKET)o;
+        _PACEKT_SERVER_CLIENT_CLEARTICKET read_data = (_PACEKT_SERVER_CLIENT_CLEARTICKET)o;
 
         nReturnCode = read_data.nReturnCode;
         // The codes -503 and -504 are still handled as success, so the result is shown and the

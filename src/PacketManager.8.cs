@@ -24,7 +24,7 @@ public sealed partial class PacketManager
 
 	// A gift takes the given tokens from the player's guild-war tokens; a gift and a funded upgrade bring the guild's four
 	// buff slots as they are now.
-	private void Parse_Guildwar_Buff(int id, int nReturnCode, JalbeRix.Struct._GUILDWAR_BUFF[] buffs, _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN gift)
+	private void Parse_Guildwar_Buff(int id, int nReturnCode, JalbeRix.Struct._GUILDWAR_BUFF[] buffs, _PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN gift)
 	{
 		if (nReturnCode <= 0)
 		{

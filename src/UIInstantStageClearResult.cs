@@ -24,7 +24,7 @@ public class UIInstantStageClearResult : UIBase {
     /// </summary>
     public UIAdventureResultItemList[] result_item_list = new UIAdventureResultItemList[10];
 
-    private _PACKET_SERVER_CLIENT_CLEARTICKET RecvPacket;
+    private _PACEKT_SERVER_CLIENT_CLEARTICKET RecvPacket;
     /// <summary>
     /// Final per-character exp from the server; needs at least player_count entries.
     /// </summary>
@@ -41,7 +41,7 @@ public class UIInstantStageClearResult : UIBase {
         m_UIID = UIMng.UIID.INSTANT_STAGE_CLEAR_RESULT;
     }
 
-    public void Set(_PACKET_SERVER_CLIENT_CLEARTICKET _RecvPacket)
+    public void Set(_PACEKT_SERVER_CLIENT_CLEARTICKET _RecvPacket)
     {
         RecvPacket = _RecvPacket;
 

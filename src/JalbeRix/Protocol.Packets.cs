@@ -413,12 +413,12 @@ namespace JalbeRix
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public class _PACKET_CLIENT_SERVER_EVENT_STAGE_DATA
+        public class _PACKET_CLIENT_SERVER_EVENET_STAGE_DATA
         {
             public int nID;
             public int nEventStageID;
 
-            public _PACKET_CLIENT_SERVER_EVENT_STAGE_DATA()
+            public _PACKET_CLIENT_SERVER_EVENET_STAGE_DATA()
             {
                 nID = _PACKET_CLIENT_SERVER_EVENT_STAGE_DATA_ID;
             }
@@ -561,14 +561,14 @@ namespace JalbeRix
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public class _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN
+        public class _PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN
         {
             public int nID;
             public int nBuffID;
             public int nBuffIndex;
             public int nTokenCount;
 
-            public _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN()
+            public _PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN()
             {
                 nID = _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN_ID;
             }
@@ -1641,7 +1641,7 @@ namespace JalbeRix
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public class _PACKET_SERVER_CLIENT_CLEARTICKET
+        public class _PACEKT_SERVER_CLIENT_CLEARTICKET
         {
             public int nID;
             public int nReturnCode;
@@ -1658,7 +1658,7 @@ namespace JalbeRix
             public Struct._MATERIAL_DATA[] MaterialData = new Struct._MATERIAL_DATA[10];
             public Struct._CLEARTICKET_DATA[] RewardData = new Struct._CLEARTICKET_DATA[10];
 
-            public _PACKET_SERVER_CLIENT_CLEARTICKET()
+            public _PACEKT_SERVER_CLIENT_CLEARTICKET()
             {
                 nID = _PACKET_SERVER_CLIENT_CLEARTICKET_ID;
                 for (int i = 0; i < MonsterData.Length; ++i) MonsterData[i] = new Struct._MONSTER_DATA();

@@ -362,7 +362,7 @@ namespace GameServer
                     // A sweep of a cleared stage: per run the leader's tickets and dwClearTicketCount clear tickets (the material
                     // dwClearTicketItem_index), within the day's limit; each run earns the stage's gold, exp and one listed item.
                     var q = (_PACKET_CLIENT_SERVER_CLEARTICKET)request;
-                    var r = (_PACKET_SERVER_CLIENT_CLEARTICKET)reply;
+                    var r = (_PACEKT_SERVER_CLIENT_CLEARTICKET)reply;
                     JToken stage = m_Server.Catalogue.Stage(q.nStageID);
                     _AVATAR_DATA avatar = CurrentAvatar(d);
                     if (stage == null || avatar == null || q.nCount < 1 || q.nCount > r.RewardData.Length) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
@@ -586,7 +586,7 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN_ID:
                 {
                     // Tokens (the guild-war arena's) go to a buff slot of the player's guild.
-                    var q = (_PACKET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN)request;
+                    var q = (_PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN)request;
                     GuildRecord g;
                     JsonStruct.guildwarbuff slot = Store.Guilds.TryGetValue(p.GuildId, out g) ? m_Server.Catalogue.GuildWarBuffs(g).FirstOrDefault(b => b.index == q.nBuffIndex && b.buffid == q.nBuffID) : null;
                     _ARENA_DATA tokens = d.ArenaData[d.ArenaData.Length - 1];
