@@ -17,39 +17,23 @@ namespace Game.Tests
         // socket flow to GameProcess after a patch (catalogue and tables there); a start that stalls is made again.
         static GameServer.PlayerRecord LogIn(bool inGuild = true)
         {
-            for (int attempt = 0; ; attempt++)
+            GameServer.PlayerRecord p = World.SignIn(key => Member(key, inGuild), () =>
             {
-                string dir = World.Fresh();
-                World.StoreCatalogue(dir);
                 // and Patch's cache lists, which the lobby's character stage adds to
                 CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
                 CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
                 if (TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) == null)
                     TableManager.Inst.ThreadOpen(SingletonBase<CoroutineAgent>.Inst, "Table", f => { }, () => { });
                 Assert.True(Wait(() => { TableManager.Inst.Update(); return TableManager.Inst.m_TABLE_GUILD_BUFF.Find(11) != null; }));
-                GameDataMng data = SingletonBase<GameDataMng>.Inst;
-                bool? signed = null;
-                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
-                Assert.True(Wait(() => signed == true, 30));
-                MgSocial social = data.mSocialMng.MainSocial();
-                GameServer.PlayerRecord p = Member(GameServer.Store.AccountKey((int)social.socialType, social.AccountID), inGuild);
-                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
-                JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
-                SocketMng socket = SingletonBase<SocketMng>.Inst;
-                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
-                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 19)
-                {
-                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
-                    // Any notice that comes up with the lobby, the player closes.
-                    Engine.RunFrames(10);
-                    while (Box() != null)
-                    {
-                        Box().OnOkClick();
-                        Engine.RunFrames(5);
-                    }
-                    return p;
-                }
+            });
+            // Any notice that comes up with the lobby, the player closes.
+            Engine.RunFrames(10);
+            while (Box() != null)
+            {
+                Box().OnOkClick();
+                Engine.RunFrames(5);
             }
+            return p;
         }
 
         // The store as earlier play left it: a new guild (another player leads it) whose war log has two attacks and a defence,

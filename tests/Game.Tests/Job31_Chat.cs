@@ -17,33 +17,16 @@ namespace Game.Tests
         // is there); a start that stalls is made again.
         static GameServer.PlayerRecord LogIn(Action<GameServer.PlayerRecord> seed = null)
         {
-            for (int attempt = 0; ; attempt++)
+            GameServer.PlayerRecord p = World.SignIn(key =>
             {
-                string dir = World.Fresh();
-                World.StoreCatalogue(dir);
-                GameDataMng data = SingletonBase<GameDataMng>.Inst;
-                bool? signed = null;
-                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
-                Assert.True(Wait(() => signed == true, 30));
-                MgSocial social = data.mSocialMng.MainSocial();
-                string key = GameServer.Store.AccountKey((int)social.socialType, social.AccountID);
-                int rc;
-                GameServer.PlayerRecord p = World.Server.Store.FindAccount(key)
-                    ?? World.Server.Store.Register(key, "Chat" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+                GameServer.PlayerRecord r = World.Server.Store.FindAccount(key) ?? World.Server.Store.Register(key, "Chat" + Guid.NewGuid().ToString("N").Substring(0, 8), out _);
                 if (seed != null)
-                    lock (World.Server.Store.Lock) seed(p);
-                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
-                JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
-                SocketMng socket = SingletonBase<SocketMng>.Inst;
-                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
-                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 19)
-                {
-                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
-                    // the game's start ends in the lobby, whose load closes the screens open before it
-                    Assert.True(Wait(() => SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 600));
-                    return p;
-                }
-            }
+                    lock (World.Server.Store.Lock) seed(r);
+                return r;
+            });
+            // the game's start ends in the lobby, whose load closes the screens open before it
+            Assert.True(Wait(() => SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 600));
+            return p;
         }
 
         // Opens the chat as the lobby's chat button does; the prefab's tab bar holds one toggle per channel, its inputs a label.

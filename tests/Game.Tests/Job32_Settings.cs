@@ -39,41 +39,12 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> done, int frames = 600) => World.Pump(done, frames, 2);
 
-        // A new device account signed in through the socket flow to GameProcess, after a patch; a start that stalls is made again.
+        // A device account signed in through the socket flow, in the lobby.
         static void LogIn()
         {
-            for (int attempt = 0; ; attempt++)
-            {
-                Patched();
-                GameDataMng data = SingletonBase<GameDataMng>.Inst;
-                bool? signed = null;
-                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
-                Assert.True(Wait(() => signed == true, 30));
-                MgSocial social = data.mSocialMng.MainSocial();
-                string key = GameServer.Store.AccountKey((int)social.socialType, social.AccountID);
-                int rc;
-                GameServer.PlayerRecord me = World.Server.Store.FindAccount(key) ?? World.Server.Store.Register(key, "Set" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
-                // past the tutorial: its character made
-                lock (World.Server.Store.Lock)
-                    if (me.Data.AvatarData[0].nSerial == 0)
-                    {
-                        me.Data.AvatarData[0].nSerial = me.NextSerial++;
-                        me.Data.AvatarData[0].nAvatarID = 101;
-                        me.Data.AvatarData[0].nLevel = 1;
-                        me.Data.TeamData[0].nAvatar = me.Data.AvatarData[0].nSerial;
-                    }
-                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", World.Server.SessionPort));
-                JsProtocol.url = "http://127.0.0.1:" + World.Server.WebPort;
-                SocketMng socket = SingletonBase<SocketMng>.Inst;
-                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
-                if (Wait(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200) || attempt == 19)
-                {
-                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
-                    // the game's start ends in the lobby, whose load closes the screens open before it
-                    Assert.True(Wait(() => SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 600));
-                    return;
-                }
-            }
+            World.SignIn(key => World.Server.Store.FindAccount(key) ?? World.Server.Store.Register(key, "Set" + Guid.NewGuid().ToString("N").Substring(0, 8), out _));
+            // the game's start ends in the lobby, whose load closes the screens open before it
+            Assert.True(Wait(() => SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null, 600));
         }
 
         static UISetting OpenSettings()

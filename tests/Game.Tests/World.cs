@@ -53,6 +53,42 @@ namespace Game.Tests
             }
         }
 
+        // A device account signed in through the socket flow to GameProcess after a patch (the catalogue there): prepare runs
+        // in each fresh world, account gives the store's player for the account key (past the tutorial: it gets a character
+        // when it has none); a start that stalls is made again.
+        public static GameServer.PlayerRecord SignIn(Func<string, GameServer.PlayerRecord> account, Action prepare = null)
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                StoreCatalogue(Fresh());
+                prepare?.Invoke();
+                GameDataMng data = SingletonBase<GameDataMng>.Inst;
+                bool? signed = null;
+                data.mSocialMng.Login(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_DEVICE, r => signed = r);
+                Assert.True(Pump(() => signed == true, 30, 2));
+                MgSocial social = data.mSocialMng.MainSocial();
+                GameServer.PlayerRecord p = account(GameServer.Store.AccountKey((int)social.socialType, social.AccountID));
+                lock (Server.Store.Lock)
+                    if (!p.Data.AvatarData.Any(a => a.nSerial != 0))
+                    {
+                        JalbeRix.Struct._AVATAR_DATA first = p.Data.AvatarData[0];
+                        first.nSerial = p.NextSerial++;
+                        first.nAvatarID = 101;
+                        first.nLevel = 1;
+                        p.Data.TeamData[p.Data.nTeam].nAvatar = first.nSerial;
+                    }
+                SocketMng.SetServerEndPoint(SocketMng.Server.Session, new EndPoint("127.0.0.1", Server.SessionPort));
+                JsProtocol.url = "http://127.0.0.1:" + Server.WebPort;
+                SocketMng socket = SingletonBase<SocketMng>.Inst;
+                socket.behaviorState = SocketMng.BehaviorState.OpenSession;
+                if (Pump(() => socket.behaviorState == SocketMng.BehaviorState.GameProcess, 200, 2) || attempt == 19)
+                {
+                    Assert.Equal(SocketMng.BehaviorState.GameProcess, socket.behaviorState);
+                    return p;
+                }
+            }
+        }
+
         // SingletonBase<T> refuses new instances once a quit has started; a new run of the program starts without that flag.
         static void ClearQuitFlags()
         {
