@@ -45,7 +45,7 @@ public class CharacterMng : SingletonBase<CharacterMng>
 
     void Clean() { characters.RemoveAll(c => c == null); }
 
-    public Character CreateCharacter(int creature_index, bool player, int party_id, uint player_id, int team_id, int level, int serial, bool harshness, bool shader)
+    public Character CreateCharacter(int creature_index, bool player, int party_id, uint player_id, int team_id, int level, int serial, bool simpleAnimator, bool shader)
     {
         _TABLE_CREATURE tb_creature = TableManager.Inst.m_TABLE_CREATURE.Find((uint)creature_index);
         if (tb_creature == null) return null;
@@ -79,7 +79,6 @@ public class CharacterMng : SingletonBase<CharacterMng>
         info.key = characters.Count;
         info.is_cur_player = player && player_id == (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
         info.is_cur_party = player && (info.is_cur_player || IsCurParty(party_id));
-        info.is_one_part_enable = harshness;
         info.is_camera_in = m_all_camera_in;
         info.duration = (int)tb_creature.dwDurability;
         info.duration_cost = tb_creature.dwDurabilityCost;

@@ -79,6 +79,22 @@ public class UIInventoryItemInfo : UIBase
 			btn_lock.gameObject.SetActive(owner == OWNER.INVENTORY);
 	}
 
+	// The equip button: the player's item goes on the current avatar (the server answers and the avatar's looks follow).
+	public void OnClickEquip()
+	{
+		if (item != null && item.Is_Item && owner == OWNER.INVENTORY)
+			SingletonBase<SocketMng>.Inst.PacketManager.Send_Equip_Item(0, SingletonBase<GameDataMng>.Inst.cur_avatar_serial, item.serial);
+		OnClickClose();
+	}
+
+	// The unequip button: the item comes off the avatar that wears it.
+	public void OnClickUnEquip()
+	{
+		if (item != null && item.Is_Item && owner == OWNER.INVENTORY && item.info.nAvatarSerial != 0)
+			SingletonBase<SocketMng>.Inst.PacketManager.Send_UnEquip_Item(0, item.info.nAvatarSerial, item.serial);
+		OnClickClose();
+	}
+
 	public override void OnClickClose()
 	{
 		if (ui_info)

@@ -482,6 +482,33 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_UNREGISTGUILD_ID:
                     LeaveGuild(p);
                     break;
+                case _PACKET_CLIENT_SERVER_EQUIP_ITEM_ID:
+                case _PACKET_CLIENT_SERVER_UNEQUIP_ITEM_ID:
+                case _PACKET_CLIENT_SERVER_EQUIP_COSTUME_ID:
+                case _PACKET_CLIENT_SERVER_UNEQUIP_COSTUME_ID:
+                {
+                    // The player's own item (or costume) goes into the avatar's slot of its table row (nEquip[slot - 1],
+                    // nCostume[slot - COSTUME_WEAPON]), or leaves the slot that holds it.
+                    bool costume = id == _PACKET_CLIENT_SERVER_EQUIP_COSTUME_ID || id == _PACKET_CLIENT_SERVER_UNEQUIP_COSTUME_ID;
+                    bool equip = id == _PACKET_CLIENT_SERVER_EQUIP_ITEM_ID || id == _PACKET_CLIENT_SERVER_EQUIP_COSTUME_ID;
+                    int serial = Field(request, costume ? "nCostumeSerial" : "nItemSerial"), avatarSerial = Field(request, "nSerial");
+                    int itemId = serial == 0 ? 0 : costume ? d.CostumeData.FirstOrDefault(x => x.nSerial == serial)?.nCostumeID ?? 0 : d.ItemData.FirstOrDefault(x => x.nSerial == serial)?.nItemID ?? 0;
+                    JToken row = m_Server.Catalogue.Row("TABLE_ITEM", "dwID", itemId);
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == avatarSerial && a.nSerial != 0);
+                    int[] slots = costume ? avatar?.nCostume : avatar?.nEquip;
+                    int index = row == null ? -1 : (int)row["dwEquipSlot"] - (costume ? (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : (int)_TABLE_ITEM.SLOT.WEAPON);
+                    if (slots == null || index < 0 || index >= slots.Length || (!equip && slots[index] != serial)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_OWN); return; }
+                    slots[index] = equip ? serial : 0;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_COSTUME_SHOW_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_COSTUME_SHOW)request;
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == q.nSerial && a.nSerial != 0);
+                    if (avatar == null || q.nSlot < 0 || q.nSlot >= avatar.nCostumeShow.Length) { SetField(reply, "nReturnCode", ErrorCode.ERROR_OWN); return; }
+                    avatar.nCostumeShow[q.nSlot] = q.nCostumeShow;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SKILLPOINT_ID:
                 {
                     // A skill-tree node (its TABLE_SKILL_POINT row) goes up a level for the row's dwPoint skill points, from the
@@ -729,6 +756,11 @@ namespace GameServer
                 Array.Copy(source, target, Math.Min(source.Length, target.Length));
             else
                 to.SetValue(owner, value);
+        }
+
+        static int Field(object o, string name)
+        {
+            return (int)o.GetType().GetField(name).GetValue(o);
         }
 
         static void SetField(object o, string name, object value)

@@ -48,26 +48,47 @@ namespace Game.Tests
             return c;
         }
 
+        // The blade's info as a click on its inventory cell opens it, from the lobby.
+        static UIInventoryItemInfo BladeInfo()
+        {
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.INVENTORY);
+            Engine.RunFrames(2);
+            UIItem cell = ItemMng.Inst.GetItem(Me(), Blade).GetUI(UIMng.UIID.INVENTORY);
+            cell.On_Click(cell);
+            return UIMng.Inst.GetUI<UIInventoryItemInfo>(UIMng.UIID.INVENTORY_ITEM_INFO);
+        }
+
+        static uint Me() => (uint)GameDataMng.Inst.cur_player_id;
+
         [Fact]
         public void EquippingAnItemChangesThePartShown()
         {
-            Character c = Warrior();
-            CharacterPart basic = c.parts[PART.WEAPON_R];
-            Assert.Equal(Basic + ".prefab", basic.path);
-            Assert.Same(c.cached_transform, basic.transform.parent);
+            GameServer.PlayerRecord me = Job11_UIFramework.SignIn(d =>
+            {
+                CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+                CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
+                Resources.RegisterPrefab(Basic, () => Part("Warrior_Part10"));
+                Resources.RegisterPrefab(BladePath, () => Part("Warrior_Blade01"));
+                d.AvatarData[0].nAvatarID = 101;
+                d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1;
+            });
+            // the lobby's avatar, which the lobby makes again as the avatar's data changes
+            UILobbyCharacter lobby = UIMng.Inst.GetUI<UILobbyCharacter>(UIMng.UIID.LOBBY_CHARACTER);
+            CharacterPart Weapon() => lobby.characters[0].parts[PART.WEAPON_R];
+            Assert.True(Job11_UIFramework.Pump(() => lobby.characters[0] != null, 30));
+            Assert.Equal(Basic + ".prefab", Weapon().path);
 
-            PacketManager pm = SocketMng.Inst.PacketManager;
-            pm.Parse(_PACKET_SERVER_CLIENT_EQUIP_ITEM_ID, new _PACKET_SERVER_CLIENT_EQUIP_ITEM { nReturnCode = 1, nSerial = Avatar, nItemSerial = Blade });
-            CharacterPart blade = c.parts[PART.WEAPON_R];
-            Assert.Equal(BladePath + ".prefab", blade.path);
-            Assert.Same(c.cached_transform, blade.transform.parent);
-            Assert.True(blade.gameObject.activeInHierarchy);
-            Assert.True(basic == null);
-            Assert.Equal(Avatar, ItemMng.Inst.GetItem(Pid, Blade).info.nAvatarSerial);
+            BladeInfo().OnClickEquip();
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock) Assert.Equal(Blade, me.Data.AvatarData[0].nEquip[0]);
+            Assert.Equal(BladePath + ".prefab", Weapon().path);
+            Assert.Same(lobby.characters[0].cached_transform, Weapon().transform.parent);
+            Assert.Equal(me.Data.AvatarData[0].nSerial, ItemMng.Inst.GetItem(Me(), Blade).info.nAvatarSerial);
 
-            pm.Parse(_PACKET_SERVER_CLIENT_UNEQUIP_ITEM_ID, new _PACKET_SERVER_CLIENT_UNEQUIP_ITEM { nReturnCode = 1, nSerial = Avatar, nItemSerial = Blade });
-            Assert.Equal(Basic + ".prefab", c.parts[PART.WEAPON_R].path);
-            Assert.True(blade == null);
+            BladeInfo().OnClickUnEquip();
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock) Assert.Equal(0, me.Data.AvatarData[0].nEquip[0]);
+            Assert.Equal(Basic + ".prefab", Weapon().path);
             World.NoErrors();
         }
 
