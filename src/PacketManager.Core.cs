@@ -182,6 +182,18 @@ public sealed partial class PacketManager
 			nReturnCode = ((_PACKET_SERVER_CLIENT_SKILLPOINT)o).nReturnCode;
 			Parse_Skill_Point((_PACKET_SERVER_CLIENT_SKILLPOINT)o);
 			break;
+		case _PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).nReturnCode;
+			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).nGold, ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).nCash, ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).AvatarData);
+			break;
+		case _PACKET_SERVER_CLIENT_BUY_SKILLPOINT_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).nReturnCode;
+			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).nGold, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).nCash, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).AvatarData);
+			break;
+		case _PACKET_SERVER_CLIENT_BUY_SKILLPOINT2_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nReturnCode;
+			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nGold, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nCash, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).AvatarData);
+			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
 			break;
@@ -760,6 +772,11 @@ public sealed partial class PacketManager
 			checkErrorCode(packet.nID, packet.nReturnCode);
 			return;
 		}
+		RefreshSkillScreens();
+	}
+
+	private void RefreshSkillScreens()
+	{
 		UINewSkillList list = SingletonBase<UIMng>.Inst.GetUI<UINewSkillList>(UIMng.UIID.SKILL_LIST);
 		if (list && list.gameObject.activeInHierarchy)
 		{

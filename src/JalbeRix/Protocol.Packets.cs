@@ -1520,6 +1520,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nGold;
+            public int nCash;
+            public Struct._AVATAR_DATA AvatarData = new Struct._AVATAR_DATA();
 
             public _PACKET_SERVER_CLIENT_BUY_SKILLPOINT()
             {
@@ -1532,6 +1535,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nGold;
+            public int nCash;
+            public Struct._AVATAR_DATA AvatarData = new Struct._AVATAR_DATA();
 
             public _PACKET_SERVER_CLIENT_BUY_SKILLPOINT2()
             {
@@ -2932,6 +2938,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nGold;
+            public int nCash;
+            public Struct._AVATAR_DATA AvatarData = new Struct._AVATAR_DATA();
 
             public _PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR()
             {

@@ -509,6 +509,31 @@ namespace GameServer
                     avatar.nCostumeShow[q.nSlot] = q.nCostumeShow;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID:
+                case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT_ID:
+                case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID:
+                {
+                    // A reset (shop row 10301's price) clears the avatar's skill tree and gives back its points: its level's
+                    // dwSkillExp and those bought. A purchase (row 10601's price a point) adds points, up to 40 bought in all.
+                    bool reset = id == _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID;
+                    int serial = Field(request, "nSerial"), count = reset ? 0 : id == _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID ? Field(request, "nPoint") : 1;
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == serial && a.nSerial != 0);
+                    int type, price;
+                    bool priced = m_Server.Catalogue.ShopPrice(reset ? 10301 : 10601, out type, out price);
+                    int code = avatar == null || !priced ? ErrorCode.ERROR_TABLE
+                        : !reset && (count < 1 || avatar.nSkillPointMax + count > 40) ? ErrorCode.ERROR_CONDITION : Afford(d, type, reset ? price : price * count);
+                    if (code != common.SUCCESS) { SetField(reply, "nReturnCode", code); return; }
+                    Pay(d, type, reset ? price : price * count);
+                    if (reset)
+                    {
+                        foreach (_SKILL_COMBO combo in avatar.SkillCombo) combo.nID = combo.nLevel = 0;
+                        avatar.nSkillPoint = ((int?)m_Server.Catalogue.Row("TABLE_EXP", "dwID", avatar.nLevel)?["dwSkillExp"] ?? 0) + avatar.nSkillPointMax;
+                    }
+                    avatar.nSkillPoint += count;
+                    avatar.nSkillPointMax += count;
+                    SetField(reply, "AvatarData", avatar);
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SKILLPOINT_ID:
                 {
                     // A skill-tree node (its TABLE_SKILL_POINT row) goes up a level for the row's dwPoint skill points, from the

@@ -9,7 +9,7 @@ namespace Game.Tests
     public class Job26_Skills
     {
         // Tree 1 of the warrior's skill book (TABLE_SKILL_BOOK 101) holds the skill-point nodes 101 and 102, up to level 3.
-        static PlayerRecord SignIn(int points, int level101)
+        static PlayerRecord SignIn(int points, int level101, int gold = 0)
         {
             Host.Boot.ArraySizes["UINewSkillList.ui_skill_combo_list"] = 3;
             Host.Boot.ArraySizes["UISkillComboList.positions"] = 2;
@@ -23,6 +23,7 @@ namespace Game.Tests
                 _AVATAR_DATA a = d.AvatarData[0];
                 a.nAvatarID = 101;
                 a.nSkillPoint = points;
+                d.nGold = gold;
                 if (level101 > 0) a.SkillCombo[0] = new _SKILL_COMBO { nID = 101, nLevel = level101 };
             });
         }
@@ -67,6 +68,31 @@ namespace Game.Tests
             Assert.Equal("1", ui.txt_remain_skill_point.text);
             Assert.Equal("1/3", info.txt_level.text);
             Assert.Equal("1", info.txt_remain_point.text);
+            World.NoErrors();
+        }
+
+        // The reset button, after its price dialog: the server takes row 10301's gold and gives back the spent points, and the
+        // tree shows them unspent.
+        [Fact]
+        public void SkillResetGivesThePointsBack()
+        {
+            PlayerRecord me = SignIn(0, 2, 700);
+            UINewSkillList ui = Open();
+            Assert.Equal("2/3", Node(ui, 0).txt_level.text);
+
+            ui.OnClickSkillInit();
+            Engine.RunFrames(2);
+            Object.FindObjectsOfType<UIMessagebox>().Single(b => b.gameObject.activeInHierarchy).OnOkClick();
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal(200, me.Data.nGold);
+                Assert.Equal(10, me.Data.AvatarData[0].nSkillPoint);
+                Assert.DoesNotContain(me.Data.AvatarData[0].SkillCombo, c => c.nLevel != 0);
+            }
+            Assert.Equal(200, GameDataMng.Inst.cur_player.gold);
+            Assert.Equal("0/3", Node(ui, 0).txt_level.text);
+            Assert.Equal("10", ui.txt_remain_skill_point.text);
             World.NoErrors();
         }
 
