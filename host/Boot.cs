@@ -42,6 +42,31 @@ namespace Host
             { "UIShop.ui_money_toggles", 1 },
             // A shop row's price sprites, one per price type it shows (cash, gold, social, jewel, VIP point, recompose point).
             { "UIShopItem.itemValueType", 6 },
+            // The monster book: its two popups, a row's three buttons, a popup's nine items and two state labels, an item's
+            // nine infos, and an info's five skills with their commands.
+            { "UIMonsterBook.ui_book_popups", 2 },
+            { "UIBookInfo.obj_btn", 3 },
+            { "UIBookPopup.ui_book_items", 9 },
+            { "UIBookPopup.txt_states", 2 },
+            { "UIBookItem.ui_book_item_infos", 9 },
+            { "UIBookSelectItemInfo.icon_skills", 5 },
+            { "UIBookSelectItemInfo.txt_skill_command", 5 },
+        };
+
+        // A screen's toggle tabs and how many toggles each holds, the first saved checked: the monster book's two books and
+        // the categories of each.
+        public static readonly Dictionary<string, int> ToggleTabs = new Dictionary<string, int>
+        {
+            { "UIMonsterBook.ui_toggle_tab", 2 },
+            { "UIMonsterBook.ui_monster_toggle_tab", 1 },
+            { "UIMonsterBook.ui_item_toggle_tab", 1 },
+        };
+
+        // A screen's lists (UIReuseTable) and the rows each holds: the row's script (on a UIReuseItem) and how many.
+        public static readonly Dictionary<string, KeyValuePair<Type, int>> Rows = new Dictionary<string, KeyValuePair<Type, int>>
+        {
+            { "UIMonsterBook.ui_monster_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
+            { "UIMonsterBook.ui_item_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
         };
 
         const int MaxDepth = 4;
@@ -149,8 +174,41 @@ namespace Host
         static void OnScreenCreated(GameObject go, Component comp)
         {
             FillInspectorFields(go, comp);
+            Lists(comp);
             if (!(comp is Transform))
                 s_Screens[comp] = false;
+        }
+
+        // A screen's toggle tabs and lists as ToggleTabs and Rows say; a row's fields name objects inside it or its screen.
+        static void Lists(Component screen)
+        {
+            foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                string key = screen.GetType().Name + "." + f.Name;
+                int count;
+                KeyValuePair<Type, int> row;
+                UIToggleTab tab = f.GetValue(screen) as UIToggleTab;
+                if (tab != null && tab.ui_toggle.Length == 0 && ToggleTabs.TryGetValue(key, out count))
+                {
+                    tab.ui_toggle = new UIToggle[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        tab.ui_toggle[i] = (UIToggle)Widget(null, tab.gameObject, "ui_toggle[" + i + "]", typeof(UIToggle), 1);
+                        tab.ui_toggle[i].startsActive = i == 0;
+                    }
+                }
+                UIReuseTable table = f.GetValue(screen) as UIReuseTable;
+                if (table != null && table.transform.childCount == 0 && Rows.TryGetValue(key, out row))
+                {
+                    for (int i = 0; i < row.Value; i++)
+                    {
+                        GameObject go = Child(table.gameObject, row.Key.Name + "[" + i + "]");
+                        go.AddComponent<UIReuseItem>();
+                        Fill(go, go, go.AddComponent(row.Key), 1);
+                        go.SetActive(true);
+                    }
+                }
+            }
         }
 
         // Gives each field that the inspector would fill and that is still unset what a saved scene or prefab holds: an

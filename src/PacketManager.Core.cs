@@ -194,6 +194,12 @@ public sealed partial class PacketManager
 			nReturnCode = ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nReturnCode;
 			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nGold, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nCash, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).AvatarData);
 			break;
+		case _PACKET_SERVER_CLIENT_MONSTER_BOOK_ID:
+		case _PACKET_SERVER_CLIENT_ITEM_BOOK_ID:
+		case _PACKET_SERVER_CLIENT_BOOK_ID:
+		case _PACKET_SERVER_CLIENT_BOOK_ARRAY_ID:
+			Parse_Book(id, o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
 			break;

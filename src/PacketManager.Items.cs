@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using JalbeRix.Struct;
+using static JalbeRix.Protocol;
 
 public sealed partial class PacketManager
 {
@@ -23,5 +25,67 @@ public sealed partial class PacketManager
 		});
 		UILobbyTop.UpdateUserInfo();
 		RefreshSkillScreens();
+	}
+
+	// The book lists as the server keeps them, and a claimed book's (or "all rewards"' books') reward: the player's data takes
+	// them and the open book screen shows them.
+	private void Parse_Book(int id, object o, ref int nReturnCode)
+	{
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		UIMonsterBook book = SingletonBase<UIMng>.Inst.GetUI<UIMonsterBook>(UIMng.UIID.MONSTERBOOK);
+		bool shown = book && book.gameObject.activeInHierarchy;
+		if (id == _PACKET_SERVER_CLIENT_MONSTER_BOOK_ID)
+		{
+			_PACKET_SERVER_CLIENT_MONSTER_BOOK packet = (_PACKET_SERVER_CLIENT_MONSTER_BOOK)o;
+			nReturnCode = packet.nReturnCode;
+			if (nReturnCode <= 0)
+				return;
+			player.user_data.nMonsterBook = packet.nMonsterBook;
+			player.monster_book = new List<int>(System.Array.FindAll(packet.nMonsterBook, n => n != 0));
+			if (shown)
+				book.CallbackUpdateMonsterBook();
+		}
+		else if (id == _PACKET_SERVER_CLIENT_ITEM_BOOK_ID)
+		{
+			_PACKET_SERVER_CLIENT_ITEM_BOOK packet = (_PACKET_SERVER_CLIENT_ITEM_BOOK)o;
+			nReturnCode = packet.nReturnCode;
+			if (nReturnCode <= 0)
+				return;
+			player.user_data.nItemBook = packet.nItemBook;
+			player.item_book = new List<int>(System.Array.FindAll(packet.nItemBook, n => n != 0));
+			if (shown)
+				book.CallbackUpdateItemBook();
+		}
+		else if (id == _PACKET_SERVER_CLIENT_BOOK_ID)
+		{
+			_PACKET_SERVER_CLIENT_BOOK packet = (_PACKET_SERVER_CLIENT_BOOK)o;
+			nReturnCode = packet.nReturnCode;
+			if (nReturnCode <= 0)
+			{
+				checkErrorCode(packet.nID, nReturnCode);
+				return;
+			}
+			player.book_reward.Add(packet.nBookID);
+			if (shown)
+				book.CallbackReward(packet.nBookID);
+		}
+		else
+		{
+			_PACKET_SERVER_CLIENT_BOOK_ARRAY packet = (_PACKET_SERVER_CLIENT_BOOK_ARRAY)o;
+			_PACKET_CLIENT_SERVER_BOOK_ARRAY request = Pending(id - 1) as _PACKET_CLIENT_SERVER_BOOK_ARRAY;
+			nReturnCode = packet.nReturnCode;
+			if (nReturnCode <= 0 || request == null)
+			{
+				checkErrorCode(packet.nID, nReturnCode);
+				return;
+			}
+			player.cash = packet.nCash;
+			player.gold = packet.nGold;
+			player.social = packet.nSocial;
+			player.book_reward.AddRange(System.Array.FindAll(request.nBookID, n => n != 0));
+			UILobbyTop.UpdateUserInfo();
+			if (shown)
+				book.CallbackAllReward();
+		}
 	}
 }

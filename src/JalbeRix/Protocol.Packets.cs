@@ -1497,6 +1497,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nCash;
+            public int nGold;
+            public int nSocial;
 
             public _PACKET_SERVER_CLIENT_BOOK_ARRAY()
             {

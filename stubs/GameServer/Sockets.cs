@@ -349,14 +349,20 @@ namespace GameServer
                     SetField(reply, "nReturnCode", ErrorCode.ERROR_INVALID_RECEIPT);
                     return;
                 case _PACKET_CLIENT_SERVER_BOOK_ID:
+                case _PACKET_CLIENT_SERVER_BOOK_ARRAY_ID:
                 {
-                    // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
-                    var q = (_PACKET_CLIENT_SERVER_BOOK)request;
-                    JToken row = m_Server.Catalogue.Row("TABLE_BOOK", "dwID", q.nBookID);
-                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
-                    Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+                    // A finished book's reward, given once: dwRewardCount of the money type dwRewardType. "All rewards" claims
+                    // each book of its list so; it is refused when none is given.
+                    int[] books = id == _PACKET_CLIENT_SERVER_BOOK_ID ? new[] { ((_PACKET_CLIENT_SERVER_BOOK)request).nBookID } : ((_PACKET_CLIENT_SERVER_BOOK_ARRAY)request).nBookID;
+                    if (books.Count(book => ClaimBook(p, book)) == 0) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_MONSTER_BOOK_ID:
+                    ((_PACKET_SERVER_CLIENT_MONSTER_BOOK)reply).nMonsterBook = d.nMonsterBook;
+                    break;
+                case _PACKET_CLIENT_SERVER_ITEM_BOOK_ID:
+                    ((_PACKET_SERVER_CLIENT_ITEM_BOOK)reply).nItemBook = d.nItemBook;
+                    break;
                 case _PACKET_CLIENT_SERVER_ENCHANT_ITEM_ID:
                 {
                     // Each material adds its enchant row's points, for ReqMoneyG gold each; every dwEnchantpoint points is a level.
@@ -654,6 +660,17 @@ namespace GameServer
                 }
                 default: return false;
             }
+        }
+
+        // A book whose entries (dwItemID, dwCount of them) are all in the player's monster (book type 1) or item book pays its
+        // reward once.
+        bool ClaimBook(PlayerRecord p, int bookId)
+        {
+            JToken row = bookId == 0 ? null : m_Server.Catalogue.Row("TABLE_BOOK", "dwID", bookId);
+            int[] owned = (int?)row?["dwBookType"] == 1 ? p.Data.nMonsterBook : p.Data.nItemBook;
+            if (row == null || row["dwItemID"].Take((int)row["dwCount"]).Any(e => !owned.Contains((int)e)) || !p.Claimed.Add("book:" + bookId)) return false;
+            Pay(p.Data, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+            return true;
         }
 
         // A quest's reward row: a currency goes to the purse (the reply's balances), an item, monster or material comes by mail.

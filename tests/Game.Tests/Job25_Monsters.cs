@@ -1,51 +1,60 @@
-using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
-using static JalbeRix.Protocol;
 
 namespace Game.Tests
 {
     public class Job25_Monsters
     {
-        // The book screen as the lobby opens it, and one of its rows (a UIReuseTable cell of the prefab) showing book 1.
-        static UIBookInfo BookRow(int book)
+        // The book screen as its lobby button opens it; the server's book lists fill its list, whose first row shows book 1
+        // (category 1's only set).
+        static UIBookInfo BookRow(out UIMonsterBook screen)
         {
-            Host.Boot.ArraySizes["UIMonsterBook.ui_book_popups"] = 2;
-            Host.Boot.ArraySizes["UIBookInfo.obj_btn"] = 3;
-            Host.Boot.ArraySizes["UIBookPopup.ui_book_items"] = 9;
-            Host.Boot.ArraySizes["UIBookPopup.txt_states"] = 2;
-            Host.Boot.ArraySizes["UIBookItem.ui_book_item_infos"] = 9;
-            Host.Boot.ArraySizes["UIBookSelectItemInfo.icon_skills"] = 5;
-            Host.Boot.ArraySizes["UIBookSelectItemInfo.txt_skill_command"] = 5;
-            UIMonsterBook screen = UIMng.Inst.OpenUI<UIMonsterBook>(UIMng.UIID.MONSTERBOOK, true, true);
-            Engine.RunFrames(2);
-            UIBookInfo row = UIMng.InstantiateUI<UIBookInfo>("UI/Prefab/Lobby/MonsterBook/UIBookInfo.prefab");
-            row.ui_monster_book = screen;
-            row.gameObject.SetActive(true);
-            row.Set(TableManager.Inst.m_TABLE_BOOK.Find(book));
-            Engine.RunFrames(2);
-            return row;
+            screen = UIMng.Inst.OpenUI<UIMonsterBook>(UIMng.UIID.MONSTERBOOK, true, true);
+            Job11_UIFramework.Replies();
+            Engine.RunFrames(3);
+            UIBookInfo[] rows = screen.ui_monster_table.GetComponentsInChildren<UIBookInfo>();
+            Assert.Single(rows);
+            return rows[0];
         }
 
         [Fact]
         public void BookRewardIsClaimedOnceAndTheCurrencyUpdates()
         {
             PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 100; d.nMonsterBook[0] = 2011; d.nMonsterBook[1] = 2021; });
-            UIBookInfo row = BookRow(1);
-            Job11_UIFramework.Replies();
+            UIBookInfo row = BookRow(out UIMonsterBook screen);
             Assert.True(row.obj_btn[1].activeSelf);
 
             row.OnClickBtn();
             Job11_UIFramework.Replies();
+            Engine.RunFrames(3);
             Assert.Equal(106, GameDataMng.Inst.cur_player.gold);
             lock (World.Server.Store.Lock) Assert.Equal(106, me.Data.nGold);
+            // the row shows the set complete, and the book's popup is up
+            Assert.True(row.obj_btn[2].activeSelf);
+            Assert.False(row.obj_btn[1].activeSelf);
+            Assert.True(screen.ui_book_popups[0].gameObject.activeSelf);
             World.NoErrors();
 
-            // the stand-in refuses a second claim; the refusal leaves the currency alone
+            // a claimed set sends nothing again
             row.OnClickBtn();
-            Job11_UIFramework.Replies();
+            Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
             Assert.Equal(106, GameDataMng.Inst.cur_player.gold);
+        }
+
+        // "All rewards" claims every finished set of the open book at once.
+        [Fact]
+        public void AllRewardsClaimsTheFinishedSets()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 100; d.nMonsterBook[0] = 2011; d.nMonsterBook[1] = 2021; });
+            UIBookInfo row = BookRow(out UIMonsterBook screen);
+            screen.OnClickAllReward();
+            Job11_UIFramework.Replies();
+            Engine.RunFrames(3);
+            Assert.Equal(106, GameDataMng.Inst.cur_player.gold);
+            lock (World.Server.Store.Lock) Assert.Equal(106, me.Data.nGold);
+            Assert.True(row.obj_btn[2].activeSelf);
+            World.NoErrors();
         }
 
         // An unfinished set only shows the collect button and sends nothing.
@@ -53,8 +62,7 @@ namespace Game.Tests
         public void UnfinishedSetSendsNothing()
         {
             Job11_UIFramework.SignIn(d => { d.nGold = 100; d.nMonsterBook[0] = 2011; });
-            UIBookInfo row = BookRow(1);
-            Job11_UIFramework.Replies();
+            UIBookInfo row = BookRow(out UIMonsterBook screen);
             Assert.True(row.obj_btn[0].activeSelf);
             row.OnClickBtn();
             Assert.True(SocketMng.Inst.PacketManager.IsEmptySendPackets());
