@@ -51,6 +51,8 @@ namespace Host
             { "UIBookItem.ui_book_item_infos", 9 },
             { "UIBookSelectItemInfo.icon_skills", 5 },
             { "UIBookSelectItemInfo.txt_skill_command", 5 },
+            // An event quest row's three button states.
+            { "UIEventInfo.btn_state", 3 },
         };
 
         // A screen's toggle tabs and how many toggles each holds, the first saved checked: the monster book's two books and
@@ -62,11 +64,13 @@ namespace Host
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
         };
 
-        // A screen's lists (UIReuseTable) and the rows each holds: the row's script (on a UIReuseItem) and how many.
+        // A screen's lists (UIReuseTable) and the rows each holds: the row's script (on a UIReuseItem) and how many (the monster
+        // book's sets, an event page's quests).
         public static readonly Dictionary<string, KeyValuePair<Type, int>> Rows = new Dictionary<string, KeyValuePair<Type, int>>
         {
             { "UIMonsterBook.ui_monster_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
             { "UIMonsterBook.ui_item_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
+            { "UIEvent.ui_reuse_table", new KeyValuePair<Type, int>(typeof(UIEventInfo), 3) },
         };
 
         const int MaxDepth = 4;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using UnityEngine;
@@ -11,32 +10,39 @@ namespace Game.Tests
     {
         static UIMessagebox Shown() => Object.FindObjectsOfType<UIMessagebox>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
 
-        // An event page's quest row as its UIReuseTable fills it: the page's quest list, then the row's index.
-        static UIEventInfo QuestRow(uint quest)
+        // The new players' event page (TABLE_EVENT 1) as its tab makes it: Set asks the server for the quests, and the QUEST
+        // reply fills the page's list, whose first row shows the event's quest 110001.
+        static UIEventInfo QuestRow()
         {
-            Host.Boot.ArraySizes["UIEventInfo.btn_state"] = 3;
-            UIEventInfo row = UIMng.InstantiateUI<UIEventInfo>("UI/Prefab/Event/UIEventInfo.prefab");
-            row.gameObject.SetActive(true);
-            row.ui_event.tb_quests.Add(TableManager.Inst.m_TABLE_QUEST.Find(quest));
-            row.UpdateReuseItem(new List<object> { row.gameObject.AddComponent<UIReuseTable>(), 0, true });
-            return row;
+            UIEvent page = UIMng.InstantiateUI<UIEvent>("UI/Prefab/UI/Event/Event_01.prefab");
+            page.gameObject.SetActive(true);
+            page.Set(TableManager.Inst.m_Table_Event.Find(1));
+            Job11_UIFramework.Replies();
+            UIEventInfo[] rows = page.ui_reuse_table.GetComponentsInChildren<UIEventInfo>();
+            Assert.Single(rows);
+            return rows[0];
+        }
+
+        static void NewUserQuest(JalbeRix.Struct._USER_DATA d, eQUESTSTATE state)
+        {
+            d.QuestData[0].nQuestID = 110001;
+            d.QuestData[0].nState = (int)state;
         }
 
         [Fact]
         public void QuestRewardIsClaimedOnce()
         {
-            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 7; d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REWARD; });
-            UIEventInfo row = QuestRow(20001);
+            PlayerRecord me = Job11_UIFramework.SignIn(d => NewUserQuest(d, eQUESTSTATE.QUESTSTATE_REWARD));
+            UIEventInfo row = QuestRow();
             Assert.True(row.btn_state[1].activeSelf);
 
             row.OnClickReward();
             Job11_UIFramework.Replies();
             Assert.True(row.btn_state[2].activeSelf);
             Assert.False(row.btn_state[1].activeSelf);
-            Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
-            // the quest's reward row: 100 gold
-            Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
-            lock (World.Server.Store.Lock) Assert.Equal(107, me.Data.nGold);
+            Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_NEWUSER_ATTEND, 110001).nState);
+            // the quest's reward row: a dungeon ticket (item 9001), by mail
+            lock (World.Server.Store.Lock) Assert.Equal(9001u, me.Mails.Single().itemid);
             Assert.NotNull(Shown());
             Shown().OnOkClick();
             World.NoErrors();
@@ -46,21 +52,24 @@ namespace Game.Tests
             Job11_UIFramework.Replies();
             Engine.RunFrames(20);
             Assert.Null(Shown());
-            lock (World.Server.Store.Lock) Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
-            Assert.Equal(107, GameDataMng.Inst.cur_player.gold);
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal((int)eQUESTSTATE.QUESTSTATE_COMPLETE, me.Data.QuestData[0].nState);
+                Assert.Single(me.Mails);
+            }
         }
 
         // A quest still running cannot be claimed: the server refuses and the row stays as it was.
         [Fact]
         public void UnfinishedQuestIsRefused()
         {
-            Job11_UIFramework.SignIn(d => { d.QuestData[0].nQuestID = 20001; d.QuestData[0].nState = (int)eQUESTSTATE.QUESTSTATE_REGIST; });
-            UIEventInfo row = QuestRow(20001);
+            Job11_UIFramework.SignIn(d => NewUserQuest(d, eQUESTSTATE.QUESTSTATE_REGIST));
+            UIEventInfo row = QuestRow();
             Assert.True(row.btn_state[0].activeSelf);
             row.OnClickReward();
             Job11_UIFramework.Replies();
             Assert.True(row.btn_state[0].activeSelf);
-            Assert.Equal((int)eQUESTSTATE.QUESTSTATE_REGIST, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_DAILY, 20001).nState);
+            Assert.Equal((int)eQUESTSTATE.QUESTSTATE_REGIST, GameDataMng.Inst.cur_player.GetQuestData(eQUESTTYPE.QUESTTYPE_NEWUSER_ATTEND, 110001).nState);
         }
 
         // The event list follows the server's schedule: an event counts only while now lies between its start and end.
