@@ -53,6 +53,13 @@ namespace Host
             { "UIBookSelectItemInfo.txt_skill_command", 5 },
             // An event quest row's three button states.
             { "UIEventInfo.btn_state", 3 },
+            // Smelting: four materials and four skill slots (shown to the recipe's slot count), and the reel of the recipe's
+            // twenty-five skill options.
+            { "UIItemMake.ui_material_items_icon", 4 },
+            { "UIItemMake.txt_material_items_count", 4 },
+            { "UIItemMake.ui_items_skill", 4 },
+            { "UIItemMake.ui_items_skill_block", 4 },
+            { "UIItemMake.ui_items_random_skill", 25 },
         };
 
         // A screen's toggle tabs and how many toggles each holds, the first saved checked: the monster book's two books and

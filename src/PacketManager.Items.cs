@@ -88,4 +88,23 @@ public sealed partial class PacketManager
 				book.CallbackAllReward();
 		}
 	}
+
+	// A smelted item with its new skill option, and the materials left: the open smelting screen plays its result.
+	private void Parse_Make_Item(_PACKET_SERVER_CLIENT_MAKE_ITEM packet, ref int nReturnCode)
+	{
+		nReturnCode = packet.nReturnCode;
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		uint pid = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		SingletonBase<GameDataMng>.Inst.cur_player.user_data.MaterialData = packet.MaterialData;
+		SingletonBase<ItemMng>.Inst.UpdateMaterial(pid, packet.MaterialData);
+		UIItemMake make = SingletonBase<UIMng>.Inst.GetUI<UIItemMake>(UIMng.UIID.ITEM_MAKE);
+		if (make && make.gameObject.activeInHierarchy)
+			make.OnResult(packet.ItemData);
+		else
+			SingletonBase<ItemMng>.Inst.UpgradeItem(pid, packet.ItemData.nSerial, packet.ItemData);
+	}
 }

@@ -515,6 +515,25 @@ namespace GameServer
                     avatar.nCostumeShow[q.nSlot] = q.nCostumeShow;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_MAKE_ITEM_ID:
+                {
+                    // Smelting: the item's recipe row (TABLE_RECIPE) takes its materials (dwMaterial, dwMaterialCount) and gives the
+                    // item one of its skill options (dwSkillOptionID) that it lacks, in a free one of its dwSlotCount slots.
+                    var q = (_PACKET_CLIENT_SERVER_MAKE_ITEM)request;
+                    var r = (_PACKET_SERVER_CLIENT_MAKE_ITEM)reply;
+                    _ITEM_DATA item = d.ItemData.FirstOrDefault(x => x.nSerial == q.nItemSerial && x.nSerial != 0);
+                    JToken recipe = item == null ? null : m_Server.Catalogue.Row("TABLE_RECIPE", "dwItemID", item.nItemID);
+                    int slot = recipe == null ? -1 : Array.IndexOf(item.nRandomSkill, 0);
+                    if (slot < 0 || slot >= (int)recipe["dwSlotCount"] || q.eMoneyType != Enum.eMONEYTYPE.MONEYTYPE_GOLD) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    var needs = recipe["dwMaterial"].Select((m, i) => new { id = (int)m, count = (int)recipe["dwMaterialCount"][i] }).Where(m => m.id != 0).ToArray();
+                    if (needs.Any(m => (d.MaterialData.FirstOrDefault(x => x.nItemID == m.id)?.nCount ?? 0) < m.count)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_MATERIAL_COUNT); return; }
+                    foreach (var m in needs) d.MaterialData.First(x => x.nItemID == m.id).nCount -= m.count;
+                    int[] options = recipe["dwSkillOptionID"].Select(o => (int)o).Where(o => o != 0 && !item.nRandomSkill.Contains(o)).ToArray();
+                    item.nRandomSkill[slot] = options[Random.Shared.Next(options.Length)];
+                    r.ItemData = item;
+                    r.MaterialData = d.MaterialData;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID:
                 case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT_ID:
                 case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID:

@@ -66,6 +66,40 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // Smelting from the lobby's smelting screen (the warrior's blade chosen as it opens): the recipe's materials are used
+        // and the blade gets one of the recipe's skill options, which the screen's reel then stops on.
+        [Fact]
+        public void SmeltingGivesTheItemASkillOption()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d =>
+            {
+                CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
+                CacheEntry.SetupIgnoreAssets(new System.Collections.Generic.List<string>());
+                d.AvatarData[0].nAvatarID = 101;
+                d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1;
+                d.MaterialData[0].nItemID = 9302; d.MaterialData[0].nCount = 3;
+            });
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ITEM_MAKE);
+            Engine.RunFrames(3);
+            UIItemMake make = UIMng.Inst.GetUI<UIItemMake>(UIMng.UIID.ITEM_MAKE);
+            make.OnClickMakeItem();
+            Job11_UIFramework.Replies();
+
+            uint pid = (uint)GameDataMng.Inst.cur_player_id;
+            int option;
+            lock (World.Server.Store.Lock)
+            {
+                option = me.Data.ItemData[0].nRandomSkill[0];
+                Assert.Equal(1, me.Data.MaterialData[0].nCount);
+            }
+            Assert.Contains(option, new[] { 1101, 1201 });
+            Assert.Equal((uint)option, ItemMng.Inst.GetItem(pid, Blade).tb_item_skill_option_list.Single().dwID);
+            Assert.Equal(1, ItemMng.Inst.GetMaterialCount(pid, 9302));
+            Assert.True(Job11_UIFramework.Pump(() => make.ui_item_skill_box.gameObject.activeSelf, 600));
+            Assert.True(make.ui_items_skill[0].gameObject.activeSelf);
+            World.NoErrors();
+        }
+
         // Too little gold for the materials: the screen says so and sends nothing.
         [Fact]
         public void TooLittleGoldSendsNothing()
