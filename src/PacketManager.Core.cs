@@ -200,6 +200,9 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_BOOK_ARRAY_ID:
 			Parse_Book(id, o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_COMBINE_MATERIAL_ID:
+			Parse_Combine_Material((_PACKET_SERVER_CLIENT_COMBINE_MATERIAL)o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_MAKE_ITEM_ID:
 			Parse_Make_Item((_PACKET_SERVER_CLIENT_MAKE_ITEM)o, ref nReturnCode);
 			break;

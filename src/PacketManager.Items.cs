@@ -107,4 +107,31 @@ public sealed partial class PacketManager
 		else
 			SingletonBase<ItemMng>.Inst.UpgradeItem(pid, packet.ItemData.nSerial, packet.ItemData);
 	}
+
+	// An item mix: the purse, the materials left and what was made; the open mix screen plays its result (a refusal gives
+	// the screen its input back).
+	private void Parse_Combine_Material(_PACKET_SERVER_CLIENT_COMBINE_MATERIAL packet, ref int nReturnCode)
+	{
+		nReturnCode = packet.nReturnCode;
+		UIItemMix mix = SingletonBase<UIMng>.Inst.GetUI<UIItemMix>(UIMng.UIID.ITEM_MIX);
+		if (nReturnCode <= 0)
+		{
+			SingletonBase<UIMng>.Inst.OnImportantEnable(true);
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		uint pid = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		player.gold = packet.nGold;
+		player.social = packet.nSocial;
+		player.cash = packet.nCash;
+		player.jewel = packet.nJewel;
+		player.user_data.MaterialData = packet.MaterialData;
+		SingletonBase<ItemMng>.Inst.UpdateMaterial(pid, packet.MaterialData);
+		if (packet.ItemData.nSerial != 0)
+			SingletonBase<ItemMng>.Inst.AddItem(pid, packet.ItemData);
+		UILobbyTop.UpdateUserInfo();
+		if (mix && mix.gameObject.activeInHierarchy)
+			mix.ShowResult(packet.nOutput, packet.nCount);
+	}
 }

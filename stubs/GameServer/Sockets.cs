@@ -534,6 +534,32 @@ namespace GameServer
                     r.MaterialData = d.MaterialData;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_COMBINE_MATERIAL_ID:
+                {
+                    // Item mix: the recipe (TABLE_ITEM_MIX) takes its materials and dwCoinValue gold, count times, and makes
+                    // dwOutput_Item_Count of its output each time (a material's count, or an item).
+                    var q = (_PACKET_CLIENT_SERVER_COMBINE_MATERIAL)request;
+                    var r = (_PACKET_SERVER_CLIENT_COMBINE_MATERIAL)reply;
+                    JToken mix = m_Server.Catalogue.Row("TABLE_ITEM_MIX", "dwID", q.nCombineList);
+                    JToken output = mix == null ? null : m_Server.Catalogue.Row("TABLE_ITEM", "dwID", (int)mix["dwOutputID"]);
+                    if (output == null || q.nCombineCount < 1 || q.nCombineCount > (int)mix["dwItemMix_MaxCount"]) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    var needs = Enumerable.Range(1, 4).Select(k => new { id = (int)mix["dwMaterial_ID" + k], count = (int)mix["dwMaterial_count" + k] * q.nCombineCount }).Where(m => m.id != 0).ToArray();
+                    int price = (int)mix["dwCoinValue"] * q.nCombineCount, made = (int)mix["dwOutput_Item_Count"] * q.nCombineCount, outputId = (int)mix["dwOutputID"];
+                    if (needs.Any(m => (d.MaterialData.FirstOrDefault(x => x.nItemID == m.id)?.nCount ?? 0) < m.count)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_MATERIAL_COUNT); return; }
+                    if (d.nGold < price) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_GOLD); return; }
+                    bool material = (int)output["dwItemType"] == (int)_TABLE_ITEM.ITEM_TYPE.MATERIAL;
+                    _MATERIAL_DATA stack = material ? d.MaterialData.FirstOrDefault(x => x.nItemID == outputId) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0) : null;
+                    _ITEM_DATA item = material ? null : d.ItemData.FirstOrDefault(x => x.nSerial == 0);
+                    if (stack == null && item == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_MAX_ITEM); return; }
+                    foreach (var m in needs) d.MaterialData.First(x => x.nItemID == m.id).nCount -= m.count;
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_GOLD, price);
+                    if (stack != null) { stack.nItemID = outputId; stack.nCount += made; }
+                    else { item.nSerial = p.NextSerial++; item.nItemID = outputId; item.nCount = made; r.ItemData = item; }
+                    r.nOutput = outputId;
+                    r.nCount = made;
+                    r.MaterialData = d.MaterialData;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID:
                 case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT_ID:
                 case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID:
