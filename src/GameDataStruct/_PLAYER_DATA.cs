@@ -38,6 +38,7 @@ namespace GameDataStruct
             m_Quests.Clear();
             Add_Quest_Data(user_data.QuestData);
             item_book = ToList(user_data.nItemBook);
+            book_reward = ToList(user_data.nBookReward);
 
             avatar_skill_combo_levels.Clear();
             foreach (_AVATAR_DATA avatar in user_data.AvatarData)

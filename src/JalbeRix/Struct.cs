@@ -390,6 +390,8 @@ namespace JalbeRix.Struct
         public _GUILDWAR_DATA GuildwarData = new _GUILDWAR_DATA();
         public _OPTION_DATA OptionData = new _OPTION_DATA();
         public _QUEST_DATA[] QuestData = new _QUEST_DATA[Define.MAX_QUEST];
+        // The books whose reward the player has claimed (GameDataStruct._PLAYER_DATA.book_reward).
+        public int[] nBookReward = new int[200];
 
         public _USER_DATA()
         {

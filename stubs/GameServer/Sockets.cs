@@ -713,7 +713,9 @@ namespace GameServer
         {
             JToken row = bookId == 0 ? null : m_Server.Catalogue.Row("TABLE_BOOK", "dwID", bookId);
             int[] owned = (int?)row?["dwBookType"] == 1 ? p.Data.nMonsterBook : p.Data.nItemBook;
-            if (row == null || row["dwItemID"].Take((int)row["dwCount"]).Any(e => !owned.Contains((int)e)) || !p.Claimed.Add("book:" + bookId)) return false;
+            int slot = Array.IndexOf(p.Data.nBookReward, 0);
+            if (row == null || row["dwItemID"].Take((int)row["dwCount"]).Any(e => !owned.Contains((int)e)) || p.Data.nBookReward.Contains(bookId) || slot < 0) return false;
+            p.Data.nBookReward[slot] = bookId;
             Pay(p.Data, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
             return true;
         }

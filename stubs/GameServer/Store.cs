@@ -24,8 +24,6 @@ namespace GameServer
         // Gifts this player sent, by friend.
         public List<JsonStruct.GiifInfo> Gifts = new List<JsonStruct.GiifInfo>();
         public uint GuildId;
-        // Rewards already given once: books, quests ("type:id").
-        public HashSet<string> Claimed = new HashSet<string>();
         public int StageId;
         public uint PlayKey;
         public int NextSerial = 1;

@@ -29,7 +29,11 @@ namespace Game.Tests
             Job11_UIFramework.Replies();
             Engine.RunFrames(3);
             Assert.Equal(106, GameDataMng.Inst.cur_player.gold);
-            lock (World.Server.Store.Lock) Assert.Equal(106, me.Data.nGold);
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal(106, me.Data.nGold);
+                Assert.Contains(1, me.Data.nBookReward);
+            }
             // the row shows the set complete, and the book's popup is up
             Assert.True(row.obj_btn[2].activeSelf);
             Assert.False(row.obj_btn[1].activeSelf);
