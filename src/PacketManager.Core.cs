@@ -203,6 +203,9 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_COMBINE_MATERIAL_ID:
 			Parse_Combine_Material((_PACKET_SERVER_CLIENT_COMBINE_MATERIAL)o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_COMBINE_MONSTER_ID:
+			Parse_Combine_Monster((_PACKET_SERVER_CLIENT_COMBINE_MONSTER)o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_MAKE_ITEM_ID:
 			Parse_Make_Item((_PACKET_SERVER_CLIENT_MAKE_ITEM)o, ref nReturnCode);
 			break;

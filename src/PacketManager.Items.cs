@@ -134,4 +134,36 @@ public sealed partial class PacketManager
 		if (mix && mix.gameObject.activeInHierarchy)
 			mix.ShowResult(packet.nOutput, packet.nCount);
 	}
+
+	// A monster combine: the purse, the material monsters gone and the monster made, and the combines left; the open combine
+	// screen shows the count and takes input again.
+	private void Parse_Combine_Monster(_PACKET_SERVER_CLIENT_COMBINE_MONSTER packet, ref int nReturnCode)
+	{
+		nReturnCode = packet.nReturnCode;
+		SingletonBase<UIMng>.Inst.OnImportantEnable(true);
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		uint pid = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		player.cash = packet.nCash;
+		player.gold = packet.nGold;
+		player.jewel = packet.nJewel;
+		foreach (int serial in packet.nMaterialSerial)
+		{
+			int index = serial == 0 ? -1 : System.Array.FindIndex(player.user_data.MonsterData, m => m != null && m.nSerial == serial);
+			if (index < 0)
+				continue;
+			player.user_data.MonsterData[index] = new _MONSTER_DATA();
+			SingletonBase<ItemMng>.Inst.AddMonster(pid, new _MONSTER_DATA { nSerial = serial });
+		}
+		player.Add_Monster_Data(packet.MonsterData);
+		SingletonBase<ItemMng>.Inst.AddMonster(pid, packet.MonsterData);
+		UILobbyTop.UpdateUserInfo();
+		UIMix mix = SingletonBase<UIMng>.Inst.GetUI<UIMix>(UIMng.UIID.MONSTER_MIX);
+		if (mix && mix.gameObject.activeInHierarchy)
+			mix.ChangeCombineCount(packet.nRepeatCount);
+	}
 }

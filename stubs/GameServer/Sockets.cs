@@ -560,6 +560,33 @@ namespace GameServer
                     r.MaterialData = d.MaterialData;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_COMBINE_MONSTER_ID:
+                {
+                    // A combine the player is offered (nCombineList, TABLE_COMBINE) with repeats left (nCombine): its material
+                    // monster (dwmaterialId1) and one monster of each grade it lists (dwgrade) go, with its gold and jewel, and its
+                    // monster (dwcombineId) comes.
+                    var q = (_PACKET_CLIENT_SERVER_COMBINE_MONSTER)request;
+                    var r = (_PACKET_SERVER_CLIENT_COMBINE_MONSTER)reply;
+                    int index = Array.IndexOf(d.nCombineList, q.nCombineList);
+                    JToken row = index < 0 ? null : m_Server.Catalogue.Row("TABLE_COMBINE", "dwID", q.nCombineList);
+                    _MONSTER_DATA[] used = d.MonsterData.Where(m => m.nSerial != 0 && q.nMaterialSerial.Contains(m.nSerial)).ToArray();
+                    _MONSTER_DATA main = used.FirstOrDefault(m => row != null && m.nMonsterID == (int)row["dwmaterialId1"]);
+                    List<int> grades = used.Where(m => m != main).Select(m => (int?)m_Server.Catalogue.Row("TABLE_CREATURE", "dwID", m.nMonsterID)?["dwGrade"] ?? 0).OrderBy(g => g).ToList();
+                    bool matched = main != null && row["dwgrade"].Select(g => (int)g).Where(g => g != 0).OrderBy(g => g).SequenceEqual(grades) && used.Length == q.nMaterialSerial.Count(s => s != 0);
+                    int code = !matched || d.nCombine[index] <= 0 ? ErrorCode.ERROR_CONDITION : d.nGold < (int)row["dwGold"] ? ErrorCode.ERROR_NEED_GOLD : d.nJewel < (int)row["dwjewel"] ? ErrorCode.ERROR_NEED_JEWEL : common.SUCCESS;
+                    if (code != common.SUCCESS) { SetField(reply, "nReturnCode", code); return; }
+                    foreach (_MONSTER_DATA m in used) { m.nSerial = 0; m.nMonsterID = 0; m.nLevel = 0; m.nEnchant = 0; }
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_GOLD, (int)row["dwGold"]);
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_JEWEL, (int)row["dwjewel"]);
+                    _MONSTER_DATA made = d.MonsterData.First(m => m.nSerial == 0);
+                    made.nSerial = p.NextSerial++;
+                    made.nMonsterID = (int)row["dwcombineId"];
+                    made.nLevel = 1;
+                    r.MonsterData = made;
+                    r.nRepeatCount = --d.nCombine[index];
+                    r.nDay = d.nCombineDay;
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID:
                 case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT_ID:
                 case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID:
