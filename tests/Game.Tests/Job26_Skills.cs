@@ -9,7 +9,7 @@ namespace Game.Tests
     public class Job26_Skills
     {
         // Tree 1 of the warrior's skill book (TABLE_SKILL_BOOK 101) holds the skill-point nodes 101 and 102, up to level 3.
-        static PlayerRecord SignIn(int points, int level101, int gold = 0)
+        static PlayerRecord SignIn(int points, int level101, int gold = 0, int cash = 0)
         {
             Host.Boot.ArraySizes["UINewSkillList.ui_skill_combo_list"] = 3;
             Host.Boot.ArraySizes["UISkillComboList.positions"] = 2;
@@ -24,6 +24,7 @@ namespace Game.Tests
                 a.nAvatarID = 101;
                 a.nSkillPoint = points;
                 d.nGold = gold;
+                d.nCash = cash;
                 if (level101 > 0) a.SkillCombo[0] = new _SKILL_COMBO { nID = 101, nLevel = level101 };
             });
         }
@@ -93,6 +94,23 @@ namespace Game.Tests
             Assert.Equal(200, GameDataMng.Inst.cur_player.gold);
             Assert.Equal("0/3", Node(ui, 0).txt_level.text);
             Assert.Equal("10", ui.txt_remain_skill_point.text);
+            World.NoErrors();
+        }
+
+        // Buying a skill point, through the count dialog: row 10601's cash a point, and the tree has one more to spend.
+        [Fact]
+        public void BoughtSkillPointIsAddedToSpend()
+        {
+            PlayerRecord me = SignIn(0, 0, 0, 100);
+            UINewSkillList ui = Open();
+            ui.OnClickBuySkillPoint();
+            Engine.RunFrames(2);
+            Object.FindObjectsOfType<UIMessagebox>().Single(b => b.gameObject.activeInHierarchy).OnOkClick();
+            Job11_UIFramework.Replies();
+            Assert.Equal(90, GameDataMng.Inst.cur_player.cash);
+            Assert.Equal(1, Stored(me).nSkillPointMax);
+            Assert.Equal(1, GameDataMng.Inst.cur_avatar.nSkillPoint);
+            Assert.Equal("1", ui.txt_remain_skill_point.text);
             World.NoErrors();
         }
 
