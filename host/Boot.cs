@@ -97,6 +97,31 @@ namespace Host
             { "UIGuildWar_Start.guildWarStart_Memberinfo", 20 },
             // A siege upgrade slot's four states: locked, empty, upgrading, complete.
             { "UISiegeUpgradeInfo.activers", 4 },
+            // Smelting: four materials and four skill slots (shown to the recipe's slot count), and the reel of the recipe's
+            // twenty-five skill options.
+            { "UIItemMake.ui_material_items_icon", 4 },
+            { "UIItemMake.txt_material_items_count", 4 },
+            { "UIItemMake.ui_items_skill", 4 },
+            { "UIItemMake.ui_items_skill_block", 4 },
+            { "UIItemMake.ui_items_random_skill", 25 },
+        };
+
+        // A screen's toggle tabs and how many toggles each holds, the first saved checked: the monster book's two books and
+        // the categories of each.
+        public static readonly Dictionary<string, int> ToggleTabs = new Dictionary<string, int>
+        {
+            { "UIMonsterBook.ui_toggle_tab", 2 },
+            { "UIMonsterBook.ui_monster_toggle_tab", 1 },
+            { "UIMonsterBook.ui_item_toggle_tab", 1 },
+        };
+
+        // A screen's lists (UIReuseTable) and the rows each holds: the row's script (on a UIReuseItem) and how many (the monster
+        // book's sets, an event page's quests).
+        public static readonly Dictionary<string, KeyValuePair<Type, int>> Rows = new Dictionary<string, KeyValuePair<Type, int>>
+        {
+            { "UIMonsterBook.ui_monster_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
+            { "UIMonsterBook.ui_item_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
+            { "UIEvent.ui_reuse_table", new KeyValuePair<Type, int>(typeof(UIEventInfo), 3) },
         };
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
@@ -356,8 +381,41 @@ namespace Host
             if (Holds.TryGetValue(comp.GetType(), out parts))
                 foreach (Type part in parts)
                     Widget(go, go, part.Name, part, 0);
+            Lists(comp);
             if (!(comp is Transform))
                 s_Screens[comp] = false;
+        }
+
+        // A screen's toggle tabs and lists as ToggleTabs and Rows say; a row's fields name objects inside it or its screen.
+        static void Lists(Component screen)
+        {
+            foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                string key = screen.GetType().Name + "." + f.Name;
+                int count;
+                KeyValuePair<Type, int> row;
+                UIToggleTab tab = f.GetValue(screen) as UIToggleTab;
+                if (tab != null && tab.ui_toggle.Length == 0 && ToggleTabs.TryGetValue(key, out count))
+                {
+                    tab.ui_toggle = new UIToggle[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        tab.ui_toggle[i] = (UIToggle)Widget(null, tab.gameObject, "ui_toggle[" + i + "]", typeof(UIToggle), 1);
+                        tab.ui_toggle[i].startsActive = i == 0;
+                    }
+                }
+                UIReuseTable table = f.GetValue(screen) as UIReuseTable;
+                if (table != null && table.transform.childCount == 0 && Rows.TryGetValue(key, out row))
+                {
+                    for (int i = 0; i < row.Value; i++)
+                    {
+                        GameObject go = Child(table.gameObject, row.Key.Name + "[" + i + "]");
+                        go.AddComponent<UIReuseItem>();
+                        Fill(go, go, go.AddComponent(row.Key), 1);
+                        go.SetActive(true);
+                    }
+                }
+            }
         }
 
         // Gives each field that the inspector would fill and that is still unset what a saved scene or prefab holds: an

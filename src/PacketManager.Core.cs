@@ -188,6 +188,33 @@ public sealed partial class PacketManager
 			nReturnCode = ((_PACKET_SERVER_CLIENT_SKILLPOINT)o).nReturnCode;
 			Parse_Skill_Point((_PACKET_SERVER_CLIENT_SKILLPOINT)o);
 			break;
+		case _PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).nReturnCode;
+			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).nGold, ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).nCash, ((_PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR)o).AvatarData);
+			break;
+		case _PACKET_SERVER_CLIENT_BUY_SKILLPOINT_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).nReturnCode;
+			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).nGold, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).nCash, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT)o).AvatarData);
+			break;
+		case _PACKET_SERVER_CLIENT_BUY_SKILLPOINT2_ID:
+			nReturnCode = ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nReturnCode;
+			Parse_Skill_Avatar(id, nReturnCode, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nGold, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).nCash, ((_PACKET_SERVER_CLIENT_BUY_SKILLPOINT2)o).AvatarData);
+			break;
+		case _PACKET_SERVER_CLIENT_MONSTER_BOOK_ID:
+		case _PACKET_SERVER_CLIENT_ITEM_BOOK_ID:
+		case _PACKET_SERVER_CLIENT_BOOK_ID:
+		case _PACKET_SERVER_CLIENT_BOOK_ARRAY_ID:
+			Parse_Book(id, o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_COMBINE_MATERIAL_ID:
+			Parse_Combine_Material((_PACKET_SERVER_CLIENT_COMBINE_MATERIAL)o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_COMBINE_MONSTER_ID:
+			Parse_Combine_Monster((_PACKET_SERVER_CLIENT_COMBINE_MONSTER)o, ref nReturnCode);
+			break;
+		case _PACKET_SERVER_CLIENT_MAKE_ITEM_ID:
+			Parse_Make_Item((_PACKET_SERVER_CLIENT_MAKE_ITEM)o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_STATE_ID:
 			Parse_State(o, ref nReturnCode);
 			break;
@@ -837,6 +864,11 @@ public sealed partial class PacketManager
 			checkErrorCode(packet.nID, packet.nReturnCode);
 			return;
 		}
+		RefreshSkillScreens();
+	}
+
+	private void RefreshSkillScreens()
+	{
 		UINewSkillList list = SingletonBase<UIMng>.Inst.GetUI<UINewSkillList>(UIMng.UIID.SKILL_LIST);
 		if (list && list.gameObject.activeInHierarchy)
 		{

@@ -1497,6 +1497,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nCash;
+            public int nGold;
+            public int nSocial;
 
             public _PACKET_SERVER_CLIENT_BOOK_ARRAY()
             {
@@ -1520,6 +1523,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nGold;
+            public int nCash;
+            public Struct._AVATAR_DATA AvatarData = new Struct._AVATAR_DATA();
 
             public _PACKET_SERVER_CLIENT_BUY_SKILLPOINT()
             {
@@ -1532,6 +1538,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nGold;
+            public int nCash;
+            public Struct._AVATAR_DATA AvatarData = new Struct._AVATAR_DATA();
 
             public _PACKET_SERVER_CLIENT_BUY_SKILLPOINT2()
             {
@@ -2940,6 +2949,9 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public int nGold;
+            public int nCash;
+            public Struct._AVATAR_DATA AvatarData = new Struct._AVATAR_DATA();
 
             public _PACKET_SERVER_CLIENT_SKILLPOINT_CLEAR()
             {

@@ -463,14 +463,20 @@ namespace GameServer
                     SetField(reply, "nReturnCode", ErrorCode.ERROR_INVALID_RECEIPT);
                     return;
                 case _PACKET_CLIENT_SERVER_BOOK_ID:
+                case _PACKET_CLIENT_SERVER_BOOK_ARRAY_ID:
                 {
-                    // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.
-                    var q = (_PACKET_CLIENT_SERVER_BOOK)request;
-                    JToken row = m_Server.Catalogue.Row("TABLE_BOOK", "dwID", q.nBookID);
-                    if (row == null || !p.Claimed.Add("book:" + q.nBookID)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
-                    Pay(d, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+                    // A finished book's reward, given once: dwRewardCount of the money type dwRewardType. "All rewards" claims
+                    // each book of its list so; it is refused when none is given.
+                    int[] books = id == _PACKET_CLIENT_SERVER_BOOK_ID ? new[] { ((_PACKET_CLIENT_SERVER_BOOK)request).nBookID } : ((_PACKET_CLIENT_SERVER_BOOK_ARRAY)request).nBookID;
+                    if (books.Count(book => ClaimBook(p, book)) == 0) { SetField(reply, "nReturnCode", ErrorCode.ERROR_ALEADY_REWARD); return; }
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_MONSTER_BOOK_ID:
+                    ((_PACKET_SERVER_CLIENT_MONSTER_BOOK)reply).nMonsterBook = d.nMonsterBook;
+                    break;
+                case _PACKET_CLIENT_SERVER_ITEM_BOOK_ID:
+                    ((_PACKET_SERVER_CLIENT_ITEM_BOOK)reply).nItemBook = d.nItemBook;
+                    break;
                 case _PACKET_CLIENT_SERVER_ENCHANT_ITEM_ID:
                 {
                     // Each material adds its enchant row's points, for ReqMoneyG gold each; every dwEnchantpoint points is a level.
@@ -758,6 +764,130 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_UNREGISTGUILD_ID:
                     LeaveGuild(p);
                     break;
+                case _PACKET_CLIENT_SERVER_EQUIP_ITEM_ID:
+                case _PACKET_CLIENT_SERVER_UNEQUIP_ITEM_ID:
+                case _PACKET_CLIENT_SERVER_EQUIP_COSTUME_ID:
+                case _PACKET_CLIENT_SERVER_UNEQUIP_COSTUME_ID:
+                {
+                    // The player's own item (or costume) goes into the avatar's slot of its table row (nEquip[slot - 1],
+                    // nCostume[slot - COSTUME_WEAPON]), or leaves the slot that holds it.
+                    bool costume = id == _PACKET_CLIENT_SERVER_EQUIP_COSTUME_ID || id == _PACKET_CLIENT_SERVER_UNEQUIP_COSTUME_ID;
+                    bool equip = id == _PACKET_CLIENT_SERVER_EQUIP_ITEM_ID || id == _PACKET_CLIENT_SERVER_EQUIP_COSTUME_ID;
+                    int serial = Field(request, costume ? "nCostumeSerial" : "nItemSerial"), avatarSerial = Field(request, "nSerial");
+                    int itemId = serial == 0 ? 0 : costume ? d.CostumeData.FirstOrDefault(x => x.nSerial == serial)?.nCostumeID ?? 0 : d.ItemData.FirstOrDefault(x => x.nSerial == serial)?.nItemID ?? 0;
+                    JToken row = m_Server.Catalogue.Row("TABLE_ITEM", "dwID", itemId);
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == avatarSerial && a.nSerial != 0);
+                    int[] slots = costume ? avatar?.nCostume : avatar?.nEquip;
+                    int index = row == null ? -1 : (int)row["dwEquipSlot"] - (costume ? (int)_TABLE_ITEM.SLOT.COSTUME_WEAPON : (int)_TABLE_ITEM.SLOT.WEAPON);
+                    if (slots == null || index < 0 || index >= slots.Length || (!equip && slots[index] != serial)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_OWN); return; }
+                    slots[index] = equip ? serial : 0;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_COSTUME_SHOW_ID:
+                {
+                    var q = (_PACKET_CLIENT_SERVER_COSTUME_SHOW)request;
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == q.nSerial && a.nSerial != 0);
+                    if (avatar == null || q.nSlot < 0 || q.nSlot >= avatar.nCostumeShow.Length) { SetField(reply, "nReturnCode", ErrorCode.ERROR_OWN); return; }
+                    avatar.nCostumeShow[q.nSlot] = q.nCostumeShow;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_MAKE_ITEM_ID:
+                {
+                    // Smelting: the item's recipe row (TABLE_RECIPE) takes its materials (dwMaterial, dwMaterialCount) and gives the
+                    // item one of its skill options (dwSkillOptionID) that it lacks, in a free one of its dwSlotCount slots.
+                    var q = (_PACKET_CLIENT_SERVER_MAKE_ITEM)request;
+                    var r = (_PACKET_SERVER_CLIENT_MAKE_ITEM)reply;
+                    _ITEM_DATA item = d.ItemData.FirstOrDefault(x => x.nSerial == q.nItemSerial && x.nSerial != 0);
+                    JToken recipe = item == null ? null : m_Server.Catalogue.Row("TABLE_RECIPE", "dwItemID", item.nItemID);
+                    int slot = recipe == null ? -1 : Array.IndexOf(item.nRandomSkill, 0);
+                    if (slot < 0 || slot >= (int)recipe["dwSlotCount"] || q.eMoneyType != Enum.eMONEYTYPE.MONEYTYPE_GOLD) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    var needs = recipe["dwMaterial"].Select((m, i) => new { id = (int)m, count = (int)recipe["dwMaterialCount"][i] }).Where(m => m.id != 0).ToArray();
+                    if (needs.Any(m => (d.MaterialData.FirstOrDefault(x => x.nItemID == m.id)?.nCount ?? 0) < m.count)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_MATERIAL_COUNT); return; }
+                    foreach (var m in needs) d.MaterialData.First(x => x.nItemID == m.id).nCount -= m.count;
+                    int[] options = recipe["dwSkillOptionID"].Select(o => (int)o).Where(o => o != 0 && !item.nRandomSkill.Contains(o)).ToArray();
+                    item.nRandomSkill[slot] = options[Random.Shared.Next(options.Length)];
+                    r.ItemData = item;
+                    r.MaterialData = d.MaterialData;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_COMBINE_MATERIAL_ID:
+                {
+                    // Item mix: the recipe (TABLE_ITEM_MIX) takes its materials and dwCoinValue gold, count times, and makes
+                    // dwOutput_Item_Count of its output each time (a material's count, or an item).
+                    var q = (_PACKET_CLIENT_SERVER_COMBINE_MATERIAL)request;
+                    var r = (_PACKET_SERVER_CLIENT_COMBINE_MATERIAL)reply;
+                    JToken mix = m_Server.Catalogue.Row("TABLE_ITEM_MIX", "dwID", q.nCombineList);
+                    JToken output = mix == null ? null : m_Server.Catalogue.Row("TABLE_ITEM", "dwID", (int)mix["dwOutputID"]);
+                    if (output == null || q.nCombineCount < 1 || q.nCombineCount > (int)mix["dwItemMix_MaxCount"]) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    var needs = Enumerable.Range(1, 4).Select(k => new { id = (int)mix["dwMaterial_ID" + k], count = (int)mix["dwMaterial_count" + k] * q.nCombineCount }).Where(m => m.id != 0).ToArray();
+                    int price = (int)mix["dwCoinValue"] * q.nCombineCount, made = (int)mix["dwOutput_Item_Count"] * q.nCombineCount, outputId = (int)mix["dwOutputID"];
+                    if (needs.Any(m => (d.MaterialData.FirstOrDefault(x => x.nItemID == m.id)?.nCount ?? 0) < m.count)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_MATERIAL_COUNT); return; }
+                    if (d.nGold < price) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_GOLD); return; }
+                    bool material = (int)output["dwItemType"] == (int)_TABLE_ITEM.ITEM_TYPE.MATERIAL;
+                    _MATERIAL_DATA stack = material ? d.MaterialData.FirstOrDefault(x => x.nItemID == outputId) ?? d.MaterialData.FirstOrDefault(x => x.nItemID == 0) : null;
+                    _ITEM_DATA item = material ? null : d.ItemData.FirstOrDefault(x => x.nSerial == 0);
+                    if (stack == null && item == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_MAX_ITEM); return; }
+                    foreach (var m in needs) d.MaterialData.First(x => x.nItemID == m.id).nCount -= m.count;
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_GOLD, price);
+                    if (stack != null) { stack.nItemID = outputId; stack.nCount += made; }
+                    else { item.nSerial = p.NextSerial++; item.nItemID = outputId; item.nCount = made; r.ItemData = item; }
+                    r.nOutput = outputId;
+                    r.nCount = made;
+                    r.MaterialData = d.MaterialData;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_COMBINE_MONSTER_ID:
+                {
+                    // A combine the player is offered (nCombineList, TABLE_COMBINE) with repeats left (nCombine): its material
+                    // monster (dwmaterialId1) and one monster of each grade it lists (dwgrade) go, with its gold and jewel, and its
+                    // monster (dwcombineId) comes.
+                    var q = (_PACKET_CLIENT_SERVER_COMBINE_MONSTER)request;
+                    var r = (_PACKET_SERVER_CLIENT_COMBINE_MONSTER)reply;
+                    int index = Array.IndexOf(d.nCombineList, q.nCombineList);
+                    JToken row = index < 0 ? null : m_Server.Catalogue.Row("TABLE_COMBINE", "dwID", q.nCombineList);
+                    _MONSTER_DATA[] used = d.MonsterData.Where(m => m.nSerial != 0 && q.nMaterialSerial.Contains(m.nSerial)).ToArray();
+                    _MONSTER_DATA main = used.FirstOrDefault(m => row != null && m.nMonsterID == (int)row["dwmaterialId1"]);
+                    List<int> grades = used.Where(m => m != main).Select(m => (int?)m_Server.Catalogue.Row("TABLE_CREATURE", "dwID", m.nMonsterID)?["dwGrade"] ?? 0).OrderBy(g => g).ToList();
+                    bool matched = main != null && row["dwgrade"].Select(g => (int)g).Where(g => g != 0).OrderBy(g => g).SequenceEqual(grades) && used.Length == q.nMaterialSerial.Count(s => s != 0);
+                    int code = !matched || d.nCombine[index] <= 0 ? ErrorCode.ERROR_CONDITION : d.nGold < (int)row["dwGold"] ? ErrorCode.ERROR_NEED_GOLD : d.nJewel < (int)row["dwjewel"] ? ErrorCode.ERROR_NEED_JEWEL : common.SUCCESS;
+                    if (code != common.SUCCESS) { SetField(reply, "nReturnCode", code); return; }
+                    foreach (_MONSTER_DATA m in used) { m.nSerial = 0; m.nMonsterID = 0; m.nLevel = 0; m.nEnchant = 0; }
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_GOLD, (int)row["dwGold"]);
+                    Pay(d, (int)Enum.eMONEYTYPE.MONEYTYPE_JEWEL, (int)row["dwjewel"]);
+                    _MONSTER_DATA made = d.MonsterData.First(m => m.nSerial == 0);
+                    made.nSerial = p.NextSerial++;
+                    made.nMonsterID = (int)row["dwcombineId"];
+                    made.nLevel = 1;
+                    r.MonsterData = made;
+                    r.nRepeatCount = --d.nCombine[index];
+                    r.nDay = d.nCombineDay;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID:
+                case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT_ID:
+                case _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID:
+                {
+                    // A reset (shop row 10301's price) clears the avatar's skill tree and gives back its points: its level's
+                    // dwSkillExp and those bought. A purchase (row 10601's price a point) adds points, up to 40 bought in all.
+                    bool reset = id == _PACKET_CLIENT_SERVER_SKILLPOINT_CLEAR_ID;
+                    int serial = Field(request, "nSerial"), count = reset ? 0 : id == _PACKET_CLIENT_SERVER_BUY_SKILLPOINT2_ID ? Field(request, "nPoint") : 1;
+                    _AVATAR_DATA avatar = d.AvatarData.FirstOrDefault(a => a.nSerial == serial && a.nSerial != 0);
+                    int type, price;
+                    bool priced = m_Server.Catalogue.ShopPrice(reset ? 10301 : 10601, out type, out price);
+                    int code = avatar == null || !priced ? ErrorCode.ERROR_TABLE
+                        : !reset && (count < 1 || avatar.nSkillPointMax + count > 40) ? ErrorCode.ERROR_CONDITION : Afford(d, type, reset ? price : price * count);
+                    if (code != common.SUCCESS) { SetField(reply, "nReturnCode", code); return; }
+                    Pay(d, type, reset ? price : price * count);
+                    if (reset)
+                    {
+                        foreach (_SKILL_COMBO combo in avatar.SkillCombo) combo.nID = combo.nLevel = 0;
+                        avatar.nSkillPoint = ((int?)m_Server.Catalogue.Row("TABLE_EXP", "dwID", avatar.nLevel)?["dwSkillExp"] ?? 0) + avatar.nSkillPointMax;
+                    }
+                    avatar.nSkillPoint += count;
+                    avatar.nSkillPointMax += count;
+                    SetField(reply, "AvatarData", avatar);
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_SKILLPOINT_ID:
                 {
                     // A skill-tree node (its TABLE_SKILL_POINT row) goes up a level for the row's dwPoint skill points, from the
@@ -902,6 +1032,19 @@ namespace GameServer
                 }
                 default: return false;
             }
+        }
+
+        // A book whose entries (dwItemID, dwCount of them) are all in the player's monster (book type 1) or item book pays its
+        // reward once.
+        bool ClaimBook(PlayerRecord p, int bookId)
+        {
+            JToken row = bookId == 0 ? null : m_Server.Catalogue.Row("TABLE_BOOK", "dwID", bookId);
+            int[] owned = (int?)row?["dwBookType"] == 1 ? p.Data.nMonsterBook : p.Data.nItemBook;
+            int slot = Array.IndexOf(p.Data.nBookReward, 0);
+            if (row == null || row["dwItemID"].Take((int)row["dwCount"]).Any(e => !owned.Contains((int)e)) || p.Data.nBookReward.Contains(bookId) || slot < 0) return false;
+            p.Data.nBookReward[slot] = bookId;
+            Pay(p.Data, (int)row["dwRewardType"], -(int)row["dwRewardCount"]);
+            return true;
         }
 
         // A quest's reward row: a currency goes to the purse (the reply's balances), an item, monster or material comes by mail.
@@ -1058,6 +1201,11 @@ namespace GameServer
                 Array.Copy(source, target, Math.Min(source.Length, target.Length));
             else
                 to.SetValue(owner, value);
+        }
+
+        static int Field(object o, string name)
+        {
+            return (int)o.GetType().GetField(name).GetValue(o);
         }
 
         static void SetField(object o, string name, object value)
