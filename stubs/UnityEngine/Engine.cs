@@ -137,9 +137,6 @@ namespace UnityEngine
             }
             s_Objects.Clear();
         }
-
-        public static void SendPause(bool paused) { SendToAll("OnApplicationPause", paused); }
-        public static void SendFocus(bool focused) { SendToAll("OnApplicationFocus", focused); }
         public static void SendToAll(string message, object arg)
         {
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
@@ -314,22 +311,6 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<string, Type> s_TypeCache = new Dictionary<string, Type>();
-        internal static Type FindType(string name) { Type t = FindAnyType(name); return t != null && typeof(Component).IsAssignableFrom(t) ? t : null; }
-        internal static Type FindAnyType(string name)
-        {
-            lock (s_TypeCache)
-            {
-                if (s_TypeCache.TryGetValue(name, out Type found)) return found;
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    Type[] types;
-                    try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-                    found = types.FirstOrDefault(x => typeof(Object).IsAssignableFrom(x) && (x.Name == name || x.FullName == name));
-                    if (found != null) break;
-                }
-                return s_TypeCache[name] = found;
-            }
-        }
 
         // ---- messages to a GameObject ----
         internal static bool Send(GameObject go, string method, object value)
@@ -443,7 +424,6 @@ namespace UnityEngine
             if (i < 0) { Scenes.Add(name); i = Scenes.Count - 1; }
             return i;
         }
-        internal static string SceneName(int index) { return index >= 0 && index < Scenes.Count ? Scenes[index] : null; }
 
         internal static AsyncOperation RequestLoad(string name, bool additive, bool async)
         {
@@ -452,7 +432,6 @@ namespace UnityEngine
             s_Loads.Add(op);
             return op;
         }
-        internal static bool IsLoading { get { return s_Loads.Count > 0; } }
 
         static void RunLoads()
         {

@@ -30,11 +30,6 @@ namespace Firebase.Analytics
             Add("collection:" + enabled);
         }
 
-        public static void SetUserId(string id)
-        {
-            Add("user:" + id);
-        }
-
         public static void LogEvent(string name, params Parameter[] parameters)
         {
             string entry = "event:" + name;

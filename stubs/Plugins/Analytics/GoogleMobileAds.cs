@@ -21,7 +21,6 @@ namespace GoogleMobileAds.Api
     public class Reward : EventArgs
     {
         public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class AdSize

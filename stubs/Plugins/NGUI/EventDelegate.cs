@@ -58,7 +58,6 @@ public class EventDelegate
     public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
     public MonoBehaviour target { get { return mTarget; } set { mTarget = value; ClearCache(); } }
-    public string methodName { get { return mMethodName; } set { mMethodName = value; ClearCache(); } }
 
     // One slot per argument of the method, made when the method is known.
     public Parameter[] parameters

@@ -30,7 +30,6 @@ public class UILabel : UIWidget
     }
 
     public int fontSize { get { return mFontSize; } set { mFontSize = Mathf.Max(1, value); isChanged = true; ProcessText(); } }
-    public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; ProcessText(); } }
     public Object ambigiousFont { get { return mFont; } set { mFont = value; isChanged = true; } }
     public Font trueTypeFont { get { return mFont as Font; } set { mFont = value; } }
 

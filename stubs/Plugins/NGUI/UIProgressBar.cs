@@ -83,12 +83,6 @@ public class UIInput : MonoBehaviour
     [SerializeField] string mValue = "";
     [SerializeField] string mDefaultText = "";
 
-    public string defaultText
-    {
-        get { return mDefaultText; }
-        set { mDefaultText = value ?? ""; UpdateLabel(); }
-    }
-
     public string value
     {
         get { return mValue; }
@@ -128,8 +122,6 @@ public class UIInput : MonoBehaviour
         if (label == null) label = GetComponentInChildren<UILabel>();
         if (label != null && string.IsNullOrEmpty(mDefaultText)) mDefaultText = label.text;
     }
-
-    public void OnSelect(bool isSelected) { this.isSelected = isSelected; }
 }
 
 public class UIPopupList : MonoBehaviour
@@ -152,7 +144,4 @@ public class UIPopupList : MonoBehaviour
             finally { current = null; }
         }
     }
-
-    public void AddItem(string text) { items.Add(text); }
-    public void Clear() { items.Clear(); }
 }

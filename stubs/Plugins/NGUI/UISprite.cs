@@ -35,11 +35,6 @@ public class UIAtlas : MonoBehaviour
         if (string.IsNullOrEmpty(name)) return null;
         return spriteList.Find(s => s.name == name);
     }
-
-    public List<string> GetListOfSprites()
-    {
-        return spriteList.ConvertAll(s => s.name);
-    }
 }
 
 public class UISprite : UIBasicSprite

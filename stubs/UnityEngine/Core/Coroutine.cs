@@ -45,7 +45,6 @@ namespace UnityEngine
         internal int m_RequestFrame;
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_Progress; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         internal void Complete() { m_IsDone = true; m_Progress = 1f; }
     }

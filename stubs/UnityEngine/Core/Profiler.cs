@@ -3,11 +3,6 @@ namespace UnityEngine
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
         public static uint usedHeapSize { get { return (uint)System.Math.Min(uint.MaxValue, System.GC.GetTotalMemory(false)); } }
-        public static uint GetMonoHeapSize() { return usedHeapSize; }
-        public static uint GetMonoUsedSize() { return usedHeapSize; }
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
     }
 }

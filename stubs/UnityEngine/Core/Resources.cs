@@ -96,20 +96,7 @@ namespace UnityEngine
             }
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            string dir = Path.Combine(Engine.ResourcesRoot, (path ?? "").Trim('/'));
-            if (!Directory.Exists(dir)) return new Object[0];
-            string rel = (path ?? "").Trim('/');
-            return Directory.EnumerateFiles(dir).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load((rel.Length > 0 ? rel + "/" : "") + Path.GetFileNameWithoutExtension(f), systemTypeInstance))
-                .Where(o => o != null && systemTypeInstance.IsInstanceOfType(o)).ToArray();
-        }
-
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var request = new ResourceRequest { m_Asset = Load(path, type) };
@@ -118,18 +105,11 @@ namespace UnityEngine
         }
 
         public static T LoadAssetAtPath<T>(string assetPath) where T : Object { return null; }
-        public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Complete();
             return op;
         }
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            lock (s_Cache) foreach (var key in s_Cache.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToList()) s_Cache.Remove(key);
-        }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindAll(type, true).ToArray(); }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindAll(typeof(T), true).Cast<T>().ToArray(); }
     }
 }

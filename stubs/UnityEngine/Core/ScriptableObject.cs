@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(string className) { return CreateInstance(Engine.FindAnyType(className)); }
         public static ScriptableObject CreateInstance(Type type)
         {
             if (type == null) return null;

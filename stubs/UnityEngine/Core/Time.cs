@@ -17,13 +17,9 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
-        public static float smoothDeltaTime { get { return s_SmoothDelta; } }
-        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
         public static float timeScale { get; set; } = 1f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static int frameCount { get { return s_FrameCount; } }
-        public static int captureFramerate { get; set; }
 
         internal static void Advance(float frame)
         {

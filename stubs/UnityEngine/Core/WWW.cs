@@ -38,12 +38,9 @@ namespace UnityEngine
         public string url { get { return m_Url; } }
         public bool isDone { get { return m_Task.IsCompleted; } }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
-        public int bytesDownloaded { get { return isDone && m_Bytes != null ? m_Bytes.Length : 0; } }
         public string error { get { return isDone ? m_Error : null; } }
         public byte[] bytes { get { return isDone && m_Bytes != null ? m_Bytes : new byte[0]; } }
         public string text { get { return DecodeText(bytes); } }
-        public Dictionary<string, string> responseHeaders { get { return isDone ? m_Headers : new Dictionary<string, string>(); } }
         public Texture2D texture
         {
             get
@@ -57,20 +54,11 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
         public AssetBundle assetBundle { get { return isDone && string.IsNullOrEmpty(error) && m_Bytes != null ? AssetBundle.CreateFromMemoryImmediate(m_Bytes) : null; } }
-        public AudioClip audioClip { get { return (AudioClip)Engine.CreateBlank(typeof(AudioClip)); } }
-        public ThreadPriority threadPriority { get; set; }
-        public void LoadImageIntoTexture(Texture2D tex) { }
 
         public void Dispose() { if (!m_Task.IsCompleted) m_Cancel.Cancel(); }
-
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
         public static string EscapeURL(string s, Encoding e) { return s == null ? null : WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-        public static string UnEscapeURL(string s, Encoding e) { return s == null ? null : WebUtility.UrlDecode(s); }
 
         internal static string DecodeText(byte[] b)
         {

@@ -19,9 +19,6 @@ namespace UnityEngine
         public FieldType Get<FieldType>(string fieldName) { return Blank<FieldType>(fieldName); }
         public void Set<FieldType>(string fieldName, FieldType val) { }
         public FieldType GetStatic<FieldType>(string fieldName) { return Blank<FieldType>(fieldName); }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
 
         static T Blank<T>(string name)
@@ -39,6 +36,5 @@ namespace UnityEngine
     {
         public readonly string javaInterface;
         public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-        public virtual AndroidJavaObject Invoke(string methodName, object[] args) { return null; }
     }
 }

@@ -15,12 +15,7 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationCurve> m_Curves = new Dictionary<string, AnimationCurve>();
 
         public AnimationClip() { name = ""; }
-
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
-        public Bounds localBounds { get; set; }
-        public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); } }
 
         // As long as the latest key of its curves.
         public float length
@@ -33,32 +28,14 @@ namespace UnityEngine
                 return l;
             }
         }
-
-        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
-        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-        {
-            string key = relativePath + "/" + (type != null ? type.Name : "") + "." + propertyName;
-            if (curve == null) m_Curves.Remove(key); else m_Curves[key] = curve;
-        }
-        public void ClearCurves() { m_Curves.Clear(); }
-        public void EnsureQuaternionContinuity() { }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public sealed class AnimationEvent
     {
         public string functionName { get; set; } = "";
         public string stringParameter { get; set; } = "";
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
         public SendMessageOptions messageOptions { get; set; }
         public float time { get; set; }
-        public AnimationState animationState { get; internal set; }
-        public AnimatorStateInfo animatorStateInfo { get; internal set; }
-        public AnimatorClipInfo animatorClipInfo { get; internal set; }
-        public bool isFiredByLegacy { get { return animationState != null; } }
-        public bool isFiredByAnimator { get { return animationState == null; } }
     }
 
     public sealed class AnimationState
@@ -80,7 +57,6 @@ namespace UnityEngine
         public float weight { get; set; }
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
 
         WrapMode Wrap { get { return wrapMode != WrapMode.Default ? wrapMode : animation.wrapMode; } }
@@ -114,27 +90,11 @@ namespace UnityEngine
             set { m_Time = value; m_Stamp = Time.time; }
         }
 
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
-
         public float speed
         {
             get { return m_Speed; }
             set { Rebase(); m_Speed = value; }
         }
-
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? m_Speed / length : 0f; }
-            set { speed = value * length; }
-        }
-
-        public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
-        public void RemoveMixingTransform(Transform mix) { }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -153,16 +113,12 @@ namespace UnityEngine
         }
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
-        public Bounds localBounds { get; set; }
 
         public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 
         public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.Running) return true; return false; } }
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Running; }
 
         AnimationState StateOf(string name)
         {
@@ -186,49 +142,14 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            AnimationState s = StateOf(animation);
-            if (s == null) return;
-            s.weight = targetWeight;
-            s.enabled = true;
-        }
-
-        public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-        {
-            if (queue == QueueMode.PlayNow || !isPlaying) { Play(animation, mode); return this[animation]; }
-            return StateOf(animation);
-        }
-        public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
-
-        public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; } }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-        public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
-        public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-        public void Sample() { }
-        public void SyncLayer(int layer) { }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null) return;
             RemoveClip(newName);
             m_States.Add(new AnimationState(this, clip, newName));
         }
-
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
         public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
         public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
-        public int GetClipCount() { return m_States.Count; }
-        public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
         public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
     }
 

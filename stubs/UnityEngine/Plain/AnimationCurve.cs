@@ -44,29 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float t = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == key.time) return -1;
-            m_Keys.Add(key);
-            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-            return m_Keys.IndexOf(key);
-        }
-
-        public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); return AddKey(key); }
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
         public void SmoothTangents(int index, float weight)
         {
             if (index <= 0 || index >= m_Keys.Count - 1) return;

@@ -6,10 +6,7 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
         public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         protected virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         protected virtual Vector3 LocalSize { get { return Vector3.zero; } }
@@ -30,9 +27,6 @@ namespace UnityEngine
                 return new Bounds(c, ext * 2f);
             }
         }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 
     public class BoxCollider : Collider
@@ -72,7 +66,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         protected override Vector3 LocalCenter { get { return sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero; } }
         protected override Vector3 LocalSize { get { return sharedMesh != null ? sharedMesh.bounds.size : Vector3.zero; } }
     }
@@ -82,11 +75,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
-        public bool detectCollisions { get; set; } = true;
         public Vector3 velocity { get; private set; }
-        public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
         public CollisionFlags collisionFlags { get; private set; }
         protected override Vector3 LocalCenter { get { return center; } }
         protected override Vector3 LocalSize { get { return new Vector3(radius * 2f, System.Math.Max(height, radius * 2f), radius * 2f); } }
@@ -98,12 +87,6 @@ namespace UnityEngine
             collisionFlags = CollisionFlags.None;
             return collisionFlags;
         }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);
-            return false;
-        }
     }
 
     [System.Flags]
@@ -113,26 +96,15 @@ namespace UnityEngine
     {
         public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
     }
 
     public struct ContactPoint
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
     }
 
     public class Collision
     {
         public Collider collider { get; set; }
-        public Vector3 relativeVelocity { get; set; }
-        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }
 }

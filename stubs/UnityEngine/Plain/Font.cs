@@ -25,38 +25,21 @@ namespace UnityEngine
 
         public Font() { name = ""; }
         public Font(string name) { this.name = name; }
-
-        public Material material { get; set; }
-        public string[] fontNames { get; set; } = new string[0];
-        public bool dynamic { get { return true; } }
         public int fontSize { get; set; } = 16;
-        public int lineHeight { get { return fontSize; } }
-        public int ascent { get { return fontSize * 4 / 5; } }
-        public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];
         public static event Action<Font> textureRebuilt;
 
         static long Key(char c, int size, FontStyle style) { return ((long)c << 32) | ((long)(size & 0xFFFFFF) << 8) | (long)style; }
-
-        public bool HasCharacter(char c) { return true; }
-
-        public void RequestCharactersInTexture(string characters) { RequestCharactersInTexture(characters, 0, FontStyle.Normal); }
-        public void RequestCharactersInTexture(string characters, int size) { RequestCharactersInTexture(characters, size, FontStyle.Normal); }
         public void RequestCharactersInTexture(string characters, int size, FontStyle style)
         {
             if (characters == null) return;
             foreach (char c in characters) m_Requested.Add(Key(c, size, style));
         }
-
-        public bool GetCharacterInfo(char ch, out CharacterInfo info) { return GetCharacterInfo(ch, out info, 0, FontStyle.Normal); }
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) { return GetCharacterInfo(ch, out info, size, FontStyle.Normal); }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
         {
             int s = size > 0 ? size : fontSize;
             info = new CharacterInfo { index = ch, size = size, style = style, width = s * 0.5f, vert = new Rect(0f, 0f, s * 0.5f, -s) };
             return m_Requested.Contains(Key(ch, size, style));
         }
-
-        public static string[] GetOSInstalledFontNames() { return new string[0]; }
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -67,14 +50,10 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
-        public virtual void SetAllDirty() { }
     }
 
     public class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -83,9 +62,5 @@ namespace UnityEngine.UI
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public float lineSpacing { get; set; } = 1f;
     }
 }

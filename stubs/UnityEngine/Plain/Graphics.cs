@@ -4,56 +4,26 @@ namespace UnityEngine
 {
     public static class Graphics
     {
-        public static RenderTexture activeRenderTexture { get { return RenderTexture.active; } }
         public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
-        public static void Blit(Texture source, RenderTexture dest) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-        public static void DrawTexture(Rect screenRect, Texture texture) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
     }
 
     public static class GL
     {
         public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
-        public static bool sRGBWrite { get; set; }
-        public static bool wireframe { get; set; }
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
-        public static void PushMatrix() { }
-        public static void PopMatrix() { }
-        public static void LoadOrtho() { }
-        public static void LoadIdentity() { }
         public static void Begin(int mode) { }
         public static void End() { }
-        public static void Vertex3(float x, float y, float z) { }
-        public static void TexCoord2(float x, float y) { }
-        public static void InvalidateState() { }
-        public static void IssuePluginEvent(int eventID) { }
     }
 
     public static class QualitySettings
     {
         static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         static int s_Level = 3;
-
-        public static string[] names { get { return (string[])s_Names.Clone(); } }
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
-        public static int pixelLightCount { get; set; } = 2;
-        public static float shadowDistance { get; set; } = 40f;
-        public static int masterTextureLimit { get; set; }
-        public static float lodBias { get; set; } = 1f;
-        public static int maximumLODLevel { get; set; }
-        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
-        public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
-        public static bool softVegetation { get; set; }
         public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1); }
-        public static void IncreaseLevel() { SetQualityLevel(s_Level + 1); }
-        public static void DecreaseLevel() { SetQualityLevel(s_Level - 1); }
     }
 
     public enum BlendWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
@@ -61,16 +31,11 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static bool fog { get; set; }
-        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
         public static float fogDensity { get; set; } = 0.01f;
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
-        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
         public static Material skybox { get; set; }
-        public static float haloStrength { get; set; } = 0.5f;
-        public static float flareStrength { get; set; } = 1f;
     }
 
     public static class GeometryUtility
@@ -111,16 +76,6 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
     }
 }

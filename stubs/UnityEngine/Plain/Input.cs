@@ -11,10 +11,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -27,19 +24,7 @@ namespace UnityEngine
         static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector3 acceleration { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool imeIsSelected { get { return false; } }
-        public static string inputString { get; set; } = "";
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
-        public static bool touchSupported { get { return true; } }
-        public static bool mousePresent { get { return true; } }
-        public static DeviceOrientation deviceOrientation { get; set; }
-
-        public static bool anyKey { get { foreach (Edge e in s_Keys.Values) if (e.down) return true; return false; } }
-        public static bool anyKeyDown { get { foreach (KeyCode k in new List<KeyCode>(s_Keys.Keys)) if (GetKeyDown(k)) return true; return false; } }
 
         public static void SetKey(KeyCode key, bool down)
         {
@@ -49,10 +34,6 @@ namespace UnityEngine
             e.down = down;
             if (down) e.downFrame = -1; else e.upFrame = -1;
         }
-
-        public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
-        public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
         public static void ResetInputAxes() { s_Axes.Clear(); s_Keys.Clear(); s_Touches = new Touch[0]; }
 
         static bool FirstFrame(ref int frame)
@@ -64,27 +45,10 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { Edge e; return s_Keys.TryGetValue(key, out e) && e.down; }
         public static bool GetKeyDown(KeyCode key) { Edge e; return s_Keys.TryGetValue(key, out e) && e.down && FirstFrame(ref e.downFrame); }
         public static bool GetKeyUp(KeyCode key) { Edge e; return s_Keys.TryGetValue(key, out e) && !e.down && FirstFrame(ref e.upFrame); }
-        public static bool GetKey(string name) { return GetKey(FromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(FromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(FromName(name)); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool GetButton(string buttonName) { return GetAxisRaw(buttonName) != 0f; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
         public static float GetAxisRaw(string axisName) { float v; return axisName != null && s_Axes.TryGetValue(axisName, out v) ? v : 0f; }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
         public static string[] GetJoystickNames() { return new string[0]; }
-
-        static KeyCode FromName(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return KeyCode.None;
-            if (name.Length == 1 && char.IsLetterOrDigit(name[0])) return (KeyCode)char.ToLowerInvariant(name[0]);
-            KeyCode k;
-            return System.Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
-        }
     }
 
     public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }

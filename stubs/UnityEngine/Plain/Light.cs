@@ -6,16 +6,7 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
         public int cullingMask { get; set; } = -1;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
-        public float shadowBias { get; set; } = 0.05f;
-        public LightRenderMode renderMode { get; set; }
-        public Texture cookie { get; set; }
-        public Flare flare { get; set; }
-        public float bounceIntensity { get; set; } = 1f;
     }
 
     public enum LightType { Spot, Directional, Point, Area }

@@ -10,11 +10,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         static int s_GlobalLod = int.MaxValue;
         static readonly Dictionary<int, object> s_Globals = new Dictionary<int, object>();
-
-        public int maximumLOD { get; set; } = int.MaxValue;
         public int renderQueue { get; set; } = 2000;
-        public bool isSupported { get { return true; } }
-        public static int globalMaximumLOD { get { return s_GlobalLod; } set { s_GlobalLod = value; } }
 
         public static int PropertyToID(string name)
         {
@@ -39,16 +35,6 @@ namespace UnityEngine
         }
 
         public static void WarmupAllShaders() { }
-        public static void SetGlobalFloat(string name, float value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalFloat(int id, float value) { s_Globals[id] = value; }
-        public static void SetGlobalColor(string name, Color value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalColor(int id, Color value) { s_Globals[id] = value; }
-        public static void SetGlobalVector(string name, Vector4 value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalVector(int id, Vector4 value) { s_Globals[id] = value; }
-        public static void SetGlobalTexture(string name, Texture value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(int id, Texture value) { s_Globals[id] = value; }
-        public static void EnableKeyword(string keyword) { }
-        public static void DisableKeyword(string keyword) { }
     }
 
     public class Material : Object
@@ -87,8 +73,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get { return m_RenderQueue >= 0 ? m_RenderQueue : (shader != null ? shader.renderQueue : 2000); } set { m_RenderQueue = value; } }
-        public int passCount { get { return 1; } }
-        public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords.Clear(); if (value != null) m_Keywords.UnionWith(value); } }
 
         public Color color { get { return GetColor(s_Color); } set { SetColor(s_Color, value); } }
         public Texture mainTexture { get { return GetTexture(s_MainTex); } set { SetTexture(s_MainTex, value); } }
@@ -111,36 +95,17 @@ namespace UnityEngine
         public void SetFloat(int id, float value) { m_Values[id] = value; }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int id) { return Get(id, 0f); }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public void SetInt(int id, int value) { SetFloat(id, value); }
-        public int GetInt(string name) { return (int)GetFloat(name); }
-        public int GetInt(int id) { return (int)GetFloat(id); }
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int id, Color value) { m_Values[id] = value; }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
         public Color GetColor(int id) { return GetVector(id); }
-        public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
-        public void SetVector(int id, Vector4 value) { m_Values[id] = value; }
-        public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
         public Vector4 GetVector(int id) { object v; return m_Values.TryGetValue(id, out v) ? (v is Color ? (Vector4)(Color)v : v is Vector4 ? (Vector4)v : Vector4.zero) : Vector4.zero; }
-        public void SetMatrix(string name, Matrix4x4 value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetMatrix(int id, Matrix4x4 value) { m_Values[id] = value; }
-        public Matrix4x4 GetMatrix(string name) { return Get(Shader.PropertyToID(name), Matrix4x4.identity); }
-        public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int id, Texture value) { m_Values[id] = value; }
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
         public Texture GetTexture(int id) { object v; return m_Values.TryGetValue(id, out v) ? v as Texture : null; }
-        public void SetTextureOffset(string name, Vector2 value) { SetTextureOffset(Shader.PropertyToID(name), value); }
         public void SetTextureOffset(int id, Vector2 value) { Vector4 v = ST(id); m_ST[id] = new Vector4(v.x, v.y, value.x, value.y); }
-        public Vector2 GetTextureOffset(string name) { return GetTextureOffset(Shader.PropertyToID(name)); }
         public Vector2 GetTextureOffset(int id) { Vector4 v = ST(id); return new Vector2(v.z, v.w); }
-        public void SetTextureScale(string name, Vector2 value) { SetTextureScale(Shader.PropertyToID(name), value); }
         public void SetTextureScale(int id, Vector2 value) { Vector4 v = ST(id); m_ST[id] = new Vector4(value.x, value.y, v.z, v.w); }
-        public Vector2 GetTextureScale(string name) { return GetTextureScale(Shader.PropertyToID(name)); }
         public Vector2 GetTextureScale(int id) { return ST(id); }
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -148,17 +113,6 @@ namespace UnityEngine
             foreach (KeyValuePair<int, object> kv in mat.m_Values) m_Values[kv.Key] = kv.Value;
             foreach (KeyValuePair<int, Vector4> kv in mat.m_ST) m_ST[kv.Key] = kv.Value;
             m_Keywords.UnionWith(mat.m_Keywords);
-        }
-
-        public void Lerp(Material start, Material end, float t)
-        {
-            foreach (KeyValuePair<int, object> kv in start.m_Values)
-            {
-                object e;
-                if (!end.m_Values.TryGetValue(kv.Key, out e)) continue;
-                if (kv.Value is float && e is float) m_Values[kv.Key] = Mathf.Lerp((float)kv.Value, (float)e, t);
-                else if (kv.Value is Color && e is Color) m_Values[kv.Key] = Color.Lerp((Color)kv.Value, (Color)e, t);
-            }
         }
     }
 }

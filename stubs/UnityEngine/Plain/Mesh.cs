@@ -23,7 +23,6 @@ namespace UnityEngine
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public Bounds bounds { get; set; }
         public int vertexCount { get { return m_Vertices.Length; } }
-        public bool isReadable { get { return true; } }
 
         public int subMeshCount
         {
@@ -52,18 +51,8 @@ namespace UnityEngine
         }
 
         public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
-        public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
-
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            if (submesh >= m_SubMeshes.Count) subMeshCount = submesh + 1;
-            m_SubMeshes[submesh] = triangles != null ? (int[])triangles.Clone() : new int[0];
-            RecalculateBounds();
-        }
 
         public void MarkDynamic() { }
-        public void Optimize() { }
-        public void UploadMeshData(bool markNoLogerReadable) { }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)

@@ -11,13 +11,6 @@ namespace UnityEngine
         internal Vector3[] m_Corners = new Vector3[0];
         public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int n = System.Math.Min(results.Length, m_Corners.Length);
-            System.Array.Copy(m_Corners, results, n);
-            return n;
-        }
-        public void ClearCorners() { m_Corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
 
         internal void Straight(Vector3 from, Vector3 to)
         {
@@ -29,42 +22,11 @@ namespace UnityEngine
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
-        public bool hit { get; set; }
     }
 
     public static class NavMesh
     {
         public const int AllAreas = -1;
-
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
-        {
-            path.Straight(sourcePosition, targetPosition);
-            return true;
-        }
-
-        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
-        {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = 1, hit = true };
-            return true;
-        }
-
-        public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
-        {
-            hit = new NavMeshHit { position = targetPosition, normal = Vector3.zero, distance = Vector3.Distance(sourcePosition, targetPosition), mask = 1, hit = false };
-            return false;
-        }
-
-        public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int passableMask)
-        {
-            hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
-            return false;
-        }
-
-        public static int GetNavMeshLayerFromName(string layerName) { return layerName == "Default" || layerName == "Walkable" ? 0 : -1; }
-        public static int GetAreaFromName(string areaName) { return GetNavMeshLayerFromName(areaName); }
     }
 
     public sealed class NavMeshAgent : Behaviour
@@ -80,36 +42,13 @@ namespace UnityEngine
         public bool autoBraking { get; set; } = true;
         public bool autoRepath { get; set; } = true;
         public bool autoTraverseOffMeshLink { get; set; } = true;
-        public bool updatePosition { get; set; } = true;
-        public bool updateRotation { get; set; } = true;
-        public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public int avoidancePriority { get; set; } = 50;
-        public int walkableMask { get; set; } = -1;
-        public int areaMask { get { return walkableMask; } set { walkableMask = value; } }
-        public Vector3 velocity { get; set; }
-        public Vector3 desiredVelocity { get { return Vector3.zero; } }
         public bool isStopped { get; set; }
-        public bool isOnNavMesh { get { return enabled; } }
-        public bool isOnOffMeshLink { get { return false; } }
-        public bool pathPending { get { return false; } }
-        public bool isPathStale { get { return false; } }
-        public bool hasPath { get { return m_Corners.Length > 0; } }
-        public NavMeshPathStatus pathStatus { get { return m_Status; } }
-        public Vector3 nextPosition { get { return transform.position; } set { transform.position = value; } }
-        public Vector3 steeringTarget { get { return hasPath ? m_Destination : transform.position; } }
 
         public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
-
-        public NavMeshPath path
-        {
-            get { NavMeshPath p = new NavMeshPath(); p.m_Corners = (Vector3[])m_Corners.Clone(); p.status = m_Status; return p; }
-            set { SetPath(value); }
-        }
-
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
 
         public bool SetDestination(Vector3 target)
         {
@@ -143,12 +82,5 @@ namespace UnityEngine
 
         public void Move(Vector3 offset) { transform.position += offset; }
         public void ResetPath() { m_Corners = new Vector3[0]; m_Status = NavMeshPathStatus.PathInvalid; }
-        public void Stop() { isStopped = true; velocity = Vector3.zero; }
-        public void Stop(bool stopUpdates) { Stop(); }
-        public void Resume() { isStopped = false; }
-        public void CompleteOffMeshLink() { }
-        public bool SamplePathPosition(int passableMask, float maxDistance, out NavMeshHit hit) { NavMesh.SamplePosition(transform.position, out hit, maxDistance, passableMask); return false; }
-        public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) { return NavMesh.Raycast(transform.position, targetPosition, out hit, walkableMask); }
-        public bool FindClosestEdge(out NavMeshHit hit) { return NavMesh.FindClosestEdge(transform.position, out hit, walkableMask); }
     }
 }

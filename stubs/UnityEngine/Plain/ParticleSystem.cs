@@ -9,28 +9,17 @@ namespace UnityEngine
 
         public float duration { get; set; } = 5f;
         public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; } = true;
         public float startDelay { get; set; }
         public float startLifetime { get; set; } = 5f;
         public float startSpeed { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
         public float startRotation { get; set; }
-        public float gravityModifier { get; set; }
         public float playbackSpeed { get; set; } = 1f;
-        public float emissionRate { get; set; } = 10f;
-        public bool enableEmission { get; set; } = true;
-        public int maxParticles { get; set; } = 1000;
-        public uint randomSeed { get; set; }
-        public ParticleSystemSimulationSpace simulationSpace { get; set; }
-        public int particleCount { get { return 0; } }
 
         float Elapsed { get { return m_Offset + (m_Paused ? 0f : (Time.time - m_Start) * playbackSpeed); } }
 
         public float time { get { return m_Playing ? (loop && duration > 0f ? Elapsed % duration : Elapsed) : 0f; } set { m_Offset = value; m_Start = Time.time; } }
         public bool isPlaying { get { return m_Playing && !m_Paused && (loop || Elapsed < duration + startDelay + startLifetime); } }
-        public bool isPaused { get { return m_Paused; } }
-        public bool isStopped { get { return !isPlaying && !m_Paused; } }
 
         ParticleSystem[] Family(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }; }
 
@@ -46,24 +35,8 @@ namespace UnityEngine
 
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { foreach (ParticleSystem p in Family(withChildren)) { p.m_Playing = false; p.m_Paused = false; } }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { foreach (ParticleSystem p in Family(withChildren)) if (p.m_Playing && !p.m_Paused) { p.m_Offset = p.Elapsed; p.m_Paused = true; } }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public bool IsAlive() { return isPlaying; }
-        public bool IsAlive(bool withChildren) { foreach (ParticleSystem p in Family(withChildren)) if (p.isPlaying) return true; return false; }
-        public void Emit(int count) { }
-        public void Simulate(float t) { Simulate(t, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
-        public void Simulate(float t, bool withChildren, bool restart)
-        {
-            foreach (ParticleSystem p in Family(withChildren))
-            {
-                p.m_Offset = (restart ? 0f : p.Elapsed) + t;
-                p.m_Playing = true;
-                p.m_Paused = true;
-            }
-        }
     }
 
     public enum ParticleSystemSimulationSpace { Local, World }

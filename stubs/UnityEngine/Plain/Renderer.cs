@@ -9,39 +9,10 @@ namespace UnityEngine
         Material[] m_Materials = new Material[0];
         // The copies this renderer made; any other material (a shared asset, a template) is copied on the next read.
         readonly HashSet<Material> m_Instances = new HashSet<Material>();
-
-        public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public bool castShadows { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
         public bool useLightProbes { get; set; }
-        public int lightmapIndex { get; set; } = -1;
-        public Vector4 lightmapScaleOffset { get; set; }
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Transform probeAnchor { get; set; }
         protected virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Bounds lb = LocalBounds;
-                Transform t = transform;
-                Bounds b = new Bounds(t.TransformPoint(lb.center), Vector3.zero);
-                Vector3 e = lb.extents;
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(t.TransformPoint(lb.center + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
-                return b;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
-        }
 
         public Material sharedMaterial
         {
@@ -89,7 +60,6 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
         public Mesh sharedMesh { get; set; }
         public Bounds localBounds { get; set; }
-        public bool updateWhenOffscreen { get; set; }
         public SkinQuality quality { get; set; }
         protected override Bounds LocalBounds { get { return sharedMesh != null ? sharedMesh.bounds : localBounds; } }
 
@@ -107,12 +77,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         readonly List<Vector3> m_Positions = new List<Vector3>();
-        public bool useWorldSpace { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public int positionCount { get { return m_Positions.Count; } set { SetVertexCount(value); } }
 
         public void SetVertexCount(int count)
         {
@@ -125,9 +89,5 @@ namespace UnityEngine
             if (index >= m_Positions.Count) SetVertexCount(index + 1);
             m_Positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
 }

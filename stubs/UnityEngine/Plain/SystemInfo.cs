@@ -44,7 +44,6 @@ namespace UnityEngine
         public static bool supportsGyroscope { get { return false; } }
         public static bool supportsLocationService { get { return false; } }
         public static bool supportsVibration { get { return false; } }
-        public static int maxTextureSize { get { return 4096; } }
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return false; }
     }
 }

@@ -11,12 +11,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
-        public static int masterTextureLimit { get; set; }
-        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
-        public IntPtr GetNativeTexturePtr() { return IntPtr.Zero; }
     }
 
     public class Texture2D : Texture
@@ -38,9 +32,6 @@ namespace UnityEngine
         public override int width { get { return base.width; } set { } }
         public override int height { get { return base.height; } set { } }
 
-        public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.Fill(Color.white); return t; } }
-        public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.Fill(new Color(0f, 0f, 0f, 0f)); return t; } }
-
         void Alloc(int w, int h)
         {
             base.width = Math.Max(0, w);
@@ -53,64 +44,13 @@ namespace UnityEngine
             Color32 p = c;
             for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = p;
         }
-
-        public bool Resize(int width, int height) { Alloc(width, height); return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; Alloc(width, height); return true; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public void Compress(bool highQuality) { }
-
-        public Color GetPixel(int x, int y)
-        {
-            if (width == 0 || height == 0) return new Color(0f, 0f, 0f, 0f);
-            x = Mathf.Clamp(x, 0, width - 1);
-            y = Mathf.Clamp(y, 0, height - 1);
-            return m_Pixels[y * width + x];
-        }
-
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
 
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color;
-        }
-
-        public Color[] GetPixels() { return GetPixels(0, 0, width, height); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    r[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return r;
-        }
-
-        public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    if (j * blockWidth + i < colors.Length) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
-
-        public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-        public Color32[] GetPixels32(int miplevel) { return GetPixels32(); }
-        public void SetPixels32(Color32[] colors) { if (colors != null) Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
-        public void SetPixels32(Color32[] colors, int miplevel) { SetPixels32(colors); }
-
-        public byte[] GetRawTextureData()
-        {
-            byte[] b = new byte[m_Pixels.Length * 4];
-            for (int i = 0; i < m_Pixels.Length; i++) { b[i * 4] = m_Pixels[i].r; b[i * 4 + 1] = m_Pixels[i].g; b[i * 4 + 2] = m_Pixels[i].b; b[i * 4 + 3] = m_Pixels[i].a; }
-            return b;
-        }
-
-        public void LoadRawTextureData(byte[] data)
-        {
-            for (int i = 0; i < m_Pixels.Length && i * 4 + 3 < data.Length; i++) m_Pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
         }
 
         // Copies from the active render target: nothing is rendered here, so the area becomes clear.
@@ -126,7 +66,6 @@ namespace UnityEngine
 
         // JPEG is not encoded here: the bytes are the PNG of the texture, which LoadImage reads back.
         public byte[] EncodeToJPG() { return EncodeToPNG(); }
-        public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
 
         public bool LoadImage(byte[] data)
         {
@@ -307,18 +246,7 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
         public bool useMipMap { get; set; }
-        public bool generateMips { get; set; } = true;
-        public bool isPowerOfTwo { get; set; }
-        public bool enableRandomWrite { get; set; }
-        public bool Create() { m_Created = true; return true; }
         public void Release() { m_Created = false; }
-        public bool IsCreated() { return m_Created; }
-        public void DiscardContents() { }
-        public void MarkRestoreExpected() { }
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
-        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }
