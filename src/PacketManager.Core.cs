@@ -171,6 +171,9 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_BUY_AVATAR_ID:
 			Parse_Buy_Avatar((_PACKET_SERVER_CLIENT_BUY_AVATAR)o, ref nReturnCode);
 			break;
+		case _PACKET_SERVER_CLIENT_SCHEDULE_ID:
+			Parse_Schedule((_PACKET_SERVER_CLIENT_SCHEDULE)o, ref nReturnCode);
+			break;
 		case _PACKET_SERVER_CLIENT_COSTUME_SHOW_ID:
 		{
 			_PACKET_SERVER_CLIENT_COSTUME_SHOW show = (_PACKET_SERVER_CLIENT_COSTUME_SHOW)o;
@@ -431,6 +434,27 @@ public sealed partial class PacketManager
 			return;
 		}
 		SingletonBase<GameDataMng>.Inst.Init_USER_DATA(packet.UserData);
+		// The tutorial's character is made: its creation and its registration are done (the login records the registration
+		// of an account that has a character the same way), so later stages are past the intro.
+		TutorialMng tutorial = SingletonBase<TutorialMng>.Inst;
+		if (SingletonBase<GameDataMng>.Inst.my_player.tutorial_begin < tutorial.nTutorialEnd)
+			tutorial.SetTutorialPacket((int)TutorialMng.eTUTORIAL.CHARACTER_CREATE, tutorial.nTutorialEnd, () => tutorial.SetTutorialPacket((int)TutorialMng.eTUTORIAL.CHARACTER_REGIST, tutorial.nTutorialEnd));
+	}
+
+	// A scheduled content's opening days and hours: the row is kept where the limits read it, and the day-stage card of
+	// that stage shows its limit.
+	private void Parse_Schedule(_PACKET_SERVER_CLIENT_SCHEDULE packet, ref int nReturnCode)
+	{
+		nReturnCode = packet.nReturnCode;
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(packet.nID, nReturnCode);
+			return;
+		}
+		((System.Collections.IDictionary)TableManager.Inst.m_TABLE_SCHEDULE)[packet.Schedule.nID] = packet.Schedule;
+		UIDayStageList list = SingletonBase<UIMng>.Inst.GetUI<UIDayStageList>(UIMng.UIID.DAY_STAGE_LIST);
+		if (list != null)
+			list.SetLimit((uint)packet.Schedule.nID);
 	}
 
 	// A bought character: the price is paid from the cash shown, and the character, the teams and what it comes with are

@@ -126,6 +126,10 @@ namespace Game.Tests
             Act(acts, "send UITutorialCharacterCreator OnClickBtnCancel", "wait UILobbyTop");
             Assert.Equal("Lobby", Application.loadedLevelName);
             Assert.Equal(102, GameDataMng.Inst.cur_player.cur_avatar_id);
+            // the tutorial's creation and registration are recorded as done, so later stages are past the intro
+            GameDataStruct._PLAYER_DATA mine = GameDataMng.Inst.my_player;
+            Assert.True(Run(acts, () => mine.tutorial_begin == 1000 && mine.tutorial_character_regist == 1000, 300));
+            lock (store.Lock) Assert.Equal(new[] { 1000, 1000 }, me.Data.nTutorial.Take(2));
             World.NoErrors();
         }
 
