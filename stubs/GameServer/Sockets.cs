@@ -410,6 +410,14 @@ namespace GameServer
                     // Billing answers unpaid: no receipt is taken as paid.
                     SetField(reply, "nReturnCode", ErrorCode.ERROR_INVALID_RECEIPT);
                     return;
+                case _PACKET_CLIENT_SERVER_SCHEDULE_ID:
+                {
+                    // The opening days and hours of a scheduled content (a day stage): its row of the game's TABLE_SCHEDULE.
+                    JToken row = m_Server.Catalogue.Row("TABLE_SCHEDULE", "nID", ((_PACKET_CLIENT_SERVER_SCHEDULE)request).nScheduleID);
+                    if (row == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    ((_PACKET_SERVER_CLIENT_SCHEDULE)reply).Schedule = row.ToObject<JalbeRix.Table._TABLE_SCHEDULE>();
+                    break;
+                }
                 case _PACKET_CLIENT_SERVER_BOOK_ID:
                 {
                     // A finished book's reward, given once: dwRewardCount of the money type dwRewardType.

@@ -163,6 +163,9 @@ namespace Game.Tests
             Assert.Equal(list.max_days, days.Length);
             Assert.Equal(1200103u, days[0].stage_table_index);
             Assert.Equal(0u, days[1].stage_table_index);
+            // The server's schedule for the day's stage (open all day) reaches its card: its lock goes.
+            Assert.True(StagePlay.Wait(() => days[0].ui_limit.schedule_index == 1200103 && !days[0].ui_limit.gameObject.activeSelf, 300));
+            World.NoErrors();
         }
 
         // A sweep of a cleared stage takes, per run, its ticket and its clear ticket (material 9001) and gives the stage's
