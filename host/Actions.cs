@@ -18,6 +18,7 @@ namespace Host
             "  key KEY                     presses the key (a KeyCode name; Escape is the back key), let go in the next frame\n" +
             "  gone OBJECT                 waits until no object so named is up\n" +
             "  stick OBJECT X Y            holds the UIJoyStick on OBJECT toward X,Y (0 0 lets go): it sends its move each frame\n" +
+            "  contact OBJECT OTHER        reports OTHER's collider inside OBJECT's trigger (OnTriggerEnter), as physics does\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
@@ -135,6 +136,14 @@ namespace Host
                         s_Stick = s_Held == Vector2.zero ? null : stick;
                         stick.SendMessage("CreateEvent", s_Stick != null ? "On_JoystickMove" : "On_JoystickMoveEnd");
                     };
+                case "contact":
+                    GameObject other = rest != null ? GameObject.Find(Unquote(rest)) : throw new FormatException("no other object named");
+                    if (go == null || other == null)
+                        return null;
+                    Collider body = other.GetComponentInChildren<Collider>();
+                    if (body == null)
+                        throw new FormatException("no collider on " + other.name);
+                    return () => go.SendMessage("OnTriggerEnter", body, SendMessageOptions.RequireReceiver);
                 case "input":
                     if (go == null)
                         return null;
