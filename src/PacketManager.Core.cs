@@ -433,11 +433,12 @@ public sealed partial class PacketManager
 			checkErrorCode(packet.nID, nReturnCode);
 			return;
 		}
+		bool in_tutorial = SingletonBase<GameDataMng>.Inst.my_player.tutorial_type == TutorialMng.eTUTORIAL.CHARACTER_CREATE;
 		SingletonBase<GameDataMng>.Inst.Init_USER_DATA(packet.UserData);
 		// The tutorial's character is made: its creation and its registration are done (the login records the registration
 		// of an account that has a character the same way), so later stages are past the intro.
 		TutorialMng tutorial = SingletonBase<TutorialMng>.Inst;
-		if (SingletonBase<GameDataMng>.Inst.my_player.tutorial_begin < tutorial.nTutorialEnd)
+		if (in_tutorial)
 			tutorial.SetTutorialPacket((int)TutorialMng.eTUTORIAL.CHARACTER_CREATE, tutorial.nTutorialEnd, () => tutorial.SetTutorialPacket((int)TutorialMng.eTUTORIAL.CHARACTER_REGIST, tutorial.nTutorialEnd));
 	}
 
