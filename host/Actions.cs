@@ -22,6 +22,7 @@ namespace Host
             "  gone OBJECT                 waits until no object so named is up\n" +
             "  stick OBJECT X Y            holds the UIJoyStick on OBJECT toward X,Y (0 0 lets go): it sends its move each frame\n" +
             "  move OBJECT X Z             the character on the object walks to (X, Z), as a touch on the floor sends it\n" +
+            "  contact OBJECT OTHER        reports OTHER's collider inside OBJECT's trigger (OnTriggerEnter), as physics does\n" +
             "  quit                        closes the application";
 
         readonly ConcurrentQueue<string> m_Incoming = new ConcurrentQueue<string>();
@@ -149,6 +150,14 @@ namespace Host
                     if (character == null)
                         return null;
                     return () => character.Move(new Vector3(mx, character.cached_transform.position.y, mz));
+                case "contact":
+                    GameObject other = rest != null ? GameObject.Find(Unquote(rest)) : throw new FormatException("no other object named");
+                    if (go == null || other == null)
+                        return null;
+                    Collider body = other.GetComponentInChildren<Collider>();
+                    if (body == null)
+                        throw new FormatException("no collider on " + other.name);
+                    return () => go.SendMessage("OnTriggerEnter", body, SendMessageOptions.RequireReceiver);
                 case "input":
                     if (go == null)
                         return null;
