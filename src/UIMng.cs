@@ -154,16 +154,129 @@ public class UIMng : SingletonBase<UIMng>
 		public UI_COMMAND(UILobbyTop.LOBBY_STATE _state) { is_lobby_state = true; lobby_state = _state; }
 	}
 
-	// Each screen: "<folder under UI/Prefab>/<class>"; the prefab is named after the class.
-	static readonly string[] screen_list =
+	// Each screen: its prefab's folder under UI/Prefab and its class; the prefab is named after the class.
+	static readonly Dictionary<UIID, string> screens = new Dictionary<UIID, string>
 	{
-		"Game ADVECTURE_RESULT=UIAdventureResult ADVENTURE_OTHER_REWARD=UIAdventureOtherReward ARENA_PVP_INTRO=UIArena_PVP_Intro ARENA_PVP_LOG=UIArena_PVP_Log ARROW=UIArrow ARROW_2=UIArrow AUTO_PLAY_CANCEL=UIAutoPlayCancel BOSS_CUT_SCENE=UIBossCutScene CONTROL_STOP=UIControlStop GAME_TOP=UIGameTop PLAYER_OTHERS=UIPlayerOthers SECTION_START=UISectionStart SKILL_NOTICE=UISkillNotice STAGE_CLEAR=UIStageClear STAGE_EXIT_DELAY=UIStageExitDelay STAGE_ITEM=UIStageItem STAGE_RETRY=UIStageRetry STAGE_START=UIStageStart STAGE_WARNING=UIStageWarning TALK=UITalk NPC_TALK=UINpcTalk TICKET_USE=UITicketUse TRIGGER_SKIP=UITriggerSkip INSTANT_STAGE_CLEAR_RESULT=UIInstantStageClearResult SIEGE_SEARCH_RESULT=UISiegeSearchResult",
-		"Chat CHAT=UIChat CHAT_MINI=UIChat_mini CHAT_NOTIFICATION=UIChatNotification",
-		"Messagebox MESSAGE_SIMPLE=UIMessageSimple",
-		"Lobby AGORA=UIAgora ARENA_RANK=UIArenaRank ARENA_RANK_DETAIL=UIArenaRankDetail ARENA_RANK_HELP=UIArenaRankHelp ARENA_RANK_REWARD=UIArenaRankReward ATTEND_CHECK=UIAttendCheck NEW_ATTEND_CHECK=UIAttendCheck AUTO_PLAY_POPUP_1_1=UIAutoPlayPopup AUTO_PLAY_POPUP_3_3=UIAutoPlayPopup BANNER=UIPopupBanner CHALLENGE_STAGE_LIST=UIChallengeStageList CHARACTER_CREATOR=UICharacterCreator CHARACTER_INFO=UICharacterInfo COMPOSE=UIComposeBox COSTUME_SHOP=UICostumeShop CREDITS=UICredits DAY_STAGE_ENTER=UIDayStageEnter DAY_STAGE_LIST=UIDayStageList DEBUG=UIDebug ENCHANT=UIEnchant ENCHANT_EFFECT=UIEnchantEffect EVENT_POPUP=UIEventPopup EVENT_STAGE=UIEventStage EVENT_STAGE_LIST=UIEventStageList EVOLVE=UIEvolveBox FRIEND_COMPANION=UIFriendCompanion FRIEND_INFO=UIFriendInfo FRIEND_INFO_PERMITION=UIFriendInfo_Permition FRIEND_INFO_RECOMMEND=UIFriendInfo_Recommend FRIEND_LIST=UIFriendlist GAME_ITEM_SHOP=UIGameItemShop GIFT_FRIEND_LIST=UIGiftFriendList GUILD=UIGuild GUILD_SEARCH=UIGuildSearch GUILDWAR_BUFF=UIGuildWar_Buff GUILDWAR_START=UIGuildWar_Start GUILDWAR_START_BATTLERESULTINFO=UIGuildWarStartBattleResultInfo GUILDWAR_TEAM_SETTING=UIGuildwarTeamSetting GUILD_SKILL_POPUP=UISkillGuildPopup INPUT_CUSTOMIZE=UIInputCustomize INSTANT_STAGE_CLEAR=UIInstantStageClear INVENTORY=UIInventory INVENTORY_ITEM_INFO=UIInventoryItemInfo ITEM_MAKE=UIItemMake ITEM_MIX=UIItemMix LOBBY=UILobby LOBBY_CHARACTER=UILobbyCharacter LOBBY_HELP_WINDOW=UILobbyHelpWindow LOBBY_TOP=UILobbyTop MAIL_LIST=UIMailList MONSTERBOOK=UIMonsterBook MONSTER_EVOLUTIONSELECT=UIMonsterEvolutionSelect MONSTER_MIX=UIMix MONSTER_MIX_HELP_INFO=UIMixHelpInfo MONSTER_WAKE=UIWake MOVIE=UIMovie MULTI_PLAY_INFO=UIMultiPlayInfo MULTI_PLAY_INVITE=UIMultiPlayInvite NETWORK_STATE=UINetworkState NOTICE=UINotice PARTY_STAGE_LIST=UIPartyStageList POINT_SHOP=UIPointShop QUEST=UIQuest REVIEW=UIReview ROULETTE=UIRoulette SCREEN_SHOOT=UIScreenShotToTexture SELECT_PACKAGE=UISelectPackage SERVER_SELECT=UIServerSelect SETTING=UISetting SETTINGS_LANGUAGE=UISettingsLanguage SHOP=UIShop SHOP_MINI=UIShopMini SIEGE_SETTING=UISiegeSetting SIEGE_SKILL_LIST=UISiegeSkillList SKILL_COMBO_INFO=UISkillComboInfo SKILL_LIST=UINewSkillList SPECIAL_PACKAGE=UISpecialPackage STAGE_LIST=UINewStageList STAGE_RANK=UIStageRank TEAM_FORMATION=UITeamFormation TEAM_FORMATION_SKILL_NOTICE=UITeamFormationSkillNotice TERRITORY_SELECT=UITerritorySelect TEXTVIEWER=UITextViewer UPGRADE=UIUpgradeBox USER_FACE_POPUP=UIUserFacePopup VIP=UIVIPPopup WEB_PACKAGE=UIShopPackage WEB_VIEW=UIWebView",
-		"Lobby ARENA_LIST=UIArenaList GUILDWAR_RANKING=UIGuildWarRanking",
+		{ UIID.ADVECTURE_RESULT, "Game/UIAdventureResult" },
+		{ UIID.ADVENTURE_OTHER_REWARD, "Game/UIAdventureOtherReward" },
+		{ UIID.ARENA_PVP_INTRO, "Game/UIArena_PVP_Intro" },
+		{ UIID.ARENA_PVP_LOG, "Game/UIArena_PVP_Log" },
+		{ UIID.ARROW, "Game/UIArrow" },
+		{ UIID.ARROW_2, "Game/UIArrow" },
+		{ UIID.AUTO_PLAY_CANCEL, "Game/UIAutoPlayCancel" },
+		{ UIID.BOSS_CUT_SCENE, "Game/UIBossCutScene" },
+		{ UIID.CONTROL_STOP, "Game/UIControlStop" },
+		{ UIID.GAME_TOP, "Game/UIGameTop" },
+		{ UIID.PLAYER_OTHERS, "Game/UIPlayerOthers" },
+		{ UIID.SECTION_START, "Game/UISectionStart" },
+		{ UIID.SKILL_NOTICE, "Game/UISkillNotice" },
+		{ UIID.STAGE_CLEAR, "Game/UIStageClear" },
+		{ UIID.STAGE_EXIT_DELAY, "Game/UIStageExitDelay" },
+		{ UIID.STAGE_ITEM, "Game/UIStageItem" },
+		{ UIID.STAGE_RETRY, "Game/UIStageRetry" },
+		{ UIID.STAGE_START, "Game/UIStageStart" },
+		{ UIID.STAGE_WARNING, "Game/UIStageWarning" },
+		{ UIID.TALK, "Game/UITalk" },
+		{ UIID.NPC_TALK, "Game/UINpcTalk" },
+		{ UIID.TICKET_USE, "Game/UITicketUse" },
+		{ UIID.TRIGGER_SKIP, "Game/UITriggerSkip" },
+		{ UIID.INSTANT_STAGE_CLEAR_RESULT, "Game/UIInstantStageClearResult" },
+		{ UIID.SIEGE_SEARCH_RESULT, "Game/UISiegeSearchResult" },
+		{ UIID.CHAT, "Chat/UIChat" },
+		{ UIID.CHAT_MINI, "Chat/UIChat_mini" },
+		{ UIID.CHAT_NOTIFICATION, "Chat/UIChatNotification" },
+		{ UIID.MESSAGE_SIMPLE, "Messagebox/UIMessageSimple" },
+		{ UIID.AGORA, "Lobby/UIAgora" },
+		{ UIID.ARENA_RANK, "Lobby/UIArenaRank" },
+		{ UIID.ARENA_RANK_DETAIL, "Lobby/UIArenaRankDetail" },
+		{ UIID.ARENA_RANK_HELP, "Lobby/UIArenaRankHelp" },
+		{ UIID.ARENA_RANK_REWARD, "Lobby/UIArenaRankReward" },
+		{ UIID.ATTEND_CHECK, "Lobby/UIAttendCheck" },
+		{ UIID.NEW_ATTEND_CHECK, "Lobby/UIAttendCheck" },
+		{ UIID.AUTO_PLAY_POPUP_1_1, "Lobby/UIAutoPlayPopup" },
+		{ UIID.AUTO_PLAY_POPUP_3_3, "Lobby/UIAutoPlayPopup" },
+		{ UIID.BANNER, "Lobby/UIPopupBanner" },
+		{ UIID.CHALLENGE_STAGE_LIST, "Lobby/UIChallengeStageList" },
+		{ UIID.CHARACTER_CREATOR, "Lobby/UICharacterCreator" },
+		{ UIID.CHARACTER_INFO, "Lobby/UICharacterInfo" },
+		{ UIID.COMPOSE, "Lobby/UIComposeBox" },
+		{ UIID.COSTUME_SHOP, "Lobby/UICostumeShop" },
+		{ UIID.CREDITS, "Lobby/UICredits" },
+		{ UIID.DAY_STAGE_ENTER, "Lobby/UIDayStageEnter" },
+		{ UIID.DAY_STAGE_LIST, "Lobby/UIDayStageList" },
+		{ UIID.DEBUG, "Lobby/UIDebug" },
+		{ UIID.ENCHANT, "Lobby/UIEnchant" },
+		{ UIID.ENCHANT_EFFECT, "Lobby/UIEnchantEffect" },
+		{ UIID.EVENT_POPUP, "Lobby/UIEventPopup" },
+		{ UIID.EVENT_STAGE, "Lobby/UIEventStage" },
+		{ UIID.EVENT_STAGE_LIST, "Lobby/UIEventStageList" },
+		{ UIID.EVOLVE, "Lobby/UIEvolveBox" },
+		{ UIID.FRIEND_COMPANION, "Lobby/UIFriendCompanion" },
+		{ UIID.FRIEND_INFO, "Lobby/UIFriendInfo" },
+		{ UIID.FRIEND_INFO_PERMITION, "Lobby/UIFriendInfo_Permition" },
+		{ UIID.FRIEND_INFO_RECOMMEND, "Lobby/UIFriendInfo_Recommend" },
+		{ UIID.FRIEND_LIST, "Lobby/UIFriendlist" },
+		{ UIID.GAME_ITEM_SHOP, "Lobby/UIGameItemShop" },
+		{ UIID.GIFT_FRIEND_LIST, "Lobby/UIGiftFriendList" },
+		{ UIID.GUILD, "Lobby/UIGuild" },
+		{ UIID.GUILD_SEARCH, "Lobby/UIGuildSearch" },
+		{ UIID.GUILDWAR_BUFF, "Lobby/UIGuildWar_Buff" },
+		{ UIID.GUILDWAR_START, "Lobby/UIGuildWar_Start" },
+		{ UIID.GUILDWAR_START_BATTLERESULTINFO, "Lobby/UIGuildWarStartBattleResultInfo" },
+		{ UIID.GUILDWAR_TEAM_SETTING, "Lobby/UIGuildwarTeamSetting" },
+		{ UIID.GUILD_SKILL_POPUP, "Lobby/UISkillGuildPopup" },
+		{ UIID.INPUT_CUSTOMIZE, "Lobby/UIInputCustomize" },
+		{ UIID.INSTANT_STAGE_CLEAR, "Lobby/UIInstantStageClear" },
+		{ UIID.INVENTORY, "Lobby/UIInventory" },
+		{ UIID.INVENTORY_ITEM_INFO, "Lobby/UIInventoryItemInfo" },
+		{ UIID.ITEM_MAKE, "Lobby/UIItemMake" },
+		{ UIID.ITEM_MIX, "Lobby/UIItemMix" },
+		{ UIID.LOBBY, "Lobby/UILobby" },
+		{ UIID.LOBBY_CHARACTER, "Lobby/UILobbyCharacter" },
+		{ UIID.LOBBY_HELP_WINDOW, "Lobby/UILobbyHelpWindow" },
+		{ UIID.LOBBY_TOP, "Lobby/UILobbyTop" },
+		{ UIID.MAIL_LIST, "Lobby/UIMailList" },
+		{ UIID.MONSTERBOOK, "Lobby/UIMonsterBook" },
+		{ UIID.MONSTER_EVOLUTIONSELECT, "Lobby/UIMonsterEvolutionSelect" },
+		{ UIID.MONSTER_MIX, "Lobby/UIMix" },
+		{ UIID.MONSTER_MIX_HELP_INFO, "Lobby/UIMixHelpInfo" },
+		{ UIID.MONSTER_WAKE, "Lobby/UIWake" },
+		{ UIID.MOVIE, "Lobby/UIMovie" },
+		{ UIID.MULTI_PLAY_INFO, "Lobby/UIMultiPlayInfo" },
+		{ UIID.MULTI_PLAY_INVITE, "Lobby/UIMultiPlayInvite" },
+		{ UIID.NETWORK_STATE, "Lobby/UINetworkState" },
+		{ UIID.NOTICE, "Lobby/UINotice" },
+		{ UIID.PARTY_STAGE_LIST, "Lobby/UIPartyStageList" },
+		{ UIID.POINT_SHOP, "Lobby/UIPointShop" },
+		{ UIID.QUEST, "Lobby/UIQuest" },
+		{ UIID.REVIEW, "Lobby/UIReview" },
+		{ UIID.ROULETTE, "Lobby/UIRoulette" },
+		{ UIID.SCREEN_SHOOT, "Lobby/UIScreenShotToTexture" },
+		{ UIID.SELECT_PACKAGE, "Lobby/UISelectPackage" },
+		{ UIID.SERVER_SELECT, "Lobby/UIServerSelect" },
+		{ UIID.SETTING, "Lobby/UISetting" },
+		{ UIID.SETTINGS_LANGUAGE, "Lobby/UISettingsLanguage" },
+		{ UIID.SHOP, "Lobby/UIShop" },
+		{ UIID.SHOP_MINI, "Lobby/UIShopMini" },
+		{ UIID.SIEGE_SETTING, "Lobby/UISiegeSetting" },
+		{ UIID.SIEGE_SKILL_LIST, "Lobby/UISiegeSkillList" },
+		{ UIID.SKILL_COMBO_INFO, "Lobby/UISkillComboInfo" },
+		{ UIID.SKILL_LIST, "Lobby/UINewSkillList" },
+		{ UIID.SPECIAL_PACKAGE, "Lobby/UISpecialPackage" },
+		{ UIID.STAGE_LIST, "Lobby/UINewStageList" },
+		{ UIID.STAGE_RANK, "Lobby/UIStageRank" },
+		{ UIID.TEAM_FORMATION, "Lobby/UITeamFormation" },
+		{ UIID.TEAM_FORMATION_SKILL_NOTICE, "Lobby/UITeamFormationSkillNotice" },
+		{ UIID.TERRITORY_SELECT, "Lobby/UITerritorySelect" },
+		{ UIID.TEXTVIEWER, "Lobby/UITextViewer" },
+		{ UIID.UPGRADE, "Lobby/UIUpgradeBox" },
+		{ UIID.USER_FACE_POPUP, "Lobby/UIUserFacePopup" },
+		{ UIID.VIP, "Lobby/UIVIPPopup" },
+		{ UIID.WEB_PACKAGE, "Lobby/UIShopPackage" },
+		{ UIID.WEB_VIEW, "Lobby/UIWebView" },
+		{ UIID.ARENA_LIST, "Lobby/UIArenaList" },
+		{ UIID.GUILDWAR_RANKING, "Lobby/UIGuildWarRanking" },
 	};
-	static Dictionary<UIID, string> screens;
 
 	const string ROOT_PATH = "UI/Prefab/Root/UI Root.prefab";
 	const string TUTORIAL_CREATOR_PATH = "UI/Prefab/Tutorial/UITutorialCharacterCreator.prefab";
@@ -220,31 +333,10 @@ public class UIMng : SingletonBase<UIMng>
 	#endregion
 
 	#region creation
-	static Dictionary<UIID, string> Screens
-	{
-		get
-		{
-			if (screens == null)
-			{
-				screens = new Dictionary<UIID, string>();
-				foreach (string line in screen_list)
-				{
-					string[] parts = line.Split(' ');
-					for (int i = 1; i < parts.Length; ++i)
-					{
-						string[] pair = parts[i].Split('=');
-						screens[(UIID)Enum.Parse(typeof(UIID), pair[0])] = parts[0] + "/" + pair[1];
-					}
-				}
-			}
-			return screens;
-		}
-	}
-
 	public static string GetPrefabPath(UIID id, Type type)
 	{
 		string entry;
-		if (Screens.TryGetValue(id, out entry))
+		if (screens.TryGetValue(id, out entry))
 			return "UI/Prefab/" + entry + ".prefab";
 		return "UI/Prefab/Lobby/" + type.Name + ".prefab";
 	}
@@ -252,7 +344,7 @@ public class UIMng : SingletonBase<UIMng>
 	public static Type GetScreenType(UIID id)
 	{
 		string entry;
-		if (!Screens.TryGetValue(id, out entry))
+		if (!screens.TryGetValue(id, out entry))
 			return null;
 		return typeof(UIMng).Assembly.GetType(entry.Substring(entry.IndexOf('/') + 1));
 	}
