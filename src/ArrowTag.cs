@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// The text that goes with a tutorial arrow, on the given side of the arrow's target.
+/// <summary>
+/// The text that goes with a tutorial arrow, on the given side of the arrow's target.
+/// </summary>
 public class ArrowTag : MoveText
 {
 	public float text_offset = 80f;

@@ -3,7 +3,9 @@ using UnityEngine;
 using Newtonsoft.Json;
 using JalbeRix;
 
-// The player's friend lists, kept per FriendType and filled from the web API.
+/// <summary>
+/// The player's friend lists, kept per FriendType and filled from the web API.
+/// </summary>
 public class FriendInfoMng : MonoBehaviour
 {
     public enum FriendType

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 
-// The player's guild, its members and the guild lists, filled from the web API.
+/// <summary>
+/// The player's guild, its members and the guild lists, filled from the web API.
+/// </summary>
 public class GuildInfoMng : MonoBehaviour
 {
     public JsonStruct.GuildInfo mMyGuildInfo;

@@ -3,8 +3,10 @@ using UnityEngine;
 using JalbeRix;
 using JalbeRix.Struct;
 
-// One thing a player owns: an item, monster, avatar, costume, material, monster item or siege
-// unit, with its table rows and the widgets that show it.
+/// <summary>
+/// One thing a player owns: an item, monster, avatar, costume, material, monster item or siege
+/// unit, with its table rows and the widgets that show it.
+/// </summary>
 public class Item
 {
     // Whose it is, and where it is worn: on an avatar slot, or on a monster for monster items.

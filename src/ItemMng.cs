@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using JalbeRix;
 using JalbeRix.Struct;
 
-// Every player's inventory, by player id and serial (materials by item id), and the equip
-// events that screens and characters listen to per [player, serial] (serial 0 hears them all).
+/// <summary>
+/// Every player's inventory, by player id and serial (materials by item id), and the equip
+/// events that screens and characters listen to per [player, serial] (serial 0 hears them all).
+/// </summary>
 public class ItemMng : SingletonBase<ItemMng>
 {
     public delegate void AddHandler(Item item);

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A tutorial line (from the talk table) that stays beside a target on screen.
+/// <summary>
+/// A tutorial line (from the talk table) that stays beside a target on screen.
+/// </summary>
 public class MoveText : MonoBehaviour
 {
 	public UILabel txt_text;

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 
-// Values under a key and an optional second key (this[k] is this[k, 0]). A missing entry reads
-// default(V), null for delegates, so handlers can be combined with += on an empty entry.
+/// <summary>
+/// Values under a key and an optional second key (this[k] is this[k, 0]). A missing entry reads
+/// default(V), null for delegates, so handlers can be combined with += on an empty entry.
+/// </summary>
 public class MultiKeyDictionary<K, V>
 {
     private readonly Dictionary<KeyValuePair<K, int>, V> m_Values = new Dictionary<KeyValuePair<K, int>, V>();

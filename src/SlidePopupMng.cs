@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The shop offers that slide in over the lobby: once a day, or while the player's money or
-// level lies in a row's range (TABLE_SLIDE_POPUP).
+/// <summary>
+/// The shop offers that slide in over the lobby: once a day, or while the player's money or
+/// level lies in a row's range (TABLE_SLIDE_POPUP).
+/// </summary>
 public class SlidePopupMng : MonoBehaviour
 {
     private readonly SortedDictionary<uint, _TABLE_SLIDE_POPUP> m_Popups = new SortedDictionary<uint, _TABLE_SLIDE_POPUP>();

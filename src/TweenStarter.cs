@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Replays the tweens of its object (and children) from the start.
+/// <summary>
+/// Replays the tweens of its object (and children) from the start.
+/// </summary>
 public class TweenStarter : MonoBehaviour
 {
 	public UITweener[] tweens;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Agora overlay: a talk button appears while the player stands by an NPC; talking to an NPC or another player opens UITalk.
+/// <summary>
+/// Agora overlay: a talk button appears while the player stands by an NPC; talking to an NPC or another player opens UITalk.
+/// </summary>
 public class UIAgora : UIBase
 {
 	public GameObject obj_talk;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Arena ranking: the whole server or only friends; rows (UIArenaRankInfo) read arenas and sub_ranks by index.
+/// <summary>
+/// Arena ranking: the whole server or only friends; rows (UIArenaRankInfo) read arenas and sub_ranks by index.
+/// </summary>
 public class UIArenaRank : UIBase
 {
 	const int TYPE_ALL = 0;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Character details with the avatar and the two team monsters as tabs; the lobby stage focuses the chosen one.
+/// <summary>
+/// Character details with the avatar and the two team monsters as tabs; the lobby stage focuses the chosen one.
+/// </summary>
 public class UICharacterInfo : UIBase
 {
 	public enum MODE

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Drag area that turns a preview character around its vertical axis.
+/// <summary>
+/// Drag area that turns a preview character around its vertical axis.
+/// </summary>
 public class UICharacterRotater : MonoBehaviour
 {
 	public float speed = 0.5f;

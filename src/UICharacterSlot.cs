@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A character place in the party room; the room screen holds the slots for the prefab.
+/// <summary>
+/// A character place in the party room; the room screen holds the slots for the prefab.
+/// </summary>
 public class UICharacterSlot : MonoBehaviour
 {
 }

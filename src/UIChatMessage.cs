@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// One line of the chat list; a tap asks for the line in the player's language.
+/// <summary>
+/// One line of the chat list; a tap asks for the line in the player's language.
+/// </summary>
 public class UIChatMessage : MonoBehaviour
 {
 	public UILabel txt_name;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Chat button with a new-message alarm, shown while the chat window is closed.
+/// <summary>
+/// Chat button with a new-message alarm, shown while the chat window is closed.
+/// </summary>
 public class UIChatNotification : UIBase
 {
 	public GameObject obj_alarm;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Small chat bar of the agora; a click opens the full chat window.
+/// <summary>
+/// Small chat bar of the agora; a click opens the full chat window.
+/// </summary>
 public class UIChat_mini : UIBase
 {
 	void Awake()

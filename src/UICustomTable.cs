@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A UITable whose rows (UIItem) are ordered by item or monster grade, soul or level, highest first.
+/// <summary>
+/// A UITable whose rows (UIItem) are ordered by item or monster grade, soul or level, highest first.
+/// </summary>
 public class UICustomTable : UITable
 {
 	public enum CustomSorting

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Floating texts over the world (gold picked up, damage): each rises from its target for its time and goes back to
-// the pool.
+/// <summary>
+/// Floating texts over the world (gold picked up, damage): each rises from its target for its time and goes back to
+/// the pool.
+/// </summary>
 public class UIDamageNumberMng : SingletonBase<UIDamageNumberMng>
 {
 	const string TEXT_PATH = "UI/Prefab/Game/UIDamageText.prefab";

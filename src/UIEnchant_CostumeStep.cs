@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Costume step-up panel of the enchant screen: current and next step, the material and the gold it takes.
+/// <summary>
+/// Costume step-up panel of the enchant screen: current and next step, the material and the gold it takes.
+/// </summary>
 public class UIEnchant_CostumeStep : MonoBehaviour
 {
 	public UILabel txt_cur_step;

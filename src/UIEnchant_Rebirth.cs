@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Rebirth (high enchant) panel of the enchant screen for one monster: name, current and next enchant.
+/// <summary>
+/// Rebirth (high enchant) panel of the enchant screen for one monster: name, current and next enchant.
+/// </summary>
 public class UIEnchant_Rebirth : MonoBehaviour
 {
 	public UIIcon icon_monster;

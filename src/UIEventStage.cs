@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Popup for one event or field PvP stage, opened by an event item or an NPC.
+/// <summary>
+/// Popup for one event or field PvP stage, opened by an event item or an NPC.
+/// </summary>
 public class UIEventStage : UIBase
 {
 	public UINewStageInfo ui_stage_info;

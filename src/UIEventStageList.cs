@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Lists the event stages, one stage panel each, with their remaining entries.
+/// <summary>
+/// Lists the event stages, one stage panel each, with their remaining entries.
+/// </summary>
 public class UIEventStageList : UIBase
 {
 	public UINewStageInfo[] ui_stage_infos;

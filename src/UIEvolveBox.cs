@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Confirmation box for a monster evolution; OK calls back the requesting screen.
+/// <summary>
+/// Confirmation box for a monster evolution; OK calls back the requesting screen.
+/// </summary>
 public class UIEvolveBox : UIBase
 {
 	public class EvolveBox

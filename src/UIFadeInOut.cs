@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A full-screen colour that goes from color_from to color_to in m_fadeTime seconds after m_delayTime.
+/// <summary>
+/// A full-screen colour that goes from color_from to color_to in m_fadeTime seconds after m_delayTime.
+/// </summary>
 public class UIFadeInOut : SingletonBase<UIFadeInOut>
 {
 	public UIWidget overlay;

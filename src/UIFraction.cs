@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// "value/max" label with an optional bar; a max of 0 hides it.
+/// <summary>
+/// "value/max" label with an optional bar; a max of 0 hides it.
+/// </summary>
 public class UIFraction : MonoBehaviour
 {
 	public UILabel txt_fraction;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Before a solo stage: pick a friend's lent monster as companion, then start.
+/// <summary>
+/// Before a solo stage: pick a friend's lent monster as companion, then start.
+/// </summary>
 public class UIFriendCompanion : UIBase
 {
 	const string INFO_PATH = "UI/Prefab/Lobby/UIFriendCompanionInfo.prefab";

@@ -2,7 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-// Waiting-room shop: pick the consumables used in the next stage, then start (solo) or ready up (party).
+/// <summary>
+/// Waiting-room shop: pick the consumables used in the next stage, then start (solo) or ready up (party).
+/// </summary>
 public class UIGameItemShop : UIBase
 {
 	const float AUTO_START_DELAY = 3f;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// The in-stage top bar: gold picked up, chat and the pause menu.
+/// <summary>
+/// The in-stage top bar: gold picked up, chat and the pause menu.
+/// </summary>
 public class UIGameTop : UIBase
 {
 	public UILabel txt_gold;

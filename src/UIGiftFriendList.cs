@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Picks the game friend who receives a shop item as a present.
+/// <summary>
+/// Picks the game friend who receives a shop item as a present.
+/// </summary>
 public class UIGiftFriendList : UIBase
 {
 	public UILabel[] txt_friends;

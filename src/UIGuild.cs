@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Guild page: the guild being visited or the player's own; the master's controls show for the master only.
+/// <summary>
+/// Guild page: the guild being visited or the player's own; the master's controls show for the master only.
+/// </summary>
 public class UIGuild : UIBase
 {
 	public enum GuildGrade

@@ -2,7 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-// Guild list: the recommended guilds, or those whose name matches the input; a row opens that guild's page.
+/// <summary>
+/// Guild list: the recommended guilds, or those whose name matches the input; a row opens that guild's page.
+/// </summary>
 public class UIGuildSearch : UIBase
 {
 	public enum SearchType

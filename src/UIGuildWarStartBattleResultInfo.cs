@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Guild war battle log: the attack and defence records of the board, one line each.
+/// <summary>
+/// Guild war battle log: the attack and defence records of the board, one line each.
+/// </summary>
 public class UIGuildWarStartBattleResultInfo : UIBase
 {
 	public UILabel txt_attack;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// One side of the guild war start screen: guild name and mark, record, scores and finished members.
+/// <summary>
+/// One side of the guild war start screen: guild name and mark, record, scores and finished members.
+/// </summary>
 public class UIGuildWarStart_Guildvs : MonoBehaviour
 {
 	public class st_info

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// One member portrait of the guild war start screen with its remaining tokens; a null creature empties the slot.
+/// <summary>
+/// One member portrait of the guild war start screen with its remaining tokens; a null creature empties the slot.
+/// </summary>
 public class UIGuildWarStart_MemberIconInfo : MonoBehaviour
 {
 	public UIIcon icon_avatar;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The player's inventory: one table per tab, each filled from ItemMng and padded with empty slots up to the slot limit.
+/// <summary>
+/// The player's inventory: one table per tab, each filled from ItemMng and padded with empty slots up to the slot limit.
+/// </summary>
 public class UIInventory : UIBase
 {
 	public enum SORT

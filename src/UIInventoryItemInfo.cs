@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Detail popup of an inventory item; the part shown (item, monster, siege unit) follows the item's kind.
+/// <summary>
+/// Detail popup of an inventory item; the part shown (item, monster, siege unit) follows the item's kind.
+/// </summary>
 public class UIInventoryItemInfo : UIBase
 {
 	public enum TYPE

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Resizes a background widget to its label (plus padding) once asked with ApplyNow.
+/// <summary>
+/// Resizes a background widget to its label (plus padding) once asked with ApplyNow.
+/// </summary>
 public class UILabelBackground : MonoBehaviour
 {
 	public UILabel label;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using static JalbeRix.Enum;
 
-// One mail row: sender, title, the attached item and its expiry; the button claims it.
+/// <summary>
+/// One mail row: sender, title, the attached item and its expiry; the button claims it.
+/// </summary>
 public class UIMailInfo : MonoBehaviour
 {
 	public UIIcon icon_item;

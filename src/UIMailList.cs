@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Mail box: lists the mails the web server holds for the player and claims one or all of them.
+/// <summary>
+/// Mail box: lists the mails the web server holds for the player and claims one or all of them.
+/// </summary>
 public class UIMailList : UIBase
 {
 	const string INFO_PATH = "UI/Prefab/Mail/UIMailInfo.prefab";

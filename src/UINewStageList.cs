@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Stage select screen; its statics find stages in the stage table by type, grade, zone and order.
+/// <summary>
+/// Stage select screen; its statics find stages in the stage table by type, grade, zone and order.
+/// </summary>
 public class UINewStageList : UIBase
 {
 	public enum STAGE_MENU_LIST

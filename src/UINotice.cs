@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Server notice and kill messages, shown one after another for a few seconds each.
+/// <summary>
+/// Server notice and kill messages, shown one after another for a few seconds each.
+/// </summary>
 public class UINotice : UIBase
 {
 	const float SHOW_TIME = 5f;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Package offer popup (special or select package): title, image name and items of up to two packages, bought through the store.
+/// <summary>
+/// Package offer popup (special or select package): title, image name and items of up to two packages, bought through the store.
+/// </summary>
 public class UIPackage : UIBase
 {
 	public UILabel[] txt_titles;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Queue of package offers; shows them one after another in the package popup of their type.
+/// <summary>
+/// Queue of package offers; shows them one after another in the package popup of their type.
+/// </summary>
 public class UIPackageMng : SingletonBase<UIPackageMng>
 {
 	Queue<JsonStruct.PackageInfo[]> packages = new Queue<JsonStruct.PackageInfo[]>();

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Party stage list: one info panel per stage of stage_type, up to the last stage open; subclasses change the type and panel.
+/// <summary>
+/// Party stage list: one info panel per stage of stage_type, up to the last stage open; subclasses change the type and panel.
+/// </summary>
 public class UIPartyStageList : UIBase
 {
 	public UITable ui_table;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Stops game time while a talk, a question or the pause menu is up.
+/// <summary>
+/// Stops game time while a talk, a question or the pause menu is up.
+/// </summary>
 public class UIPause : MonoBehaviour
 {
 	public static bool is_pause { get; private set; }

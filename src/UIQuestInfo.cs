@@ -2,7 +2,9 @@ using UnityEngine;
 using JalbeRix.Struct;
 using static JalbeRix.Enum;
 
-// One quest row: title, mission progress, first reward, and the claim button once the quest is done.
+/// <summary>
+/// One quest row: title, mission progress, first reward, and the claim button once the quest is done.
+/// </summary>
 public class UIQuestInfo : MonoBehaviour
 {
 	public UILabelLocalization txt_title;

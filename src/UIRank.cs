@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Ranking badge: the top ranks show their own sprite, the others a number.
+/// <summary>
+/// Ranking badge: the top ranks show their own sprite, the others a number.
+/// </summary>
 public class UIRank : MonoBehaviour
 {
 	public UILabel txt_rank;

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A row of a UIReuseTable; the row's own script fills it through _UpdateReuseItem.
+/// <summary>
+/// A row of a UIReuseTable; the row's own script fills it through _UpdateReuseItem.
+/// </summary>
 public class UIReuseItem : MonoBehaviour
 {
 	public delegate void UpdateReuseItem(object arg);

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A list of valuecount entries shown through the few row objects under it: row i shows entry first_index + i, so
-// scrolling only refills the rows.
+/// <summary>
+/// A list of valuecount entries shown through the few row objects under it: row i shows entry first_index + i, so
+/// scrolling only refills the rows.
+/// </summary>
 public class UIReuseTable : MonoBehaviour
 {
 	public bool vertical = true;

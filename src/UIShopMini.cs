@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Gem shop popup opened in battle or from a "not enough gems" box; the shop rows come from UIShop.
+/// <summary>
+/// Gem shop popup opened in battle or from a "not enough gems" box; the shop rows come from UIShop.
+/// </summary>
 public class UIShopMini : UIShop
 {
 	// Shop table 0 holds group 5, the gem products.

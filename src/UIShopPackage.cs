@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Limited package popup of the shop: title, items (rows read GetPackge), sold count, price and the store purchase.
+/// <summary>
+/// Limited package popup of the shop: title, items (rows read GetPackge), sold count, price and the store purchase.
+/// </summary>
 public class UIShopPackage : UIBase
 {
 	public UILabel txt_title;

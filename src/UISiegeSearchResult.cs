@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Shows the opponent a siege search found; closes by itself after a moment.
+/// <summary>
+/// Shows the opponent a siege search found; closes by itself after a moment.
+/// </summary>
 public class UISiegeSearchResult : UIBase
 {
 	const float SHOW_TIME = 3f;

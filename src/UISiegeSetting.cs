@@ -3,7 +3,9 @@ using System.Linq;
 using UnityEngine;
 using JalbeRix.Struct;
 
-// Siege base: storage and production pools, attack teams, defence deployment, opponent search and the attack start.
+/// <summary>
+/// Siege base: storage and production pools, attack teams, defence deployment, opponent search and the attack start.
+/// </summary>
 public class UISiegeSetting : UIBase
 {
 	public UILabel txt_gold;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using JalbeRix.Struct;
 
-// The three siege skills with their levels; each button levels its skill up for gold and jewels.
+/// <summary>
+/// The three siege skills with their levels; each button levels its skill up for gold and jewels.
+/// </summary>
 public class UISiegeSkillList : UIBase
 {
 	public UILabel[] txt_skill_levels;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using JalbeRix.Struct;
 
-// Attack and defence team arrangement for the siege (or, with is_siege cleared, the guild war); saved when the player steps back.
+/// <summary>
+/// Attack and defence team arrangement for the siege (or, with is_siege cleared, the guild war); saved when the player steps back.
+/// </summary>
 public class UISiegeTeamSetting : UIBase
 {
 	public UILabel[] txt_attack_teams;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Older stage list: shortly after opening it selects the player's current stage in its info panel, unless a choice stops it.
+/// <summary>
+/// Older stage list: shortly after opening it selects the player's current stage in its info panel, unless a choice stops it.
+/// </summary>
 public class UIStageList : MonoBehaviour
 {
 	const float AUTO_SELECT_DELAY = 0.5f;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Popup with a stage's clear-time ranking.
+/// <summary>
+/// Popup with a stage's clear-time ranking.
+/// </summary>
 public class UIStageRank : UIBase
 {
 	public UIStageRankInfo[] ui_rank_infos;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// One stage ranking entry: rank, player, clear time and party; null clears it.
+/// <summary>
+/// One stage ranking entry: rank, player, clear time and party; null clears it.
+/// </summary>
 public class UIStageRankInfo : MonoBehaviour
 {
 	public UIRank ui_rank;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using static JalbeRix.Enum;
 
-// Offers a paid retry after a defeat; the result screen waits for SelectRetry or SelectRetryCancel.
+/// <summary>
+/// Offers a paid retry after a defeat; the result screen waits for SelectRetry or SelectRetryCancel.
+/// </summary>
 public class UIStageRetry : UIBase
 {
 	public UILabel txt_price;

@@ -1,7 +1,9 @@
 using UnityEngine;
 
-// The stage (or section) start banner; when the stage banner is over, play starts (the STAGE_START triggers, the player's
-// control, the stage timer) and the loading is reported done.
+/// <summary>
+/// The stage (or section) start banner; when the stage banner is over, play starts (the STAGE_START triggers, the player's
+/// control, the stage timer) and the loading is reported done.
+/// </summary>
 public class UIStageStart : UIStageTitle
 {
 	public enum TYPE

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A banner with the stage's name that closes by itself after show_time.
+/// <summary>
+/// A banner with the stage's name that closes by itself after show_time.
+/// </summary>
 public class UIStageTitle : UIBase
 {
 	public UILabel txt_stage_name;

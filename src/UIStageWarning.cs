@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Boss warning banner: up to three lines from the stage warning table, each with its creature's icon; closes by itself.
+/// <summary>
+/// Boss warning banner: up to three lines from the stage warning table, each with its creature's icon; closes by itself.
+/// </summary>
 public class UIStageWarning : UIBase
 {
 	const float SHOW_TIME = 3f;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// One tooltip for the whole UI, shown next to what was pressed and opening towards the screen's middle.
+/// <summary>
+/// One tooltip for the whole UI, shown next to what was pressed and opening towards the screen's middle.
+/// </summary>
 public class UIToolTipMng : SingletonBase<UIToolTipMng>
 {
 	const string TOOLTIP_PATH = "UI/Prefab/UIToolTip.prefab";

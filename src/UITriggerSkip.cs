@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Skip button over cut scenes; it skips every sequence that registered itself and hides when none is left.
+/// <summary>
+/// Skip button over cut scenes; it skips every sequence that registered itself and hides when none is left.
+/// </summary>
 public class UITriggerSkip : UIBase
 {
 	List<TriggerControlledBase> triggers = new List<TriggerControlledBase>();

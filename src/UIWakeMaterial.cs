@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// One awakening material: icon, name and owned/needed count; isEnableWake tells whether enough is owned.
+/// <summary>
+/// One awakening material: icon, name and owned/needed count; isEnableWake tells whether enough is owned.
+/// </summary>
 public class UIWakeMaterial : MonoBehaviour
 {
 	public UIIcon icon_item;

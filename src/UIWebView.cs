@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Web page popup (community, customer centre, policies, events); the page opens in the device browser.
+/// <summary>
+/// Web page popup (community, customer centre, policies, events); the page opens in the device browser.
+/// </summary>
 public class UIWebView : UIBase
 {
 	public UILabel txt_title;

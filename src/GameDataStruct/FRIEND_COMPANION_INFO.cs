@@ -1,6 +1,8 @@
 namespace GameDataStruct
 {
-    // The friend's creature chosen to come along into a stage.
+    /// <summary>
+    /// The friend's creature chosen to come along into a stage.
+    /// </summary>
     public class FRIEND_COMPANION_INFO
     {
         public uint player_id;

@@ -4,7 +4,9 @@ using JalbeRix.Struct;
 
 namespace GameDataStruct
 {
-    // The players of the current multi-play room or dungeon, and the plaza channel.
+    /// <summary>
+    /// The players of the current multi-play room or dungeon, and the plaza channel.
+    /// </summary>
     public class MULTI_PLAY_DATA
     {
         public SortedDictionary<uint, MULTI_PLAY_PLAYER_DATA> player_datas = new SortedDictionary<uint, MULTI_PLAY_PLAYER_DATA>();

@@ -2,7 +2,9 @@ using UnityEngine;
 
 namespace GameDataStruct
 {
-    // One player of a party, arena match, dungeon or plaza channel.
+    /// <summary>
+    /// One player of a party, arena match, dungeon or plaza channel.
+    /// </summary>
     public class MULTI_PLAY_PLAYER_DATA
     {
         public uint player_id;

@@ -2,7 +2,9 @@ using UnityEngine;
 
 namespace GameDataStruct
 {
-    // A count-down on game time.
+    /// <summary>
+    /// A count-down on game time.
+    /// </summary>
     public class TIMER
     {
         private float m_EndTime;

@@ -2,7 +2,9 @@ using System;
 
 namespace GameDataStruct
 {
-    // An upgrade that runs for total seconds and ends at end_time.
+    /// <summary>
+    /// An upgrade that runs for total seconds and ends at end_time.
+    /// </summary>
     public class UPGRADE_TIME
     {
         public int total;

@@ -5,7 +5,9 @@ using JalbeRix.Struct;
 
 namespace GameDataStruct
 {
-    // One player's state: the server's _USER_DATA and what the client derives from it.
+    /// <summary>
+    /// One player's state: the server's _USER_DATA and what the client derives from it.
+    /// </summary>
     public class _PLAYER_DATA
     {
         public _USER_DATA user_data = new _USER_DATA();
