@@ -159,23 +159,74 @@ namespace Host
         public static readonly HashSet<string> Own = new HashSet<string> { "UILabelLocalization.ui_label" };
 
         // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
-        // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig.
+        // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig. UIMng's
+        // screens (its screen table: UIID -> script and prefab path) are built the same way, saved inactive.
         public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>
         {
             { "UI/Prefab/Attend/UIAttendIcon", typeof(UIAttendCheckIcon) },
             { "Server", typeof(ServerNode) },
             { "Stage/Cut_Scene_Camera", typeof(CameraForCutScene) },
+            // The message boxes (UIMessageboxMng.GetMessageBox), each prefab with its kind of box.
+            { "ui/prefab/Messagebox/Messagebox", typeof(UIMessagebox) },
+            { "ui/prefab/Messagebox/MessageBox_ExitGame", typeof(UIMessagebox) },
+            { "ui/prefab/Messagebox/MessageBox_InputText", typeof(UIMessageboxInputText) },
+            { "ui/prefab/Messagebox/Messagebox_TimeOut", typeof(UIMessageboxTimeOut) },
+            { "ui/prefab/Messagebox/Messagebox_SelectCount", typeof(UIMessageboxSelectCount) },
+            { "ui/prefab/Messagebox/Messagebox01", typeof(UIMessageboxSelectChannel) },
+            { "ui/prefab/Messagebox/Messagebox02", typeof(UIMessageboxPrivate) },
+            { "ui/prefab/Messagebox/Help_window", typeof(UIHelpWindow) },
+            { "ui/prefab/Messagebox/Messagebox04", typeof(UIMessageboxInputText) },
+            { "ui/prefab/Messagebox/Messagebox06", typeof(UIMessageboxMixItem) },
+            // The battle HUD's root, the damage numbers and the tooltip (UIMng.InstantiateUI).
+            { "UI/Prefab/Game/UIGameRoot", typeof(PlayerControllerInfo) },
+            { "UI/Prefab/Game/UIDamageText", typeof(UILabel) },
+            { "UI/Prefab/UIToolTip", typeof(UIToolTip) },
+            // The loading screens, popups, rows and parts that the code instantiates for their script (Util.InstantiateComponent).
+            { "ui/prefab/Loading/UILoading", typeof(UILoadingCircle) },
+            { "ui/prefab/Loading/bas_loading_progress", typeof(UILoadingProgress) },
+            { "UI/Prefab/Lobby/UISliderPopup", typeof(UISliderPopup) },
+            { "UI/Prefab/Lobby/UICurrencyEffect", typeof(UICurrencyEffect) },
+            { "UI/Prefab/UIUserName", typeof(UIUserName) },
+            { "UI/Prefab/UIHP", typeof(UIHP) },
+            { "UI/Prefab/Console/btn_log", typeof(UIButton) },
+            { "UI/Prefab/Tutorial/move_text", typeof(MoveText) },
+            { "Fx/FxPacks/UI/fxPack_UI_Tutorial_Target", typeof(csFxPack) },
+            { "UI/Prefab/Lobby/Inventory/UIInventoryInfo", typeof(UIItem) },
+            { "UI/Prefab/Lobby/Inventory/UIInventoryInfoBack", typeof(UIItemBack) },
+            { "UI/Prefab/Shop/UIShopItem", typeof(UIShopItem) },
+            { "UI/Prefab/Mail/UIMailInfo", typeof(UIMailInfo) },
+            { "UI/Prefab/Quest/UIQuestInfo", typeof(UIQuestInfo) },
+            { "UI/Prefab/Lobby/UIFriendCompanionInfo", typeof(UIFriendCompanionInfo) },
+            { "UI/Prefab/Lobby/MultiPlay/UIMultiPlayInviteInfo", typeof(UIMultiPlayInviteInfo) },
+            { "UI/Prefab/Lobby/MultiPlay/UIMultiPlayPlayerInfo", typeof(UIMultiPlayPlayerInfo) },
+            { "UI/Prefab/Skill/UISkillComboButton", typeof(UISkillComboButton) },
+            { "UI/Prefab/ItemMake/UIItemSkillInfo", typeof(UIItemSkillInfo) },
+            { "UI/Prefab/MonsterBook/UIItemSkillInfo", typeof(UIItemSkillInfo) },
+            { "UI/Prefab/PVP/UIDayStageInfo", typeof(UIDayStageInfo) },
+            { "UI/Prefab/Game/UIPartyStageInfo", typeof(UINewStageInfo) },
+            { "UI/Prefab/Game/UIChallengeStageInfo", typeof(UINewStageInfo) },
+            { "UI/Prefab/Game/UIArena_PVP_LogInfo", typeof(UIArena_PVP_LogInfo) },
+            { "UI/Prefab/Game/UICharacterChange", typeof(UICharacterChange) },
+            { "UI/Prefab/Game/UICharacterChangePVP", typeof(UICharacterChangeList) },
+            { "UI/Prefab/Game/UICharacterChangeSiege", typeof(UICharacterChangeList) },
+            { "UI/Prefab/Game/UINavigation", typeof(UINavigation) },
+            { "UI/Prefab/Game/UIMiniMapInfo", typeof(UIMiniMapInfo) },
+            { "UI/Prefab/Game/UIPlayerOther", typeof(UIPlayer) },
+            { "UI/Prefab/Game/UIItemSelect", typeof(UIItemSelect) },
+            { "UI/Prefab/Game/UIResultItem", typeof(UIItem) },
+            { "UI/Prefab/Game/UIInstantStageResultItemList", typeof(UIAdventureResultItemList) },
         };
 
-        // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it.
-        public static readonly HashSet<string> InactivePrefabs = new HashSet<string> { "Stage/Cut_Scene_Camera" };
+        // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it; the HUD's root, a damage
+        // number and the tooltip until the code shows them.
+        public static readonly HashSet<string> InactivePrefabs = new HashSet<string> { "Stage/Cut_Scene_Camera", "UI/Prefab/Game/UIGameRoot", "UI/Prefab/Game/UIDamageText", "UI/Prefab/UIToolTip" };
 
         const int MaxDepth = 4;
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Assembly s_Game = typeof(UIMng).Assembly;
 
         static GameObject s_SceneRoot;
-        static readonly Dictionary<Component, bool> s_Screens = new Dictionary<Component, bool>();
+        static HashSet<Component> s_Screens = new HashSet<Component>();
         static readonly Dictionary<UILabel, string> s_Labels = new Dictionary<UILabel, string>();
         static int s_ErrorsSeen;
         static string s_SocketState;
@@ -213,13 +264,18 @@ namespace Host
                 Engine.HostMap[PictureHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
-            UIMng.OnScreenCreated = OnScreenCreated;
             TutorialCreator.Register();
             foreach (KeyValuePair<string, Type> prefab in Prefabs)
             {
                 string path = prefab.Key;
                 Type script = prefab.Value;
-                Resources.RegisterPrefab(path, () => Placeholder(path, script));
+                Resources.RegisterPrefab(path, () => Placeholder(path, script, !InactivePrefabs.Contains(path)));
+            }
+            foreach (UIMng.UIID id in System.Enum.GetValues(typeof(UIMng.UIID)))
+            {
+                Type script = UIMng.GetScreenType(id);
+                if (script != null)
+                    Resources.RegisterPrefab(AssetBundleCommon.GetFilePathWithoutExtension(UIMng.GetPrefabPath(id, script)), () => Placeholder(script.Name, script, false));
             }
             s_SceneRoot = null;
             s_Screens.Clear();
@@ -261,13 +317,30 @@ namespace Host
             return root;
         }
 
-        static GameObject Placeholder(string path, Type script)
+        static GameObject Placeholder(string path, Type script, bool active)
         {
             var go = new GameObject(Path.GetFileName(path));
             go.SetActive(false);
-            FillInspectorFields(go, go.AddComponent(script));
-            go.SetActive(!InactivePrefabs.Contains(path));
+            Carries(go, go.AddComponent(script));
+            go.SetActive(active);
             return go;
+        }
+
+        // A prefab's root script with what the prefab holds for it, marked for the report.
+        public static void Carries(GameObject go, Component script)
+        {
+            FillInspectorFields(go, script);
+            Type[] parts;
+            if (Holds.TryGetValue(script.GetType(), out parts))
+                foreach (Type part in parts)
+                    Widget(go, go, part.Name, part, 0);
+            go.AddComponent<Mark>().Script = script;
+        }
+
+        // The host's mark on the root of a prefab that it builds: the report shows the prefab's script as it comes up.
+        sealed class Mark : MonoBehaviour
+        {
+            public Component Script;
         }
 
         // The intro logo's animation: it plays when the logo shows, and the event on its last frame calls the scene's
@@ -339,17 +412,6 @@ namespace Host
             control.target_camera = camera;
             FillInspectorFields(root, control);
             go.SetActive(true);
-        }
-
-        static void OnScreenCreated(GameObject go, Component comp)
-        {
-            FillInspectorFields(go, comp);
-            Type[] parts;
-            if (Holds.TryGetValue(comp.GetType(), out parts))
-                foreach (Type part in parts)
-                    Widget(go, go, part.Name, part, 0);
-            if (!(comp is Transform))
-                s_Screens[comp] = false;
         }
 
         // Gives each field that the inspector would fill and that is still unset what a saved scene or prefab holds: an
@@ -569,18 +631,11 @@ namespace Host
                     Engine.Show("exception", e.GetType().Name + ": " + e.Message + " " + at.Trim());
                 }
             }
-            foreach (Component c in s_Screens.Keys.ToArray())
-            {
-                if (c == null)
-                {
-                    s_Screens.Remove(c);
-                    continue;
-                }
-                bool shown = c.gameObject.activeInHierarchy;
-                if (shown && !s_Screens[c])
-                    Engine.Show("screen", c.GetType().Name + Texts(c.gameObject));
-                s_Screens[c] = shown;
-            }
+            var shown = new HashSet<Component>();
+            foreach (Mark mark in Object.FindObjectsOfType<Mark>())
+                if (shown.Add(mark.Script) && !s_Screens.Contains(mark.Script))
+                    Engine.Show("screen", mark.Script.GetType().Name + Texts(mark.gameObject));
+            s_Screens = shown;
             if (s_SceneRoot != null)
             {
                 foreach (UILabel label in s_SceneRoot.GetComponentsInChildren<UILabel>())

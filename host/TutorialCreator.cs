@@ -46,6 +46,7 @@ namespace Host
                 EventDelegate.Add(toggle.onChange, new EventDelegate(creator, "OnCharacterToggleChange"));
                 creator.toggle_tab_class.ui_toggle[i] = toggle;
             }
+            Boot.Carries(go, creator);
             return go;
         }
     }

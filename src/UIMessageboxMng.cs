@@ -119,63 +119,63 @@ public class UIMessageboxMng : SingletonBase<UIMessageboxMng>
 		case UIMessagebox.TYPE.EXIT_GAME:
 			if (this.m_uiMessagebox_ExitGame == null)
 			{
-				this.m_uiMessagebox_ExitGame = UIMng.InstantiateUI<UIMessagebox>("ui/prefab/Messagebox/MessageBox_ExitGame.prefab");
+				this.m_uiMessagebox_ExitGame = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/MessageBox_ExitGame.prefab");
 			}
 			result = this.m_uiMessagebox_ExitGame;
 			break;
 		case UIMessagebox.TYPE.INPUT_TEXT:
 			if (this.m_uiMessagebox_InputText == null)
 			{
-				this.m_uiMessagebox_InputText = UIMng.InstantiateUI<UIMessageboxInputText>("ui/prefab/Messagebox/MessageBox_InputText.prefab");
+				this.m_uiMessagebox_InputText = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/MessageBox_InputText.prefab");
 			}
 			result = this.m_uiMessagebox_InputText;
 			break;
 		case UIMessagebox.TYPE.TIME_OUT:
 			if (this.m_uiMessagebox_TimeOut == null)
 			{
-				this.m_uiMessagebox_TimeOut = UIMng.InstantiateUI<UIMessageboxTimeOut>("ui/prefab/Messagebox/Messagebox_TimeOut.prefab");
+				this.m_uiMessagebox_TimeOut = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox_TimeOut.prefab");
 			}
 			result = this.m_uiMessagebox_TimeOut;
 			break;
 		case UIMessagebox.TYPE.SELECT_COUNT:
 			if (this.m_uiMessagebox_SelectCount == null)
 			{
-				this.m_uiMessagebox_SelectCount = UIMng.InstantiateUI<UIMessageboxSelectCount>("ui/prefab/Messagebox/Messagebox_SelectCount.prefab");
+				this.m_uiMessagebox_SelectCount = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox_SelectCount.prefab");
 			}
 			result = this.m_uiMessagebox_SelectCount;
 			break;
 		case UIMessagebox.TYPE.SELECT_CHANNEL:
 			if (this.m_uiMessagebox_SelectChannel == null)
 			{
-				this.m_uiMessagebox_SelectChannel = UIMng.InstantiateUI<UIMessageboxSelectChannel>("ui/prefab/Messagebox/Messagebox01.prefab");
+				this.m_uiMessagebox_SelectChannel = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox01.prefab");
 			}
 			result = this.m_uiMessagebox_SelectChannel;
 			break;
 		case UIMessagebox.TYPE.PRIVATE:
 			if (this.m_uiMessagebox_Private == null)
 			{
-				this.m_uiMessagebox_Private = UIMng.InstantiateUI<UIMessageboxPrivate>("ui/prefab/Messagebox/Messagebox02.prefab");
+				this.m_uiMessagebox_Private = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox02.prefab");
 			}
 			result = this.m_uiMessagebox_Private;
 			break;
 		case UIMessagebox.TYPE.HELP:
 			if (this.m_uiMessagebox_Help == null)
 			{
-				this.m_uiMessagebox_Help = UIMng.InstantiateUI<UIHelpWindow>("ui/prefab/Messagebox/Help_window.prefab");
+				this.m_uiMessagebox_Help = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Help_window.prefab");
 			}
 			result = this.m_uiMessagebox_Help;
 			break;
 		case UIMessagebox.TYPE.INPUT_COUPON:
 			if (this.m_uiMessagebox_Coupon == null)
 			{
-				this.m_uiMessagebox_Coupon = UIMng.InstantiateUI<UIMessageboxInputText>("ui/prefab/Messagebox/Messagebox04.prefab");
+				this.m_uiMessagebox_Coupon = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox04.prefab");
 			}
 			result = this.m_uiMessagebox_Coupon;
 			break;
 		case UIMessagebox.TYPE.MIX_ITEM:
 			if (this.m_uiMessagebox_MixItem == null)
 			{
-				this.m_uiMessagebox_MixItem = UIMng.InstantiateUI<UIMessageboxMixItem>("ui/prefab/Messagebox/Messagebox06.prefab");
+				this.m_uiMessagebox_MixItem = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox06.prefab");
 			}
 			result = this.m_uiMessagebox_MixItem;
 			break;
@@ -183,7 +183,7 @@ public class UIMessageboxMng : SingletonBase<UIMessageboxMng>
 		default:
 			if (this.m_uiMessagebox == null)
 			{
-				this.m_uiMessagebox = UIMng.InstantiateUI<UIMessagebox>("ui/prefab/Messagebox/Messagebox.prefab");
+				this.m_uiMessagebox = Util.InstantiateComponent<UIMessagebox>("ui/prefab/Messagebox/Messagebox.prefab");
 			}
 			result = this.m_uiMessagebox;
 			break;

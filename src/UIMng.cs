@@ -170,9 +170,6 @@ public class UIMng : SingletonBase<UIMng>
 	const float BASE_WIDTH = 1280f;
 	const float BASE_HEIGHT = 720f;
 
-	// Called right after a screen object is created (before it is activated), so a host can fill what the prefab would hold.
-	public static Action<GameObject, Component> OnScreenCreated;
-
 	static Vector2 screen_size;
 
 	Dictionary<UIID, UIBase> uis = new Dictionary<UIID, UIBase>();
@@ -255,36 +252,25 @@ public class UIMng : SingletonBase<UIMng>
 		return typeof(UIMng).Assembly.GetType(entry.Substring(entry.IndexOf('/') + 1));
 	}
 
-	// The one rule that makes a screen: load the prefab at its path through ResourceManager (Resources before the patch) and instantiate it; when the
-	// object lacks the screen's component (an art-only placeholder), add it. The object stays inactive until the hook ran;
-	// keep_active then gives it back the prefab's own active state.
-	public static Component CreateScreen(string path, Type type, UIID id, bool keep_active = false)
+	// The one rule that makes a screen: load the prefab at its path through ResourceManager (Resources before the patch),
+	// instantiate it and take the screen's component that the prefab holds; the object is named after that script.
+	public static Component CreateScreen(string path, Type type, UIID id)
 	{
 		// Before the patch has stored the bundle catalogue (Intro, Login) there is no ResourceManager: the screen comes from Resources.
 		ResourceManager assets = SingletonBase<ResourceManager>.Get;
 		GameObject prefab = assets != null ? assets.Load<GameObject>(path, false) : Resources.Load<GameObject>(AssetBundleCommon.GetFilePathWithoutExtension(path));
 		GameObject go = prefab ? (GameObject)UnityEngine.Object.Instantiate(prefab) : new GameObject(type.Name);
-		go.name = type.Name;
-		bool active = go.activeSelf;
 		Component comp = go.GetComponent(type);
-		if (comp == null)
-		{
-			go.SetActive(false);
-			comp = go.AddComponent(type);
-		}
+		go.name = comp != null ? comp.GetType().Name : type.Name;
 		UIBase ui = comp as UIBase;
 		if (ui != null && id != UIID.NONE)
 			ui.m_UIID = id;
-		if (OnScreenCreated != null)
-			OnScreenCreated(go, comp);
-		if (keep_active)
-			go.SetActive(active);
 		return comp;
 	}
 
-	public static T InstantiateUI<T>(string path, bool keep_active = false) where T : Component
+	public static T InstantiateUI<T>(string path) where T : Component
 	{
-		return (T)CreateScreen(path, typeof(T), UIID.NONE, keep_active);
+		return (T)CreateScreen(path, typeof(T), UIID.NONE);
 	}
 
 	T Create<T>(UIID id, bool is_popup, bool is_parent) where T : Component

@@ -282,10 +282,9 @@ public static partial class Util
         return go.GetComponent(typeof(T)) as T;
     }
 
-    // A prefab that is art only gets its component added, as screens do; the instance keeps the prefab's active state.
     public static T InstantiateComponent<T>(string path) where T : Component
     {
-        return UIMng.InstantiateUI<T>(path, true);
+        return UIMng.InstantiateUI<T>(path);
     }
 
     public static T InstantiateComponent<T>(T original) where T : Component
