@@ -112,6 +112,16 @@ namespace Host
         public static readonly Dictionary<string, int> ChildCounts = new Dictionary<string, int>
         {
             { "UIEnchantEffect.item_obj", 3 },
+            { "UIMonsterBook.ui_monster_table", 4 },
+            { "UIEvent.ui_reuse_table", 4 },
+        };
+
+        // The script that each of those children carries: the rows of a reuse table (the monster book's monsters, an
+        // event page's quests).
+        public static readonly Dictionary<string, Type> ChildScripts = new Dictionary<string, Type>
+        {
+            { "UIMonsterBook.ui_monster_table", typeof(UIBookInfo) },
+            { "UIEvent.ui_reuse_table", typeof(UIEventInfo) },
         };
 
         // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
@@ -307,11 +317,15 @@ namespace Host
                     intro.m_JalberixLogo.AddComponent<LogoAnimation>().Receiver = intro;
                 root.SetActive(true);
             }
-            else if (IsStageScene(name))
+            else
             {
-                StageCamera(root);
-                if (StageEnemies)
-                    SubStagePrefabs(name);
+                EventPages();
+                if (IsStageScene(name))
+                {
+                    StageCamera(root);
+                    if (StageEnemies)
+                        SubStagePrefabs(name);
+                }
             }
             s_SceneRoot = root;
             return root;
@@ -355,6 +369,16 @@ namespace Host
                 yield return new WaitForSeconds(Length);
                 if (Receiver != null)
                     Receiver.SendMessage("OnJalberixFinish");
+            }
+        }
+
+        // The event pages that the event tab instantiates (UI/Prefab/ and an event's szSubPath): each carries its UIEvent.
+        static void EventPages()
+        {
+            foreach (_TABLE_EVENT row in TableManager.Inst.m_Table_Event.All())
+            {
+                string path = "UI/Prefab/" + row.szSubPath;
+                Resources.RegisterPrefab(path, () => Placeholder(path, typeof(UIEvent), true));
             }
         }
 
@@ -559,13 +583,16 @@ namespace Host
                 script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
             if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract)
                 Fill(root, go, go.AddComponent(script), depth + 1);
-            Contents(go, key);
+            Contents(go, key, depth);
             return go;
         }
 
         // What the object of a field holds beside its own script: other components and blank children, as the layout says.
-        static void Contents(GameObject go, string key)
+        static void Contents(GameObject go, string key, int depth)
         {
+            Type script = null;
+            if (key != null)
+                ChildScripts.TryGetValue(key, out script);
             Type[] components;
             if (key != null && Components.TryGetValue(key, out components))
                 foreach (Type type in components)
@@ -573,7 +600,11 @@ namespace Host
             int count;
             if (key != null && ChildCounts.TryGetValue(key, out count))
                 for (int i = 0; i < count; i++)
-                    Child(go, go.name + "[" + i + "]");
+                {
+                    GameObject child = Child(go, go.name + "[" + i + "]");
+                    if (script != null)
+                        Fill(child, child, child.AddComponent(script), depth + 1);
+                }
         }
 
         // The group that a widget sits in: an object of that name under the owner, shown.
@@ -595,7 +626,7 @@ namespace Host
             if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
                 return null;
             GameObject go = Child(Group(owner, key), name);
-            Contents(go, key);
+            Contents(go, key, depth);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
             Fill(root ?? go, go, c, depth + 1, key);
             go.SetActive(true);

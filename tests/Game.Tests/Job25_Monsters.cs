@@ -13,8 +13,7 @@ namespace Game.Tests
         {
             UIMonsterBook screen = UIMng.Inst.OpenUI<UIMonsterBook>(UIMng.UIID.MONSTERBOOK, true, true);
             Engine.RunFrames(2);
-            UIBookInfo row = UIMng.InstantiateUI<UIBookInfo>("UI/Prefab/Lobby/MonsterBook/UIBookInfo.prefab");
-            row.ui_monster_book = screen;
+            UIBookInfo row = screen.ui_monster_table.GetComponentInChildren<UIBookInfo>(true);
             row.gameObject.SetActive(true);
             row.Set(TableManager.Inst.m_TABLE_BOOK.Find(book));
             Engine.RunFrames(2);

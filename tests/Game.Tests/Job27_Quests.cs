@@ -11,13 +11,15 @@ namespace Game.Tests
     {
         static UIMessagebox Shown() => Object.FindObjectsOfType<UIMessagebox>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
 
-        // An event page's quest row as its UIReuseTable fills it: the page's quest list, then the row's index.
+        // An event page's quest row as its UIReuseTable fills it: the page (as the event tab instantiates it), its quest
+        // list, then the row's index.
         static UIEventInfo QuestRow(uint quest)
         {
-            UIEventInfo row = UIMng.InstantiateUI<UIEventInfo>("UI/Prefab/Event/UIEventInfo.prefab");
+            UIEvent page = Util.InstantiateComponent<UIEvent>("UI/Prefab/" + TableManager.Inst.m_Table_Event.Find(1).szSubPath + ".prefab");
+            UIEventInfo row = page.ui_reuse_table.GetComponentInChildren<UIEventInfo>(true);
             row.gameObject.SetActive(true);
-            row.ui_event.tb_quests.Add(TableManager.Inst.m_TABLE_QUEST.Find(quest));
-            row.UpdateReuseItem(new List<object> { row.gameObject.AddComponent<UIReuseTable>(), 0, true });
+            page.tb_quests.Add(TableManager.Inst.m_TABLE_QUEST.Find(quest));
+            row.UpdateReuseItem(new List<object> { page.ui_reuse_table, 0, true });
             return row;
         }
 
