@@ -115,15 +115,6 @@ namespace Host
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
         };
 
-        // A screen's lists (UIReuseTable) and the rows each holds: the row's script (on a UIReuseItem) and how many (the monster
-        // book's sets, an event page's quests).
-        public static readonly Dictionary<string, KeyValuePair<Type, int>> Rows = new Dictionary<string, KeyValuePair<Type, int>>
-        {
-            { "UIMonsterBook.ui_monster_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
-            { "UIMonsterBook.ui_item_table", new KeyValuePair<Type, int>(typeof(UIBookInfo), 4) },
-            { "UIEvent.ui_reuse_table", new KeyValuePair<Type, int>(typeof(UIEventInfo), 3) },
-        };
-
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
         // the prefab holds the HP bars, the combo counter, the mini map, the navigation arrows and the character bar.
         public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud" };
@@ -141,6 +132,18 @@ namespace Host
         public static readonly Dictionary<string, int> ChildCounts = new Dictionary<string, int>
         {
             { "UIEnchantEffect.item_obj", 3 },
+            { "UIMonsterBook.ui_monster_table", 4 },
+            { "UIMonsterBook.ui_item_table", 4 },
+            { "UIEvent.ui_reuse_table", 4 },
+        };
+
+        // The script that each of those children carries: the rows of a reuse table (the monster book's monsters, an
+        // event page's quests).
+        public static readonly Dictionary<string, Type> ChildScripts = new Dictionary<string, Type>
+        {
+            { "UIMonsterBook.ui_monster_table", typeof(UIBookInfo) },
+            { "UIMonsterBook.ui_item_table", typeof(UIBookInfo) },
+            { "UIEvent.ui_reuse_table", typeof(UIEventInfo) },
         };
 
         // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
@@ -188,7 +191,8 @@ namespace Host
         public static readonly HashSet<string> Own = new HashSet<string> { "UILabelLocalization.ui_label" };
 
         // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
-        // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig.
+        // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig. UIMng's
+        // screens (its screen table: UIID -> script and prefab path) are built the same way, saved inactive.
         public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>
         {
             { "UI/Prefab/Attend/UIAttendIcon", typeof(UIAttendCheckIcon) },
@@ -196,17 +200,69 @@ namespace Host
             { "Stage/Cut_Scene_Camera", typeof(CameraForCutScene) },
             // The credits' line (UICredits.LoadXML): a label.
             { "UI/Prefab/Lobby/UILabel", typeof(UILabel) },
+            // The message boxes (UIMessageboxMng.GetMessageBox), each prefab with its kind of box.
+            { "ui/prefab/Messagebox/Messagebox", typeof(UIMessagebox) },
+            { "ui/prefab/Messagebox/MessageBox_ExitGame", typeof(UIMessagebox) },
+            { "ui/prefab/Messagebox/MessageBox_InputText", typeof(UIMessageboxInputText) },
+            { "ui/prefab/Messagebox/Messagebox_TimeOut", typeof(UIMessageboxTimeOut) },
+            { "ui/prefab/Messagebox/Messagebox_SelectCount", typeof(UIMessageboxSelectCount) },
+            { "ui/prefab/Messagebox/Messagebox01", typeof(UIMessageboxSelectChannel) },
+            { "ui/prefab/Messagebox/Messagebox02", typeof(UIMessageboxPrivate) },
+            { "ui/prefab/Messagebox/Help_window", typeof(UIHelpWindow) },
+            { "ui/prefab/Messagebox/Messagebox04", typeof(UIMessageboxInputText) },
+            { "ui/prefab/Messagebox/Messagebox06", typeof(UIMessageboxMixItem) },
+            // The battle HUD's root, the damage numbers and the tooltip (UIMng.InstantiateUI).
+            { "UI/Prefab/Game/UIGameRoot", typeof(PlayerControllerInfo) },
+            { "UI/Prefab/Game/UIDamageText", typeof(UILabel) },
+            { "UI/Prefab/UIToolTip", typeof(UIToolTip) },
+            // The loading screens, popups, rows and parts that the code instantiates for their script (Util.InstantiateComponent).
+            { "ui/prefab/Loading/UILoading", typeof(UILoadingCircle) },
+            { "ui/prefab/Loading/bas_loading_progress", typeof(UILoadingProgress) },
+            { "UI/Prefab/Lobby/UISliderPopup", typeof(UISliderPopup) },
+            { "UI/Prefab/Lobby/UICurrencyEffect", typeof(UICurrencyEffect) },
+            { "UI/Prefab/UIUserName", typeof(UIUserName) },
+            { "UI/Prefab/UIHP", typeof(UIHP) },
+            { "UI/Prefab/Console/btn_log", typeof(UIButton) },
+            { "UI/Prefab/Tutorial/move_text", typeof(MoveText) },
+            { "Fx/FxPacks/UI/fxPack_UI_Tutorial_Target", typeof(csFxPack) },
+            { "UI/Prefab/Lobby/Inventory/UIInventoryInfo", typeof(UIItem) },
+            { "UI/Prefab/Lobby/Inventory/UIInventoryInfoBack", typeof(UIItemBack) },
+            { "UI/Prefab/Shop/UIShopItem", typeof(UIShopItem) },
+            { "UI/Prefab/Mail/UIMailInfo", typeof(UIMailInfo) },
+            { "UI/Prefab/Quest/UIQuestInfo", typeof(UIQuestInfo) },
+            { "UI/Prefab/Lobby/UIFriendCompanionInfo", typeof(UIFriendCompanionInfo) },
+            { "UI/Prefab/Lobby/MultiPlay/UIMultiPlayInviteInfo", typeof(UIMultiPlayInviteInfo) },
+            { "UI/Prefab/Lobby/MultiPlay/UIMultiPlayPlayerInfo", typeof(UIMultiPlayPlayerInfo) },
+            { "UI/Prefab/Skill/UISkillComboButton", typeof(UISkillComboButton) },
+            { "UI/Prefab/ItemMake/UIItemSkillInfo", typeof(UIItemSkillInfo) },
+            { "UI/Prefab/MonsterBook/UIItemSkillInfo", typeof(UIItemSkillInfo) },
+            { "UI/Prefab/PVP/UIDayStageInfo", typeof(UIDayStageInfo) },
+            { "UI/Prefab/Game/UIPartyStageInfo", typeof(UINewStageInfo) },
+            { "UI/Prefab/Game/UIChallengeStageInfo", typeof(UINewStageInfo) },
+            { "UI/Prefab/Game/UIArena_PVP_LogInfo", typeof(UIArena_PVP_LogInfo) },
+            { "UI/Prefab/Game/UICharacterChange", typeof(UICharacterChange) },
+            { "UI/Prefab/Game/UICharacterChangePVP", typeof(UICharacterChangeList) },
+            { "UI/Prefab/Game/UICharacterChangeSiege", typeof(UICharacterChangeList) },
+            { "UI/Prefab/Game/UINavigation", typeof(UINavigation) },
+            { "UI/Prefab/Game/UIMiniMapInfo", typeof(UIMiniMapInfo) },
+            { "UI/Prefab/Game/UIPlayerOther", typeof(UIPlayer) },
+            { "UI/Prefab/Game/UIItemSelect", typeof(UIItemSelect) },
+            { "UI/Prefab/Game/UIResultItem", typeof(UIItem) },
+            { "UI/Prefab/Game/UIInstantStageResultItemList", typeof(UIAdventureResultItemList) },
+            { "UI/Prefab/Lobby/Guildwar/UIGuildwarRankingInfo", typeof(UIGuildwarRankingInfo) },
+            { "UI/Prefab/Lobby/Siege/UISiegeUpgradeInfo", typeof(UISiegeUpgradeInfo) },
         };
 
-        // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it.
-        public static readonly HashSet<string> InactivePrefabs = new HashSet<string> { "Stage/Cut_Scene_Camera" };
+        // Prefabs that are saved inactive: the cut-scene rig waits until a cut scene starts it; the HUD's root, a damage
+        // number and the tooltip until the code shows them; a ranking row until its list has made it a reuse item.
+        public static readonly HashSet<string> InactivePrefabs = new HashSet<string> { "Stage/Cut_Scene_Camera", "UI/Prefab/Game/UIGameRoot", "UI/Prefab/Game/UIDamageText", "UI/Prefab/UIToolTip", "UI/Prefab/Lobby/Guildwar/UIGuildwarRankingInfo" };
 
         const int MaxDepth = 4;
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Assembly s_Game = typeof(UIMng).Assembly;
 
         static GameObject s_SceneRoot;
-        static readonly Dictionary<Component, bool> s_Screens = new Dictionary<Component, bool>();
+        static HashSet<Component> s_Screens = new HashSet<Component>();
         static readonly Dictionary<UILabel, string> s_Labels = new Dictionary<UILabel, string>();
         static readonly Dictionary<Character, Vector3> s_Characters = new Dictionary<Character, Vector3>();
         static int s_ErrorsSeen;
@@ -245,13 +301,18 @@ namespace Host
                 Engine.HostMap[PictureHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
-            UIMng.OnScreenCreated = OnScreenCreated;
             TutorialCreator.Register();
             foreach (KeyValuePair<string, Type> prefab in Prefabs)
             {
                 string path = prefab.Key;
                 Type script = prefab.Value;
-                Resources.RegisterPrefab(path, () => Placeholder(path, script));
+                Resources.RegisterPrefab(path, () => Placeholder(path, script, !InactivePrefabs.Contains(path)));
+            }
+            foreach (UIMng.UIID id in System.Enum.GetValues(typeof(UIMng.UIID)))
+            {
+                Type script = UIMng.GetScreenType(id);
+                if (script != null)
+                    Resources.RegisterPrefab(AssetBundleCommon.GetFilePathWithoutExtension(UIMng.GetPrefabPath(id, script)), () => Placeholder(script.Name, script, false));
             }
             s_SceneRoot = null;
             s_Screens.Clear();
@@ -284,23 +345,45 @@ namespace Host
                     intro.m_JalberixLogo.AddComponent<LogoAnimation>().Receiver = intro;
                 root.SetActive(true);
             }
-            else if (IsStageScene(name))
+            else
             {
-                StageCamera(root);
-                if (StageEnemies)
-                    SubStagePrefabs(name);
+                EventPages();
+                if (IsStageScene(name))
+                {
+                    StageCamera(root);
+                    if (StageEnemies)
+                        SubStagePrefabs(name);
+                }
             }
             s_SceneRoot = root;
             return root;
         }
 
-        static GameObject Placeholder(string path, Type script)
+        static GameObject Placeholder(string path, Type script, bool active)
         {
             var go = new GameObject(Path.GetFileName(path));
             go.SetActive(false);
-            FillInspectorFields(go, go.AddComponent(script));
-            go.SetActive(!InactivePrefabs.Contains(path));
+            Carries(go, go.AddComponent(script));
+            go.SetActive(active);
             return go;
+        }
+
+        // A prefab's root script with what the prefab holds for it, marked for the report.
+        public static void Carries(GameObject go, Component script)
+        {
+            FillInspectorFields(go, script);
+            Type[] parts;
+            if (Holds.TryGetValue(script.GetType(), out parts))
+                foreach (Type part in parts)
+                    Widget(go, go, part.Name, part, 0);
+            ToggleTabsOf(script);
+            go.AddComponent<Mark>().Script = script;
+        }
+
+        // The host's mark on the root of a prefab that it builds: the report shows the prefab's script as it comes up.
+        sealed class Mark : MonoBehaviour
+        {
+            public Component Script;
         }
 
         // The intro logo's animation: it plays when the logo shows, and the event on its last frame calls the scene's
@@ -315,6 +398,16 @@ namespace Host
                 yield return new WaitForSeconds(Length);
                 if (Receiver != null)
                     Receiver.SendMessage("OnJalberixFinish");
+            }
+        }
+
+        // The event pages that the event tab instantiates (UI/Prefab/ and an event's szSubPath): each carries its UIEvent.
+        static void EventPages()
+        {
+            foreach (_TABLE_EVENT row in TableManager.Inst.m_Table_Event.All())
+            {
+                string path = "UI/Prefab/" + row.szSubPath;
+                Resources.RegisterPrefab(path, () => Placeholder(path, typeof(UIEvent), true));
             }
         }
 
@@ -374,45 +467,20 @@ namespace Host
             go.SetActive(true);
         }
 
-        static void OnScreenCreated(GameObject go, Component comp)
-        {
-            FillInspectorFields(go, comp);
-            Type[] parts;
-            if (Holds.TryGetValue(comp.GetType(), out parts))
-                foreach (Type part in parts)
-                    Widget(go, go, part.Name, part, 0);
-            Lists(comp);
-            if (!(comp is Transform))
-                s_Screens[comp] = false;
-        }
-
-        // A screen's toggle tabs and lists as ToggleTabs and Rows say; a row's fields name objects inside it or its screen.
-        static void Lists(Component screen)
+        // A screen's toggle tabs as ToggleTabs says, the first saved checked.
+        static void ToggleTabsOf(Component screen)
         {
             foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
-                string key = screen.GetType().Name + "." + f.Name;
                 int count;
-                KeyValuePair<Type, int> row;
                 UIToggleTab tab = f.GetValue(screen) as UIToggleTab;
-                if (tab != null && tab.ui_toggle.Length == 0 && ToggleTabs.TryGetValue(key, out count))
+                if (tab != null && tab.ui_toggle.Length == 0 && ToggleTabs.TryGetValue(screen.GetType().Name + "." + f.Name, out count))
                 {
                     tab.ui_toggle = new UIToggle[count];
                     for (int i = 0; i < count; i++)
                     {
                         tab.ui_toggle[i] = (UIToggle)Widget(null, tab.gameObject, "ui_toggle[" + i + "]", typeof(UIToggle), 1);
                         tab.ui_toggle[i].startsActive = i == 0;
-                    }
-                }
-                UIReuseTable table = f.GetValue(screen) as UIReuseTable;
-                if (table != null && table.transform.childCount == 0 && Rows.TryGetValue(key, out row))
-                {
-                    for (int i = 0; i < row.Value; i++)
-                    {
-                        GameObject go = Child(table.gameObject, row.Key.Name + "[" + i + "]");
-                        go.AddComponent<UIReuseItem>();
-                        Fill(go, go, go.AddComponent(row.Key), 1);
-                        go.SetActive(true);
                     }
                 }
             }
@@ -563,13 +631,16 @@ namespace Host
                 script = name.StartsWith("m_") ? s_Game.GetType(name.Substring(2)) : null;
             if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract)
                 Fill(root, go, go.AddComponent(script), depth + 1);
-            Contents(go, key);
+            Contents(go, key, depth);
             return go;
         }
 
         // What the object of a field holds beside its own script: other components and blank children, as the layout says.
-        static void Contents(GameObject go, string key)
+        static void Contents(GameObject go, string key, int depth)
         {
+            Type script = null;
+            if (key != null)
+                ChildScripts.TryGetValue(key, out script);
             Type[] components;
             if (key != null && Components.TryGetValue(key, out components))
                 foreach (Type type in components)
@@ -577,7 +648,11 @@ namespace Host
             int count;
             if (key != null && ChildCounts.TryGetValue(key, out count))
                 for (int i = 0; i < count; i++)
-                    Child(go, go.name + "[" + i + "]");
+                {
+                    GameObject child = Child(go, go.name + "[" + i + "]");
+                    if (script != null)
+                        Fill(child, child, child.AddComponent(script), depth + 1);
+                }
         }
 
         // The group that a widget sits in: an object of that name under the owner, shown.
@@ -599,7 +674,7 @@ namespace Host
             if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
                 return null;
             GameObject go = Child(Group(owner, key), name);
-            Contents(go, key);
+            Contents(go, key, depth);
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
             Fill(root ?? go, go, c, depth + 1, key);
             go.SetActive(true);
@@ -635,18 +710,11 @@ namespace Host
                     Engine.Show("exception", e.GetType().Name + ": " + e.Message + " " + at.Trim());
                 }
             }
-            foreach (Component c in s_Screens.Keys.ToArray())
-            {
-                if (c == null)
-                {
-                    s_Screens.Remove(c);
-                    continue;
-                }
-                bool shown = c.gameObject.activeInHierarchy;
-                if (shown && !s_Screens[c])
-                    Engine.Show("screen", c.GetType().Name + Texts(c.gameObject));
-                s_Screens[c] = shown;
-            }
+            var shown = new HashSet<Component>();
+            foreach (Mark mark in Object.FindObjectsOfType<Mark>())
+                if (shown.Add(mark.Script) && !s_Screens.Contains(mark.Script))
+                    Engine.Show("screen", mark.Script.GetType().Name + Texts(mark.gameObject));
+            s_Screens = shown;
             if (s_SceneRoot != null)
             {
                 foreach (UILabel label in s_SceneRoot.GetComponentsInChildren<UILabel>())
