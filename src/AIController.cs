@@ -64,7 +64,11 @@ public class AIController : MonoBehaviour
     {
         if (character == null) Collect();
         if (character == null || character.IsDie() || !character.Initialized || !character.info.is_do_possible) return;
-        if (AI_Panic != null && AI_Panic.enabled) { Run(AI_Panic); return; }
+        if (AI_Panic != null && AI_Panic.enabled)
+        {
+            Run(AI_Panic);
+            return;
+        }
         foreach (AIBase ai in m_Pri_AI) if (Run(ai)) return;
         if (ais.Length == 0 || ais.Length != GetComponents<AIBase>().Length) ais = GetComponents<AIBase>();
         foreach (AIBase ai in ais)

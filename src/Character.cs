@@ -287,7 +287,11 @@ public class Character : MonoBehaviour
         {
             state_end_time = 0f;
             if (state == STATE.SKILL) SkillFinish(false);
-            else if (state != STATE.MOVE && state != STATE.MOVE_DIRECTION) { state = STATE.IDLE; LoopFxCollection(); }
+            else if (state != STATE.MOVE && state != STATE.MOVE_DIRECTION)
+            {
+                state = STATE.IDLE;
+                LoopFxCollection();
+            }
         }
         if (attach != null)
         {
@@ -467,7 +471,12 @@ public class Character : MonoBehaviour
     public void MoveSync(Vector3 position, float time)
     {
         if (time <= 0f || (position - cached_transform.position).sqrMagnitude < 0.0001f) cached_transform.position = position;
-        else { move_target = position; is_goal = false; if (!IsMove()) state = STATE.MOVE; }
+        else
+        {
+            move_target = position;
+            is_goal = false;
+            if (!IsMove()) state = STATE.MOVE;
+        }
     }
 
     public void SetMoveSpeed(float speed, float weight, bool nav_update, bool origin)
@@ -586,7 +595,12 @@ public class Character : MonoBehaviour
 
     public void AttackStop()
     {
-        if (state == STATE.ATTACK) { state = STATE.IDLE; state_end_time = 0f; LoopFxCollection(); }
+        if (state == STATE.ATTACK)
+        {
+            state = STATE.IDLE;
+            state_end_time = 0f;
+            LoopFxCollection();
+        }
     }
 
     float AttackSpeed() { return info.ability == null ? 1f : Mathf.Max(info.ability.attack_accelerate_rate, 0.01f); }
@@ -783,8 +797,22 @@ public class Character : MonoBehaviour
         if (On_Revive != null) On_Revive(this);
     }
 
-    public void SuccessComplete() { if (!IsDie()) { MoveStop(false); Idle(); } }
-    public void FailComplete() { if (!IsDie()) { MoveStop(false); Idle(); } }
+    public void SuccessComplete()
+    {
+        if (!IsDie())
+        {
+            MoveStop(false);
+            Idle();
+        }
+    }
+    public void FailComplete()
+    {
+        if (!IsDie())
+        {
+            MoveStop(false);
+            Idle();
+        }
+    }
     #endregion
 
     #region combat
@@ -796,7 +824,11 @@ public class Character : MonoBehaviour
         result.OnReset();
         if (defence == null) return;
         result.hp_prev = defence.hp;
-        if (IsBlocked(Aura_List.Unusual_State.DAMAGE)) { result.invincible = true; return; }
+        if (IsBlocked(Aura_List.Unusual_State.DAMAGE))
+        {
+            result.invincible = true;
+            return;
+        }
 
         DamageInfo damage_info = reaction.damageInfo;
         float hit_rate = attack == null ? 0f : attack.Get(_TABLE_ABILITY_HELPER.HitRate);

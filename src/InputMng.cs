@@ -18,9 +18,17 @@ public class InputMng : SingletonBase<InputMng>
     public bool is_key_up_1, is_key_up_2, is_key_up_3, is_key_up_4, is_key_up_5;
 
     static string LoadKey(string name, string defaultValue) { return PlayerPrefs.GetString("Input." + name, defaultValue); }
-    static void StoreKey(string name, string value) { PlayerPrefs.SetString("Input." + name, value); PlayerPrefs.Save(); }
+    static void StoreKey(string name, string value)
+    {
+        PlayerPrefs.SetString("Input." + name, value);
+        PlayerPrefs.Save();
+    }
     static float LoadWeight(string name) { return PlayerPrefs.GetFloat("Input." + name, 1f); }
-    static void StoreWeight(string name, float value) { PlayerPrefs.SetFloat("Input." + name, value); PlayerPrefs.Save(); }
+    static void StoreWeight(string name, float value)
+    {
+        PlayerPrefs.SetFloat("Input." + name, value);
+        PlayerPrefs.Save();
+    }
 
     public string Key_Horizontal_L { get { return LoadKey("Key_Horizontal_L", "Horizontal"); } set { StoreKey("Key_Horizontal_L", value); } }
     public string Key_Vertical_L { get { return LoadKey("Key_Vertical_L", "Vertical"); } set { StoreKey("Key_Vertical_L", value); } }

@@ -56,16 +56,66 @@ public class Item
 
     private readonly Dictionary<UIMng.UIID, UIItem> m_UIs = new Dictionary<UIMng.UIID, UIItem>();
 
-    public Item(uint player_id, _ITEM_DATA data) { info.dwPlayerID = player_id; item_data = data; SetItem(data.nItemID, data.nRandomAbil, data.nRandomSkill); }
-    public Item(uint player_id, _MONSTER_ITEM_DATA data) { info.dwPlayerID = player_id; monster_item_data = data; SetItem(data.nItemID, null, null); }
-    public Item(uint player_id, _COSTUME_DATA data) { info.dwPlayerID = player_id; costume_data = data; SetItem(data.nCostumeID, data.nRandomAbil, null); }
-    public Item(uint player_id, _MATERIAL_DATA data) { info.dwPlayerID = player_id; material_data = data; SetItem(data.nItemID, null, null); }
-    public Item(uint player_id, _MONSTER_DATA data) { info.dwPlayerID = player_id; monster_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _AVATAR_DATA data) { info.dwPlayerID = player_id; avatar_data = data; SetCreature(data.nAvatarID); }
-    public Item(uint player_id, _SIEGE_TRAP_DATA data) { info.dwPlayerID = player_id; siege_trap_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _SIEGE_GUARD_DATA data) { info.dwPlayerID = player_id; siege_guard_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _SIEGE_ORDNANCE_DATA data) { info.dwPlayerID = player_id; siege_ordnance_data = data; SetCreature(data.nMonsterID); }
-    public Item(uint player_id, _SIEGE_SERVANT_DATA data) { info.dwPlayerID = player_id; siege_servant_data = data; SetCreature(data.nMonsterID); }
+    public Item(uint player_id, _ITEM_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        item_data = data;
+        SetItem(data.nItemID, data.nRandomAbil, data.nRandomSkill);
+    }
+    public Item(uint player_id, _MONSTER_ITEM_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        monster_item_data = data;
+        SetItem(data.nItemID, null, null);
+    }
+    public Item(uint player_id, _COSTUME_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        costume_data = data;
+        SetItem(data.nCostumeID, data.nRandomAbil, null);
+    }
+    public Item(uint player_id, _MATERIAL_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        material_data = data;
+        SetItem(data.nItemID, null, null);
+    }
+    public Item(uint player_id, _MONSTER_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        monster_data = data;
+        SetCreature(data.nMonsterID);
+    }
+    public Item(uint player_id, _AVATAR_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        avatar_data = data;
+        SetCreature(data.nAvatarID);
+    }
+    public Item(uint player_id, _SIEGE_TRAP_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        siege_trap_data = data;
+        SetCreature(data.nMonsterID);
+    }
+    public Item(uint player_id, _SIEGE_GUARD_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        siege_guard_data = data;
+        SetCreature(data.nMonsterID);
+    }
+    public Item(uint player_id, _SIEGE_ORDNANCE_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        siege_ordnance_data = data;
+        SetCreature(data.nMonsterID);
+    }
+    public Item(uint player_id, _SIEGE_SERVANT_DATA data)
+    {
+        info.dwPlayerID = player_id;
+        siege_servant_data = data;
+        SetCreature(data.nMonsterID);
+    }
 
     private void SetItem(int item_id, int[] random_abilities, int[] random_skills)
     {

@@ -282,7 +282,11 @@ public class ItemMng : SingletonBase<ItemMng>
     public void AddItem(uint pid, _ITEM_DATA data)
     {
         if (data == null || data.nSerial == 0) return;
-        if (data.nItemID == 0 || data.nCount <= 0) { RemoveItem(items, pid, data.nSerial); return; }
+        if (data.nItemID == 0 || data.nCount <= 0)
+        {
+            RemoveItem(items, pid, data.nSerial);
+            return;
+        }
         Item item = new Item(pid, data);
         Item old = GetItem(pid, data.nSerial);
         if (old != null) item.info = old.info;
@@ -295,7 +299,11 @@ public class ItemMng : SingletonBase<ItemMng>
     public void AddMonster(uint pid, _MONSTER_DATA data)
     {
         if (data == null || data.nSerial == 0) return;
-        if (data.nMonsterID == 0) { RemoveItem(monsters, pid, data.nSerial); return; }
+        if (data.nMonsterID == 0)
+        {
+            RemoveItem(monsters, pid, data.nSerial);
+            return;
+        }
         Item item = new Item(pid, data);
         Of(monsters, pid)[data.nSerial] = item;
         Fire(On_AddMonster, pid, 0, h => h(item));
@@ -306,7 +314,11 @@ public class ItemMng : SingletonBase<ItemMng>
     public void AddMonsterItem(uint pid, _MONSTER_ITEM_DATA data)
     {
         if (data == null || data.nSerial == 0) return;
-        if (data.nItemID == 0 || data.nCount <= 0) { RemoveItem(monster_items, pid, data.nSerial); return; }
+        if (data.nItemID == 0 || data.nCount <= 0)
+        {
+            RemoveItem(monster_items, pid, data.nSerial);
+            return;
+        }
         Item item = new Item(pid, data);
         Item old = GetMonsterItem(pid, data.nSerial);
         if (old != null) item.info = old.info;
@@ -317,7 +329,11 @@ public class ItemMng : SingletonBase<ItemMng>
     public void AddCostume(uint pid, _COSTUME_DATA data)
     {
         if (data == null || data.nSerial == 0) return;
-        if (data.nCostumeID == 0) { RemoveItem(costumes, pid, data.nSerial); return; }
+        if (data.nCostumeID == 0)
+        {
+            RemoveItem(costumes, pid, data.nSerial);
+            return;
+        }
         Item item = new Item(pid, data);
         Item old = GetCostume(pid, data.nSerial);
         if (old != null) item.info = old.info;
@@ -330,7 +346,11 @@ public class ItemMng : SingletonBase<ItemMng>
     public void AddMaterial(uint pid, _MATERIAL_DATA data)
     {
         if (data == null || data.nItemID == 0) return;
-        if (data.nCount <= 0) { RemoveItem(materials, pid, data.nItemID); return; }
+        if (data.nCount <= 0)
+        {
+            RemoveItem(materials, pid, data.nItemID);
+            return;
+        }
         Of(materials, pid)[data.nItemID] = new Item(pid, data);
     }
 

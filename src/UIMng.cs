@@ -149,9 +149,21 @@ public class UIMng : SingletonBase<UIMng>
 		public bool is_lobby_state;
 		public UILobbyTop.LOBBY_STATE lobby_state;
 
-		public UI_COMMAND(UIID _id, bool _is_popup) { id = _id; is_popup = _is_popup; }
-		public UI_COMMAND(UIID _id, string _method) { id = _id; method = _method; }
-		public UI_COMMAND(UILobbyTop.LOBBY_STATE _state) { is_lobby_state = true; lobby_state = _state; }
+		public UI_COMMAND(UIID _id, bool _is_popup)
+		{
+			id = _id;
+			is_popup = _is_popup;
+		}
+		public UI_COMMAND(UIID _id, string _method)
+		{
+			id = _id;
+			method = _method;
+		}
+		public UI_COMMAND(UILobbyTop.LOBBY_STATE _state)
+		{
+			is_lobby_state = true;
+			lobby_state = _state;
+		}
 	}
 
 	// Each screen: its prefab's folder under UI/Prefab and its class; the prefab is named after the class.

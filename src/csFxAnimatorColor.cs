@@ -31,7 +31,11 @@ public class csFxAnimatorColor : csFxAnimator<csFxSettingColor>
         if (!bInitialized) return;
         _fTimeElapsed += DeltaTime;
         float duration = _InitialSetting.Duration;
-        if (duration <= 0f) { APPLY(0f); return; }
+        if (duration <= 0f)
+        {
+            APPLY(0f);
+            return;
+        }
         float cycle = _InitialSetting.LoopCount > 0 ? duration / _InitialSetting.LoopCount : duration;
         float t = _fTimeElapsed >= duration ? 1f : (_fTimeElapsed % cycle) / cycle;
         APPLY(t);

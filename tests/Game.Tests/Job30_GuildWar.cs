@@ -48,6 +48,7 @@ namespace Game.Tests
                 p.Data.SiegeWarData.SiegeWarStorage.nGold = 1500;
                 p.Data.SiegeWarData.SiegeWarStorage.nJewel = 7;
                 p.Data.nCash = 150;
+                p.Data.nJewel = 0;
                 p.Data.nMaxSiegeUpgradeSlot = 0;
                 // the device's account may be in a guild from an earlier test
                 p.GuildId = 0;
