@@ -209,6 +209,10 @@ public class CharacterMng : SingletonBase<CharacterMng>
         if (character == null) return;
         character.info.sequence_id = sequence_id;
         Player player = Util.GetOrAddComponent<Player>(character.gameObject);
+        // The player's own characters send their moves, attacks and skills to the other players of the match (the sync agent);
+        // the others' characters only play what comes.
+        if (character.info.player_id == (uint)SingletonBase<GameDataMng>.Inst.cur_player_id)
+            Util.GetOrAddComponent<CharacterSyncAgent>(character.gameObject);
         player.character = character;
         player.sight = character.sight;
         player.ai_controller = character.ai_controller;

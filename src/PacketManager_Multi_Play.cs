@@ -318,6 +318,7 @@ public sealed partial class PacketManager
 	{
 		_PACKET_SERVER_CLIENT_MULTIPLAY_START packet = (_PACKET_SERVER_CLIENT_MULTIPLAY_START)o;
 		SingletonBase<GameDataMng>.Inst.stage_table_index = (uint)packet.nStageID;
+		SingletonBase<UIMng>.Inst.TeamAutoChange( (uint)packet.nStageID );
 
 		SingletonBase<GameDataMng>.Inst.multi_play_data.InitPlayer();
 		SingletonBase<GameDataMng>.Inst.multi_play_data.InitScore((uint)SingletonBase<GameDataMng>.Inst.stage_table_index);

@@ -860,14 +860,13 @@ public class UIMng : SingletonBase<UIMng>
 			OpenUI<UIBase>(UIID.SHOP_MINI, true, true);
 	}
 
-	// Going into a match puts the player back on his own party team.
+	// Going into a match puts the player on the stage's team (the arena or the party slot), the one the other players load
+	// him with; the lobby's user data brings his own team back.
 	public void TeamAutoChange(uint stage_table_index)
 	{
 		if (!_TABLE_STAGE.IsPvPStage(stage_table_index) && !_TABLE_STAGE.IsPartyStage(stage_table_index) && !_TABLE_STAGE.IsDaysStage(stage_table_index))
 			return;
-		GameDataMng data = SingletonBase<GameDataMng>.Inst;
-		if (data.cur_org_team_id != data.cur_player.cur_team_id)
-			SingletonBase<SocketMng>.Inst.PacketManager.Send_Select_Team(data.cur_org_team_id);
+		SingletonBase<GameDataMng>.Inst.cur_player.user_data.nTeam = (int)(_TABLE_STAGE.IsPvPStage(stage_table_index) ? GameDefine.StageKindType.STAGE_PVP : GameDefine.StageKindType.STAGE_RAID);
 	}
 	#endregion
 

@@ -55,7 +55,8 @@ namespace GameDataStruct
         }
 
         // A room slot; empty slots (player id 0) hold no player. The first member is the room master; in a PvP room the
-        // first GetPersonMax slots are one side (party 1) and the rest the other (party 2).
+        // first GetPersonMax slots are one side (party 1) and the rest the other (party 2). Each plays
+        // the stage kind's team (the arena or the party slot).
         public void Add(_MULTIPLAY_PLAYER player)
         {
             int slot = next_slot++;
@@ -70,6 +71,7 @@ namespace GameDataStruct
             data.is_ready = player.nReady == (int)JalbeRix.Enum.eREADY.READY_START;
             data.is_online = player.nOnline != 0;
             data.party_id = _TABLE_STAGE.IsPvPStage(stage) ? 1 + slot / _TABLE_STAGE.GetPersonMax(stage) : 1;
+            data.team_id = (int)(_TABLE_STAGE.IsPvPStage(stage) ? GameDefine.StageKindType.STAGE_PVP : GameDefine.StageKindType.STAGE_RAID);
             data.party_sequence_id = new List<uint>(player_datas.Keys).IndexOf(player.dwPlayerID);
         }
 

@@ -21,7 +21,7 @@ namespace GameDataStruct
         public int cur_support_sequence_id = -1;
         public int cur_vehicle_sequence_id = -1;
         public Vector3[] positions = new Vector3[3];
-        public int[] hps = new int[3];
+        public int[] hps = { -1, -1, -1 };
         public int kill_count;
         public int score;
 

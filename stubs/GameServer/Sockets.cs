@@ -798,7 +798,8 @@ namespace GameServer
         // The shop row of the first character that the creator sells (TABLE_SHOP Shop_Character).
         const int CharacterShopId = 10;
 
-        // A new character in a free slot, at level 1; the team without a character gets it.
+        // A new character in a free slot, at level 1; the team without a character gets it, and so do the arena and party teams
+        // (the teams that the other players load him with in a match) while they have none.
         static _AVATAR_DATA NewAvatar(PlayerRecord p, int creatureId)
         {
             _USER_DATA d = p.Data;
@@ -807,7 +808,8 @@ namespace GameServer
             slot.nSerial = p.NextSerial++;
             slot.nAvatarID = creatureId;
             slot.nLevel = 1;
-            if (d.TeamData[d.nTeam].nAvatar == 0) d.TeamData[d.nTeam].nAvatar = slot.nSerial;
+            foreach (int team in new[] { d.nTeam, Define.ARENA_TEAM_SLOT, Define.PARTY_TEAM_SLOT })
+                if (d.TeamData[team].nAvatar == 0) d.TeamData[team].nAvatar = slot.nSerial;
             return slot;
         }
 

@@ -70,11 +70,16 @@ namespace Game.Tests
             pal.Data.AvatarData[0].nAvatarID = 102;
             pal.Data.AvatarData[0].nLevel = 3;
             pal.Data.TeamData[0].nAvatar = 1;
-            // his party and arena teams, as the team screen sets them
-            pal.Data.TeamData[(int)GameDefine.StageKindType.STAGE_RAID].nAvatar = 1;
-            pal.Data.TeamData[(int)GameDefine.StageKindType.STAGE_PVP].nAvatar = 1;
+            Teams(pal);
             pal.Data.nTicket = 5;
             return pal;
+        }
+
+        // His party and arena teams (the ones a match plays), as the team screen sets them: his first team's character.
+        static void Teams(PlayerRecord p)
+        {
+            p.Data.TeamData[(int)GameDefine.StageKindType.STAGE_RAID].nAvatar = p.Data.TeamData[0].nAvatar;
+            p.Data.TeamData[(int)GameDefine.StageKindType.STAGE_PVP].nAvatar = p.Data.TeamData[0].nAvatar;
         }
 
         static T Shown<T>(UIMng.UIID id) where T : UnityEngine.Component
@@ -93,11 +98,11 @@ namespace Game.Tests
         }
 
         // Two players in one party room through the stand-in's rooms: the maker is the room master, whose Start (once the
-        // other is ready) starts both; in the stage, the other's moves come through the server.
+        // other is ready) starts both; in the stage both are shown, and each one's moves come through the server to the other.
         [Fact]
         public void APartyRoomStartsBothPlayersAndRelaysTheirMoves()
         {
-            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; Teams(p); });
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             GameDataMng data = GameDataMng.Inst;
@@ -118,8 +123,10 @@ namespace Game.Tests
                 Assert.True(peer.Got(_PACKET_SERVER_CLIENT_MULTIPLAY_START_ID));
                 Assert.True(PlayerSyncMng.Inst.is_room_master);
                 var players = PlayerRegister.Inst.GetPlayers();
-                Assert.Contains(players, p => p != null && p.character.info.player_id == me.Id);
+                Character mine = players.First(p => p != null && p.character.info.player_id == me.Id).character;
                 Character other = players.First(p => p != null && p.character.info.player_id == pal.Id).character;
+                // both shown once the play starts
+                Assert.True(TdLogin.Pump(() => mine.gameObject.activeInHierarchy && other.gameObject.activeInHierarchy, 100));
 
                 var move = new _PACKET_MOVE();
                 move.character_info.is_player = true;
@@ -129,6 +136,8 @@ namespace Game.Tests
                 Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
                 peer.Send(move);
                 Assert.True(TdLogin.Pump(() => other.nav_agent.destination == other.cached_transform.position + new Vector3(2, 0, 1), 300));
+                // the player's own walk goes to the other (taken once the stage's start banner has let the player move)
+                Assert.True(TdLogin.Pump(() => { mine.Move(mine.cached_transform.position + new Vector3(1, 0, 1)); return peer.Got(_PACKET_MOVE_ID); }, 300));
             }
             World.NoErrors();
         }
@@ -137,7 +146,7 @@ namespace Game.Tests
         [Fact]
         public void ArenaPlayersAreOnOppositeSides()
         {
-            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; });
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; Teams(p); });
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             GameDataMng data = GameDataMng.Inst;
