@@ -390,7 +390,14 @@ namespace Host
                     object current = f.GetValue(target);
                     Array empty = current as Array;
                     if (current != null && !(empty != null && empty.Length == 0 && ArraySizes.ContainsKey(key)))
+                    {
+                        // A serialized class that the script makes itself: its arrays come at least empty, as the engine
+                        // deserializes them (the camera's zoom steps).
+                        if (!(current is Object) && !f.FieldType.IsValueType && current.GetType().Assembly == s_Game && Serializable(current.GetType()))
+                            foreach (FieldInfo a in current.GetType().GetFields(InstanceFields).Where(a => a.IsPublic && a.FieldType.IsArray && a.GetValue(current) == null))
+                                a.SetValue(current, Array.CreateInstance(a.FieldType.GetElementType(), 0));
                         continue;
+                    }
                     bool objects = depth < MaxDepth && !f.IsDefined(typeof(HideInInspector), false);
                     object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, key);
                     if (value != null)
