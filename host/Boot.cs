@@ -265,6 +265,7 @@ namespace Host
         static HashSet<Component> s_Screens = new HashSet<Component>();
         static readonly Dictionary<UILabel, string> s_Labels = new Dictionary<UILabel, string>();
         static readonly Dictionary<Character, Vector3> s_Characters = new Dictionary<Character, Vector3>();
+        static readonly Dictionary<Character, string> s_CharacterNames = new Dictionary<Character, string>();
         static int s_ErrorsSeen;
         static string s_SocketState;
         static bool s_Story;
@@ -318,6 +319,7 @@ namespace Host
             s_Screens.Clear();
             s_Labels.Clear();
             s_Characters.Clear();
+            s_CharacterNames.Clear();
             s_ErrorsSeen = 0;
             s_SocketState = null;
             s_Story = false;
@@ -742,8 +744,9 @@ namespace Host
             Character[] present = Object.FindObjectsOfType<Character>();
             foreach (Character c in s_Characters.Keys.Where(c => !present.Contains(c)).ToArray())
             {
-                Engine.Show("character", (c == null ? "?" : c.name) + " is gone");
+                Engine.Show("character", s_CharacterNames[c] + " is gone");
                 s_Characters.Remove(c);
+                s_CharacterNames.Remove(c);
             }
             foreach (Character c in present)
             {
@@ -752,7 +755,10 @@ namespace Host
                 Vector3 to = c.nav_agent ? c.nav_agent.destination : c.cached_transform.position;
                 Vector3 last;
                 if (!s_Characters.TryGetValue(c, out last))
+                {
                     Engine.Show("character", c.name + ": player " + c.info.player_id + ", party " + c.info.party_id);
+                    s_CharacterNames[c] = c.name;
+                }
                 else if (to != last)
                     Engine.Show("character", c.name + " walks to (" + to.x.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + ", " + to.z.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + ")");
                 s_Characters[c] = to;
