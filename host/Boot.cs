@@ -88,6 +88,8 @@ namespace Host
             { "UIInstantStageClearResult.character_info", 3 },
             // The battle HUD's character bar: a card for the hero and each of its two monsters.
             { "UICharacterChange.uiPlayers", 3 },
+            // The arena's and the siege's lists of character bars: the manager fills bars 0 and 1.
+            { "UICharacterChangeList.ui_character_changes", 2 },
             // The stage list's buttons for the stages of a zone.
             { "UINewStageButtonList.ui_StageButton", 5 },
             // The combo counter's digits (units first) and their highlights.
@@ -561,8 +563,9 @@ namespace Host
                     array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
                 return array;
             }
+            // A list is laid out as an array of its element (the arena's two character bars).
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
+                return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type, Blank(root, owner, name, type.GetGenericArguments()[0].MakeArrayType(), depth, objects, key)) : null;
             Type receiver;
             if (type == typeof(GameObject) && key != null && Receivers.TryGetValue(key, out receiver))
                 return ((Component)Ancestor(owner, receiver))?.gameObject;
