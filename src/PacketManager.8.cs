@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using UnityEngine;
 using static JalbeRix.Protocol;
 
 /// <summary>
@@ -6,8 +8,8 @@ using static JalbeRix.Protocol;
 public sealed partial class PacketManager
 {
 	// Entering the agora loads its stage (the stage table's first agora), whose load ends in LoadAgoraAfter and
-	// UIMng.LoadAgoraUI; the load and join replies only report a refusal.
-	private void Parse_Agora(int id, int nReturnCode)
+	// UIMng.LoadAgoraUI; the load reply brings the players already there, a join one who came after.
+	private void Parse_Agora(int id, int nReturnCode, JalbeRix.Struct._CHANNEL_PLAYER[] players)
 	{
 		if (nReturnCode <= 0)
 		{
@@ -16,10 +18,52 @@ public sealed partial class PacketManager
 			return;
 		}
 		if (id != _PACKET_SERVER_CLIENT_ENTER_AGORA_ID)
+		{
+			Join_Agora(players);
 			return;
+		}
 		uint stage = (uint)UINewStageList.GetStageTableIndex(8, -1, -1, 0);
 		SingletonBase<GameDataMng>.Inst.stage_table_index = stage;
 		SingletonBase<StageMng>.Inst.LoadStage(stage, true);
+	}
+
+	// Each other player is kept in the channel list and asked of the web server, as a party's members are.
+	private void Join_Agora(JalbeRix.Struct._CHANNEL_PLAYER[] players)
+	{
+		GameDataMng data = SingletonBase<GameDataMng>.Inst;
+		Dictionary<string, object> another = new Dictionary<string, object>();
+		foreach (JalbeRix.Struct._CHANNEL_PLAYER player in players)
+		{
+			if (player.dwPlayerID == 0 || player.dwPlayerID == (uint)data.cur_player_id)
+				continue;
+			data.multi_play_data.AddChannelPlayer(player);
+			another.Add(StringMng.Format("playerid{0}", another.Count + 1), player.dwPlayerID);
+		}
+		if (another.Count == 0)
+			return;
+		another.Add("stageid", (int)data.stage_table_index);
+		data.StartCoroutine(JsProtocol.RequestMultiPlayUserData(another, Create_Agora_Players));
+	}
+
+	// Each player of the channel list with his data and no character yet stands at his channel position.
+	private void Create_Agora_Players()
+	{
+		GameDataMng data = SingletonBase<GameDataMng>.Inst;
+		if (!data.agora_in)
+			return;
+		foreach (GameDataStruct.MULTI_PLAY_PLAYER_DATA other in data.multi_play_data.channel_player_datas.Values)
+		{
+			GameDataStruct._PLAYER_DATA player_data = data.GetPlayerData(other.player_id);
+			if (other.player_id == (uint)data.cur_player_id || player_data == null)
+				continue;
+			int team_id = player_data.user_data.nTeam;
+			if (PlayerRegister.Inst.GetPlayer(other.player_id, team_id, 0) != null)
+				continue;
+			PlayerRegister.Inst.CreatePlayer((int)data.cur_party_id, other.player_id, team_id);
+			Player plr = PlayerRegister.Inst.GetPlayer(other.player_id, team_id, 0);
+			if (plr != null && plr.character != null)
+				plr.character.Warp(other.positions[0], Vector3.forward, true, false, true);
+		}
 	}
 
 	// A gift takes the given tokens from the player's guild-war tokens; a gift and a funded upgrade bring the guild's four

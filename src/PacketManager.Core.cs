@@ -406,13 +406,13 @@ public sealed partial class PacketManager
 			Parse_Territory(id, o);
 			break;
 		case _PACKET_SERVER_CLIENT_ENTER_AGORA_ID:
-			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_ENTER_AGORA)o).nReturnCode);
+			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_ENTER_AGORA)o).nReturnCode, null);
 			break;
 		case _PACKET_SERVER_CLIENT_LOAD_AGORA_ID:
-			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_LOAD_AGORA)o).nReturnCode);
+			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_LOAD_AGORA)o).nReturnCode, ((_PACKET_SERVER_CLIENT_LOAD_AGORA)o).ChannelPlayer);
 			break;
 		case _PACKET_SERVER_CLIENT_AGORA_JOIN_ID:
-			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_AGORA_JOIN)o).nReturnCode);
+			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_AGORA_JOIN)o).nReturnCode, new[] { ((_PACKET_SERVER_CLIENT_AGORA_JOIN)o).ChannelPlayer });
 			break;
 		case _PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN_ID:
 			Parse_Guildwar_Buff(id, ((_PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN)o).nReturnCode, ((_PACKET_SERVER_CLIENT_GUILDWAR_GIVE_TOKEN)o).GuildWarBuff, Pending(id - 1) as _PAKCET_CLIENT_SERVER_GUILDWAR_GIVE_TOKEN);

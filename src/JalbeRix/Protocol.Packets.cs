@@ -1433,6 +1433,7 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public Struct._CHANNEL_PLAYER ChannelPlayer = new Struct._CHANNEL_PLAYER();
 
             public _PACKET_SERVER_CLIENT_AGORA_JOIN()
             {
@@ -2247,10 +2248,12 @@ namespace JalbeRix
         {
             public int nID;
             public int nReturnCode;
+            public Struct._CHANNEL_PLAYER[] ChannelPlayer = new Struct._CHANNEL_PLAYER[Define.MAX_CHANNEL_PLAYER];
 
             public _PACKET_SERVER_CLIENT_LOAD_AGORA()
             {
                 nID = _PACKET_SERVER_CLIENT_LOAD_AGORA_ID;
+                for (int i = 0; i < ChannelPlayer.Length; ++i) ChannelPlayer[i] = new Struct._CHANNEL_PLAYER();
             }
         }
 

@@ -161,6 +161,29 @@ namespace GameServer
             r.Members.Add(p);
         }
 
+        // Where each player stands in the agora, as his channel entry and his moves give it.
+        public readonly Dictionary<uint, _VECTOR3> AgoraPositions = new Dictionary<uint, _VECTOR3>();
+
+        // A player whose agora stage is loaded gets the agora's other players in the reply; they are told that he joined.
+        public bool LoadAgora(PlayerRecord p, _PACKET_SERVER_CLIENT_LOAD_AGORA reply)
+        {
+            Room r = Of(p);
+            if (r == null || !_TABLE_STAGE.IsAgora((uint)r.StageId)) return false;
+            PlayerRecord[] others = r.Members.Where(m => m.Id != p.Id).Take(reply.ChannelPlayer.Length).ToArray();
+            for (int i = 0; i < others.Length; i++) reply.ChannelPlayer[i] = ChannelPlayer(others[i]);
+            var join = new _PACKET_SERVER_CLIENT_AGORA_JOIN { nReturnCode = common.SUCCESS, ChannelPlayer = ChannelPlayer(p) };
+            foreach (PlayerRecord m in others) Out.Add(new KeyValuePair<PlayerRecord, object>(m, join));
+            return true;
+        }
+
+        _CHANNEL_PLAYER ChannelPlayer(PlayerRecord m)
+        {
+            var c = new _CHANNEL_PLAYER { dwPlayerID = m.Id };
+            if (AgoraPositions.TryGetValue(m.Id, out _VECTOR3 position)) c.vPosition = position;
+            StringMng.StringToByte(m.Nickname, ref c.szNickName);
+            return c;
+        }
+
         // A member's in-stage packet (and the word that his stage is loaded) goes to the room's other members.
         public void Relay(PlayerRecord p, object packet)
         {

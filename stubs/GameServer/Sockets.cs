@@ -246,6 +246,7 @@ namespace GameServer
             if (reply == null)
             {
                 if (c.Player != null) m_Rooms.Relay(c.Player, request);
+                if (c.Player != null && request is _PACKET_CLIENT_SERVER_MOVE_AGORA move) m_Rooms.AgoraPositions[c.Player.Id] = move.vPosition;
                 return null;
             }
             if (c.Player == null)
@@ -719,6 +720,9 @@ namespace GameServer
                     m_Rooms.EnterAgora(p, (int)agora["dwID"]);
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_LOAD_AGORA_ID:
+                    if (!m_Rooms.LoadAgora(p, (_PACKET_SERVER_CLIENT_LOAD_AGORA)reply)) SetField(reply, "nReturnCode", common.FAIL);
+                    break;
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_ARENA_ID:
                 {
                     // The player's record of that arena (the last slot holds the guild-war tokens); a first visit has full tickets.
@@ -750,6 +754,7 @@ namespace GameServer
                     r.nChannelID = q.nChannelID == -1 ? first : q.nChannelID;
                     if (r.nChannelID < first || r.nChannelID > first + 99) { SetField(reply, "nReturnCode", common.FAIL); return; }
                     r.nServerID = p.Territory;
+                    m_Rooms.AgoraPositions[p.Id] = q.vPosition;
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_SIEGEWAR_HARVEST_ID:

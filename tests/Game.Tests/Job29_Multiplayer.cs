@@ -182,6 +182,24 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // The agora through the stand-in's agora room: the player who comes second finds the first there, and the first is told.
+        [Fact]
+        public void TheAgoraHoldsBothPlayers()
+        {
+            TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            PlayerRecord pal = Pal();
+            using (var peer = new Peer(pal))
+            {
+                peer.Send(new _PACKET_CLIENT_SERVER_ENTER_AGORA());
+                Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_ENTER_AGORA_ID)));
+                UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).OnClickAgora();
+                Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Agora_01" && PlayerRegister.Inst.GetPlayer(pal.Id, 0, 0) != null, 600), string.Join("\n", Engine.Errors));
+                Assert.True(peer.Got(_PACKET_SERVER_CLIENT_AGORA_JOIN_ID));
+            }
+            World.NoErrors();
+        }
+
         // Ready in an arena room takes the arena's tickets: with none left the player is told so and stays unready.
         [Fact]
         public void AnArenaReadyWithoutArenaTicketsIsRefused()
