@@ -17,50 +17,12 @@ namespace Game.Tests
         const int PartyStage = 200101;
         const int ArenaStage = 400000;
 
-        // A second player on his own connection to the stand-in's game socket: packets as bytes, the replies and room packets
-        // it gets kept by id.
-        sealed class Peer : IDisposable
+        // A second player on his own connection to the stand-in's game socket, signed in.
+        static World.GamePeer Peer(PlayerRecord p)
         {
-            readonly TcpClient m_Client = new TcpClient();
-            public readonly List<int> Received = new List<int>();
-
-            public Peer(PlayerRecord p)
-            {
-                m_Client.Connect("127.0.0.1", World.Server.GamePort);
-                new Thread(Read) { IsBackground = true }.Start();
-                Send(new _PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = p.Id });
-                Assert.True(TdLogin.Pump(() => Got(_PACKET_SERVER_CLIENT_LOGIN_2_ID), 200));
-            }
-
-            public void Send(object packet)
-            {
-                byte[] frame = ProtocolProcessor.Pack(packet);
-                m_Client.GetStream().Write(frame, 0, frame.Length);
-            }
-
-            public bool Got(int id)
-            {
-                lock (Received) return Received.Contains(id);
-            }
-
-            void Read()
-            {
-                var framing = new ProtocolProcessor();
-                var buffer = new byte[16384];
-                try
-                {
-                    int n;
-                    while ((n = m_Client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
-                        framing.Parse(buffer, 0, n, body => { lock (Received) Received.Add(BitConverter.ToInt32(body, 0)); });
-                }
-                catch (IOException) { }
-                catch (ObjectDisposedException) { }
-            }
-
-            public void Dispose()
-            {
-                m_Client.Close();
-            }
+            var peer = new World.GamePeer(p.Id);
+            Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_LOGIN_2_ID), 200));
+            return peer;
         }
 
         static PlayerRecord Pal()
@@ -106,7 +68,7 @@ namespace Game.Tests
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             GameDataMng data = GameDataMng.Inst;
-            using (var peer = new Peer(pal))
+            using (World.GamePeer peer = Peer(pal))
             {
                 SocketMng.Inst.PacketManager.Send_Multi_Play_Match(PartyStage, 0, 0);
                 Assert.True(TdLogin.Pump(() => Shown<UIMultiPlayInfo>(UIMng.UIID.MULTI_PLAY_INFO) != null));
@@ -150,7 +112,7 @@ namespace Game.Tests
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             GameDataMng data = GameDataMng.Inst;
-            using (var peer = new Peer(pal))
+            using (World.GamePeer peer = Peer(pal))
             {
                 UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
                 UIArenaList list = Shown<UIArenaList>(UIMng.UIID.ARENA_LIST);
@@ -189,7 +151,7 @@ namespace Game.Tests
             TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; });
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
-            using (var peer = new Peer(pal))
+            using (World.GamePeer peer = Peer(pal))
             {
                 peer.Send(new _PACKET_CLIENT_SERVER_ENTER_AGORA());
                 Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_ENTER_AGORA_ID)));

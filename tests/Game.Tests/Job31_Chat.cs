@@ -107,47 +107,11 @@ namespace Game.Tests
             Assert.EndsWith(": five", History(CHANNEL.CHANNEL).Last());
         }
 
-        // Another player's game client: its own connection to the game server, signed in with LOGIN_2, keeping the chat
-        // lines that reach it.
-        sealed class Peer : IDisposable
+        // The chat lines that reached another player's client.
+        static string[] Heard(World.GamePeer peer)
         {
-            readonly System.Net.Sockets.TcpClient m_Client = new System.Net.Sockets.TcpClient();
-            public readonly System.Collections.Generic.List<string> Lines = new System.Collections.Generic.List<string>();
-            public volatile bool LoggedIn;
-
-            public Peer(uint playerId)
-            {
-                m_Client.Connect("127.0.0.1", World.Server.GamePort);
-                byte[] frame = ProtocolProcessor.Pack(new JalbeRix.Protocol._PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = playerId });
-                m_Client.GetStream().Write(frame, 0, frame.Length);
-                new Thread(Read) { IsBackground = true }.Start();
-            }
-
-            void Read()
-            {
-                var framing = new ProtocolProcessor();
-                var buffer = new byte[16384];
-                try
-                {
-                    int n;
-                    while ((n = m_Client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
-                        framing.Parse(buffer, 0, n, body =>
-                        {
-                            int id = BitConverter.ToInt32(body, 0);
-                            LoggedIn |= id == JalbeRix.Protocol._PACKET_SERVER_CLIENT_LOGIN_2_ID;
-                            if (id != JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID) return;
-                            var b = new JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHAT_BROADCAST();
-                            CMarshal.getClassFromByte(b, body, 0);
-                            lock (Lines) Lines.Add(StringMng.ByteToString(b.szNickName) + ": " + StringMng.ByteToString(b.szMessage));
-                        });
-                }
-                catch (IOException) { }
-                catch (ObjectDisposedException) { }
-            }
-
-            public string[] Heard() { lock (Lines) return Lines.ToArray(); }
-
-            public void Dispose() { m_Client.Close(); }
+            return peer.Got<JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHAT_BROADCAST>(JalbeRix.Protocol._PACKET_SERVER_CLIENT_CHAT_BROADCAST_ID)
+                .Select(b => StringMng.ByteToString(b.szNickName) + ": " + StringMng.ByteToString(b.szMessage)).ToArray();
         }
 
         // A whisper reaches its recipient, another connected player, and comes back to its sender, shown with the
@@ -159,19 +123,19 @@ namespace Game.Tests
             int rc;
             GameServer.PlayerRecord other = World.Server.Store.Register("5:other-" + Guid.NewGuid().ToString("N"), "Pal" + Guid.NewGuid().ToString("N").Substring(0, 6), out rc);
             GameServer.PlayerRecord third = World.Server.Store.Register("5:third-" + Guid.NewGuid().ToString("N"), "Oth" + Guid.NewGuid().ToString("N").Substring(0, 6), out rc);
-            using (var pal = new Peer(other.Id))
-            using (var bystander = new Peer(third.Id))
+            using (var pal = new World.GamePeer(other.Id))
+            using (var bystander = new World.GamePeer(third.Id))
             {
-                Assert.True(Wait(() => pal.LoggedIn && bystander.LoggedIn, 300));
+                Assert.True(Wait(() => pal.Got(JalbeRix.Protocol._PACKET_SERVER_CLIENT_LOGIN_2_ID) && bystander.Got(JalbeRix.Protocol._PACKET_SERVER_CLIENT_LOGIN_2_ID), 300));
                 UIChat chat = OpenChat();
                 Say(chat, "psst", other.Nickname);
-                Assert.True(Wait(() => History(CHANNEL.WHISPER).Length == 1 && pal.Heard().Length == 1, 300));
-                Assert.Equal(me.Nickname + ": psst", pal.Heard().Single());
+                Assert.True(Wait(() => History(CHANNEL.WHISPER).Length == 1 && Heard(pal).Length == 1, 300));
+                Assert.Equal(me.Nickname + ": psst", Heard(pal).Single());
                 ChatInfoMng._CHAT_MESSAGE line = SingletonBase<GameDataMng>.Inst.mChatInfoMng.chat_messages[CHANNEL.WHISPER].Single();
                 Assert.Equal(me.Nickname, line.name);
                 Assert.Equal(other.Nickname, line.strParameter);
                 Assert.Empty(History(CHANNEL.CHANNEL));
-                Assert.Empty(bystander.Heard());
+                Assert.Empty(Heard(bystander));
             }
         }
 

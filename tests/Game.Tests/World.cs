@@ -89,6 +89,67 @@ namespace Game.Tests
             }
         }
 
+        // Another player's game client on its own connection to the stand-in's game socket: it signs in with LOGIN_2, sends
+        // packets as bytes and keeps the bodies of the packets that reach it.
+        public sealed class GamePeer : IDisposable
+        {
+            readonly System.Net.Sockets.TcpClient m_Client = new System.Net.Sockets.TcpClient();
+            readonly System.Collections.Generic.List<byte[]> m_Bodies = new System.Collections.Generic.List<byte[]>();
+
+            public GamePeer(uint playerId)
+            {
+                m_Client.Connect("127.0.0.1", Server.GamePort);
+                new System.Threading.Thread(Read) { IsBackground = true }.Start();
+                Send(new JalbeRix.Protocol._PACKET_CLIENT_SERVER_LOGIN_2 { dwPlayerID = playerId });
+            }
+
+            public void Send(object packet)
+            {
+                byte[] frame = ProtocolProcessor.Pack(packet);
+                m_Client.GetStream().Write(frame, 0, frame.Length);
+            }
+
+            public bool Got(int id)
+            {
+                return Bodies(id).Length > 0;
+            }
+
+            // The packets of that id that came, in order.
+            public T[] Got<T>(int id) where T : new()
+            {
+                return Bodies(id).Select(body =>
+                {
+                    var packet = new T();
+                    CMarshal.getClassFromByte(packet, body, 0);
+                    return packet;
+                }).ToArray();
+            }
+
+            byte[][] Bodies(int id)
+            {
+                lock (m_Bodies) return m_Bodies.Where(b => BitConverter.ToInt32(b, 0) == id).ToArray();
+            }
+
+            void Read()
+            {
+                var framing = new ProtocolProcessor();
+                var buffer = new byte[16384];
+                try
+                {
+                    int n;
+                    while ((n = m_Client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                        framing.Parse(buffer, 0, n, body => { lock (m_Bodies) m_Bodies.Add(body); });
+                }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
+
+            public void Dispose()
+            {
+                m_Client.Close();
+            }
+        }
+
         // SingletonBase<T> refuses new instances once a quit has started; a new run of the program starts without that flag.
         static void ClearQuitFlags()
         {
