@@ -408,38 +408,10 @@ namespace GameDataStruct
             return id == 0 ? null : TableManager.Inst.m_TABLE_CREATURE.Find(id);
         }
 
-        public uint cur_avatar_class
-        {
-            get
-            {
-                _TABLE_CREATURE tb = Creature(cur_avatar_id);
-                return tb != null ? tb.dwClass : 0;
-            }
-        }
-        public uint cur_monster_1_class
-        {
-            get
-            {
-                _TABLE_CREATURE tb = Creature(cur_monster_1_id);
-                return tb != null ? tb.dwClass : 0;
-            }
-        }
-        public uint cur_monster_2_class
-        {
-            get
-            {
-                _TABLE_CREATURE tb = Creature(cur_monster_2_id);
-                return tb != null ? tb.dwClass : 0;
-            }
-        }
-        public int cur_avatar_soul
-        {
-            get
-            {
-                _TABLE_CREATURE tb = Creature(cur_avatar_id);
-                return tb != null ? (int)tb.dwGrade : 0;
-            }
-        }
+        public uint cur_avatar_class { get { return Creature(cur_avatar_id)?.dwClass ?? 0; } }
+        public uint cur_monster_1_class { get { return Creature(cur_monster_1_id)?.dwClass ?? 0; } }
+        public uint cur_monster_2_class { get { return Creature(cur_monster_2_id)?.dwClass ?? 0; } }
+        public int cur_avatar_soul { get { return (int?)Creature(cur_avatar_id)?.dwGrade ?? 0; } }
 
         public int avatar_max_level { get { return GetAccountMaxAvatarLv(); } }
 
