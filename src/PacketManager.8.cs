@@ -64,6 +64,7 @@ public sealed partial class PacketManager
 			if (plr != null && plr.character != null)
 				plr.character.Warp(other.positions[0], Vector3.forward, true, false, true);
 		}
+		SingletonBase<PlayerSyncMng>.Inst.is_alone = data.multi_play_data.IsAlone();
 	}
 
 	// A gift takes the given tokens from the player's guild-war tokens; a gift and a funded upgrade bring the guild's four

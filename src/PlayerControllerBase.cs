@@ -298,7 +298,10 @@ public class PlayerControllerBase : MonoBehaviour
     {
         if (attacker == null || defender == null || SingletonBase<GameRuleMng>.Get == null) return;
         if (!defender.info.is_player) SingletonBase<GameRuleMng>.Inst.MonsterKill(attacker, defender);
-        else if (defender.player != null) SingletonBase<GameRuleMng>.Inst.PlayerKill(attacker.info.player_id, defender.player);
+        // A player's first fall to the current player's hand in PvP goes to the server for the match's kill log.
+        else if (defender.player != null && SingletonBase<GameRuleMng>.Inst.PlayerKill(attacker.info.player_id, defender.player)
+            && attacker.info.is_cur_player && SingletonBase<GameDataMng>.Inst.pvp_in)
+            SingletonBase<SocketMng>.Inst.PacketManager.Send_Multi_Play_Kill(attacker.info.player_id, defender.info.player_id);
     }
 
     protected virtual void On_Die(Character defender, Character attacker)

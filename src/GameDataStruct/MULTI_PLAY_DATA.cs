@@ -114,9 +114,12 @@ namespace GameDataStruct
             return player_datas.TryGetValue(player_id, out data) ? data.is_online : unknown;
         }
 
+        // In the agora the others are the channel's players, not a room's.
         public bool IsAlone()
         {
-            return GetOnlineCount() <= 1;
+            if (!SingletonBase<GameDataMng>.Inst.agora_in) return GetOnlineCount() <= 1;
+            foreach (uint player_id in channel_player_datas.Keys) if (player_id != my_player_id) return false;
+            return true;
         }
 
         public int GetOnlineCount()

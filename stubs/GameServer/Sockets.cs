@@ -706,6 +706,10 @@ namespace GameServer
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_KICKOUT_ID:
                     if (!m_Rooms.KickOut(p, ((_PACKET_CLIENT_SERVER_MULTIPLAY_KICKOUT)request).dwPlayerID, (_PACKET_SERVER_CLIENT_MULTIPLAY_KICKOUT)reply)) SetField(reply, "nReturnCode", common.FAIL);
                     break;
+                // A kill in a match goes to the log of every member of the room.
+                case _PACKET_CLIENT_SERVER_MULTIPLAY_KILL_ID:
+                    m_Rooms.Relay(p, reply);
+                    break;
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_LOAD_ID:
                     m_Rooms.Relay(p, new _PACKET_STAGE_READY { player_id = p.Id });
                     break;

@@ -140,15 +140,22 @@ namespace Game.Tests
                 Assert.True(mine.info.is_cur_party);
                 Assert.False(other.info.is_cur_party);
                 Assert.NotEqual(mine.info.party_id, other.info.party_id);
+                // the player's kill (once his controller holds his character) goes through the server to both players' match log
+                Assert.True(TdLogin.Pump(() => PlayerControllerMng.Inst.cur != null && PlayerControllerMng.Inst.cur.player != null, 300));
+                other.InstantlyDieWithAttacker(mine);
+                Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_MULTIPLAY_KILL_ID)));
+                UIArena_PVP_Log log = UIMng.Inst.GetUI<UIArena_PVP_Log>(UIMng.UIID.ARENA_PVP_LOG);
+                Assert.True(TdLogin.Pump(() => log.GetComponentsInChildren<UIArena_PVP_LogInfo>().Any(i => i.img_kill.gameObject.activeSelf)));
             }
             World.NoErrors();
         }
 
-        // The agora through the stand-in's agora room: the player who comes second finds the first there, and the first is told.
+        // The agora through the stand-in's agora room: the player who comes second finds the first there, and the first is
+        // told; then each one's walk comes through the server to the other.
         [Fact]
-        public void TheAgoraHoldsBothPlayers()
+        public void TheAgoraHoldsBothPlayersAndRelaysTheirMoves()
         {
-            TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; });
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; });
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             using (World.GamePeer peer = Peer(pal))
@@ -158,6 +165,15 @@ namespace Game.Tests
                 UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).OnClickAgora();
                 Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Agora_01" && PlayerRegister.Inst.GetPlayer(pal.Id, 0, 0) != null, 600), string.Join("\n", Engine.Errors));
                 Assert.True(peer.Got(_PACKET_SERVER_CLIENT_AGORA_JOIN_ID));
+                Character other = PlayerRegister.Inst.GetPlayer(pal.Id, 0, 0).character;
+                Character mine = PlayerRegister.Inst.GetPlayer(me.Id, GameDataMng.Inst.cur_team_id, 0).character;
+                var move = new _PACKET_MOVE();
+                move.character_info.is_player = true;
+                move.character_info.player_id = pal.Id;
+                Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
+                peer.Send(move);
+                Assert.True(TdLogin.Pump(() => other.nav_agent.destination == other.cached_transform.position + new Vector3(2, 0, 1), 300));
+                Assert.True(TdLogin.Pump(() => { mine.Move(mine.cached_transform.position + new Vector3(1, 0, 1)); return peer.Got(_PACKET_MOVE_ID); }, 300));
             }
             World.NoErrors();
         }
