@@ -381,6 +381,28 @@ public class ItemMng : SingletonBase<ItemMng>
         Fire(On_ChangePostItem, pid, data.nSerial, h => h(item));
     }
 
+    // A siege structure as the server keeps it now, in place of the one it was (old_serial), in its list and, for traps and
+    // guards, in the player's data; it stays where the old one was placed, with no upgrade under way.
+    public void ChangeSiege(_USER_DATA user_data, int old_serial, Item item)
+    {
+        uint pid = user_data.dwPlayerID;
+        Dictionary<uint, Dictionary<int, Item>> list = item.Is_Siege_Trap ? siege_traps : item.Is_Siege_Guard ? siege_guards : item.Is_Siege_Ordnance ? siege_ordnances : siege_servants;
+        Item old = Find(list, pid, old_serial);
+        if (old != null)
+        {
+            item.is_siege_equip = old.is_siege_equip;
+            item.is_guildwar_equip = old.is_guildwar_equip;
+        }
+        RemoveItem(list, pid, old_serial);
+        Of(list, pid)[item.serial] = item;
+        int trap = Array.FindIndex(user_data.SiegeTrapData, x => item.Is_Siege_Trap && x.nSerial == old_serial);
+        if (trap >= 0)
+            user_data.SiegeTrapData[trap] = item.siege_trap_data;
+        int guard = Array.FindIndex(user_data.SiegeGuardData, x => item.Is_Siege_Guard && x.nSerial == old_serial);
+        if (guard >= 0)
+            user_data.SiegeGuardData[guard] = item.siege_guard_data;
+    }
+
     // The avatar's new equipment and costumes are compared with the old, and each change is told.
     public void ChangeAvatar(uint pid, int serial, _AVATAR_DATA data)
     {

@@ -3,7 +3,8 @@ using UnityEngine;
 using static JalbeRix.Protocol;
 
 /// <summary>
-/// The replies of the agora, the guild war and the siege upgrade slot, as the dispatcher hands them on.
+/// The replies of the agora, the guild war, the siege upgrade slot and the siege structures' upgrades, as the dispatcher
+/// hands them on.
 /// </summary>
 public sealed partial class PacketManager
 {
@@ -99,6 +100,79 @@ public sealed partial class PacketManager
 			return;
 		}
 		SingletonBase<GameDataMng>.Inst.cur_player.user_data.nMaxSiegeUpgradeSlot = packet.nMaxSiegeUpgradeSlot;
+		UISiegeSetting ui = SingletonBase<UIMng>.Inst.GetUI<UISiegeSetting>(UIMng.UIID.SIEGE_SETTING);
+		if (ui != null)
+			ui.SetUpgradeSlots();
+	}
+
+	// A siege structure's upgrade reply, of its kind: the structure and the purse that the reply carries.
+	private void Parse_Siege_Upgrade(object o)
+	{
+		uint pid = (uint)SingletonBase<GameDataMng>.Inst.cur_player_id;
+		switch (o)
+		{
+		case _PACKET_SERVER_CLIENT_SIEGE_TRAP_UPGRADE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.SiegeTrapData.nSerial, new Item(pid, p.SiegeTrapData), p.nGold, p.nJewel, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_GUARD_UPGRADE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.SiegeGuardData.nSerial, new Item(pid, p.SiegeGuardData), p.nGold, p.nJewel, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_ORDNANCE_UPGRADE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.SiegeOrdnanceData.nSerial, new Item(pid, p.SiegeOrdnanceData), p.nGold, p.nJewel, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_SERVANT_UPGRADE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.SiegeServantData.nSerial, new Item(pid, p.SiegeServantData), p.nGold, p.nJewel, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_TRAP_UPGRADE_COMPLETE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeTrapData), null, null, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_GUARD_UPGRADE_COMPLETE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeGuardData), null, null, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_ORDNANCE_UPGRADE_COMPLETE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeOrdnanceData), null, null, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_SERVANT_UPGRADE_COMPLETE p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeServantData), null, null, null);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_TRAP_UPGRADE_NOW p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeTrapData), null, null, p.nCash);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_GUARD_UPGRADE_NOW p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeGuardData), null, null, p.nCash);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_ORDNANCE_UPGRADE_NOW p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeOrdnanceData), null, null, p.nCash);
+			break;
+		case _PACKET_SERVER_CLIENT_SIEGE_SERVANT_UPGRADE_NOW p:
+			Parse_Siege_Upgrade(p.nID, p.nReturnCode, p.nOldSerial, new Item(pid, p.SiegeServantData), null, null, p.nCash);
+			break;
+		}
+	}
+
+	// A siege structure's upgrade started (gold and jewels after its price), finished, or finished at once (cash after its
+	// price): the structure takes the place of the one it was (old_serial) in the player's data, and a started one runs for
+	// the time of its level's row of TABLE_SIEGE_LEVEL_UPGRADE (the reply carries no time; the upgrade slots price it by the
+	// same row). The lobby's top and the siege screen's upgrade slots show them.
+	private void Parse_Siege_Upgrade(int id, int nReturnCode, int old_serial, Item item, int? gold, int? jewel, int? cash)
+	{
+		if (nReturnCode <= 0)
+		{
+			checkErrorCode(id, nReturnCode);
+			return;
+		}
+		GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+		if (gold != null)
+			player.gold = gold.Value;
+		if (jewel != null)
+			player.jewel = jewel.Value;
+		if (cash != null)
+			player.cash = cash.Value;
+		SingletonBase<ItemMng>.Inst.ChangeSiege(player.user_data, old_serial, item);
+		_TABLE_SIEGE_LEVEL_UPGRADE row = TableManager.Inst.m_TABLE_SIEGE_LEVEL_UPGRADE.Find(item.level);
+		if (gold != null && row != null)
+			item.upgrade_time.Start((int)row.dwCompleteTime);
+		UILobbyTop.UpdateUserInfo();
 		UISiegeSetting ui = SingletonBase<UIMng>.Inst.GetUI<UISiegeSetting>(UIMng.UIID.SIEGE_SETTING);
 		if (ui != null)
 			ui.SetUpgradeSlots();

@@ -681,6 +681,20 @@ namespace GameServer
                     ((_PACKET_SERVER_CLIENT_SIEGE_UPGRADE_SLOT)reply).nMaxSiegeUpgradeSlot = ++d.nMaxSiegeUpgradeSlot;
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_SIEGE_TRAP_UPGRADE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_GUARD_UPGRADE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_ORDNANCE_UPGRADE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_SERVANT_UPGRADE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_TRAP_UPGRADE_COMPLETE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_GUARD_UPGRADE_COMPLETE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_ORDNANCE_UPGRADE_COMPLETE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_SERVANT_UPGRADE_COMPLETE_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_TRAP_UPGRADE_NOW_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_GUARD_UPGRADE_NOW_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_ORDNANCE_UPGRADE_NOW_ID:
+                case _PACKET_CLIENT_SERVER_SIEGE_SERVANT_UPGRADE_NOW_ID:
+                    SiegeUpgrade(p, request, reply);
+                    break;
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_MATCH_ID:
                 {
                     var q = (_PACKET_CLIENT_SERVER_MULTIPLAY_MATCH)request;
@@ -967,6 +981,49 @@ namespace GameServer
                 case Enum.eMONEYTYPE.MONEYTYPE_VIPSHOPPOINT: d.nVipShopPoint -= price; break;
                 case Enum.eMONEYTYPE.MONEYTYPE_RECOMPOSEPOINT: d.nRecomposePoint -= price; break;
             }
+        }
+
+        // A siege structure's upgrade, by serial among the player's traps and guards (the stand-in keeps no ordnance or servants),
+        // priced by its level's row of TABLE_SIEGE_LEVEL_UPGRADE: the start (nUpgrade: one of the bought upgrade slots) takes the
+        // row's gold and jewels and runs for its time; the finish, once that time has run out, or at once (nCash in the reply)
+        // for the row's cash by the time left, as the client prices it, raises the level. The reply carries the structure.
+        void SiegeUpgrade(PlayerRecord p, object request, object reply)
+        {
+            _USER_DATA d = p.Data;
+            int serial = Field(request, "nSerial");
+            FieldInfo field = reply.GetType().GetFields().First(f => f.Name.StartsWith("Siege"));
+            object[] kept = field.Name == "SiegeTrapData" ? d.SiegeTrapData : field.Name == "SiegeGuardData" ? d.SiegeGuardData : new object[0];
+            object data = kept.FirstOrDefault(x => serial != 0 && Field(x, "nSerial") == serial);
+            if (data == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_OWN); return; }
+            JToken row = m_Server.Catalogue.Row("TABLE_SIEGE_LEVEL_UPGRADE", "dwID", Field(data, "nLevel"));
+            if (row == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+            SiegeUpgrade under;
+            p.SiegeUpgrades.TryGetValue(serial, out under);
+            if (request.GetType().GetField("nUpgrade") != null)
+            {
+                int slot = Field(request, "nUpgrade");
+                if (under != null || slot < 1 || slot > d.nMaxSiegeUpgradeSlot || p.SiegeUpgrades.Values.Any(u => u.Slot == slot)) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                if (d.nGold < (int)row["dwGold"]) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_GOLD); return; }
+                if (d.nJewel < (int)row["dwJewel"]) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_JEWEL); return; }
+                d.nGold -= (int)row["dwGold"];
+                d.nJewel -= (int)row["dwJewel"];
+                p.SiegeUpgrades[serial] = new SiegeUpgrade { Slot = slot, End = DateTime.UtcNow.AddSeconds((int)row["dwCompleteTime"]) };
+            }
+            else
+            {
+                if (under == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                int remain = Math.Max(0, (int)Math.Ceiling((under.End - DateTime.UtcNow).TotalSeconds));
+                bool now = reply.GetType().GetField("nCash") != null;
+                int cash = now ? (int)_TABLE_SIEGE_LEVEL_UPGRADE.CalcCash(remain, (uint)row["dwCompleteTime"], (uint)row["dwCompleteCash"]) : 0;
+                if (!now && remain > 0) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_TIME); return; }
+                if (d.nCash < cash) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_CASH); return; }
+                d.nCash -= cash;
+                p.SiegeUpgrades.Remove(serial);
+                SetField(data, "nLevel", Field(data, "nLevel") + 1);
+                SetField(reply, "nOldSerial", serial);
+                SetField(reply, "nOldUpgrade", under.Slot);
+            }
+            field.SetValue(reply, data);
         }
 
         // The code that refuses a price the purse can't pay (a real-money price is paid only through the store), or SUCCESS.

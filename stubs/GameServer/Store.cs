@@ -34,11 +34,22 @@ namespace GameServer
         public uint PlayKey;
         // The player that the last siege search found, whom a siege stage attacks.
         public uint SiegeEnemyId;
+        // The siege structures being upgraded, by serial.
+        public Dictionary<int, SiegeUpgrade> SiegeUpgrades = new Dictionary<int, SiegeUpgrade>();
         public int NextSerial = 1;
         // The coupon redeemed and the daily packages bought (packageboard).
         public JsonStruct.DailyReward DailyReward = new JsonStruct.DailyReward();
         // Roulette spins by "roulette:wheel:day".
         public Dictionary<string, int> Spins = new Dictionary<string, int>();
+    }
+
+    /// <summary>
+    /// A siege structure's upgrade under way: the upgrade slot it takes (1-based, as the client sends it) and when it ends.
+    /// </summary>
+    public sealed class SiegeUpgrade
+    {
+        public int Slot;
+        public DateTime End;
     }
 
     public sealed class GuildRecord

@@ -15,9 +15,9 @@ namespace Game.Tests
 
         // A new device account that is a member of a guild with a guild-war log and 20 guild-war tokens, signed in through the
         // socket flow to GameProcess after a patch (catalogue and tables there); a start that stalls is made again.
-        static GameServer.PlayerRecord LogIn(bool inGuild = true)
+        static GameServer.PlayerRecord LogIn(bool inGuild = true, int slots = 0)
         {
-            GameServer.PlayerRecord p = World.SignIn(key => Member(key, inGuild), () =>
+            GameServer.PlayerRecord p = World.SignIn(key => Member(key, inGuild, slots), () =>
             {
                 // and Patch's cache lists, which the lobby's character stage adds to
                 CacheEntry.SetupIgnoreFiles(new System.Collections.Generic.List<string>());
@@ -37,8 +37,8 @@ namespace Game.Tests
         }
 
         // The store as earlier play left it: a new guild (another player leads it) whose war log has two attacks and a defence,
-        // 1000 gold, and a siege storage of 1500 gold and 7 jewels.
-        static GameServer.PlayerRecord Member(string account, bool inGuild)
+        // 1000 gold, a siege storage of 1500 gold and 7 jewels, and a level-1 spike trap (serial 900) in no upgrade.
+        static GameServer.PlayerRecord Member(string account, bool inGuild, int slots)
         {
             GameServer.Store store = World.Server.Store;
             int rc;
@@ -49,7 +49,9 @@ namespace Game.Tests
                 p.Data.SiegeWarData.SiegeWarStorage.nJewel = 7;
                 p.Data.nCash = 150;
                 p.Data.nJewel = 0;
-                p.Data.nMaxSiegeUpgradeSlot = 0;
+                p.Data.nMaxSiegeUpgradeSlot = slots;
+                p.Data.SiegeTrapData[0] = new JalbeRix.Struct._SIEGE_TRAP_DATA { nSerial = 900, nMonsterID = 4001, nLevel = 1 };
+                p.SiegeUpgrades.Clear();
                 // the device's account may be in a guild from an earlier test
                 p.GuildId = 0;
                 p.Data.GuildData = new JalbeRix.Struct._GUILD_DATA();
@@ -199,6 +201,62 @@ namespace Game.Tests
             Assert.Equal(2, siege.table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>().Length);
             Assert.Equal(50, me.Data.nCash);
             World.NoErrors();
+        }
+
+        // The siege from the arena list, with the player's trap put in its first upgrade slot (of one bought), as a structure's
+        // pick puts it there.
+        static UISiegeUpgradeInfo TrapInUpgradeSlot()
+        {
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+            Shown<UIArenaList>().OnClickSiege();
+            Assert.True(Wait(() => Shown<UISiegeSetting>() != null && Shown<UISiegeSetting>().table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>().Length == 2, 300));
+            Engine.RunFrames(5);
+            UISiegeUpgradeInfo slot = Shown<UISiegeSetting>().table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>()[0];
+            slot.Set(Trap(), 0, false);
+            return slot;
+        }
+
+        static Item Trap() => SingletonBase<ItemMng>.Inst.GetSiegeTrap((uint)SingletonBase<GameDataMng>.Inst.cur_player_id, 900);
+
+        // The trap's upgrade takes its level's gold (TABLE_SIEGE_LEVEL_UPGRADE row 1: 500) and starts its time (the slot shows it
+        // upgrading); finished at once it costs the cash of the time left (10 minutes: 10 gems) and the trap is a level up.
+        [Fact]
+        public void ASiegeTrapIsUpgraded()
+        {
+            GameServer.PlayerRecord me = LogIn(slots: 1);
+            GameDataStruct._PLAYER_DATA player = SingletonBase<GameDataMng>.Inst.cur_player;
+            UISiegeUpgradeInfo slot = TrapInUpgradeSlot();
+            slot.OnClickUpgrade();
+            Assert.True(Wait(() => player.gold == 500, 300));
+            Assert.True(Trap().Is_Upgrading);
+            Assert.True(slot.activers[2].gameObject.activeSelf);
+            Assert.Equal(500, me.Data.nGold);
+
+            slot.OnClickUpgradeCompleteNow();
+            Assert.True(Wait(() => Box() != null, 10));
+            Box().OnOkClick();
+            Assert.True(Wait(() => Trap().level == 2, 300));
+            Assert.False(Trap().Is_Upgrading);
+            Assert.Equal(140, player.cash);
+            Assert.Equal(140, me.Data.nCash);
+            Assert.Equal(2, me.Data.SiegeTrapData[0].nLevel);
+            World.NoErrors();
+        }
+
+        // Finishing the upgrade before its time is refused with the game's message: the trap stays at its level, upgrading.
+        [Fact]
+        public void AnUpgradeIsNotFinishedBeforeItsTime()
+        {
+            GameServer.PlayerRecord me = LogIn(slots: 1);
+            UISiegeUpgradeInfo slot = TrapInUpgradeSlot();
+            slot.OnClickUpgrade();
+            Assert.True(Wait(() => Trap().Is_Upgrading, 300));
+            slot.OnClickUpgradeComplete();
+            Assert.True(Wait(() => Box() != null, 300));
+            Assert.Equal("This isn't finished yet.", Box().m_txt_Msg.text);
+            Assert.Equal(1, Trap().level);
+            Assert.True(Trap().Is_Upgrading);
+            Assert.Equal(1, me.Data.SiegeTrapData[0].nLevel);
         }
 
         // A siege harvest empties the storage into the purse and the reply brings the new amounts.
