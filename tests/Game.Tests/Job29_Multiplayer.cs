@@ -140,8 +140,10 @@ namespace Game.Tests
                 Assert.True(mine.info.is_cur_party);
                 Assert.False(other.info.is_cur_party);
                 Assert.NotEqual(mine.info.party_id, other.info.party_id);
-                // the player's kill (once his controller holds his character) goes through the server to both players' match log
-                Assert.True(TdLogin.Pump(() => PlayerControllerMng.Inst.cur != null && PlayerControllerMng.Inst.cur.player != null, 300));
+                // once the other has loaded too, the match runs on the arena's clock; the player's kill goes through the
+                // server to both players' match log
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_LOAD());
+                Assert.True(TdLogin.Pump(() => GameRuleMng.Inst.timer.is_valid, 300));
                 other.InstantlyDieWithAttacker(mine);
                 Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_MULTIPLAY_KILL_ID)));
                 UIArena_PVP_Log log = UIMng.Inst.GetUI<UIArena_PVP_Log>(UIMng.UIID.ARENA_PVP_LOG);
