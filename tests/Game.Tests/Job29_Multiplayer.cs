@@ -59,6 +59,21 @@ namespace Game.Tests
             Assert.True(TdLogin.Pump(() => Application.loadedLevelName == scene && data.is_game_start), "level " + Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
         }
 
+        // The other's walk (his move packet) comes through the server to his character here, and the player's own walk goes
+        // to the other (taken once the stage's start banner has let the player move).
+        static void WalksAreRelayed(World.GamePeer peer, Character mine, Character other)
+        {
+            var move = new _PACKET_MOVE();
+            move.character_info.is_player = true;
+            move.character_info.player_id = other.info.player_id;
+            move.character_info.team_id = other.info.team_id;
+            move.character_info.sequence_id = other.info.sequence_id;
+            Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
+            peer.Send(move);
+            Assert.True(TdLogin.Pump(() => other.nav_agent.destination == other.cached_transform.position + new Vector3(2, 0, 1), 300));
+            Assert.True(TdLogin.Pump(() => { mine.Move(mine.cached_transform.position + new Vector3(1, 0, 1)); return peer.Got(_PACKET_MOVE_ID); }, 300));
+        }
+
         // Two players in one party room through the stand-in's rooms: the maker is the room master, whose Start (once the
         // other is ready) starts both; in the stage both are shown, and each one's moves come through the server to the other.
         [Fact]
@@ -90,16 +105,7 @@ namespace Game.Tests
                 // both shown once the play starts
                 Assert.True(TdLogin.Pump(() => mine.gameObject.activeInHierarchy && other.gameObject.activeInHierarchy, 100));
 
-                var move = new _PACKET_MOVE();
-                move.character_info.is_player = true;
-                move.character_info.player_id = pal.Id;
-                move.character_info.team_id = other.info.team_id;
-                move.character_info.sequence_id = other.info.sequence_id;
-                Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
-                peer.Send(move);
-                Assert.True(TdLogin.Pump(() => other.nav_agent.destination == other.cached_transform.position + new Vector3(2, 0, 1), 300));
-                // the player's own walk goes to the other (taken once the stage's start banner has let the player move)
-                Assert.True(TdLogin.Pump(() => { mine.Move(mine.cached_transform.position + new Vector3(1, 0, 1)); return peer.Got(_PACKET_MOVE_ID); }, 300));
+                WalksAreRelayed(peer, mine, other);
             }
             World.NoErrors();
         }
@@ -169,13 +175,7 @@ namespace Game.Tests
                 Assert.True(peer.Got(_PACKET_SERVER_CLIENT_AGORA_JOIN_ID));
                 Character other = PlayerRegister.Inst.GetPlayer(pal.Id, 0, 0).character;
                 Character mine = PlayerRegister.Inst.GetPlayer(me.Id, GameDataMng.Inst.cur_team_id, 0).character;
-                var move = new _PACKET_MOVE();
-                move.character_info.is_player = true;
-                move.character_info.player_id = pal.Id;
-                Util.To_VECTOR3(other.cached_transform.position + new Vector3(2, 0, 1), ref move.position);
-                peer.Send(move);
-                Assert.True(TdLogin.Pump(() => other.nav_agent.destination == other.cached_transform.position + new Vector3(2, 0, 1), 300));
-                Assert.True(TdLogin.Pump(() => { mine.Move(mine.cached_transform.position + new Vector3(1, 0, 1)); return peer.Got(_PACKET_MOVE_ID); }, 300));
+                WalksAreRelayed(peer, mine, other);
             }
             World.NoErrors();
         }
