@@ -82,6 +82,12 @@ namespace Host
             // The talk box's six shows (UITalk.Set picks one by the talk's kind); the NPC talk's two.
             { "UITalk.show_tween", 6 },
             { "UINpcTalk.show_tween", 2 },
+            // The NPC talk's text of each show (its index picks the label), and a portrait with its fade per TABLE_TALK image.
+            { "UINpcTalk.m_context", 2 },
+            { "UINpcTalk.tutorial_img", 4 },
+            { "UINpcTalk.tutorial_img_color", 4 },
+            // The chat's lines: a cell each for the newest twenty of the channel shown.
+            { "UIChat.ui_chat_messages", 20 },
             // The attendance board's two kinds (normal or new-user, premium); a day icon shows the day's first reward.
             { "UIAttendCheck.obj_attend_type", 2 },
             { "UIAttendCheckIcon.ui_icon", 1 },
@@ -115,6 +121,8 @@ namespace Host
             { "UIMonsterBook.ui_toggle_tab", 2 },
             { "UIMonsterBook.ui_monster_toggle_tab", 1 },
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
+            // The chat's tabs, one per ChatInfoMng.CHANNEL.
+            { "UIChat.toggle_tab", (int)ChatInfoMng.CHANNEL.MAX },
         };
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
@@ -127,6 +135,8 @@ namespace Host
         public static readonly Dictionary<Type, Type[]> Holds = new Dictionary<Type, Type[]>
         {
             { typeof(PlayerControllerInfo), new[] { typeof(UIHPMng), typeof(UICombo), typeof(UIMiniMap), typeof(UINavigationMng), typeof(UICharacterChangeMng) } },
+            // The lobby's hot-time icons, which ask the server for its hot time.
+            { typeof(UILobby), new[] { typeof(UIHotTime) } },
         };
 
         // Blank children that an object holds where the code takes them by index (the enchant result's before, current
@@ -164,6 +174,9 @@ namespace Host
             // The talk box's touch blockers are sprites that Init makes nearly clear.
             { "UITalk.touch_block", new[] { typeof(UISprite) } },
             { "UITalk.touch_block2", new[] { typeof(UISprite) } },
+            // The chat's input fields show their text in a label (UIInput.label, found on Awake).
+            { "UIChat.ui_input_id", new[] { typeof(UILabel) } },
+            { "UIChat.ui_input_message", new[] { typeof(UILabel) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -189,8 +202,8 @@ namespace Host
         public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info" };
 
         // Fields that hold an object of their own rather than one of that name elsewhere in the prefab: each localized label
-        // has its own label.
-        public static readonly HashSet<string> Own = new HashSet<string> { "UILabelLocalization.ui_label" };
+        // has its own label; each side of the guild war start screen (a script named here) its own labels.
+        public static readonly HashSet<string> Own = new HashSet<string> { "UILabelLocalization.ui_label", "UIGuildWarStart_Guildvs" };
 
         // Art-only prefabs whose root carries a script of the game (Resources path -> script), built once with their
         // fields filled: the attendance board's day icon, Login's server node and the stage's cut-scene rig. UIMng's
@@ -471,7 +484,7 @@ namespace Host
             go.SetActive(true);
         }
 
-        // A screen's toggle tabs as ToggleTabs says, the first saved checked.
+        // A screen's toggle tabs as ToggleTabs says, the first saved checked, each tab's toggles a group of their own.
         static void ToggleTabsOf(Component screen)
         {
             foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -485,6 +498,7 @@ namespace Host
                     {
                         tab.ui_toggle[i] = (UIToggle)Widget(null, tab.gameObject, "ui_toggle[" + i + "]", typeof(UIToggle), 1);
                         tab.ui_toggle[i].startsActive = i == 0;
+                        tab.ui_toggle[i].group = tab.GetHashCode();
                     }
                 }
             }
@@ -518,8 +532,8 @@ namespace Host
                     if (Values.TryGetValue(key, out preset))
                         f.SetValue(target, preset);
                     object current = f.GetValue(target);
-                    Array empty = current as Array;
-                    if (current != null && !(empty != null && empty.Length == 0 && ArraySizes.ContainsKey(key)))
+                    System.Collections.ICollection empty = current as System.Collections.ICollection;
+                    if (current != null && !(empty != null && empty.Count == 0 && ArraySizes.ContainsKey(key)))
                     {
                         // A serialized class that the script makes itself: its arrays come at least empty, as the engine
                         // deserializes them (the camera's zoom steps).
@@ -580,7 +594,7 @@ namespace Host
             if (type == typeof(GameObject))
                 return objects ? Named(root, name, null) ?? Panel(root, owner, name, depth, key) : null;
             if (typeof(Component).IsAssignableFrom(type))
-                return objects ? Named(Own.Contains(key) ? owner : root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth, key) : null;
+                return objects ? Named(Own.Contains(key) || Own.Contains(key?.Split('.')[0]) ? owner : root, name, type) ?? Ancestor(owner, type) ?? Widget(root, owner, name, type, depth, key) : null;
             if (typeof(Object).IsAssignableFrom(type))
                 return objects ? Asset(name, type) : null;
             if (depth < MaxDepth && !type.IsValueType && type.Assembly == s_Game && Serializable(type) && type.GetConstructor(Type.EmptyTypes) != null)

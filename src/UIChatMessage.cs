@@ -32,9 +32,8 @@ public class UIChatMessage : MonoBehaviour
 
 	static string GetText(ChatInfoMng._CHAT_MESSAGE message)
 	{
+		// A channel notice comes localized and formatted (ChatInfoMng, PacketManager).
 		string text = message.GetMessage();
-		if (message.localize == ChatInfoMng.LOCALIZE.CHANNELNOTICE)
-			text = StringMng.Format(I2.Loc.ScriptLocalization.Get(text), message.strParameter);
 		if (message.tb_item != null)
 			text += " [" + I2.Loc.ScriptLocalization.Get(message.tb_item.szItemName) + "]";
 		return text;

@@ -212,6 +212,27 @@ namespace Game.Tests
             return user;
         }
 
+        // A step that talks through the NPC talk shows its talks in the screen's label for a page by click, page by page;
+        // the last one closes it.
+        [Fact]
+        public void NpcTalkShowsTheStepsTalks()
+        {
+            Player(0);
+            TriggerTutorial step = Step(new GameObject("btn_stage"));
+            step.send_packet = false;
+            step.use_npc_talk = true;
+            step.gameObject.SetActive(true);
+            UINpcTalk talk = null;
+            Assert.True(Frames(() => (talk = UIMng.Inst.GetUI<UINpcTalk>(UIMng.UIID.NPC_TALK)) != null && talk.gameObject.activeInHierarchy));
+            Assert.Equal("Tap the highlighted button.", talk.m_context[1].text);
+            talk.OnClickBtnNext();
+            Assert.Equal("Now choose where to go.", talk.m_context[1].text);
+            Assert.True(talk.btn_close.gameObject.activeSelf);
+            talk.OnClickClose();
+            Assert.False(talk.gameObject.activeSelf);
+            World.NoErrors();
+        }
+
         // A step already reached, or one of a tutorial while another is still in progress, shows nothing and sends nothing.
         [Theory]
         [InlineData(1, 1000)]

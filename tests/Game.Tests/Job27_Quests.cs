@@ -112,21 +112,22 @@ namespace Game.Tests
             Assert.Equal(open, UIEventPopup.IsExistEvent());
         }
 
-        // The lobby's hot-time icons (a prefab's UIHotTime) show the event that the server's EVENT_TIME reply names.
+        // The lobby's hot-time icons show the event that the server's EVENT_TIME reply names.
         [Fact]
         public void HotTimeShowsTheServersEvent()
         {
-            Job11_UIFramework.SignIn();
             lock (World.Server.Store.Lock) World.Server.Store.EventTime = eEVENTTIME.EVENT_GOLD;
-            var go = new GameObject("hot_time");
-            go.SetActive(false);
-            UIHotTime hot = go.AddComponent<UIHotTime>();
-            hot.icon_hot_time_gold = new GameObject("gold").AddComponent<UIIcon>();
-            hot.icon_hot_time_exp_add = new GameObject("exp").AddComponent<UIIcon>();
-            go.SetActive(true);
-            Assert.True(Job11_UIFramework.Pump(() => !hot.icon_hot_time_exp_add.gameObject.activeSelf));
-            Assert.True(hot.icon_hot_time_gold.gameObject.activeSelf);
-            lock (World.Server.Store.Lock) World.Server.Store.EventTime = eEVENTTIME.EVENT_NONE;
+            try
+            {
+                Job11_UIFramework.SignIn();
+                UIHotTime hot = UIMng.Inst.GetUI<UILobby>(UIMng.UIID.LOBBY).GetComponentInChildren<UIHotTime>();
+                Assert.True(Job11_UIFramework.Pump(() => !hot.icon_hot_time_exp_add.gameObject.activeSelf));
+                Assert.True(hot.icon_hot_time_gold.gameObject.activeSelf);
+            }
+            finally
+            {
+                lock (World.Server.Store.Lock) World.Server.Store.EventTime = eEVENTTIME.EVENT_NONE;
+            }
         }
     }
 }

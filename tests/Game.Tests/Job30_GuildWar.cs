@@ -108,6 +108,7 @@ namespace Game.Tests
             GuildWarInfoMng war = SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng;
             war.openGuildWarStartUI(0);
             Assert.True(Wait(() => Shown<UIGuildWar_Start>() != null));
+            Assert.Equal("Wolves", Shown<UIGuildWar_Start>().MyGuildvsinfo.txt_guild_name.text);
             Shown<UIGuildWar_Start>().OnClick_MyTeam();
             Assert.Equal(me.Nickname, Shown<UIGuildWar_Start>().guildWarStart_Memberinfo[0].txt_name.text);
             Shown<UIGuildWar_Start>().OnClick_GotoRanking();

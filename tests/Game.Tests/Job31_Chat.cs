@@ -29,19 +29,12 @@ namespace Game.Tests
             return p;
         }
 
-        // Opens the chat as the lobby's chat button does; the prefab's tab bar holds one toggle per channel, its inputs a label.
+        // Opens the chat as the lobby's chat button does.
         static UIChat OpenChat()
         {
-            UIChat chat = SingletonBase<UIMng>.Inst.OpenUI<UIChat>(UIMng.UIID.CHAT, true, true);
-            chat.toggle_tab.ui_toggle = Enumerable.Range(0, (int)CHANNEL.MAX)
-                .Select(i => new GameObject("tab" + i).AddComponent<UIToggle>()).ToArray();
-            foreach (UIToggle t in chat.toggle_tab.ui_toggle)
-                t.group = 77;
-            chat.toggle_tab.ui_toggle[0].value = true;
-            chat.ui_input_id.label = chat.ui_input_id.gameObject.AddComponent<UILabel>();
-            chat.ui_input_message.label = chat.ui_input_message.gameObject.AddComponent<UILabel>();
+            SingletonBase<UIMng>.Inst.GetUI<UIChatNotification>(UIMng.UIID.CHAT_NOTIFICATION).OnClickChat();
             Engine.RunFrames(3);
-            return chat;
+            return SingletonBase<UIMng>.Inst.GetUI<UIChat>(UIMng.UIID.CHAT);
         }
 
         static void Say(UIChat chat, string text, string to = "")
@@ -214,11 +207,9 @@ namespace Game.Tests
         {
             LogIn();
             UIChat chat = OpenChat();
-            UIChatMessage cell = new GameObject("cell").AddComponent<UIChatMessage>();
-            cell.txt_message = cell.gameObject.AddComponent<UILabel>();
-            chat.ui_chat_messages.Add(cell);
             Say(chat, "good morning");
-            Assert.True(Wait(() => cell.gameObject.activeSelf && cell.txt_message.text == "good morning", 300));
+            UIChatMessage cell = null;
+            Assert.True(Wait(() => (cell = chat.ui_chat_messages.FirstOrDefault(c => c.gameObject.activeSelf && c.txt_message.text == "good morning")) != null, 300));
             cell.OnClick();
             Assert.True(Wait(() => cell.txt_message.text != "good morning", 300));
             Assert.Equal("[" + I2.Loc.LocalizationManager.CurrentLanguageCode + "] good morning", cell.txt_message.text);
