@@ -79,6 +79,10 @@ namespace Game.Tests
         {
             Job10_PlayerData.LogIn();
             PacketManager pm = SocketMng.Inst.PacketManager;
+            // the lobby's own requests (its hot time, as its screens start) are answered first
+            Assert.True(Pump(() => World.Find<UIHotTime>() != null));
+            UnityEngine.Engine.RunFrames(2);
+            Assert.True(Pump(() => pm.IsEmptySendPackets()));
             using var server = new SilentServer();
             var socket = new CommonSocket(new[] { server.EndPoint }, pm);
             bool open = false;
