@@ -106,6 +106,13 @@ namespace Host
             { "UIItemMake.ui_items_skill", 4 },
             { "UIItemMake.ui_items_skill_block", 4 },
             { "UIItemMake.ui_items_random_skill", 25 },
+            // The settings: a tab per UISetting.Page (its options' toggles are in Options).
+            { "UISetting.m_TabPages", 5 },
+            // A stage's ranking popup: ten rows, each with the party's two monsters.
+            { "UIStageRank.ui_rank_infos", 10 },
+            { "UIStageRankInfo.icon_monsters", 2 },
+            // An account button's two states: linked (as the main account), to link.
+            { "UIAccountBtn.m_State", 2 },
         };
 
         // A screen's toggle tabs and how many toggles each holds, the first saved checked: the monster book's two books and
@@ -137,6 +144,10 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", 4 },
             { "UIMonsterBook.ui_item_table", 4 },
             { "UIEvent.ui_reuse_table", 4 },
+            { "UIFriendlist.mUIList_table", 4 },
+            { "UIFriendlist.mUIPermit_table", 4 },
+            { "UIFriendlist.mUIRecommend_table", 4 },
+            { "UIArenaRank.ui_table", 4 },
         };
 
         // The script that each of those children carries: the rows of a reuse table (the monster book's monsters, an
@@ -146,6 +157,12 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", typeof(UIBookInfo) },
             { "UIMonsterBook.ui_item_table", typeof(UIBookInfo) },
             { "UIEvent.ui_reuse_table", typeof(UIEventInfo) },
+            // The friends screen's lists: friends, requests received or sent, recommended or found players; the arena's
+            // ranking.
+            { "UIFriendlist.mUIList_table", typeof(UIFriendInfo) },
+            { "UIFriendlist.mUIPermit_table", typeof(UIFriendInfo_Permition) },
+            { "UIFriendlist.mUIRecommend_table", typeof(UIFriendInfo_Recommend) },
+            { "UIArenaRank.ui_table", typeof(UIArenaRankInfo) },
         };
 
         // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
@@ -164,6 +181,10 @@ namespace Host
             // The talk box's touch blockers are sprites that Init makes nearly clear.
             { "UITalk.touch_block", new[] { typeof(UISprite) } },
             { "UITalk.touch_block2", new[] { typeof(UISprite) } },
+            // The friend search's name is the label of its input field; an account button is a button.
+            { "UIFriendlist.mFriendFind_NickName", new[] { typeof(UIInput) } },
+            { "UISetting/Account_Facebook", new[] { typeof(UIButton) } },
+            { "UISetting/Account_GooglePlus", new[] { typeof(UIButton) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -182,7 +203,76 @@ namespace Host
             // Screens whose prefabs are popups (the back key closes the last one opened).
             { "UIQuest.ui_type", UIBase.UI_TYPE.POPUP },
             { "UIArenaRankHelp.ui_type", UIBase.UI_TYPE.POPUP },
+            // The settings' account page: a button that links the player's account of each sign-in network.
+            { "UISetting/Account_Facebook.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
+            { "UISetting/Account_GooglePlus.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_GOOGLEPLUS },
         };
+
+        // Parts of a screen's prefab that no field of its script names (script/part name -> the part's script), made as the
+        // fields' objects are: the settings' account page with its link buttons (UIAccountBtn.TYPE.CONNECT) and its warning.
+        public static readonly Dictionary<string, Type> Parts = new Dictionary<string, Type>
+        {
+            { "UISetting/Account_Facebook", typeof(UIAccountBtn) },
+            { "UISetting/Account_GooglePlus", typeof(UIAccountBtn) },
+            { "UISetting/UIAccountManager", typeof(UIAccountManager) },
+        };
+
+        // Toggles that the prefab wires to a method of the script above them (onChange), those of one field in a group of
+        // their own: the friends screen's tabs (and the settings' options).
+        public static readonly Dictionary<string, string> Handlers = new Dictionary<string, string>
+        {
+            { "UIFriendlist.mTBList", "OnClickList" },
+            { "UIFriendlist.mTBFollow", "OnClickFollow" },
+            { "UIFriendlist.mTBPermit", "OnCheckPermit" },
+            { "UIFriendlist.mTBRequest", "OnCheckRequest" },
+            { "UIFriendlist.mTBInvite", "OnClickInvite" },
+            { "UIFriendlist.mTBSort", "OnClickSort" },
+        };
+
+        // The settings' options: a toggle tab each, with a toggle per value of the option (on/off options 0 and 1; graphics
+        // quality from best to lowest, frame rate 60, 45, 30; the skill buttons' A and B layouts), wired to its handler.
+        public static readonly Dictionary<string, (int Values, string Handler)> Options = new Dictionary<string, (int Values, string Handler)>
+        {
+            { "UISetting.ui_vibration_toggle_tab.ui_toggle", (2, "OnVibrationToggleChange") },
+            { "UISetting.ui_chat_notification_toggle_tab.ui_toggle", (2, "OnChatNotificationToggleChange") },
+            { "UISetting.ui_floor_click_move_toggle_tab.ui_toggle", (2, "OnFloorClickMoveToggleChange") },
+            { "UISetting.ui_party_invite_toggle_tab.ui_toggle", (2, "OnPartyInviteToggleChange") },
+            { "UISetting.ui_avoid_skill_position_toggle_tab.ui_toggle", (2, "OnAvoidSkillPositionToggleChange") },
+            { "UISetting.ui_joystic_dynamic_area_toggle_tab.ui_toggle", (2, "OnJoysticDynamicAreaToggleChange") },
+            { "UISetting.ui_shader_warmup_toggle_tab.ui_toggle", (2, "OnShaderWarmupToggleChange") },
+            { "UISetting.ui_auto_arena_toggle_tab.ui_toggle", (2, "OnAutoArenaToggleChange") },
+            { "UISetting.ui_auto_siege_toggle_tab.ui_toggle", (2, "OnAutoSiegeToggleChange") },
+            { "UISetting.ui_graphics_quality_toggle_tab.ui_toggle", (4, "OnGraphicsQualityToggleChange") },
+            { "UISetting.ui_graphics_frame_toggle_tab.ui_toggle", (3, "OnGraphicFrameToggleChange") },
+            { "UISetting.ui_anti_aliasing_toggle_tab.ui_toggle", (2, "OnAntiAliasingToggleChange") },
+            { "UISetting.ui_fast_bloom_toggle_tab.ui_toggle", (2, "OnFastBloomToggleChange") },
+            { "UISetting.ui_shadow_toggle_tab.ui_toggle", (2, "OnShadowToggleChange") },
+            { "UISetting.ui_damage_toggle_tab.ui_toggle", (2, "OnDamageToggleChange") },
+            { "UISetting.ui_fog_toggle_tab.ui_toggle", (2, "OnFogToggleChange") },
+            { "UISetting.ui_bgm_toggle_tab.ui_toggle", (2, "OnBGMToggleChange") },
+            { "UISetting.ui_fx_sound_toggle_tab.ui_toggle", (2, "OnFXSoundToggleChange") },
+            { "UISetting.ui_voice_toggle_tab.ui_toggle", (2, "OnVoiceToggleChange") },
+        };
+
+        static Boot()
+        {
+            foreach (KeyValuePair<string, (int Values, string Handler)> option in Options)
+            {
+                ArraySizes.Add(option.Key, option.Value.Values);
+                Handlers.Add(option.Key, option.Value.Handler);
+            }
+        }
+
+        // Toggles that a prefab holds under its root where the code reads its children: the language screen's, one per
+        // language of the game's terms and named after it, in the screen's group (212), each calling OnChangeValue.
+        public static readonly Dictionary<Type, (string[] Names, int Group, string Handler)> ChildToggles = new Dictionary<Type, (string[] Names, int Group, string Handler)>
+        {
+            { typeof(UISettingsLanguage), (new[] { "English", "Korean" }, 212, "OnChangeValue") },
+        };
+
+        // Scripts whose prefab holds their [HideInInspector] fields as it holds the others (the settings' option tabs, its
+        // version, server and territory labels and its coupon entry).
+        public static readonly HashSet<Type> HiddenSaved = new HashSet<Type> { typeof(UISetting) };
 
         // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
         // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out).
@@ -269,6 +359,8 @@ namespace Host
         static readonly Dictionary<Character, Vector3> s_Characters = new Dictionary<Character, Vector3>();
         static readonly Dictionary<Character, string> s_CharacterNames = new Dictionary<Character, string>();
         static int s_ErrorsSeen;
+        // The last toggle group that the host's layout gave a field's toggles (above the groups that the code names).
+        static int s_Groups = 1000;
         static string s_SocketState;
         static bool s_Story;
 
@@ -380,8 +472,27 @@ namespace Host
             if (Holds.TryGetValue(script.GetType(), out parts))
                 foreach (Type part in parts)
                     Widget(go, go, part.Name, part, 0);
+            foreach (KeyValuePair<string, Type> part in Parts.Where(p => p.Key.StartsWith(script.GetType().Name + "/")))
+                Widget(null, go, part.Key.Substring(part.Key.IndexOf('/') + 1), part.Value, 0, part.Key);
+            (string[] Names, int Group, string Handler) children;
+            if (ChildToggles.TryGetValue(script.GetType(), out children))
+                foreach (string name in children.Names)
+                    Wire(go, new[] { (UIToggle)Widget(go, go, name, typeof(UIToggle), 0) }, children.Group, children.Handler);
             ToggleTabsOf(script);
             go.AddComponent<Mark>().Script = script;
+        }
+
+        // Toggles in a group (0: none), each calling the method of that name on the first script above them that has it.
+        static void Wire(GameObject owner, UIToggle[] toggles, int group, string handler)
+        {
+            MonoBehaviour receiver = null;
+            for (Transform t = owner.transform; receiver == null && t != null; t = t.parent)
+                receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethod(handler) != null);
+            foreach (UIToggle toggle in toggles)
+            {
+                toggle.group = group;
+                EventDelegate.Add(toggle.onChange, new EventDelegate(receiver, handler));
+            }
         }
 
         // The host's mark on the root of a prefab that it builds: the report shows the prefab's script as it comes up.
@@ -528,10 +639,13 @@ namespace Host
                                 a.SetValue(current, Array.CreateInstance(a.FieldType.GetElementType(), 0));
                         continue;
                     }
-                    bool objects = depth < MaxDepth && !f.IsDefined(typeof(HideInInspector), false);
+                    bool objects = depth < MaxDepth && (!f.IsDefined(typeof(HideInInspector), false) || HiddenSaved.Contains(t));
                     object value = Blank(root, owner, f.Name, f.FieldType, depth, objects, key);
                     if (value != null)
                         f.SetValue(target, value);
+                    string handler;
+                    if (value != null && Handlers.TryGetValue(key, out handler))
+                        Wire(owner, value as UIToggle[] ?? new[] { (UIToggle)value }, value is UIToggle[] ? ++s_Groups : 0, handler);
                 }
             }
         }

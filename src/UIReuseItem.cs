@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A row of a UIReuseTable; the row's own script fills it through _UpdateReuseItem.
+/// A row of a UIReuseTable; the row's own script fills it through _UpdateReuseItem, else through its UpdateReuseItem
+/// message.
 /// </summary>
 public class UIReuseItem : MonoBehaviour
 {
@@ -15,7 +16,10 @@ public class UIReuseItem : MonoBehaviour
 	public void UpdateItem(UIReuseTable table, int _index, bool reset)
 	{
 		index = _index;
+		List<object> arg = new List<object> { table, _index, reset };
 		if (_UpdateReuseItem != null)
-			_UpdateReuseItem(new List<object> { table, _index, reset });
+			_UpdateReuseItem(arg);
+		else
+			SendMessage("UpdateReuseItem", arg, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -18,7 +18,7 @@ public class UIStageRankInfo : MonoBehaviour
 		if (txt_name)
 			txt_name.text = data == null ? string.Empty : data.nickname;
 		if (txt_clear_time)
-			txt_clear_time.Set(data == null ? string.Empty : StringMng.GetTimeLocalization(data.cleartime));
+			txt_clear_time.Set(data == null ? string.Empty : StringMng.GetTimeLocalization(data.cleartime), false);
 		if (icon_avatar)
 		{
 			icon_avatar.gameObject.SetActive(data != null);

@@ -197,5 +197,31 @@ namespace Game.Tests
             Assert.Equal(0, (int)TableManager.Inst.m_TABLE_STAGE.Find(100101).GetCurClearTicketCount());
             World.NoErrors();
         }
+
+        // The stage's ranking lists the players' best clear times, fastest first, one row each.
+        [Fact]
+        public void TheStageRankingListsTheClears()
+        {
+            Action<JalbeRix.Struct._USER_DATA, int> cleared = (d, seconds) =>
+            {
+                d.AvatarData[0].StageData[0].nStageID = 100101;
+                d.AvatarData[0].StageData[0].nClearCount = 1;
+                d.AvatarData[0].StageData[0].nClearTime = seconds;
+            };
+            GameServer.PlayerRecord me = StagePlay.Login(5, d => cleared(d, 2));
+            GameServer.PlayerRecord faster = World.Server.Store.Register("1:" + Guid.NewGuid().ToString("N"), "tf" + Guid.NewGuid().ToString("N").Substring(0, 10), out int rc);
+            lock (World.Server.Store.Lock)
+            {
+                faster.Data.AvatarData[0].nSerial = 1;
+                faster.Data.AvatarData[0].nAvatarID = 101;
+                cleared(faster.Data, 1);
+            }
+            StageInfo().OnClickRank();
+            UIStageRank rank = null;
+            Assert.True(StagePlay.Wait(() => (rank = SingletonBase<UIMng>.Inst.GetUI<UIStageRank>(UIMng.UIID.STAGE_RANK)) != null && rank.gameObject.activeInHierarchy, 300));
+            Assert.Equal(new[] { faster.Nickname, me.Nickname }, rank.ui_rank_infos.Take(2).Select(r => r.txt_name.text));
+            Assert.Equal("2s", rank.ui_rank_infos[1].txt_clear_time.label_text);
+            World.NoErrors();
+        }
     }
 }

@@ -43,7 +43,8 @@ namespace Game.Tests
             return me;
         }
 
-        // The friends screen of "me" with pal's request listed, and the permit row for it; withdrawn: pal takes the request back before the answer.
+        // The friends screen of "me" with pal's request listed on its requests tab, and the request's row there; withdrawn: pal
+        // takes the request back before the answer.
         static (PlayerRecord me, PlayerRecord pal, FriendInfoMng mng, UIFriendInfo_Permition row) Request(bool withdrawn)
         {
             PlayerRecord me = SignIn("td_me");
@@ -55,11 +56,8 @@ namespace Game.Tests
             Assert.True(Pump(() => mng.IsFriend(FriendInfoMng.FriendType.FT_PERMIT, pal.Id)));
             Assert.True(mng.IsNewFriendRequest());
 
-            var go = new GameObject("row");
-            var row = go.AddComponent<UIFriendInfo_Permition>();
-            Host.Boot.FillInspectorFields(go, row);
-            row.mOwner = list;
-            row.SetFriendListUI(FriendInfoMng.FriendType.FT_PERMIT, 0, true);
+            list.mTBFollow.value = true;
+            UIFriendInfo_Permition row = list.mUIPermit_table.GetComponentsInChildren<UIFriendInfo_Permition>().Single();
             Assert.Equal(pal.Nickname, row.mName.text);
             Assert.True(row.mBtPermit.gameObject.activeSelf);
             if (withdrawn)
@@ -70,6 +68,27 @@ namespace Game.Tests
             UIMessagebox box = UnityEngine.Object.FindObjectsOfType<UIMessagebox>().Single(b => b.gameObject.activeInHierarchy);
             box.OnOkClick();
             return (me, pal, mng, row);
+        }
+
+        // The friends screen finds a player by name and its row of him sends him a friend request.
+        [Fact]
+        public void AFoundPlayerIsSentARequest()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            PlayerRecord me = World.SignIn(key => World.Server.Store.FindAccount(key) ?? World.Server.Store.Register(key, "td_ask" + unique, out int rc));
+            PlayerRecord pal = Player("td_asked", "td_asked-dev");
+            var list = UIMng.Inst.OpenUI<UIFriendlist>(UIMng.UIID.FRIEND_LIST);
+            Engine.RunFrames(2);
+            list.mFriendFind_NickName.GetComponent<UIInput>().value = pal.Nickname;
+            list.OnClickFriendFind();
+            UIFriendInfo_Recommend row = null;
+            Assert.True(Pump(() => (row = list.mUIRecommend_table.GetComponentsInChildren<UIFriendInfo_Recommend>().SingleOrDefault()) != null));
+            Assert.Equal(pal.Nickname, row.mName.text);
+
+            row.OnInvite();
+            Assert.True(Pump(() => { lock (World.Server.Store.Lock) return pal.Invites.Contains(me.Id); }));
+            Assert.True(Pump(() => GameDataMng.Inst.mFriendInfoMng.IsFriend(FriendInfoMng.FriendType.FT_REQUEST, pal.Id)));
+            World.NoErrors();
         }
 
         [Fact]
@@ -101,17 +120,10 @@ namespace Game.Tests
         public void AccountLinkIsAdded()
         {
             PlayerRecord me = SignIn("td_acc");
-            var go = new GameObject("btn");
-            go.SetActive(false);
-            go.AddComponent<UIButton>();
-            var btn = go.AddComponent<UIAccountBtn>();
-            btn.m_Type = eAUTHTYPE.AUTHTYPE_FACEBOOK;
-            btn.m_ActionType = UIAccountBtn.TYPE.CONNECT;
-            btn.m_State = new[] { new GameObject("connect"), new GameObject("action") };
-            Host.Boot.FillInspectorFields(go, btn);
-            go.SetActive(true);
+            UISetting setting = UIMng.Inst.OpenUI<UISetting>(UIMng.UIID.SETTING, true, true);
+            UIAccountBtn btn = setting.GetComponentsInChildren<UIAccountBtn>().Single(b => b.m_Type == eAUTHTYPE.AUTHTYPE_FACEBOOK);
             Engine.RunFrames(1);
-            Assert.True(btn.m_State[1].activeSelf);
+            Assert.True(btn.m_State[(int)UIAccountBtn.TYPE.ACTION].activeSelf);
 
             btn.OnClickLogin();
             string prefix = (int)eAUTHTYPE.AUTHTYPE_FACEBOOK + ":";

@@ -206,6 +206,34 @@ namespace Game.Tests
             Assert.False(GameDataMng.Inst.multi_play_data.cur_player.is_ready);
         }
 
+        // The arena's ranking lists its players by their points, one row each; the player's own row has no visit button.
+        [Fact]
+        public void TheArenaRankingListsItsPlayers()
+        {
+            PlayerRecord me = TdLogin.LogIn(p =>
+            {
+                p.Data.ArenaData[0].nArenaID = ArenaStage;
+                p.Data.ArenaData[0].nArenaPoint = 800000;
+            });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            PlayerRecord pal = Pal();
+            lock (World.Server.Store.Lock)
+            {
+                pal.Data.ArenaData[0].nArenaID = ArenaStage;
+                pal.Data.ArenaData[0].nArenaPoint = 900000;
+            }
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+            Shown<UIArenaList>(UIMng.UIID.ARENA_LIST).OnClickPVP();
+            Assert.True(TdLogin.Pump(() => Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL) != null));
+            UIArenaRank rank = UIMng.Inst.OpenUI<UIArenaRank>(UIMng.UIID.ARENA_RANK, true, true);
+            UIArenaRankInfo[] rows = null;
+            Assert.True(TdLogin.Pump(() => (rows = rank.ui_table.GetComponentsInChildren<UIArenaRankInfo>()).Length >= 2));
+            Assert.Equal(new[] { pal.Nickname, me.Nickname }, rows.Take(2).Select(r => r.txt_name.text));
+            Assert.True(rows[0].btn_visit.gameObject.activeSelf);
+            Assert.False(rows[1].btn_visit.gameObject.activeSelf);
+            World.NoErrors();
+        }
+
         // Without the party stage's ticket the match is not asked for: the lobby stays and says why.
         [Fact]
         public void MatchWithoutTicketsIsRefused()

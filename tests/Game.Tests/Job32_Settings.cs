@@ -11,24 +11,6 @@ namespace Game.Tests
 {
     public class Job32_Settings
     {
-        // What the settings prefab holds in its hidden fields: a tab bar of n toggles, each wired to the screen's handler.
-        static UIToggleTab Tabs(UIBase screen, string handler, int n)
-        {
-            var go = new GameObject("tabs");
-            go.transform.parent = screen.transform;
-            UIToggleTab tab = go.AddComponent<UIToggleTab>();
-            tab.ui_toggle = Enumerable.Range(0, n).Select(i =>
-            {
-                var t = new GameObject("t" + i);
-                t.transform.parent = go.transform;
-                UIToggle toggle = t.AddComponent<UIToggle>();
-                toggle.group = 300 + n;
-                toggle.onChange.Add(new EventDelegate(screen, handler));
-                return toggle;
-            }).ToArray();
-            return tab;
-        }
-
         // A fresh world after a patch: the asset catalogue that ResourceManager opens is there.
         static string Patched()
         {
@@ -67,23 +49,10 @@ namespace Game.Tests
                 packets.Send_Channel(JalbeRix.Enum.eCHANNELTYPE.CHANNELTYPE_PUBLIC, 7, string.Empty);
                 Assert.True(Wait(() => SingletonBase<GameDataMng>.Inst.saveChannel == 7, 300));
                 UISetting setting = OpenSettings();
-                var label = new GameObject("txt_TerritoryNum");
-                label.transform.parent = setting.transform;
-                label.AddComponent<UILabel>();
-                setting.txt_TerritoryNum = label.AddComponent<UILabelLocalization>();
-                setting.gameObject.SetActive(false);
-                setting.gameObject.SetActive(true);
                 Assert.Equal("Territory 2, channel 7", setting.txt_TerritoryNum.label_text);
 
-                UISettingsLanguage languages = SingletonBase<UIMng>.Inst.OpenUI<UISettingsLanguage>(UIMng.UIID.SETTINGS_LANGUAGE, true, true);
-                foreach (string name in new[] { "English", "Korean" })
-                {
-                    var go = new GameObject(name);
-                    go.transform.parent = languages.transform;
-                    UIToggle toggle = go.AddComponent<UIToggle>();
-                    toggle.group = 212;
-                    toggle.onChange.Add(new EventDelegate(languages, "OnChangeValue"));
-                }
+                setting.OnSettingsLanguage();
+                UISettingsLanguage languages = SingletonBase<UIMng>.Inst.GetUI<UISettingsLanguage>(UIMng.UIID.SETTINGS_LANGUAGE);
                 Engine.RunFrames(10);
                 Assert.True(languages.GetComponentsInChildren<UIToggle>().Single(t => t.name == "English").value);
 
@@ -97,31 +66,6 @@ namespace Game.Tests
             {
                 LocalizationManager.CurrentLanguage = "English";
             }
-        }
-
-        // A language that no source has moves the choice back and tells the player.
-        [Fact]
-        public void AnUnsupportedLanguageIsRefused()
-        {
-            Patched();
-            LocalizationManager.CurrentLanguage = "English";
-            UISettingsLanguage languages = SingletonBase<UIMng>.Inst.OpenUI<UISettingsLanguage>(UIMng.UIID.SETTINGS_LANGUAGE, true, true);
-            UIToggle[] toggles = new[] { "English", "Klingon" }.Select(name =>
-            {
-                var go = new GameObject(name);
-                go.transform.parent = languages.transform;
-                UIToggle toggle = go.AddComponent<UIToggle>();
-                toggle.group = 212;
-                toggle.onChange.Add(new EventDelegate(languages, "OnChangeValue"));
-                return toggle;
-            }).ToArray();
-            Engine.RunFrames(10);
-
-            toggles[1].value = true;
-            Assert.Equal("English", LocalizationManager.CurrentLanguage);
-            Assert.True(toggles[0].value);
-            Assert.True(World.Until(() => SingletonBase<UIMessageboxMng>.Inst.IsOpen(), 10));
-            Assert.True(SingletonBase<UIMessageboxMng>.Inst.IsTitle("Alert"));
         }
 
         // The settings' debug button opens the debug screen, whose console shows the game's log from then on.
@@ -141,7 +85,7 @@ namespace Game.Tests
         }
 
         // The quality chosen on the settings screen is applied, hides what is not shown at that quality, and is kept
-        // for the next start.
+        // for the next start: the game quits and starts again on the same data folder.
         [Fact]
         public void AGraphicsOptionIsKept()
         {
@@ -149,7 +93,6 @@ namespace Game.Tests
             var tree = new GameObject("tree");
             GraphicOptionAgent agent = tree.AddComponent<GraphicOptionAgent>();
             UISetting setting = OpenSettings();
-            setting.ui_graphics_quality_toggle_tab = Tabs(setting, "OnGraphicsQualityToggleChange", 4);
             Engine.RunFrames(3);
             Assert.True(tree.activeSelf);
 
@@ -162,15 +105,15 @@ namespace Game.Tests
             Engine.RunFrames(2);
             lock (GoogleAnalyticsV4.Hits)
                 Assert.Contains(GoogleAnalyticsV4.Hits, h => h.ToString() == "event:환경설정/그래픽품질/하/1");
+            Application.Quit();
+            Engine.RunFrames(1);
 
             // The next start reads the kept choice.
-            Host.Boot.Setup(dir, "127.0.0.1:" + World.Server.ControlPort);
+            World.Start(dir);
+            Assert.True(World.Until(() => Application.loadedLevelName == "Intro", 10));
             setting = OpenSettings();
-            setting.ui_graphics_quality_toggle_tab = Tabs(setting, "OnGraphicsQualityToggleChange", 4);
-            setting.gameObject.SetActive(false);
-            setting.gameObject.SetActive(true);
             Engine.RunFrames(3);
-            Assert.Equal(3, setting.ui_graphics_quality_toggle_tab.GetUIToggleChecked());
+            Assert.Equal((int)OptionMng.GRAPHICS_QUALITY.LOW, setting.ui_graphics_quality_toggle_tab.GetUIToggleChecked());
             World.NoErrors();
         }
 

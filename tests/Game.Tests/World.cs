@@ -35,6 +35,14 @@ namespace Game.Tests
             return dir;
         }
 
+        // The program started again on its data folder after a quit, as the host starts it: its setup, then its first scene.
+        public static void Start(string dir)
+        {
+            Host.Boot.Setup(dir, "127.0.0.1:" + Server.ControlPort);
+            ClearQuitFlags();
+            Host.Boot.Start();
+        }
+
         // The stand-in CDN's catalogue and the files of its pack stored where Patch leaves them (Resources/AssetDataBase.db and
         // Resources/Library/<2 chars>/<UUID> under the data folder): a player who has the game data.
         public static void StoreCatalogue(string dir)
