@@ -254,6 +254,7 @@ namespace Host
             { "UISetting.ui_voice_toggle_tab.ui_toggle", (2, "OnVoiceToggleChange") },
         };
 
+        // Each option's toggles are laid out and wired as the field's others are.
         static Boot()
         {
             foreach (KeyValuePair<string, (int Values, string Handler)> option in Options)
