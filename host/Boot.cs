@@ -106,6 +106,9 @@ namespace Host
             { "UIItemMake.ui_items_skill", 4 },
             { "UIItemMake.ui_items_skill_block", 4 },
             { "UIItemMake.ui_items_random_skill", 25 },
+            // The lobby's time compensation: a claim button and an item icon per reward.
+            { "UITimeCompensation.ui_buttons", 3 },
+            { "UITimeCompensation.ui_items", 3 },
         };
 
         // A screen's toggle tabs and how many toggles each holds, the first saved checked: the monster book's two books and
@@ -115,11 +118,14 @@ namespace Host
             { "UIMonsterBook.ui_toggle_tab", 2 },
             { "UIMonsterBook.ui_monster_toggle_tab", 1 },
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
+            // The events window's main tabs, one per TABLE_EVENT group.
+            { "UIEventPopup.ui_main_tabs", 1 },
         };
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
         // the prefab holds the HP bars, the combo counter, the mini map, the navigation arrows and the character bar.
-        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud" };
+        // The events window's sub tab shows the page of its event in its view.
+        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud", "UIEventSubTab.m_EventView" };
         public static readonly Dictionary<string, Type> Receivers = new Dictionary<string, Type>
         {
             { "UIJoyStick.m_Event_Reeceiver", typeof(PlayerControllerInfo) },
@@ -137,6 +143,7 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", 4 },
             { "UIMonsterBook.ui_item_table", 4 },
             { "UIEvent.ui_reuse_table", 4 },
+            { "UIEventPopup.ui_sub_table", 2 },
         };
 
         // The script that each of those children carries: the rows of a reuse table (the monster book's monsters, an
@@ -146,6 +153,7 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", typeof(UIBookInfo) },
             { "UIMonsterBook.ui_item_table", typeof(UIBookInfo) },
             { "UIEvent.ui_reuse_table", typeof(UIEventInfo) },
+            { "UIEventPopup.ui_sub_table", typeof(UIEventSubTab) },
         };
 
         // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
@@ -164,6 +172,8 @@ namespace Host
             // The talk box's touch blockers are sprites that Init makes nearly clear.
             { "UITalk.touch_block", new[] { typeof(UISprite) } },
             { "UITalk.touch_block2", new[] { typeof(UISprite) } },
+            // Each row of the events window's sub tabs ("[]": what each child carries) is a toggle.
+            { "UIEventPopup.ui_sub_table[]", new[] { typeof(UIToggle) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -185,8 +195,9 @@ namespace Host
         };
 
         // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
-        // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out).
-        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info" };
+        // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out; an item icon's VIP popup and
+        // package, which only their lists' rows have).
+        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info", "UIItemIcon.ui_vip_popup", "UIItemIcon.ui_shop_package" };
 
         // Fields that hold an object of their own rather than one of that name elsewhere in the prefab: each localized label
         // has its own label.
@@ -662,6 +673,9 @@ namespace Host
                 for (int i = 0; i < count; i++)
                 {
                     GameObject child = Child(go, go.name + "[" + i + "]");
+                    if (Components.TryGetValue(key + "[]", out components))
+                        foreach (Type type in components)
+                            child.AddComponent(type);
                     if (script != null)
                         Fill(child, child, child.AddComponent(script), depth + 1);
                 }

@@ -405,6 +405,10 @@ public sealed partial class PacketManager
 		case _PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID:
 			Parse_Territory(id, o);
 			break;
+		case _PACKET_SERVER_CLIENT_QUEST_ID:
+		case _PACKET_SERVER_CLIENT_QUEST_REWARD_ID:
+			Parse_Quest_List();
+			break;
 		case _PACKET_SERVER_CLIENT_ENTER_AGORA_ID:
 			Parse_Agora(id, ((_PACKET_SERVER_CLIENT_ENTER_AGORA)o).nReturnCode, null);
 			break;
@@ -621,6 +625,14 @@ public sealed partial class PacketManager
 		{
 			quest.nState = (int)JalbeRix.Enum.eQUESTSTATE.QUESTSTATE_COMPLETE;
 		}
+	}
+
+	// The quest window's rows follow the quest list that the quest and reward replies bring up to date.
+	private void Parse_Quest_List()
+	{
+		UIQuest ui = SingletonBase<UIMng>.Inst.GetUI<UIQuest>(UIMng.UIID.QUEST);
+		if (ui)
+			ui.SetQuestsAll();
 	}
 
 	// The territory list and change replies go to the territory screen, when it is up.

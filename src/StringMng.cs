@@ -157,8 +157,15 @@ public static partial class StringMng
         return GetTimeString((int)(seconds / 86400), (int)(seconds / 3600 % 24), (int)(seconds / 60 % 60), (int)(seconds % 60));
     }
 
+    // Each unit past its range carries into the next: 60 minutes are an hour.
     public static string GetTimeString(int days, int hours, int minutes, int seconds)
     {
+        minutes += seconds / 60;
+        seconds %= 60;
+        hours += minutes / 60;
+        minutes %= 60;
+        days += hours / 24;
+        hours %= 24;
         if (days > 0)
             return Format("{0}{1} {2:D2}:{3:D2}:{4:D2}", days, Term("Day", "d"), hours, minutes, seconds);
         return Format("{0:D2}:{1:D2}:{2:D2}", hours, minutes, seconds);

@@ -12,6 +12,25 @@ public class UIChatNotification : UIBase
 		m_UIID = UIMng.UIID.CHAT_NOTIFICATION;
 	}
 
+	// The button is up while the chat window is closed: a message that comes meanwhile lights its alarm.
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		SingletonBase<GameDataMng>.Inst.mChatInfoMng.On_AddMessage += On_AddMessage;
+	}
+
+	protected override void OnDisable()
+	{
+		base.OnDisable();
+		if (SingletonBase<GameDataMng>.Get && SingletonBase<GameDataMng>.Get.mChatInfoMng != null)
+			SingletonBase<GameDataMng>.Get.mChatInfoMng.On_AddMessage -= On_AddMessage;
+	}
+
+	void On_AddMessage(ChatInfoMng.CHANNEL channel, ChatInfoMng._CHAT_MESSAGE chat_message)
+	{
+		SetAlarm(true);
+	}
+
 	public void SetAlarm(bool on)
 	{
 		if (obj_alarm)

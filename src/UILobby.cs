@@ -7,6 +7,10 @@ public class UILobby : UIBase
 	public GameObject obj_lobby_ui;
 	public UITweener[] tween_quest;
 	public GameObject obj_daily_reward;
+	// The entry to the events, shown while the server's schedule has an event open.
+	public GameObject obj_event;
+	// The offline-time compensation: its wait and its three rewards.
+	public UITimeCompensation ui_time_compensation;
 
 	void Awake()
 	{
@@ -18,6 +22,7 @@ public class UILobby : UIBase
 		base.Start();
 		SetQuestAlarm();
 		OnChangerDailyReward();
+		RequestEventSchedule(false);
 	}
 
 	public void ShowLobbyUI(bool show = true)
@@ -29,6 +34,25 @@ public class UILobby : UIBase
 	public void OnClickMission()
 	{
 		UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.QUEST_LIST);
+	}
+
+	public void OnClickEvent()
+	{
+		RequestEventSchedule(true);
+	}
+
+	// The events window reads the schedule, so it is asked for first; the window opens on the reply when open_popup.
+	void RequestEventSchedule(bool open_popup)
+	{
+		SingletonBase<GameDataMng>.Inst.mEventScheduleMng.RequestEventSchedule(() =>
+		{
+			if (this == null)
+				return;
+			if (obj_event)
+				obj_event.SetActive(UIEventPopup.IsExistEvent());
+			if (open_popup)
+				SingletonBase<UIMng>.Inst.OpenUI(UIMng.UIID.EVENT_POPUP, true);
+		});
 	}
 
 	public void SetQuestAlarm()

@@ -162,15 +162,16 @@ namespace GameDataStruct
             foreach (_LIMIT_DATA limit in limits) Add_Limit_Data(limit);
         }
 
+        // A limit that the player does not hold is no limit: -1.
         public int GetLimitCount(int limit_id)
         {
             int count;
-            return m_Limits.TryGetValue(limit_id, out count) ? count : 0;
+            return m_Limits.TryGetValue(limit_id, out count) ? count : -1;
         }
 
         public int GetVipCount(uint shop_id)
         {
-            return GetLimitCount((int)shop_id);
+            return Math.Max(0, GetLimitCount((int)shop_id));
         }
 
         public void Add_Event_Stage_Data(_EVENT_STAGE event_stage)

@@ -100,18 +100,15 @@ namespace Game.Tests
             Assert.Equal(1u, popup.GetPopupIndex());
         }
 
-        // A time compensation's reward is given once: the lobby's compensation panel claims it and disables its button,
-        // and a second claim is refused.
+        // A time compensation's reward is given once: the lobby's compensation panel shows its wait (an hour, its
+        // TABLE_TIME_COMPENSATION row's 60 minutes), claims the reward and disables its button, and a second claim is refused.
         [Fact]
         public void ATimeCompensationIsGivenOnce()
         {
-            GameServer.PlayerRecord p = Job10_PlayerData.LogIn();
+            GameServer.PlayerRecord p = Job10_PlayerData.LogIn(r => r.Data.nTimeCompensationTime = 1);
             LobbyTop();
-            var go = new GameObject("time_compensation");
-            go.SetActive(false);
-            UITimeCompensation panel = go.AddComponent<UITimeCompensation>();
-            panel.ui_buttons = Enumerable.Range(0, 3).Select(i => new GameObject("reward" + i).AddComponent<UIButton>()).ToArray();
-            go.SetActive(true);
+            UITimeCompensation panel = World.Find<UILobby>().ui_time_compensation;
+            Assert.Equal("01:00:00", panel.ui_time.text);
             panel.OnRewardFirst();
             Assert.True(Job10_PlayerData.Pump(() => GameDataMng.Inst.cur_player.user_data.nCompensation[0] == 1));
             Assert.False(panel.ui_buttons[0].isEnabled);

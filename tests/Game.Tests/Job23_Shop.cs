@@ -61,6 +61,16 @@ namespace Game.Tests
             Assert.Equal(0, Blades());
         }
 
+        // A row without a limit (the shipped rows have none, and the player holds no count for them) shows no count left.
+        [Fact]
+        public void ARowWithoutALimitShowsNoCount()
+        {
+            Job11_UIFramework.SignIn();
+            UIShopItem blade = Row(2, 301);
+            Assert.False(blade.ui_limit_count.ui_label.gameObject.activeSelf);
+            Assert.True(UIMng.Inst.CheckShopLimitCount(301, false));
+        }
+
         // The roulette, opened as its button would: the server's wheel opens it, and a spin pays its price, stops where the
         // server drew and mails that section's reward.
         [Fact]

@@ -78,6 +78,46 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // The quest window, opened by the lobby's mission button, redraws a claimed quest's row at once: its claim button
+        // goes off and its completion mark shows.
+        [Fact]
+        public void AClaimedQuestsRowChangesAtOnce()
+        {
+            Job11_UIFramework.SignIn(d => DailyQuest(d, eQUESTSTATE.QUESTSTATE_REWARD));
+            World.Find<UILobby>().OnClickMission();
+            Job11_UIFramework.Replies();
+            UIQuestInfo row = Object.FindObjectsOfType<UIQuestInfo>().Single(r => r.tb_quest != null && r.tb_quest.dwID == 20001);
+            Assert.True(row.btn_reward.isEnabled);
+            Assert.False(row.obj_complete.activeSelf);
+            row.OnClickReward();
+            Job11_UIFramework.Replies();
+            Assert.False(row.btn_reward.isEnabled);
+            Assert.True(row.obj_complete.activeSelf);
+            World.NoErrors();
+        }
+
+        // With an event open in the server's schedule, the lobby shows its entry to the events, and the entry opens the
+        // events window with the event in its list.
+        [Fact]
+        public void TheLobbyShowsTheEventsEntryAndTheWindowListsTheEvent()
+        {
+            System.DateTime now = System.DateTime.UtcNow;
+            Job11_UIFramework.SignIn(d =>
+            {
+                World.Server.Store.Schedules.Clear();
+                World.Server.Store.Schedules.Add(new JsonStruct.EventSchedule { eventid = 2, datestart = now.AddDays(-1).ToString("yyyy-MM-ddTHH:mm:ss"), dateend = now.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") });
+            });
+            UILobby lobby = World.Find<UILobby>();
+            Assert.True(Job11_UIFramework.Pump(() => lobby.obj_event.activeSelf));
+            lobby.OnClickEvent();
+            UIEventPopup popup = null;
+            Assert.True(Job11_UIFramework.Pump(() => (popup = UIMng.Inst.GetUI<UIEventPopup>(UIMng.UIID.EVENT_POPUP)) != null && popup.gameObject.activeInHierarchy));
+            Assert.Equal(new uint[] { 2 }, popup.tb_sub_events.Select(e => e.dwID));
+            UIEventSubTab tab = popup.ui_sub_table.GetComponentsInChildren<UIEventSubTab>().Single();
+            Assert.Equal(I2.Loc.ScriptLocalization.Get("Event_Daily_Sub"), tab.ui_up_name.text);
+            World.NoErrors();
+        }
+
         // A quest still running cannot be claimed: the server refuses and the row stays as it was.
         [Fact]
         public void UnfinishedQuestIsRefused()

@@ -139,6 +139,25 @@ namespace Game.Tests
             }
         }
 
+        // A line that another player says while the chat window is closed lights the chat button's alarm (notifications
+        // on, as they start).
+        [Fact]
+        public void ALineWhileTheChatIsClosedLightsTheAlarm()
+        {
+            LogIn();
+            UIChatNotification button = SingletonBase<UIMng>.Inst.GetUI<UIChatNotification>(UIMng.UIID.CHAT_NOTIFICATION);
+            Assert.False(button.obj_alarm.activeSelf);
+            GameServer.PlayerRecord other = World.Server.Store.Register("5:other-" + Guid.NewGuid().ToString("N"), "Pal" + Guid.NewGuid().ToString("N").Substring(0, 6), out _);
+            using (var pal = new World.GamePeer(other.Id))
+            {
+                Assert.True(Wait(() => pal.Got(JalbeRix.Protocol._PACKET_SERVER_CLIENT_LOGIN_2_ID), 300));
+                var line = new JalbeRix.Protocol._PACKET_CLIENT_SERVER_CHAT_MESSAGE { eChatType = JalbeRix.Enum.eCHATTYPE.CHATTYPE_CHANNEL };
+                StringMng.StringToByte("hi there", ref line.szMessage);
+                pal.Send(line);
+                Assert.True(Wait(() => button.obj_alarm.activeSelf, 300));
+            }
+        }
+
         // A line said on the chat's guild tab goes to the guild's board through the API, and the tab fetches the board
         // again: it comes back into the guild channel only, oldest first, marked new; a second fetch adds nothing.
         [Fact]
