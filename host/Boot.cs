@@ -115,11 +115,11 @@ namespace Host
         // the categories of each.
         public static readonly Dictionary<string, int> ToggleTabs = new Dictionary<string, int>
         {
+            // The events window's main tabs, one per TABLE_EVENT group.
+            { "UIEventPopup.ui_main_tabs", 1 },
             { "UIMonsterBook.ui_toggle_tab", 2 },
             { "UIMonsterBook.ui_monster_toggle_tab", 1 },
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
-            // The events window's main tabs, one per TABLE_EVENT group.
-            { "UIEventPopup.ui_main_tabs", 1 },
         };
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
@@ -169,11 +169,11 @@ namespace Host
         public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>
         {
             { "UIAttendCheckIcon.ui_toggle", new[] { typeof(BoxCollider) } },
+            // Each row of the events window's sub tabs ("[]": what each child carries) is a toggle.
+            { "UIEventPopup.ui_sub_table[]", new[] { typeof(UIToggle) } },
             // The talk box's touch blockers are sprites that Init makes nearly clear.
             { "UITalk.touch_block", new[] { typeof(UISprite) } },
             { "UITalk.touch_block2", new[] { typeof(UISprite) } },
-            // Each row of the events window's sub tabs ("[]": what each child carries) is a toggle.
-            { "UIEventPopup.ui_sub_table[]", new[] { typeof(UIToggle) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
