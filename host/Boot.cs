@@ -54,6 +54,8 @@ namespace Host
             { "UIItemMix.slot_data", 5 },
             { "UIItemMix.ui_item_mix_table", 4 },
             { "UIItemMix.ui_toggle_tab.ui_toggle", 4 },
+            // Monster combine: a slot list (result, material and grade slots) per tab of its three.
+            { "UIMix.slot_list", 3 },
             // The key settings: a label and a toggle per KEY_AXIS and per KEY_BUTTON (the toggles' order follows the enums).
             { "UIInputCustomize.txt_axises", 6 },
             { "UIInputCustomize.txt_buttons", 8 },
@@ -119,7 +121,8 @@ namespace Host
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
         // the prefab holds the HP bars, the combo counter, the mini map, the navigation arrows and the character bar.
-        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud" };
+        // The skill trees' node positions and a combine slot's place for its monster are up too.
+        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud", "UISkillComboList.positions", "MixSlot.obj_slot" };
         public static readonly Dictionary<string, Type> Receivers = new Dictionary<string, Type>
         {
             { "UIJoyStick.m_Event_Reeceiver", typeof(PlayerControllerInfo) },
@@ -137,6 +140,15 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", 4 },
             { "UIMonsterBook.ui_item_table", 4 },
             { "UIEvent.ui_reuse_table", 4 },
+            // Each recipe table of the item mix; a combine slot's seven grade stars.
+            { "UIItemMix.ui_item_mix_table", 4 },
+            { "MixSlot.obj_star_grade", 7 },
+        };
+
+        // Children that the code finds by name (UIMixSlot.SetSpriteStarGrade: star_1 to star_7), named from 1 up.
+        public static readonly Dictionary<string, string> ChildNames = new Dictionary<string, string>
+        {
+            { "MixSlot.obj_star_grade", "star_{0}" },
         };
 
         // The script that each of those children carries: the rows of a reuse table (the monster book's monsters, an
@@ -146,6 +158,8 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", typeof(UIBookInfo) },
             { "UIMonsterBook.ui_item_table", typeof(UIBookInfo) },
             { "UIEvent.ui_reuse_table", typeof(UIEventInfo) },
+            { "UIItemMix.ui_item_mix_table", typeof(UIItemMixInfo) },
+            { "MixSlot.obj_star_grade", typeof(UISprite) },
         };
 
         // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
@@ -186,7 +200,8 @@ namespace Host
 
         // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
         // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out).
-        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info" };
+        // A combine slot holds a monster only once the player puts one there.
+        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info", "MixSlot.ui_item" };
 
         // Fields that hold an object of their own rather than one of that name elsewhere in the prefab: each localized label
         // has its own label.
@@ -526,6 +541,12 @@ namespace Host
                         if (!(current is Object) && !f.FieldType.IsValueType && current.GetType().Assembly == s_Game && Serializable(current.GetType()))
                             foreach (FieldInfo a in current.GetType().GetFields(InstanceFields).Where(a => a.IsPublic && a.FieldType.IsArray && a.GetValue(current) == null))
                                 a.SetValue(current, Array.CreateInstance(a.FieldType.GetElementType(), 0));
+                        // An array of structs that the script makes itself (a combine slot list's seven slots): each one laid out.
+                        Type element = f.FieldType.GetElementType();
+                        if (empty != null && Struct(element))
+                            for (int i = 0; i < empty.Length; i++)
+                                if (empty.GetValue(i).Equals(Activator.CreateInstance(element)))
+                                    empty.SetValue(Blank(root, owner, f.Name + "[" + i + "]", element, depth, true, key), i);
                         continue;
                     }
                     bool objects = depth < MaxDepth && !f.IsDefined(typeof(HideInInspector), false);
@@ -562,7 +583,7 @@ namespace Host
                 Array array = Array.CreateInstance(element, Math.Abs(count));
                 // A slot that holds a component is a row of its own (a panel, a cell): its fields name objects inside it.
                 for (int i = 0; i < count; i++)
-                    array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
+                    array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth, key) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, key), i);
                 return array;
             }
             // A list is laid out as an array of its element (the arena's two character bars).
@@ -589,7 +610,22 @@ namespace Host
                 Fill(root, owner, value, depth + 1);
                 return value;
             }
+            // A serializable struct holds objects of its own, in a group named after its field (each item mix slot its icon
+            // and labels).
+            if (depth < MaxDepth && Struct(type))
+            {
+                object value = Activator.CreateInstance(type);
+                GameObject group = Child(owner, name);
+                group.SetActive(true);
+                Fill(group, group, value, depth + 1);
+                return value;
+            }
             return null;
+        }
+
+        static bool Struct(Type t)
+        {
+            return t != null && t.IsValueType && !t.IsEnum && t.Assembly == s_Game && Serializable(t);
         }
 
         static bool Serializable(Type t)
@@ -661,7 +697,8 @@ namespace Host
             if (key != null && ChildCounts.TryGetValue(key, out count))
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Child(go, go.name + "[" + i + "]");
+                    string named;
+                    GameObject child = Child(go, ChildNames.TryGetValue(key, out named) ? string.Format(named, i + 1) : go.name + "[" + i + "]");
                     if (script != null)
                         Fill(child, child, child.AddComponent(script), depth + 1);
                 }

@@ -6,8 +6,9 @@ namespace Game.Tests
 {
     public class Job17_StageResult
     {
-        // The hero kills two goblins (5 gold and 10 exp each) and the stage is won; returns the result screen once its
-        // reward boxes are dealt and their opening animation has ended (the animation's event calls OnStartAnimationEnd).
+        // The hero kills two goblins (5 gold and 10 exp each) with his swings and the stage is won; returns the result screen
+        // once the clear banner has passed and the reward boxes are dealt and open for a pick (their own opening animation
+        // ends in OnStartAnimationEnd).
         internal static UIAdventureResult WinAndDealBoxes(int cash)
         {
             // The gems held, on the server and as the client last heard.
@@ -22,11 +23,10 @@ namespace Game.Tests
             Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
             Character hero = mng.cur.player.character;
             foreach (Enemy e in Job14_StagePlay.PlaceEnemies(3001, 3001))
-                e.character.InstantlyDieWithAttacker(hero);
+                Job14_StagePlay.KillBySwings(hero, e.character);
             UIAdventureResult result = SingletonBase<UIMng>.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT);
-            Assert.True(StagePlay.Wait(() => result.ui_select_item.activeSelf, 600));
-            result.OnStartAnimationEnd();
-            StagePlay.Wait(() => false, 10);
+            Assert.True(StagePlay.Wait(() => SingletonBase<UIMng>.Inst.GetUI<UIStageClear>(UIMng.UIID.STAGE_CLEAR) != null, 300));
+            Assert.True(StagePlay.Wait(() => result.ui_select_item.activeSelf && result.ui_item_selects.All(s => !s.gameObject.activeSelf || s.click_rotation == UIItemSelect.CLICK_ROTATION.ONCE), 900));
             return result;
         }
 
@@ -53,7 +53,7 @@ namespace Game.Tests
             World.NoErrors();
         }
 
-        // A defeat offers a retry for the stage's retry row (104: 100 gold): paid, the hero is revived and the stage goes on;
+        // A defeat at the goblin king's hands offers a retry for the stage's retry row (104: 100 gold): paid, the hero is revived and the stage goes on;
         // short of gold it is refused with a message and nothing is taken.
         [Theory]
         [InlineData(1000, true)]
@@ -67,7 +67,7 @@ namespace Game.Tests
             PlayerControllerMng mng = SingletonBase<PlayerControllerMng>.Inst;
             Assert.True(StagePlay.Wait(() => mng.cur != null && mng.cur.player != null, 60));
             Character hero = mng.cur.player.character;
-            hero.InstantlyDieWithAttacker(Job14_StagePlay.PlaceEnemies(3001)[0].character);
+            Job14_StagePlay.KillBySwings(Job14_StagePlay.PlaceEnemies(3002)[0].character, hero);
             UIStageRetry retry = null;
             Assert.True(StagePlay.Wait(() => (retry = SingletonBase<UIMng>.Inst.GetUI<UIStageRetry>(UIMng.UIID.STAGE_RETRY)) != null && retry.gameObject.activeInHierarchy, 900));
             retry.OnClickRetry();

@@ -7,25 +7,25 @@ namespace Game.Tests
 {
     public class Job24_Items
     {
-        const int Blade = 501, Helmet = 502;
+        const int Blade = 501, Spare = 502;
 
-        // A player with a blade and a helmet to feed it, on the enchant screen with the blade chosen and the helmet as
-        // material (what a click on each inventory cell does).
+        // A player with a blade and a second blade (10004, the same equip type) to feed it, on the enchant screen with the
+        // blade chosen and the spare as material (what a click on each listed inventory cell does).
         static UIEnchant Enchanting(int gold, out PlayerRecord me)
         {
             me = Job11_UIFramework.SignIn(d =>
             {
                 d.nGold = gold;
                 d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1; d.ItemData[0].nPoint = 95;
-                d.ItemData[1].nSerial = Helmet; d.ItemData[1].nItemID = 10003; d.ItemData[1].nCount = 1;
+                d.ItemData[1].nSerial = Spare; d.ItemData[1].nItemID = 10004; d.ItemData[1].nCount = 1;
             });
             UIEnchant enchant = UIMng.Inst.OpenUI<UIEnchant>(UIMng.UIID.ENCHANT, true, true);
             Engine.RunFrames(2);
             uint pid = (uint)GameDataMng.Inst.cur_player_id;
             enchant.ReSet(ItemMng.Inst.GetItem(pid, Blade));
-            // the helmet's cell in the screen's list, clicked
-            UIItem cell = ItemMng.Inst.GetItem(pid, Helmet).GetUI(UIMng.UIID.ENCHANT);
-            Assert.NotNull(cell);
+            // the spare's cell as the screen lists it, clicked
+            UIItem cell = ItemMng.Inst.GetItem(pid, Spare).GetUI(UIMng.UIID.ENCHANT);
+            Assert.True(cell != null && cell.gameObject.activeInHierarchy);
             cell.On_Click(cell);
             Engine.RunFrames(2);
             return enchant;
@@ -38,11 +38,11 @@ namespace Game.Tests
             enchant.OnClickButton();
             Job11_UIFramework.Replies();
             uint pid = (uint)GameDataMng.Inst.cur_player_id;
-            Assert.Null(ItemMng.Inst.GetItem(pid, Helmet));
+            Assert.Null(ItemMng.Inst.GetItem(pid, Spare));
             // the used material's cell leaves the list
             Engine.RunFrames(2);
             var cells = (System.Collections.Generic.List<UIItem>)typeof(UIEnchant).GetField("uiItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(enchant);
-            Assert.DoesNotContain(cells, c => c == null || c.item.item_data.nSerial == Helmet);
+            Assert.DoesNotContain(cells, c => c == null || c.item.item_data.nSerial == Spare);
             Assert.Equal(900, GameDataMng.Inst.cur_player.gold);
             Assert.Equal(1, ItemMng.Inst.GetItem(pid, Blade).enchant);
             Assert.Equal(5, ItemMng.Inst.GetItem(pid, Blade).item_data.nPoint);
@@ -116,8 +116,8 @@ namespace Game.Tests
             Enchanting(50, out PlayerRecord me);
             UIMng.Inst.GetUI<UIEnchant>(UIMng.UIID.ENCHANT).OnClickButton();
             Job11_UIFramework.Replies();
-            lock (World.Server.Store.Lock) Assert.Equal(Helmet, me.Data.ItemData[1].nSerial);
-            Assert.NotNull(ItemMng.Inst.GetItem((uint)GameDataMng.Inst.cur_player_id, Helmet));
+            lock (World.Server.Store.Lock) Assert.Equal(Spare, me.Data.ItemData[1].nSerial);
+            Assert.NotNull(ItemMng.Inst.GetItem((uint)GameDataMng.Inst.cur_player_id, Spare));
             Assert.Contains(Object.FindObjectsOfType<UIMessagebox>(), b => b.gameObject.activeInHierarchy);
         }
     }

@@ -32,7 +32,13 @@ namespace Game.Tests
             return ui;
         }
 
-        static UISkillComboButton Node(UINewSkillList ui, int i) => ui.ui_skill_combo_list[0].positions[i].GetComponentInChildren<UISkillComboButton>(true);
+        // A node's button of the first tree, as the player sees it: up in its position.
+        static UISkillComboButton Node(UINewSkillList ui, int i)
+        {
+            UISkillComboButton node = ui.ui_skill_combo_list[0].positions[i].GetComponentInChildren<UISkillComboButton>();
+            Assert.True(node != null && node.gameObject.activeInHierarchy);
+            return node;
+        }
 
         static _AVATAR_DATA Stored(PlayerRecord me)
         {
