@@ -109,6 +109,38 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // Item mix from its screen: the checked tab (category 1) lists recipe 1 (two stones 9302 and 50 gold for a fine stone
+        // 9303), whose row fills the slots; the mix button's reply takes the materials and the price, gives the stone, and the
+        // screen plays its result, the box that names what was made, and shows the stones left.
+        [Fact]
+        public void AnItemMixTakesItsMaterialsAndGivesItsOutput()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => { d.nGold = 1000; d.MaterialData[0].nItemID = 9302; d.MaterialData[0].nCount = 4; });
+            UIItemMix mix = UIMng.Inst.OpenUI<UIItemMix>(UIMng.UIID.ITEM_MIX, true, true);
+            Engine.RunFrames(2);
+            mix.OnChangeToggle();
+            Assert.True(Job11_UIFramework.Pump(() => mix.txt_cost_value.text == "50", 60));
+            Assert.True(mix.ui_item_mix_table[0].GetComponentInChildren<UIItemMixInfo>().toggle_item_mix_info.value);
+            Assert.Equal("4/2", mix.slot_data[1].txt_name.text);
+
+            mix.OnClickBtnMix();
+            Job11_UIFramework.Replies();
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal(950, me.Data.nGold);
+                Assert.Equal(2, me.Data.MaterialData.Single(m => m.nItemID == 9302).nCount);
+                Assert.Equal(1, me.Data.MaterialData.Single(m => m.nItemID == 9303).nCount);
+            }
+            uint pid = (uint)GameDataMng.Inst.cur_player_id;
+            Assert.Equal(950, GameDataMng.Inst.cur_player.gold);
+            Assert.Equal(1, ItemMng.Inst.GetMaterialCount(pid, 9303));
+            UIMessageboxMixItem box = null;
+            Assert.True(Job11_UIFramework.Pump(() => (box = Object.FindObjectsOfType<UIMessageboxMixItem>().FirstOrDefault(b => b.gameObject.activeInHierarchy)) != null, 600));
+            Assert.Contains(box.GetComponentsInChildren<UILabel>(), l => l.text == I2.Loc.ScriptLocalization.Get("Item_Material_2") + " x1");
+            Assert.Equal("2/2", mix.slot_data[1].txt_name.text);
+            World.NoErrors();
+        }
+
         // Too little gold for the materials: the screen says so and sends nothing.
         [Fact]
         public void TooLittleGoldSendsNothing()
