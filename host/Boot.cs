@@ -140,7 +140,7 @@ namespace Host
             { "UIMonsterBook.ui_monster_table", 4 },
             { "UIMonsterBook.ui_item_table", 4 },
             { "UIEvent.ui_reuse_table", 4 },
-            // Each recipe table of the item mix; a combine slot's seven grade stars.
+            // Each recipe table of the item mix holds four rows; a combine slot's grade holds seven stars.
             { "UIItemMix.ui_item_mix_table", 4 },
             { "MixSlot.obj_star_grade", 7 },
         };
@@ -507,9 +507,10 @@ namespace Host
 
         // Gives each field that the inspector would fill and that is still unset what a saved scene or prefab holds: an
         // object field a blank object of its type on a child named after the field (a panel that the code shows later starts
-        // hidden), a string "", an array or list an empty one, a serializable class a new instance. A field names the same
-        // object as another field of that name under root, or the owner's own ancestor of that type; a GameObject field
-        // named m_X holds the game's script X when there is one. The other scripts on the object (RequireComponent) are filled too.
+        // hidden), a string "", an array or list an empty one, a serializable class a new instance, a serializable struct one
+        // whose objects sit in a group of their own. A field names the same object as another field of that name under root,
+        // or the owner's own ancestor of that type; a GameObject field named m_X holds the game's script X when there is one.
+        // The other scripts on the object (RequireComponent) are filled too.
         public static void FillInspectorFields(GameObject root, Component comp)
         {
             Fill(root, comp.gameObject, comp, 0);
