@@ -117,6 +117,8 @@ namespace Host
             { "UIMonsterBook.ui_toggle_tab", 2 },
             { "UIMonsterBook.ui_monster_toggle_tab", 1 },
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
+            // The monster combine's three offers (UIMix.OnToggleChange).
+            { "UIMix.toggle_tab", 3 },
         };
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
