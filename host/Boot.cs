@@ -54,6 +54,8 @@ namespace Host
             { "UIItemMix.slot_data", 5 },
             { "UIItemMix.ui_item_mix_table", 4 },
             { "UIItemMix.ui_toggle_tab.ui_toggle", 4 },
+            // Monster combine: a slot list (result, material and grade slots) per tab of its three.
+            { "UIMix.slot_list", 3 },
             // The key settings: a label and a toggle per KEY_AXIS and per KEY_BUTTON (the toggles' order follows the enums).
             { "UIInputCustomize.txt_axises", 6 },
             { "UIInputCustomize.txt_buttons", 8 },
@@ -135,12 +137,15 @@ namespace Host
             { "UIMonsterBook.ui_item_toggle_tab", 1 },
             // The chat's tabs, one per ChatInfoMng.CHANNEL.
             { "UIChat.toggle_tab", (int)ChatInfoMng.CHANNEL.MAX },
+            // The monster combine's three offers (UIMix.OnToggleChange).
+            { "UIMix.toggle_tab", 3 },
         };
 
         // The battle HUD (the game root's PlayerControllerInfo): its panel of controls is up, its joystick sends to it, and
         // the prefab holds the HP bars, the combo counter, the mini map, the navigation arrows and the character bar.
-        // The events window's sub tab shows the page of its event in its view.
-        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud", "UIEventSubTab.m_EventView" };
+        // The events window's sub tab shows the page of its event in its view; the skill trees' node positions and a combine
+        // slot's place for its monster are up too.
+        public static readonly HashSet<string> Shown = new HashSet<string> { "PlayerControllerInfo.game_hud", "UIEventSubTab.m_EventView", "UISkillComboList.positions", "MixSlot.obj_slot" };
         public static readonly Dictionary<string, Type> Receivers = new Dictionary<string, Type>
         {
             { "UIJoyStick.m_Event_Reeceiver", typeof(PlayerControllerInfo) },
@@ -165,6 +170,15 @@ namespace Host
             { "UIFriendlist.mUIRecommend_table", 4 },
             { "UIArenaRank.ui_table", 4 },
             { "UIEventPopup.ui_sub_table", 2 },
+            // Each recipe table of the item mix holds four rows; a combine slot's grade holds seven stars.
+            { "UIItemMix.ui_item_mix_table", 4 },
+            { "MixSlot.obj_star_grade", 7 },
+        };
+
+        // Children that the code finds by name (UIMixSlot.SetSpriteStarGrade: star_1 to star_7), named from 1 up.
+        public static readonly Dictionary<string, string> ChildNames = new Dictionary<string, string>
+        {
+            { "MixSlot.obj_star_grade", "star_{0}" },
         };
 
         // The script that each of those children carries: the rows of a reuse table (the monster book's monsters, an
@@ -181,6 +195,8 @@ namespace Host
             { "UIFriendlist.mUIRecommend_table", typeof(UIFriendInfo_Recommend) },
             { "UIArenaRank.ui_table", typeof(UIArenaRankInfo) },
             { "UIEventPopup.ui_sub_table", typeof(UIEventSubTab) },
+            { "UIItemMix.ui_item_mix_table", typeof(UIItemMixInfo) },
+            { "MixSlot.obj_star_grade", typeof(UISprite) },
         };
 
         // A widget that sits in a group of its own under its owner, named here, where the code shows and hides the
@@ -300,8 +316,8 @@ namespace Host
 
         // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
         // that PlayerControllerInfo hands it) or shows them only when set (its debug read-out; an item icon's VIP popup and
-        // package, which only their lists' rows have).
-        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info", "UIItemIcon.ui_vip_popup", "UIItemIcon.ui_shop_package" };
+        // package, which only their lists' rows have). A combine slot holds a monster only once the player puts one there.
+        public static readonly HashSet<string> Unset = new HashSet<string> { "CameraControl.Target", "CameraControl.Target_2", "CameraControl.m_txt_camera_info", "UIItemIcon.ui_vip_popup", "UIItemIcon.ui_shop_package", "MixSlot.ui_item" };
 
         // Fields that hold an object of their own rather than one of that name elsewhere in the prefab: each localized label
         // has its own label; each side of the guild war start screen (a script named here) its own labels.
@@ -629,9 +645,10 @@ namespace Host
 
         // Gives each field that the inspector would fill and that is still unset what a saved scene or prefab holds: an
         // object field a blank object of its type on a child named after the field (a panel that the code shows later starts
-        // hidden), a string "", an array or list an empty one, a serializable class a new instance. A field names the same
-        // object as another field of that name under root, or the owner's own ancestor of that type; a GameObject field
-        // named m_X holds the game's script X when there is one. The other scripts on the object (RequireComponent) are filled too.
+        // hidden), a string "", an array or list an empty one, a serializable class a new instance, a serializable struct one
+        // whose objects sit in a group of their own. A field names the same object as another field of that name under root,
+        // or the owner's own ancestor of that type; a GameObject field named m_X holds the game's script X when there is one.
+        // The other scripts on the object (RequireComponent) are filled too.
         public static void FillInspectorFields(GameObject root, Component comp)
         {
             Fill(root, comp.gameObject, comp, 0);
@@ -663,6 +680,13 @@ namespace Host
                         if (!(current is Object) && !f.FieldType.IsValueType && current.GetType().Assembly == s_Game && Serializable(current.GetType()))
                             foreach (FieldInfo a in current.GetType().GetFields(InstanceFields).Where(a => a.IsPublic && a.FieldType.IsArray && a.GetValue(current) == null))
                                 a.SetValue(current, Array.CreateInstance(a.FieldType.GetElementType(), 0));
+                        // An array of structs that the script makes itself (a combine slot list's seven slots): each one laid out.
+                        Type element = f.FieldType.GetElementType();
+                        Array items = current as Array;
+                        if (items != null && Struct(element))
+                            for (int i = 0; i < items.Length; i++)
+                                if (items.GetValue(i).Equals(Activator.CreateInstance(element)))
+                                    items.SetValue(Blank(root, owner, f.Name + "[" + i + "]", element, depth, true, key), i);
                         continue;
                     }
                     bool objects = depth < MaxDepth && (!f.IsDefined(typeof(HideInInspector), false) || HiddenSaved.Contains(t));
@@ -702,7 +726,7 @@ namespace Host
                 Array array = Array.CreateInstance(element, Math.Abs(count));
                 // A slot that holds a component is a row of its own (a panel, a cell): its fields name objects inside it.
                 for (int i = 0; i < count; i++)
-                    array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, null), i);
+                    array.SetValue(typeof(Component).IsAssignableFrom(element) ? Widget(null, owner, name + "[" + i + "]", element, depth, key) : Blank(root, owner, name + "[" + i + "]", element, depth, objects, key), i);
                 return array;
             }
             // A list is laid out as an array of its element (the arena's two character bars).
@@ -729,7 +753,22 @@ namespace Host
                 Fill(root, owner, value, depth + 1);
                 return value;
             }
+            // A serializable struct holds objects of its own, in a group named after its field (each item mix slot its icon
+            // and labels).
+            if (depth < MaxDepth && Struct(type))
+            {
+                object value = Activator.CreateInstance(type);
+                GameObject group = Child(owner, name);
+                group.SetActive(true);
+                Fill(group, group, value, depth + 1);
+                return value;
+            }
             return null;
+        }
+
+        static bool Struct(Type t)
+        {
+            return t != null && t.IsValueType && !t.IsEnum && t.Assembly == s_Game && Serializable(t);
         }
 
         static bool Serializable(Type t)
@@ -801,7 +840,8 @@ namespace Host
             if (key != null && ChildCounts.TryGetValue(key, out count))
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Child(go, go.name + "[" + i + "]");
+                    string named;
+                    GameObject child = Child(go, ChildNames.TryGetValue(key, out named) ? string.Format(named, i + 1) : go.name + "[" + i + "]");
                     if (Components.TryGetValue(key + "[]", out components))
                         foreach (Type type in components)
                             child.AddComponent(type);
