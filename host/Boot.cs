@@ -90,6 +90,8 @@ namespace Host
             { "UICharacterChange.uiPlayers", 3 },
             // The arena's and the siege's lists of character bars: the manager fills bars 0 and 1.
             { "UICharacterChangeList.ui_character_changes", 2 },
+            // The arena's rank rewards: a slot per reward of a TABLE_ARENA_RANK_REWARD row (one per arena grade).
+            { "UIArenaRankReward.ui_arena_rank_reward_infos", 3 },
             // The stage list's buttons for the stages of a zone.
             { "UINewStageButtonList.ui_StageButton", 5 },
             // The combo counter's digits (units first) and their highlights.
