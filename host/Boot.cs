@@ -306,6 +306,8 @@ namespace Host
                 Engine.HostMap[PictureHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
+            // The term sources that Patch loads from the CDN's pack are prefabs that carry a LanguageSource.
+            AssetBundle.RegisterReader(I2.Loc.LanguageSource.FromBundle);
             TutorialCreator.Register();
             foreach (KeyValuePair<string, Type> prefab in Prefabs)
             {

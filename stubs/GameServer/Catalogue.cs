@@ -1,4 +1,4 @@
-// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row and each stage's scene and first sub-stage as art-only rows, and one pack of the shipped game data: the tables and the terms), the pack itself, and the shop prices read from the game's table rows.
+// Stand-in for the game's servers, the CDN part: the start-up config (gzip+BSON Services, every server on 127.0.0.1), the patch catalogue AssetDataBase.<platform>.<subtarget>.db.gz made with SQLite (one background row and each stage's scene and first sub-stage as art-only rows, and one pack of the shipped game data: the tables and the term sources), the pack itself, and the shop prices read from the game's table rows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -160,16 +160,24 @@ namespace GameServer
         }
 
         // The pack of the shipped game data: table.db (every table of the table folder, its rows under its name: what the
-        // game's table loader reads) and the terms (the Localization folder beside it), each a tar entry named by its UUID.
+        // game's table loader reads) and the terms (the Localization folder's I2Languages.csv beside it) as the two term sources
+        // that Patch loads, each in its prefab's stand-in form (the sheet's header and its rows): TableSources the terms that
+        // the tables' rows name, UISources the rest; each a tar entry named by its UUID.
         void MakePack()
         {
             var tables = new JObject();
             foreach (string file in Files(m_TablesDir, "*.json"))
                 tables[Path.GetFileNameWithoutExtension(file)] = JToken.Parse(File.ReadAllText(file));
             AddToPack("table.db", Encoding.UTF8.GetBytes(tables.ToString(Formatting.None)));
-            string terms = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(m_TablesDir ?? ".")), "Localization");
-            foreach (string file in Files(terms, "*"))
-                AddToPack("localization/" + Path.GetFileName(file).ToLower(), File.ReadAllBytes(file));
+            string terms = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(m_TablesDir ?? ".")), "Localization", "I2Languages.csv");
+            if (File.Exists(terms))
+            {
+                var named = new HashSet<string>(tables.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String).Select(v => (string)v));
+                string[] lines = File.ReadAllText(terms).Replace("\r", "").Split('\n');
+                ILookup<bool, string> rows = lines.Skip(1).Where(l => l.Length > 0).ToLookup(l => named.Contains(l.Split(',')[0]));
+                AddToPack("translate/uisources.prefab", Encoding.UTF8.GetBytes(string.Join("\n", rows[false].Prepend(lines[0])) + "\n"));
+                AddToPack("translate/tablesources.prefab", Encoding.UTF8.GetBytes(string.Join("\n", rows[true].Prepend(lines[0])) + "\n"));
+            }
             var ms = new MemoryStream();
             using (var tar = new TarWriter(ms, TarEntryFormat.Ustar, true))
                 foreach ((string _, string uuid, byte[] data) in m_PackFiles)

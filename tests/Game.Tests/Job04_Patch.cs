@@ -74,7 +74,7 @@ namespace Game.Tests
                 Assert.Single(SingletonBase<ResourceManager>.Inst.GetGroupInAssets(7));
                 string tables = SingletonBase<ResourceManager>.Inst.GetAssetPath("Table.db");
                 Assert.True(File.Exists(tables));
-                Assert.True(File.Exists(SingletonBase<ResourceManager>.Inst.GetAssetPath("localization/i2languages.csv")));
+                Assert.True(File.Exists(SingletonBase<ResourceManager>.Inst.GetAssetPath("Translate/UISources.prefab")));
                 Assert.Equal(tables, typeof(JSONManager).GetField("mTablePath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TableManager.Inst));
                 Assert.NotEmpty(TableManager.Inst.m_TABLE_STRING);
                 World.NoErrors();
@@ -82,6 +82,42 @@ namespace Game.Tests
             finally
             {
                 World.Server.Store.Popups = popups;
+            }
+        }
+
+        // A term changed in the CDN's pack (a server whose terms beside its tables differ from the game's own) is the one the
+        // game shows once the pack is downloaded: Patch's term sources come from the pack and are looked up first.
+        [Fact]
+        public void ATermChangedInThePackShowsAfterItsDownload()
+        {
+            World.Fresh();
+            UnityEngine.Object.DestroyImmediate(TableManager.Inst); // a new run starts with no tables loaded
+            string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            foreach (string dir in new[] { "Table", "Localization" })
+            {
+                Directory.CreateDirectory(Path.Combine(root, dir));
+                foreach (string file in Directory.GetFiles(Path.Combine(Engine.ResourcesRoot, dir)))
+                    File.Copy(file, Path.Combine(root, dir, Path.GetFileName(file)));
+            }
+            string terms = Path.Combine(root, "Localization", "I2Languages.csv");
+            File.WriteAllText(terms, File.ReadAllText(terms).Replace("ChooseCharacter,Text,,Choose a character first.", "ChooseCharacter,Text,,Pick a class first."));
+            System.Reflection.PropertyInfo cdn = typeof(GameServer.Server).GetProperty("Catalogue");
+            object shipped = cdn.GetValue(World.Server);
+            cdn.SetValue(World.Server, new GameServer.Catalogue(World.Server, Path.Combine(root, "Table")));
+            try
+            {
+                Assert.Equal("Choose a character first.", ScriptLocalization.Get("ChooseCharacter"));
+                Host.Boot.Start();
+                Host.Actions acts = Actions(SignIn);
+                acts.Add("send UIMessagebox OnOkClick");
+                Assert.True(Run(acts, () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession), string.Join("\n", Engine.Errors));
+                Assert.Equal("Pick a class first.", ScriptLocalization.Get("ChooseCharacter"));
+                World.NoErrors();
+            }
+            finally
+            {
+                cdn.SetValue(World.Server, shipped);
+                LocalizationManager.Sources.RemoveAll(source => source != null && source.name != "I2Languages");
             }
         }
 

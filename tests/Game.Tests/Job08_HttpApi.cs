@@ -33,6 +33,44 @@ namespace Game.Tests
             Assert.Equal("Error", box.m_txt_Title.text);
         }
 
+        // A further character bought short of gems (the lobby's creator sends BUY_AVATAR): the stand-in refuses with
+        // ERROR_NEED_CASH (-354) and the refusal shows its table's text.
+        [Fact]
+        public void ABuyAvatarShortOfGemsShowsItsText()
+        {
+            Job11_UIFramework.SignIn(d => d.nCash = 0);
+            UIMng.Inst.OpenUI<UICharacterCreator>(UIMng.UIID.CHARACTER_CREATOR, true, true).OnClickCreate();
+            Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));
+            Assert.Equal("You don't have enough gems.", World.Find<UIMessagebox>().m_txt_Msg.text);
+            Assert.Single(GameDataMng.Inst.cur_player.avatars);
+        }
+
+        // The account screen links a Facebook sign-in that another player already holds: the stand-in answers -1005 and the
+        // refusal shows its table's text.
+        [Fact]
+        public void AUsedAccountLinkShowsItsText()
+        {
+            Setup();
+            string account = "linked-" + Guid.NewGuid().ToString("N");
+            string before = Environment.GetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID");
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID", account);
+            try
+            {
+                World.Server.Store.Register(GameServer.Store.AccountKey((int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, account), "Other" + account.Substring(7, 8), out _);
+                var go = new GameObject("UIAccountControl");
+                UIAccountControl control = go.AddComponent<UIAccountControl>();
+                Host.Boot.FillInspectorFields(go, control);
+                control.Setup(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK);
+                control.OnConnect();
+                Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));
+                Assert.Equal("This account is already linked to another player.", World.Find<UIMessagebox>().m_txt_Msg.text);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID", before);
+            }
+        }
+
         [Theory]
         [InlineData(1, null)]                  // success: nothing shown
         [InlineData(0, null)]                  // FAIL is not an error code

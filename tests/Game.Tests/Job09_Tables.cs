@@ -66,6 +66,32 @@ namespace Game.Tests
             Assert.Equal(stageRow["dwItem_index"].Select(v => (uint)v), stage.dwItem_index.Take(stageRow["dwItem_index"].Count()));
         }
 
+        // Every table that the code loads ships rows, those that the shipped rows name among them (a monster's enchant row by
+        // its grade, an arena stage's rank rewards and its three quests, the field dungeon's positions), and each term that a
+        // row of them names is in the localization.
+        [Fact]
+        public void EveryLoadedTableShipsTheRowsThatTheShippedRowsName()
+        {
+            LoadTables();
+            TableManager t = TableManager.Inst;
+            foreach (System.Reflection.FieldInfo f in typeof(TableManager).GetFields().Where(f => f.FieldType.Name.StartsWith("SQLCache")))
+                Assert.True((int)f.FieldType.GetProperty("Count").GetValue(f.GetValue(t)) > 0, f.Name);
+            foreach (_TABLE_CREATURE creature in t.m_TABLE_CREATURE.All())
+                Assert.NotNull(t.m_TABLE_ENCHANT_MONSTER.Find(creature.dwGrade));
+            foreach (_TABLE_STAGE stage in t.m_TABLE_STAGE.All().Where(st => st.is_pvp_stage))
+            {
+                Assert.NotNull(t.m_TABLE_ARENA_RANK_REWARD.Find(stage.dwID));
+                for (int type = 1; type <= 3; type++)
+                    Assert.NotNull(UIArenaReward.GetArenaQuestTable((int)stage.dwID, type));
+            }
+            Assert.All(t.m_TABLE_STAGE.All().Where(st => st.is_field_stage), st => Assert.NotNull(t.m_TABLE_DUNGEON_POSITION.Find(st.dwID)));
+            string[] terms = t.m_TABLE_ARENA_QUEST.All().SelectMany(q => new[] { q.szTitleName, q.szCondition, q.szQuestComment, q.szMailComment })
+                .Concat(t.m_TABLE_ARENA_RANK_REWARD.All().Select(r => r.szTitle)).Concat(t.m_TABLE_GUILD_SKILL.All().SelectMany(g => new[] { g.szName, g.szComment }))
+                .Concat(t.m_TABLE_EVOLUTION.All().Select(e => e.szName)).Concat(t.m_TABLE_STAGE_WARNING.All().Select(w => w.info[0].szFormat))
+                .Concat(t.m_TABLE_SHOP.All().SelectMany(r => new[] { r.szShopName, r.szDescription })).Concat(t.m_TABLE_ERRORMESSAGE.All().Select(e => e.szText)).ToArray();
+            Assert.All(terms, term => Assert.False(string.IsNullOrEmpty(I2.Loc.LocalizationManager.GetTermTranslation(term)), term));
+        }
+
         [Fact]
         public void AbilityMathIsSlotWiseAndGetClampsToBounds()
         {

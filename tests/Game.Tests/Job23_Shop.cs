@@ -46,6 +46,32 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // Each of the shop's eight tabs (the VIP shop's group last) and each of the costume shop's three lists the shipped rows
+        // of its group: the costume shop's sell costumes for gems.
+        [Fact]
+        public void EachShopTabAndEachCostumeShopTabListsItsRows()
+        {
+            Job11_UIFramework.SignIn();
+            UILobbyTop top = UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP);
+            for (int tab = 0; tab < 8; tab++)
+            {
+                top.OnClickShop(tab);
+                Engine.RunFrames(3);
+                Assert.NotEmpty(UIMng.Inst.GetUI<UIShop>(UIMng.UIID.SHOP).tables[tab].GetComponentsInChildren<UIShopItem>());
+            }
+            Assert.Equal((uint)UIVIPShop.VIP_SHOP_GROUP, UIMng.Inst.GetUI<UIShop>(UIMng.UIID.SHOP).tables[7].GetComponentInChildren<UIShopItem>().GetTableShop().dwShopGroup);
+            for (int tab = 0; tab < 3; tab++)
+            {
+                top.OnClickCostumeShop(tab);
+                Engine.RunFrames(3);
+                UIShopItem[] rows = UIMng.Inst.GetUI<UICostumeShop>(UIMng.UIID.COSTUME_SHOP).tables[tab].GetComponentsInChildren<UIShopItem>();
+                Assert.NotEmpty(rows);
+                Assert.All(rows, r => Assert.Equal((uint)_TABLE_ITEM.ITEM_TYPE.COSTUME, TableManager.Inst.m_TABLE_ITEM.Find(r.GetTableShop().dwBuyValue).dwItemType));
+                Assert.All(rows, r => Assert.Equal(1u, r.GetTableShop().dwPriceType));
+            }
+            World.NoErrors();
+        }
+
         // Too little gold: the shop says so and sends nothing.
         [Fact]
         public void TooLittleGoldSendsNothing()

@@ -66,6 +66,17 @@ namespace I2.Loc
             return true;
         }
 
+        // A prefab that carries a LanguageSource, in its stand-in form (what the game's term sources are in a bundle): its
+        // terms as CSV. Other bytes are not a source (null).
+        public static UnityEngine.Object FromBundle(byte[] bytes)
+        {
+            string text = Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
+            if (!text.StartsWith("Key,Type,Desc,", StringComparison.Ordinal)) return null;
+            GameObject go = new GameObject("LanguageSource");
+            go.AddComponent<LanguageSource>().Import_CSV(text);
+            return go;
+        }
+
         // Adds the CSV's languages and terms; a term already in the source takes the new texts.
         public string Import_CSV(string csv)
         {

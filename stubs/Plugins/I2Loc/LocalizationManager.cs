@@ -56,7 +56,8 @@ namespace I2.Loc
             SetLanguage(name);
         }
 
-        // Drops destroyed sources (a reboot destroys every root object) and loads the global CSV source from Resources when it is not loaded.
+        // Drops destroyed sources (a reboot destroys every root object) and loads the global CSV source from Resources when it is not
+        // loaded, last: the sources that Patch adds are looked up before it.
         public static void UpdateSources()
         {
             Sources.RemoveAll(s => s == null);
@@ -68,12 +69,16 @@ namespace I2.Loc
             LanguageSource source = go.AddComponent<LanguageSource>();
             source.Import_CSV(csv.text);
             AddSource(source);
+            Sources.Remove(source);
+            Sources.Add(source);
         }
 
+        // A source added later (the patch's, from the CDN's pack) is looked up first: its terms are the ones shown, the global
+        // source from Resources answers the rest.
         public static void AddSource(LanguageSource source)
         {
             if (source == null || Sources.Contains(source)) return;
-            Sources.Add(source);
+            Sources.Insert(0, source);
             if (s_Language == string.Empty) s_Language = null;
         }
 

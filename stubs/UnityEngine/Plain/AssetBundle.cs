@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: AssetBundle. Plain: a bundle's format is not read; its main asset is its bytes as a
-// TextAsset (none when it has no bytes: an art-only asset, which the caller then takes from Resources), and it holds no named assets (a test or the host may Add some); loads of absent names give null.
+// TextAsset (none when it has no bytes: an art-only asset, which the caller then takes from Resources), or the asset that a
+// registered reader builds from them (a plugin's prefab in its stand-in form), and it holds no named assets (a test or the host may Add some); loads of absent names give null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ namespace UnityEngine
     public sealed class AssetBundle : Object
     {
         static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+        static readonly List<Func<byte[], Object>> s_Readers = new List<Func<byte[], Object>>();
         readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
         AssetBundle() { name = ""; }
@@ -25,8 +27,31 @@ namespace UnityEngine
         static AssetBundle Open(string name, byte[] binary)
         {
             AssetBundle b = Open(name);
-            if (binary.Length > 0) b.mainAsset = new TextAsset(name, binary);
+            if (binary.Length > 0) b.mainAsset = Read(binary) ?? new TextAsset(name, binary);
             return b;
+        }
+
+        // For the host: a reader that builds a bundle's main asset (as an asset, not a live object) from bytes of its own
+        // form, and gives null for any other bytes.
+        public static void RegisterReader(Func<byte[], Object> reader)
+        {
+            lock (s_Readers) if (!s_Readers.Contains(reader)) s_Readers.Add(reader);
+        }
+
+        static Object Read(byte[] binary)
+        {
+            Engine.s_AssetScope++;
+            try
+            {
+                lock (s_Readers)
+                    foreach (Func<byte[], Object> reader in s_Readers)
+                    {
+                        Object asset = reader(binary);
+                        if (asset != null) return asset;
+                    }
+                return null;
+            }
+            finally { Engine.s_AssetScope--; }
         }
 
         public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return binary != null ? Open("", binary) : null; }
