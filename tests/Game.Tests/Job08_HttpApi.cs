@@ -67,6 +67,7 @@ namespace Game.Tests
             }
             finally
             {
+                GameDataMng.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, null);
                 Environment.SetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID", before);
             }
         }
