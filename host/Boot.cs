@@ -92,6 +92,8 @@ namespace Host
             { "UICharacterChangeList.ui_character_changes", 2 },
             // The arena's rank rewards: a slot per reward of a TABLE_ARENA_RANK_REWARD row (one per arena grade).
             { "UIArenaRankReward.ui_arena_rank_reward_infos", 3 },
+            // The settings' account button: its two states (connected, an action to take).
+            { "UISetting.UIAccountBtn.m_State", 2 },
             // The stage list's buttons for the stages of a zone.
             { "UINewStageButtonList.ui_StageButton", 5 },
             // The combo counter's digits (units first) and their highlights.
@@ -129,6 +131,8 @@ namespace Host
         public static readonly Dictionary<Type, Type[]> Holds = new Dictionary<Type, Type[]>
         {
             { typeof(PlayerControllerInfo), new[] { typeof(UIHPMng), typeof(UICombo), typeof(UIMiniMap), typeof(UINavigationMng), typeof(UICharacterChangeMng) } },
+            // The settings' account page: a sign-in account's button (Facebook's), which opens its panel to link it.
+            { typeof(UISetting), new[] { typeof(UIAccountBtn) } },
         };
 
         // Blank children that an object holds where the code takes them by index (the enchant result's before, current
@@ -166,6 +170,10 @@ namespace Host
             // The talk box's touch blockers are sprites that Init makes nearly clear.
             { "UITalk.touch_block", new[] { typeof(UISprite) } },
             { "UITalk.touch_block2", new[] { typeof(UISprite) } },
+            // The account button is a button; its panel shows and hides its parts as the link stands, and its icon is a sprite.
+            { "UISetting.UIAccountBtn", new[] { typeof(UIButton) } },
+            { "UISetting.UIAccountBtn.m_ActivatePanel", new[] { typeof(UIActiver) } },
+            { "UIAccountControl.m_Icon", new[] { typeof(UISprite) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -174,6 +182,7 @@ namespace Host
         {
             { "Login.m_ServerList", typeof(ServerPanel) },
             { "Login.m_ServerChanger", typeof(ServerName) },
+            { "UISetting.UIAccountBtn.m_ActivatePanel", typeof(UIAccountControl) },
         };
 
         // Values that a scene or prefab sets in the inspector: Login's server list takes its node prefab from Resources
@@ -184,6 +193,9 @@ namespace Host
             // Screens whose prefabs are popups (the back key closes the last one opened).
             { "UIQuest.ui_type", UIBase.UI_TYPE.POPUP },
             { "UIArenaRankHelp.ui_type", UIBase.UI_TYPE.POPUP },
+            // The settings' account button: Facebook's, whose action opens the panel that links it.
+            { "UISetting.UIAccountBtn.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
+            { "UISetting.UIAccountBtn.m_ActionType", UIAccountBtn.TYPE.ACTION },
         };
 
         // Fields that the scene leaves empty: the code sets them at run time (the battle camera's targets are the players
@@ -383,7 +395,7 @@ namespace Host
             Type[] parts;
             if (Holds.TryGetValue(script.GetType(), out parts))
                 foreach (Type part in parts)
-                    Widget(go, go, part.Name, part, 0);
+                    Widget(go, go, part.Name, part, 0, script.GetType().Name + "." + part.Name);
             ToggleTabsOf(script);
             go.AddComponent<Mark>().Script = script;
         }

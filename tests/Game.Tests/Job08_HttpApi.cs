@@ -45,8 +45,8 @@ namespace Game.Tests
             Assert.Single(GameDataMng.Inst.cur_player.avatars);
         }
 
-        // The account screen links a Facebook sign-in that another player already holds: the stand-in answers -1005 and the
-        // refusal shows its table's text.
+        // The settings' account page links a Facebook sign-in that another player already holds: the stand-in answers -1005
+        // and the refusal shows its table's text.
         [Fact]
         public void AUsedAccountLinkShowsItsText()
         {
@@ -57,13 +57,14 @@ namespace Game.Tests
             try
             {
                 World.Server.Store.Register(GameServer.Store.AccountKey((int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, account), "Other" + account.Substring(7, 8), out _);
-                var go = new GameObject("UIAccountControl");
-                UIAccountControl control = go.AddComponent<UIAccountControl>();
-                Host.Boot.FillInspectorFields(go, control);
-                control.Setup(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK);
-                control.OnConnect();
+                UIMng.Inst.OpenUI<UISetting>(UIMng.UIID.SETTING, true, true);
+                World.Find<UIAccountBtn>().OnClickLogin();
+                Engine.RunFrames(2);
+                World.Find<UIAccountControl>().OnConnect();
                 Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));
                 Assert.Equal("This account is already linked to another player.", World.Find<UIMessagebox>().m_txt_Msg.text);
+                Engine.RunFrames(40);
+                World.NoErrors();
             }
             finally
             {
