@@ -98,6 +98,10 @@ namespace Host
             { "UICharacterChange.uiPlayers", 3 },
             // The arena's and the siege's lists of character bars: the manager fills bars 0 and 1.
             { "UICharacterChangeList.ui_character_changes", 2 },
+            // The arena's rank rewards: a slot per reward of a TABLE_ARENA_RANK_REWARD row (one per arena grade).
+            { "UIArenaRankReward.ui_arena_rank_reward_infos", 3 },
+            // The settings' account button: its two states (connected, an action to take).
+            { "UISetting.UIAccountBtn.m_State", 2 },
             // The stage list's buttons for the stages of a zone.
             { "UINewStageButtonList.ui_StageButton", 5 },
             // The combo counter's digits (units first) and their highlights.
@@ -155,6 +159,8 @@ namespace Host
             { typeof(PlayerControllerInfo), new[] { typeof(UIHPMng), typeof(UICombo), typeof(UIMiniMap), typeof(UINavigationMng), typeof(UICharacterChangeMng) } },
             // The lobby's hot-time icons, which ask the server for its hot time.
             { typeof(UILobby), new[] { typeof(UIHotTime) } },
+            // The settings' account page: a sign-in account's button (Facebook's), which opens its panel to link it.
+            { typeof(UISetting), new[] { typeof(UIAccountBtn) } },
         };
 
         // Blank children that an object holds where the code takes them by index (the enchant result's before, current
@@ -224,6 +230,10 @@ namespace Host
             { "UIFriendlist.mFriendFind_NickName", new[] { typeof(UIInput) } },
             { "UISetting/Account_Facebook", new[] { typeof(UIButton) } },
             { "UISetting/Account_GooglePlus", new[] { typeof(UIButton) } },
+            // The account button is a button; its panel shows and hides its parts as the link stands, and its icon is a sprite.
+            { "UISetting.UIAccountBtn", new[] { typeof(UIButton) } },
+            { "UISetting.UIAccountBtn.m_ActivatePanel", new[] { typeof(UIActiver) } },
+            { "UIAccountControl.m_Icon", new[] { typeof(UISprite) } },
         };
 
         // A scene panel (a GameObject field) that holds a script not named after the field: Login's server list and the
@@ -232,6 +242,7 @@ namespace Host
         {
             { "Login.m_ServerList", typeof(ServerPanel) },
             { "Login.m_ServerChanger", typeof(ServerName) },
+            { "UISetting.UIAccountBtn.m_ActivatePanel", typeof(UIAccountControl) },
         };
 
         // Values that a scene or prefab sets in the inspector: Login's server list takes its node prefab from Resources
@@ -245,6 +256,9 @@ namespace Host
             // The settings' account page: a button that links the player's account of each sign-in network.
             { "UISetting/Account_Facebook.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
             { "UISetting/Account_GooglePlus.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_GOOGLEPLUS },
+            // The settings' account button: Facebook's, whose action opens the panel that links it.
+            { "UISetting.UIAccountBtn.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
+            { "UISetting.UIAccountBtn.m_ActionType", UIAccountBtn.TYPE.ACTION },
         };
 
         // Parts of a screen's prefab that no field of its script names (script/part name -> the part's script), made as the
@@ -437,6 +451,8 @@ namespace Host
                 Engine.HostMap[PictureHost] = Engine.HostMap[CdnHost];
             Engine.Reset();
             Engine.SceneLoader = name => LoadScene(name);
+            // The term sources that Patch loads from the CDN's pack are prefabs that carry a LanguageSource.
+            AssetBundle.RegisterReader(I2.Loc.LanguageSource.FromBundle);
             TutorialCreator.Register();
             foreach (KeyValuePair<string, Type> prefab in Prefabs)
             {
@@ -512,7 +528,7 @@ namespace Host
             Type[] parts;
             if (Holds.TryGetValue(script.GetType(), out parts))
                 foreach (Type part in parts)
-                    Widget(go, go, part.Name, part, 0);
+                    Widget(go, go, part.Name, part, 0, script.GetType().Name + "." + part.Name);
             foreach (KeyValuePair<string, Type> part in Parts.Where(p => p.Key.StartsWith(script.GetType().Name + "/")))
                 Widget(null, go, part.Key.Substring(part.Key.IndexOf('/') + 1), part.Value, 0, part.Key);
             (string[] Names, int Group, string Handler) children;

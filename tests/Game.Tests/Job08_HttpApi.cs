@@ -33,6 +33,47 @@ namespace Game.Tests
             Assert.Equal("Error", box.m_txt_Title.text);
         }
 
+        // A further character bought short of gems (the lobby's creator sends BUY_AVATAR): the stand-in refuses with
+        // ERROR_NEED_CASH (-354) and the refusal shows its table's text.
+        [Fact]
+        public void ABuyAvatarShortOfGemsShowsItsText()
+        {
+            Job11_UIFramework.SignIn(d => d.nCash = 0);
+            UIMng.Inst.OpenUI<UICharacterCreator>(UIMng.UIID.CHARACTER_CREATOR, true, true).OnClickCreate();
+            Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));
+            Assert.Equal("You don't have enough gems.", World.Find<UIMessagebox>().m_txt_Msg.text);
+            Assert.Single(GameDataMng.Inst.cur_player.avatars);
+        }
+
+        // The settings' account page links a Facebook sign-in that another player already holds: the stand-in answers -1005
+        // and the refusal shows its table's text.
+        [Fact]
+        public void AUsedAccountLinkShowsItsText()
+        {
+            Setup();
+            string account = "linked-" + Guid.NewGuid().ToString("N");
+            string before = Environment.GetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID");
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID", account);
+            try
+            {
+                GameDataMng.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, null); // signed in afresh, as that account
+                World.Server.Store.Register(GameServer.Store.AccountKey((int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, account), "Other" + account.Substring(7, 8), out _);
+                UIMng.Inst.OpenUI<UISetting>(UIMng.UIID.SETTING, true, true);
+                World.Find<UIAccountBtn>().OnClickLogin();
+                Engine.RunFrames(2);
+                World.Find<UIAccountControl>().OnConnect();
+                Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));
+                Assert.Equal("This account is already linked to another player.", World.Find<UIMessagebox>().m_txt_Msg.text);
+                Engine.RunFrames(40);
+                World.NoErrors();
+            }
+            finally
+            {
+                GameDataMng.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, null);
+                Environment.SetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID", before);
+            }
+        }
+
         [Theory]
         [InlineData(1, null)]                  // success: nothing shown
         [InlineData(0, null)]                  // FAIL is not an error code
