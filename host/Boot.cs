@@ -100,8 +100,6 @@ namespace Host
             { "UICharacterChangeList.ui_character_changes", 2 },
             // The arena's rank rewards: a slot per reward of a TABLE_ARENA_RANK_REWARD row (one per arena grade).
             { "UIArenaRankReward.ui_arena_rank_reward_infos", 3 },
-            // The settings' account button: its two states (connected, an action to take).
-            { "UISetting.UIAccountBtn.m_State", 2 },
             // The stage list's buttons for the stages of a zone.
             { "UINewStageButtonList.ui_StageButton", 5 },
             // The combo counter's digits (units first) and their highlights.
@@ -159,8 +157,6 @@ namespace Host
             { typeof(PlayerControllerInfo), new[] { typeof(UIHPMng), typeof(UICombo), typeof(UIMiniMap), typeof(UINavigationMng), typeof(UICharacterChangeMng) } },
             // The lobby's hot-time icons, which ask the server for its hot time.
             { typeof(UILobby), new[] { typeof(UIHotTime) } },
-            // The settings' account page: a sign-in account's button (Facebook's), which opens its panel to link it.
-            { typeof(UISetting), new[] { typeof(UIAccountBtn) } },
         };
 
         // Blank children that an object holds where the code takes them by index (the enchant result's before, current
@@ -230,9 +226,8 @@ namespace Host
             { "UIFriendlist.mFriendFind_NickName", new[] { typeof(UIInput) } },
             { "UISetting/Account_Facebook", new[] { typeof(UIButton) } },
             { "UISetting/Account_GooglePlus", new[] { typeof(UIButton) } },
-            // The account button is a button; its panel shows and hides its parts as the link stands, and its icon is a sprite.
-            { "UISetting.UIAccountBtn", new[] { typeof(UIButton) } },
-            { "UISetting.UIAccountBtn.m_ActivatePanel", new[] { typeof(UIActiver) } },
+            // Facebook's panel shows and hides its parts as the link stands, and its icon is a sprite.
+            { "UISetting/Account_Facebook.m_ActivatePanel", new[] { typeof(UIActiver) } },
             { "UIAccountControl.m_Icon", new[] { typeof(UISprite) } },
         };
 
@@ -242,7 +237,7 @@ namespace Host
         {
             { "Login.m_ServerList", typeof(ServerPanel) },
             { "Login.m_ServerChanger", typeof(ServerName) },
-            { "UISetting.UIAccountBtn.m_ActivatePanel", typeof(UIAccountControl) },
+            { "UISetting/Account_Facebook.m_ActivatePanel", typeof(UIAccountControl) },
         };
 
         // Values that a scene or prefab sets in the inspector: Login's server list takes its node prefab from Resources
@@ -253,16 +248,15 @@ namespace Host
             // Screens whose prefabs are popups (the back key closes the last one opened).
             { "UIQuest.ui_type", UIBase.UI_TYPE.POPUP },
             { "UIArenaRankHelp.ui_type", UIBase.UI_TYPE.POPUP },
-            // The settings' account page: a button that links the player's account of each sign-in network.
+            // The settings' account page: a button per sign-in network; Google+'s links its account at once, Facebook's
+            // opens the panel that links it.
             { "UISetting/Account_Facebook.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
+            { "UISetting/Account_Facebook.m_ActionType", UIAccountBtn.TYPE.ACTION },
             { "UISetting/Account_GooglePlus.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_GOOGLEPLUS },
-            // The settings' account button: Facebook's, whose action opens the panel that links it.
-            { "UISetting.UIAccountBtn.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
-            { "UISetting.UIAccountBtn.m_ActionType", UIAccountBtn.TYPE.ACTION },
         };
 
         // Parts of a screen's prefab that no field of its script names (script/part name -> the part's script), made as the
-        // fields' objects are: the settings' account page with its link buttons (UIAccountBtn.TYPE.CONNECT) and its warning.
+        // fields' objects are: the settings' account page with its link buttons and its warning.
         public static readonly Dictionary<string, Type> Parts = new Dictionary<string, Type>
         {
             { "UISetting/Account_Facebook", typeof(UIAccountBtn) },

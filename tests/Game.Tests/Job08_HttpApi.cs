@@ -59,7 +59,7 @@ namespace Game.Tests
                 GameDataMng.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, null); // signed in afresh, as that account
                 World.Server.Store.Register(GameServer.Store.AccountKey((int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, account), "Other" + account.Substring(7, 8), out _);
                 UIMng.Inst.OpenUI<UISetting>(UIMng.UIID.SETTING, true, true);
-                World.Find<UIAccountBtn>().OnClickLogin();
+                GameObject.Find("Account_Facebook").GetComponent<UIAccountBtn>().OnClickLogin();
                 Engine.RunFrames(2);
                 World.Find<UIAccountControl>().OnConnect();
                 Assert.True(Pump(() => UIMessageboxMng.Inst.IsOpen()));

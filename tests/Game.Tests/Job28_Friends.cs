@@ -126,6 +126,8 @@ namespace Game.Tests
             Assert.True(btn.m_State[(int)UIAccountBtn.TYPE.ACTION].activeSelf);
 
             btn.OnClickLogin();
+            Engine.RunFrames(2);
+            btn.m_ActivatePanel.GetComponent<UIAccountControl>().OnConnect();
             string prefix = (int)eAUTHTYPE.AUTHTYPE_FACEBOOK + ":";
             Assert.True(Pump(() => { lock (World.Server.Store.Lock) return me.Accounts.Any(a => a.StartsWith(prefix)); }));
             Assert.True(GameDataMng.Inst.mSocialMng.IsAuthentication(eAUTHTYPE.AUTHTYPE_FACEBOOK));
