@@ -32,4 +32,12 @@ public class UIGuildWarStart_MemberIconInfo : MonoBehaviour
 		if (obj_lose)
 			obj_lose.SetActive(show && is_lose);
 	}
+
+	// A member's portrait asks the server for his guild-war record (GuildWarInfoMng.Parse_GuildWar_Search takes the reply
+	// and opens the team setting with him).
+	public void OnClick()
+	{
+		if (player_id != 0)
+			SingletonBase<SocketMng>.Inst.PacketManager.Send_Guildwar_Search(player_id, 0);
+	}
 }

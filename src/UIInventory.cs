@@ -38,6 +38,9 @@ public class UIInventory : UIBase
 		AddItems(mng.items);
 		AddItems(mng.monsters);
 		AddItems(mng.materials);
+		// The siege structures, on the equipment tab: a cell's tap picks one for a siege upgrade slot (UISiegeSetting).
+		foreach (Dictionary<uint, Dictionary<int, Item>> kind in new[] { mng.siege_traps, mng.siege_guards, mng.siege_ordnances, mng.siege_servants })
+			AddItems(kind);
 		AddItemBack(SingletonBase<GameDataMng>.Inst.cur_item_max);
 		AddMonsterBack(SingletonBase<GameDataMng>.Inst.cur_monster_max);
 		TabChange(ui_toggle_tab ? Mathf.Max(0, ui_toggle_tab.GetUIToggleChecked()) : 0);

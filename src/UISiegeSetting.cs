@@ -70,7 +70,8 @@ public class UISiegeSetting : UIBase
 		SetUpgradeSlots();
 	}
 
-	// The items being upgraded, in the player's siege traps, guards, ordnance and servants, fill the slots in turn.
+	// The items being upgraded, in the player's siege traps, guards, ordnance and servants, fill the slots in turn; then the
+	// idle structure that the player picked last (its cell tapped, ItemMng.cur_select_item) takes the next free slot.
 	public void SetUpgradeSlots()
 	{
 		if (table_upgrade_slots == null)
@@ -78,12 +79,17 @@ public class UISiegeSetting : UIBase
 		GameDataMng data = SingletonBase<GameDataMng>.Inst;
 		ItemMng items = SingletonBase<ItemMng>.Inst;
 		List<Item> upgrading = new List<Item>();
+		Item picked = null;
 		foreach (Dictionary<uint, Dictionary<int, Item>> kind in new[] { items.siege_traps, items.siege_guards, items.siege_ordnances, items.siege_servants })
 		{
 			Dictionary<int, Item> mine;
-			if (kind.TryGetValue(data.cur_player.player_id, out mine))
-				upgrading.AddRange(mine.Values.Where(x => x.Is_Upgrading || x.Is_Upgrade_Complete));
+			if (!kind.TryGetValue(data.cur_player.player_id, out mine))
+				continue;
+			upgrading.AddRange(mine.Values.Where(x => x.Is_Upgrading || x.Is_Upgrade_Complete));
+			picked = picked ?? mine.Values.FirstOrDefault(x => x == items.cur_select_item && !x.Is_Upgrading && !x.Is_Upgrade_Complete);
 		}
+		if (picked != null)
+			upgrading.Add(picked);
 		int slots = data.cur_player.user_data.nMaxSiegeUpgradeSlot;
 		UISiegeUpgradeInfo[] infos = table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>(true);
 		for (int i = 0; i <= slots; ++i)
@@ -92,7 +98,7 @@ public class UISiegeSetting : UIBase
 			if (i >= infos.Length)
 				NGUITools.SetChild(table_upgrade_slots.gameObject, info.gameObject);
 			info.gameObject.SetActive(!is_enemy);
-			info.Set(i < upgrading.Count ? upgrading[i] : null, i, i >= slots);
+			info.Set(i < upgrading.Count && i < slots ? upgrading[i] : null, i, i >= slots);
 		}
 		table_upgrade_slots.repositionNow = true;
 	}

@@ -630,9 +630,10 @@ namespace GameServer
                 }
                 case _PACKET_CLIENT_SERVER_GUILDWAR_SEARCH_ID:
                 {
-                    // The guild-war record of the player asked for.
+                    // The guild-war record of the player asked for, a member of one of the store's guilds.
                     PlayerRecord other = Store.Find(((_PACKET_CLIENT_SERVER_GUILDWAR_SEARCH)request).dwPlayerID);
                     if (other == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
+                    if (!Store.Guilds.Values.Any(g => g.Members.Contains(other.Id))) { SetField(reply, "nReturnCode", ErrorCode.ERROR_GUILDWAR_NOT_MEMBER); return; }
                     var r = ((_PACKET_SERVER_CLIENT_GUILDWAR_SEARCH)reply).GuildWarPlayer;
                     r.dwPlayerID = other.Id;
                     StringMng.StringToByte(other.Nickname, ref r.szNickName);

@@ -177,6 +177,42 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // The war start screen's enemy team: a tap on an enemy's portrait asks the server for his guild-war record, and the
+        // reply opens the team setting against him.
+        [Fact]
+        public void AnEnemyIsSearchedFromTheStartScreen()
+        {
+            GameServer.PlayerRecord me = LogIn();
+            GameServer.Store store = World.Server.Store;
+            int rc;
+            GameServer.PlayerRecord enemy = store.Register("rook-" + Guid.NewGuid().ToString("N"), "Rook" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
+            lock (store.Lock)
+            {
+                // the device's account left in the guilds of earlier tests, which the matching would take for the opponent
+                foreach (GameServer.GuildRecord old in store.Guilds.Values.Where(g => g.Info.guildid != me.GuildId))
+                    old.Members.Remove(me.Id);
+                enemy.Data.AvatarData[0] = new JalbeRix.Struct._AVATAR_DATA { nSerial = 1, nAvatarID = 101, nLevel = 3 };
+                var g = new GameServer.GuildRecord();
+                g.Info.guildid = store.Guilds.Keys.Max() + 1;
+                g.Info.name = "Crows";
+                g.Members.Add(enemy.Id);
+                store.Guilds.Add(g.Info.guildid, g);
+            }
+            GuildWarInfoMng war = SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng;
+            war.openGuildWarStartUI(0);
+            Assert.True(Wait(() => Shown<UIGuildWar_Start>() != null));
+            Shown<UIGuildWar_Start>().OnClick_EnemyTeam();
+            UIGuildWarStart_MemberIconInfo icon = Shown<UIGuildWar_Start>().guildWarStart_Memberinfo[0];
+            uint target = icon.player_id;
+            Assert.NotEqual(0u, target);
+            Assert.NotEqual(me.Id, target);
+            icon.OnClick();
+            Assert.True(Wait(() => Shown<UIGuildwarTeamSetting>() != null, 300));
+            Assert.Equal(target, war.cur_SettingPlayerid);
+            Assert.Equal(target, (uint)SingletonBase<GameDataMng>.Inst.enemy_player_id);
+            World.NoErrors();
+        }
+
         // The arena list's siege asks for the siege info, which keeps the storage the server holds and sets the siege stage.
         [Fact]
         public void TheSiegeInfoKeepsTheStorage()
@@ -203,16 +239,19 @@ namespace Game.Tests
             World.NoErrors();
         }
 
-        // The siege from the arena list, with the player's trap put in its first upgrade slot (of one bought), as a structure's
-        // pick puts it there.
+        // The player's trap picked by a tap on its inventory cell, then the siege from the arena list: the trap is in its first
+        // upgrade slot (of one bought).
         static UISiegeUpgradeInfo TrapInUpgradeSlot()
         {
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.INVENTORY);
+            Engine.RunFrames(2);
+            Trap().GetUI(UIMng.UIID.INVENTORY).OnClick();
             UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
             Shown<UIArenaList>().OnClickSiege();
             Assert.True(Wait(() => Shown<UISiegeSetting>() != null && Shown<UISiegeSetting>().table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>().Length == 2, 300));
             Engine.RunFrames(5);
             UISiegeUpgradeInfo slot = Shown<UISiegeSetting>().table_upgrade_slots.GetComponentsInChildren<UISiegeUpgradeInfo>()[0];
-            slot.Set(Trap(), 0, false);
+            Assert.Equal("Spike trap", slot.txt_name.text);
             return slot;
         }
 
