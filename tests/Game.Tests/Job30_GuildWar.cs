@@ -188,9 +188,9 @@ namespace Game.Tests
             GameServer.PlayerRecord enemy = store.Register("rook-" + Guid.NewGuid().ToString("N"), "Rook" + Guid.NewGuid().ToString("N").Substring(0, 8), out rc);
             lock (store.Lock)
             {
-                // the device's account left in the guilds of earlier tests, which the matching would take for the opponent
+                // the guilds of earlier tests, which the matching would take for the opponent, are left empty
                 foreach (GameServer.GuildRecord old in store.Guilds.Values.Where(g => g.Info.guildid != me.GuildId))
-                    old.Members.Remove(me.Id);
+                    old.Members.Clear();
                 enemy.Data.AvatarData[0] = new JalbeRix.Struct._AVATAR_DATA { nSerial = 1, nAvatarID = 101, nLevel = 3 };
                 var g = new GameServer.GuildRecord();
                 g.Info.guildid = store.Guilds.Keys.Max() + 1;
@@ -203,13 +203,11 @@ namespace Game.Tests
             Assert.True(Wait(() => Shown<UIGuildWar_Start>() != null));
             Shown<UIGuildWar_Start>().OnClick_EnemyTeam();
             UIGuildWarStart_MemberIconInfo icon = Shown<UIGuildWar_Start>().guildWarStart_Memberinfo[0];
-            uint target = icon.player_id;
-            Assert.NotEqual(0u, target);
-            Assert.NotEqual(me.Id, target);
+            Assert.Equal(enemy.Id, icon.player_id);
             icon.OnClick();
             Assert.True(Wait(() => Shown<UIGuildwarTeamSetting>() != null, 300));
-            Assert.Equal(target, war.cur_SettingPlayerid);
-            Assert.Equal(target, (uint)SingletonBase<GameDataMng>.Inst.enemy_player_id);
+            Assert.Equal(enemy.Id, war.cur_SettingPlayerid);
+            Assert.Equal(enemy.Id, (uint)SingletonBase<GameDataMng>.Inst.enemy_player_id);
             World.NoErrors();
         }
 
