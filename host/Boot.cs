@@ -248,8 +248,8 @@ namespace Host
             // Screens whose prefabs are popups (the back key closes the last one opened).
             { "UIQuest.ui_type", UIBase.UI_TYPE.POPUP },
             { "UIArenaRankHelp.ui_type", UIBase.UI_TYPE.POPUP },
-            // The settings' account page: a button per sign-in network; Google+'s links its account at once, Facebook's
-            // opens the panel that links it.
+            // The settings' account page: a button per sign-in network; Google+'s links its account at once (its sign-in is
+            // Android's), Facebook's opens the panel that links it.
             { "UISetting/Account_Facebook.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK },
             { "UISetting/Account_Facebook.m_ActionType", UIAccountBtn.TYPE.ACTION },
             { "UISetting/Account_GooglePlus.m_Type", JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_GOOGLEPLUS },
