@@ -304,11 +304,14 @@ namespace GameServer
                 {
                     var q = (_PACKET_CLIENT_SERVER_GAME_START)request;
                     var r = (_PACKET_SERVER_CLIENT_GAME_START)reply;
-                    // The one who starts pays the stage's leader ticket count; refused when short.
+                    // The one who starts pays the stage's leader ticket count; refused when short. An arena ready (ticket type 0
+                    // on a PvP stage) pays it from that arena's tickets.
                     int tickets = (int?)m_Server.Catalogue.Stage(q.nStageID)?["dwLeaderTicketCount"] ?? 0;
-                    if (d.nTicket < tickets) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_TICKET); return; }
+                    _ARENA_DATA arena = q.nTicketType == 0 && _TABLE_STAGE.IsPvPStage((uint)q.nStageID) ? Arena(d, q.nStageID) : null;
+                    if ((arena == null ? d.nTicket : arena.nTicket) < tickets) { SetField(reply, "nReturnCode", ErrorCode.ERROR_NEED_TICKET); return; }
                     p.StageId = q.nStageID;
-                    d.nTicket -= tickets;
+                    if (arena != null) arena.nTicket -= tickets;
+                    else d.nTicket -= tickets;
                     p.PlayKey = (uint)Random.Shared.Next(1, int.MaxValue);
                     r.dwPlayKey = p.PlayKey;
                     r.nGuildSkillValue = d.GuildData.nGuildSkillValue;
@@ -320,6 +323,7 @@ namespace GameServer
                         rewards[i].nItemID = items[i % items.Length];
                         rewards[i].nCount = 1;
                     }
+                    p.Dealt = rewards.Select(x => x.nItemID).ToArray();
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_GAME_END_ID:
@@ -332,9 +336,23 @@ namespace GameServer
                     if (_TABLE_STAGE.IsSiegeStage((uint)q.nStageID) && p.SiegeEnemyId != 0)
                         Store.SiegeRecords.Add(new JsonStruct._siege_record { playerid = p.Id, recordid = (uint)Store.SiegeRecords.Count + 1, result = (uint)q.nClear, enemyid = p.SiegeEnemyId,
                             avatarid = (uint)(avatar?.nAvatarID ?? 0), nickname = p.Nickname, point = q.nDestroyCount, gold = q.nGold, recordtime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
+                    // A won stage gives of what GAME_START dealt (the boss drop, 4 monster drops, 3 reward boxes) the boss drop, the
+                    // monster drops picked up and the reward boxes chosen, as the request counts them.
+                    int[] dealt = p.Dealt;
+                    p.Dealt = new int[0];
+                    if (q.nClear != 0 && dealt.Length == 8)
+                        foreach (int item in dealt.Take(1 + Math.Clamp(q.nDropCount, 0, 4)).Concat(dealt.Skip(5).Take(Math.Clamp(q.nRewardCount, 0, 3))).Where(i => i != 0))
+                            GiveItem(p, item, null);
+                    // An arena match goes to the arena's record: a win or a loss, and one match more.
+                    if (_TABLE_STAGE.IsPvPStage((uint)q.nStageID) && Arena(d, q.nStageID) is _ARENA_DATA arena)
+                    {
+                        if (q.nClear != 0) arena.AttackRateRecord.nWin++;
+                        else arena.AttackRateRecord.nLose++;
+                        arena.nJoinCount++;
+                    }
                     if (avatar != null)
                     {
-                        avatar.nExp += q.nExp;
+                        AddExp(avatar, q.nExp);
                         r.nTotalExp[0, 0] = avatar.nExp;
                         _STAGE_DATA stage = avatar.StageData.FirstOrDefault(s => s.nStageID == q.nStageID) ?? avatar.StageData.FirstOrDefault(s => s.nStageID == 0);
                         if (q.nClear != 0 && stage != null)
@@ -384,7 +402,7 @@ namespace GameServer
                     {
                         r.RewardData[i].nDropGold = (int)stage["dwMoney_full"];
                         r.nTotalGold += r.RewardData[i].nDropGold;
-                        avatar.nExp += (int)stage["dwExp_full"];
+                        AddExp(avatar, (int)stage["dwExp_full"]);
                         _ITEM_DATA item = items.Length == 0 ? null : d.ItemData.FirstOrDefault(x => x.nSerial == 0);
                         if (item == null || given == r.ItemData.Length) continue;
                         item.nSerial = p.NextSerial++;
@@ -577,9 +595,16 @@ namespace GameServer
                 }
                 case _PACKET_CLIENT_SERVER_SEND_GIFT_ID:
                 {
-                    PlayerRecord friend = Store.Find(((_PACKET_CLIENT_SERVER_SEND_GIFT)request).dwFriendID);
-                    if (friend == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_LOGIN_NOTEXIST_PLAYER); return; }
-                    p.Gifts.Add(new JsonStruct.GiifInfo { playerid = p.Id, friendid = friend.Id, gifttype = (int)Enum.eGIFTTYPE.GIFTTYPE_FRIEND, gifttime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
+                    // A heart to a friend (friend 0: to every friend), kept as the client reads it: a social gift whose time is the
+                    // end of its day's wait (local time, as the client compares it); a friend within his wait gets none.
+                    uint friendId = ((_PACKET_CLIENT_SERVER_SEND_GIFT)request).dwFriendID;
+                    int social = (int)Enum.eGIFTTYPE.GIFTTYPE_SOCIAL;
+                    uint[] to = (friendId == 0 ? p.Friends.ToArray() : new[] { friendId }).Where(f => Store.Find(f) != null && !p.Gifts.Any(g => g.friendid == f && g.gifttype == social
+                        && DateTime.TryParse(g.gifttime, out DateTime end) && end > DateTime.Now)).ToArray();
+                    if (to.Length == 0) { SetField(reply, "nReturnCode", ErrorCode.ERROR_CONDITION); return; }
+                    p.Gifts.RemoveAll(g => g.gifttype == social && to.Contains(g.friendid));
+                    foreach (uint f in to)
+                        p.Gifts.Add(new JsonStruct.GiifInfo { playerid = p.Id, friendid = f, gifttype = social, gifttime = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss") });
                     break;
                 }
                 case _PACKET_CLIENT_SERVER_REGIST_GUILD_ID:
@@ -745,10 +770,8 @@ namespace GameServer
                 {
                     // The player's record of that arena (the last slot holds the guild-war tokens); a first visit has full tickets.
                     int arenaId = ((_PACKET_CLIENT_SERVER_MULTIPLAY_ARENA)request).nArenaID;
-                    _ARENA_DATA[] arenas = d.ArenaData.Take(d.ArenaData.Length - 1).ToArray();
-                    _ARENA_DATA arena = arenas.FirstOrDefault(a => a.nArenaID == arenaId && arenaId != 0) ?? arenas.FirstOrDefault(a => a.nArenaID == 0);
-                    if (arena == null || m_Server.Catalogue.Stage(arenaId) == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
-                    if (arena.nArenaID == 0) { arena.nArenaID = arenaId; arena.nTicket = Define.MAX_ARENA_TICKET; }
+                    _ARENA_DATA arena = m_Server.Catalogue.Stage(arenaId) == null ? null : Arena(d, arenaId);
+                    if (arena == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
                     ((_PACKET_SERVER_CLIENT_MULTIPLAY_ARENA)reply).ArenaData = arena;
                     break;
                 }
@@ -956,6 +979,26 @@ namespace GameServer
             return d.AvatarData.FirstOrDefault(a => a.nSerial != 0 && (a.nSerial == serial || serial == 0));
         }
 
+        // The player's record of an arena (the last slot holds the guild-war tokens), made with full tickets on first use; null
+        // when no slot is free.
+        static _ARENA_DATA Arena(_USER_DATA d, int arenaId)
+        {
+            _ARENA_DATA[] arenas = d.ArenaData.Take(d.ArenaData.Length - 1).ToArray();
+            _ARENA_DATA arena = arenas.FirstOrDefault(a => a.nArenaID == arenaId && arenaId != 0) ?? arenas.FirstOrDefault(a => a.nArenaID == 0);
+            if (arena != null && arena.nArenaID == 0) { arena.nArenaID = arenaId; arena.nTicket = Define.MAX_ARENA_TICKET; }
+            return arena;
+        }
+
+        // Exp is the avatar's total: it raises a level while it reaches that level's TABLE_EXP dwExp_Max, as the result screen
+        // counts it.
+        void AddExp(_AVATAR_DATA avatar, int exp)
+        {
+            avatar.nExp += exp;
+            JToken row;
+            while ((row = m_Server.Catalogue.Row("TABLE_EXP", "dwID", avatar.nLevel)) != null && avatar.nExp >= (int)row["dwExp_Max"])
+                avatar.nLevel++;
+        }
+
         // The shop row of the first character that the creator sells (TABLE_SHOP Shop_Character).
         const int CharacterShopId = 10;
 
@@ -1065,6 +1108,14 @@ namespace GameServer
                     break;
                 default: return false;
             }
+            return GiveItem(p, value, r);
+        }
+
+        // An item of the game's table becomes a monster, a costume, a material's count or an item by its type (into the reply,
+        // if one is given); false when no slot is free or the type is none of these.
+        bool GiveItem(PlayerRecord p, int value, _PACKET_SERVER_CLIENT_BUY_ITEM r)
+        {
+            _USER_DATA d = p.Data;
             JToken item = m_Server.Catalogue.Row("TABLE_ITEM", "dwID", value);
             switch ((_TABLE_ITEM.ITEM_TYPE)((int?)item?["dwItemType"] ?? -1))
             {
@@ -1075,7 +1126,7 @@ namespace GameServer
                     m.nSerial = p.NextSerial++;
                     m.nMonsterID = (int)item["dwCreature_index"];
                     m.nLevel = 1;
-                    r.MonsterData = m;
+                    if (r != null) r.MonsterData = m;
                     return true;
                 }
                 case _TABLE_ITEM.ITEM_TYPE.MATERIAL:
@@ -1093,7 +1144,7 @@ namespace GameServer
                     c.nSerial = p.NextSerial++;
                     c.nCostumeID = value;
                     c.nCount = 1;
-                    r.CostumeData = c;
+                    if (r != null) r.CostumeData = c;
                     return true;
                 }
                 case _TABLE_ITEM.ITEM_TYPE.NORMAL:
@@ -1103,7 +1154,7 @@ namespace GameServer
                     i.nSerial = p.NextSerial++;
                     i.nItemID = value;
                     i.nCount = 1;
-                    r.ItemData = i;
+                    if (r != null) r.ItemData = i;
                     return true;
                 }
                 default: return false;
@@ -1149,7 +1200,7 @@ namespace GameServer
         }
 
         // A received mail is taken from the store and gives what it holds; a mail not in the box gives nothing.
-        static bool ReceiveMail(PlayerRecord p, uint mailId, _PACKET_SERVER_CLIENT_RECV_MAIL r)
+        bool ReceiveMail(PlayerRecord p, uint mailId, _PACKET_SERVER_CLIENT_RECV_MAIL r)
         {
             JsonStruct.Mail mail = p.Mails.FirstOrDefault(m => m.mailid == mailId);
             if (mail == null) return false;
@@ -1160,7 +1211,7 @@ namespace GameServer
 
         // Currencies, points and materials go to the player's data; an item, monster or monster item takes a free slot and
         // comes back in the reply.
-        static void Give(PlayerRecord p, Enum.eMAILTYPE type, uint itemId, int count, _PACKET_SERVER_CLIENT_RECV_MAIL r)
+        void Give(PlayerRecord p, Enum.eMAILTYPE type, uint itemId, int count, _PACKET_SERVER_CLIENT_RECV_MAIL r)
         {
             _USER_DATA d = p.Data;
             switch (type)
@@ -1201,7 +1252,7 @@ namespace GameServer
                 case Enum.eMAILTYPE.MAILTYPE_EXP:
                 {
                     _AVATAR_DATA avatar = CurrentAvatar(d);
-                    if (avatar != null) avatar.nExp += count;
+                    if (avatar != null) AddExp(avatar, count);
                     return;
                 }
                 case Enum.eMAILTYPE.MAILTYPE_TICKET: d.nTicket += count; break;

@@ -32,6 +32,8 @@ namespace GameServer
         // The territory (game server) the player is on, 1..3.
         public int Territory = 1;
         public uint PlayKey;
+        // The items that the last GAME_START dealt: the boss drop, the four monster drops, the three reward boxes.
+        public int[] Dealt = new int[0];
         // The player that the last siege search found, whom a siege stage attacks.
         public uint SiegeEnemyId;
         // The siege structures being upgraded, by serial.

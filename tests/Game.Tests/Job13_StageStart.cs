@@ -75,9 +75,9 @@ namespace Game.Tests
 
         // Signs in and starts the first stage through the stage list's fast start, as Job13 shows, until the stage is up (its
         // loading over, its first sub-stage in place) and the player has control.
-        public static GameServer.PlayerRecord StartStage()
+        public static GameServer.PlayerRecord StartStage(Action<JalbeRix.Struct._USER_DATA> more = null)
         {
-            GameServer.PlayerRecord p = Login(5);
+            GameServer.PlayerRecord p = Login(5, more);
             StageList().ui_stage_info.OnClickFastStart();
             UITicketUse ticket = null;
             Assert.True(Wait(() => (ticket = SingletonBase<UIMng>.Inst.GetUI<UITicketUse>(UIMng.UIID.TICKET_USE)) != null && ticket.gameObject.activeInHierarchy));

@@ -8,10 +8,10 @@ namespace Game.Tests
     {
         // The hero kills two goblins (5 gold and 10 exp each) and the stage is won; returns the result screen once its
         // reward boxes are dealt and their opening animation has ended (the animation's event calls OnStartAnimationEnd).
-        internal static UIAdventureResult WinAndDealBoxes(int cash)
+        internal static UIAdventureResult WinAndDealBoxes(int cash, int exp = 0)
         {
-            // The gems held, on the server and as the client last heard.
-            StagePlay.StartStage().Data.nCash = cash;
+            // The gems held, on the server and as the client last heard; the avatar's exp so far.
+            StagePlay.StartStage(d => d.AvatarData[0].nExp = exp).Data.nCash = cash;
             SingletonBase<GameDataMng>.Inst.cur_player.cash = cash;
             return Win();
         }
@@ -37,12 +37,9 @@ namespace Game.Tests
             GameDataMng data = SingletonBase<GameDataMng>.Inst;
             Assert.Equal(10, (int)data.stage_gold);
             Assert.Equal(20, (int)data.stage_exp);
-            result.ui_item_selects[0].OnClick();
-            StagePlay.Wait(() => false, 10);
-            result.OnClickSelectOK();
 
             // OK sends GAME_END; the reply's gold is added to the 1,000 held, and the avatar's 20 exp of level 1's 100 shows.
-            Assert.True(StagePlay.Wait(() => result.txt_gold.text == "1,010", 300), "gold " + result.txt_gold.text);
+            PickAndEnd(result);
             UIAdventureResultCharacterInfo avatar = result.character_info[0];
             Assert.True(StagePlay.Wait(() => avatar.txt_exp.text == "20%", 120), "exp " + avatar.txt_exp.text);
             Assert.Equal("Lv.1", avatar.txt_level.text);
@@ -51,6 +48,41 @@ namespace Game.Tests
             Assert.Equal(10001, data.BossDropItem.nItemID);
             Assert.True(result.result_item_list.ui_item.Count(u => u != null && u.gameObject.activeSelf) >= 2);
             World.NoErrors();
+        }
+
+        // The first box picked and OK: GAME_END goes out and its reply (1,000 gold and the stage's 10) shows.
+        static UIAdventureResult PickAndEnd(UIAdventureResult result)
+        {
+            result.ui_item_selects[0].OnClick();
+            StagePlay.Wait(() => false, 10);
+            result.OnClickSelectOK();
+            Assert.True(StagePlay.Wait(() => result.txt_gold.text == "1,010", 300), "gold " + result.txt_gold.text);
+            return result;
+        }
+
+        // What GAME_START dealt (stage 100101's items 10001, a Blade, and 9302, a material, in turn) is the player's as far as
+        // GAME_END counts it: the boss drop (a Blade), the two goblins' drops (a material and a Blade) and the box picked (a
+        // material); back in the lobby the inventory holds them.
+        [Fact]
+        public void AWonStagesItemsAreInTheInventory()
+        {
+            PickAndEnd(WinAndDealBoxes(0)).OnClickLobby();
+            Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Lobby" && SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP), 900));
+            uint id = SingletonBase<GameDataMng>.Inst.my_player_id;
+            Assert.Equal(2, SingletonBase<ItemMng>.Inst.UnEquipItemCount(id));
+            Assert.Equal(2, SingletonBase<ItemMng>.Inst.GetMaterialCount(id, 9302));
+            World.NoErrors();
+        }
+
+        // 90 exp and the stage's 20 pass level 1's 100 (TABLE_EXP): the result shows level 2, and so does the lobby.
+        [Fact]
+        public void EnoughExpRaisesTheLevel()
+        {
+            UIAdventureResult result = PickAndEnd(WinAndDealBoxes(0, 90));
+            Assert.True(StagePlay.Wait(() => result.character_info[0].txt_level.text == "Lv.2", 120), "level " + result.character_info[0].txt_level.text);
+            result.OnClickLobby();
+            Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Lobby" && SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP), 900));
+            Assert.Equal("Lv.2", SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).txt_level.text);
         }
 
         // A defeat offers a retry for the stage's retry row (104: 100 gold): paid, the hero is revived and the stage goes on;
