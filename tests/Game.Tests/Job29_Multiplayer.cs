@@ -110,21 +110,29 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // The arena list's hero battle: its rank screen, from the arena list in the lobby.
+        static UIArenaRankDetail ArenaScreen()
+        {
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+            UIArenaList list = null;
+            Assert.True(TdLogin.Pump(() => (list = Shown<UIArenaList>(UIMng.UIID.ARENA_LIST)) != null));
+            list.OnClickPVP();
+            UIArenaRankDetail detail = null;
+            Assert.True(TdLogin.Pump(() => (detail = Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL)) != null));
+            return detail;
+        }
+
         // The arena list asks for the hero battle; two players matched there are on opposite sides, each his own party.
         [Fact]
         public void ArenaPlayersAreOnOppositeSides()
         {
             PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; Teams(p); });
-            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             GameDataMng data = GameDataMng.Inst;
             using (World.GamePeer peer = Peer(pal))
             {
-                UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
-                UIArenaList list = Shown<UIArenaList>(UIMng.UIID.ARENA_LIST);
-                list.OnClickPVP();
-                UIArenaRankDetail detail = null;
-                Assert.True(TdLogin.Pump(() => (detail = Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL)) != null));
+                UIArenaRankDetail detail = ArenaScreen();
                 Assert.Equal(ArenaStage, (int)(uint)data.multi_play_stage_table_index);
                 Assert.Equal(JalbeRix.Define.MAX_ARENA_TICKET, data.cur_player.cur_arena_ticket);
                 detail.OnClickStart();
@@ -139,6 +147,9 @@ namespace Game.Tests
                 Assert.True(TdLogin.Pump(() => shop.btn_start.isEnabled));
                 shop.OnClickStart();
                 Play(data, "Stage_Arena_01");
+                // the start took an arena ticket; the stage tickets stay
+                Assert.Equal(JalbeRix.Define.MAX_ARENA_TICKET - 1, me.Data.ArenaData[0].nTicket);
+                Assert.Equal(5, me.Data.nTicket);
                 Assert.Equal(1, (int)data.cur_party_id);
                 var players = PlayerRegister.Inst.GetPlayers();
                 Character mine = players.First(p => p != null && p.character.info.player_id == me.Id).character;
@@ -154,6 +165,15 @@ namespace Game.Tests
                 Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_MULTIPLAY_KILL_ID)));
                 UIArena_PVP_Log log = UIMng.Inst.GetUI<UIArena_PVP_Log>(UIMng.UIID.ARENA_PVP_LOG);
                 Assert.True(TdLogin.Pump(() => log.GetComponentsInChildren<UIArena_PVP_LogInfo>().Any(i => i.img_kill.gameObject.activeSelf)));
+
+                // the other's win and the player's fall end the match for both: each result goes to his arena record, and
+                // back in the lobby the arena screen shows the player's loss
+                peer.Send(new _PACKET_CLIENT_SERVER_GAME_END { nStageID = ArenaStage, nClear = 1 });
+                mine.InstantlyDieWithAttacker(other);
+                Assert.True(TdLogin.Pump(() => me.Data.ArenaData[0].AttackRateRecord.nLose == 1, 900));
+                Assert.Equal(1, pal.Data.ArenaData[0].AttackRateRecord.nWin);
+                UIMng.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT).OnClickLobby();
+                Assert.Equal("1", ArenaScreen().txt_lose.label_text);
             }
             World.NoErrors();
         }
