@@ -87,6 +87,25 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A heart is kept as the client reads gifts back: a social gift whose time ends the day's wait. After a new start (the
+        // login's gift list) the friend still waits, and a second heart meanwhile is refused.
+        [Fact]
+        public void AHeartWaitsItsDayAlsoAfterANewStart()
+        {
+            PlayerRecord pal = Player("td_pal", "td_pal-dev");
+            PlayerRecord me = TdLogin.LogIn(p => { p.Friends.Add(pal.Id); pal.Friends.Add(p.Id); });
+            UIMng.Inst.SendHeart(pal.Nickname, pal.Id);
+            Assert.True(Pump(() => { lock (World.Server.Store.Lock) return me.Gifts.Count == 1; }));
+            JsonStruct.GiifInfo heart = me.Gifts[0];
+            GameDataMng.Inst.mGiftInfo.Clear();
+            GameDataMng.Inst.RequestGifts();
+            Assert.True(Pump(() => UIMng.Inst.FriendHeartExpireTime(pal.Id) != ""));
+            Assert.StartsWith("23:", UIMng.Inst.FriendHeartExpireTime(pal.Id));
+            UIMng.Inst.SendHeart(pal.Nickname, pal.Id);
+            Pump(() => false, 60);
+            lock (World.Server.Store.Lock) Assert.Same(heart, me.Gifts.Single());
+        }
+
         [Fact]
         public void WithdrawnRequestIsNotAccepted()
         {
