@@ -357,6 +357,7 @@ namespace Host
                     StageCamera(root);
                     if (StageEnemies)
                         SubStagePrefabs(name);
+                    AgoraNpcs(root, name);
                 }
             }
             s_SceneRoot = root;
@@ -452,6 +453,25 @@ namespace Host
                 enemy.creature_level = 1;
             }
             return go;
+        }
+
+        // An agora's scene holds its NPCs under "NPC": one that enters each field dungeon of the stage table, named after its
+        // NpcMng type (FIELD_DUNGEON_1, ...).
+        static void AgoraNpcs(GameObject root, string scene)
+        {
+            if (!TableManager.Inst.m_TABLE_STAGE.All().Any(row => row.is_agora && row.szScene == scene))
+                return;
+            var npcs = new GameObject("NPC");
+            npcs.transform.parent = root.transform;
+            NpcMng.TYPE type = NpcMng.TYPE.FIELD_DUNGEON_1;
+            foreach (_TABLE_STAGE row in TableManager.Inst.m_TABLE_STAGE.All().Where(row => row.is_field_stage))
+            {
+                var go = new GameObject((type++).ToString());
+                go.transform.parent = npcs.transform;
+                Npc npc = go.AddComponent<Npc>();
+                npc.info.function_type = Npc.FUNCTION_TYPE.FIELD_DUNGEON_ENTER;
+                npc.info.stage_table_index = (int)row.dwID;
+            }
         }
 
         // A stage scene holds the battle camera rig: the main camera with its CameraVariable and CameraControl (without the

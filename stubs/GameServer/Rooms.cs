@@ -20,6 +20,9 @@ namespace GameServer
         public List<PlayerRecord> Members = new List<PlayerRecord>();
         public HashSet<uint> Ready = new HashSet<uint>();
         public bool Started;
+        // A PvP match's sides (each member's, by his slot at the start) and the players killed in it.
+        public Dictionary<uint, int> Sides = new Dictionary<uint, int>();
+        public HashSet<uint> Fallen = new HashSet<uint>();
     }
 
     public sealed class Rooms
@@ -115,6 +118,8 @@ namespace GameServer
             if (r.Members.Count >= 2 && r.Members.All(m => r.Ready.Contains(m.Id)))
             {
                 r.Started = true;
+                for (int i = 0; i < r.Members.Count && _TABLE_STAGE.IsPvPStage((uint)r.StageId); i++)
+                    r.Sides[r.Members[i].Id] = i / _TABLE_STAGE.GetPersonMax((uint)r.StageId);
                 var start = new _PACKET_SERVER_CLIENT_MULTIPLAY_START { nReturnCode = common.SUCCESS, nStageID = r.StageId };
                 Slots(r, start.MultiPlayer);
                 foreach (PlayerRecord m in r.Members) Out.Add(new KeyValuePair<PlayerRecord, object>(m, start));
@@ -122,6 +127,14 @@ namespace GameServer
             else
                 Update(r);
             return true;
+        }
+
+        // Whether the player's side stands at the end of his PvP match: he was not killed, and every player of the other side was.
+        public bool Stands(PlayerRecord p)
+        {
+            Room r = Of(p);
+            int side;
+            return r != null && r.Sides.TryGetValue(p.Id, out side) && !r.Fallen.Contains(p.Id) && r.Sides.Where(s => s.Value != side).All(s => r.Fallen.Contains(s.Key));
         }
 
         // A member leaves by kicking himself out; the master kicks out another. The kicked one is told, the rest get the update.
@@ -138,13 +151,21 @@ namespace GameServer
             return true;
         }
 
-        // Out of the room (and of any wait); a room not yet started tells the rest, an empty room goes.
+        // Out of the room (and of any wait); a room not yet started tells the rest, an empty room goes. A field dungeon's
+        // players are told that he is out, and its next player becomes its master when he was.
         public void Leave(PlayerRecord p)
         {
             m_Waiting.Remove(p.Id);
             Room r = Of(p);
             if (r == null) return;
+            bool master = r.Members[0].Id == p.Id;
             r.Members.RemoveAll(m => m.Id == p.Id);
+            DungeonPlayers.Remove(p.Id);
+            if (_TABLE_STAGE.IsFieldStage((uint)r.StageId))
+            {
+                foreach (PlayerRecord m in r.Members) Out.Add(new KeyValuePair<PlayerRecord, object>(m, new _PACKET_SERVER_CLIENT_DUNGEON_OUT { dwPlayerID = p.Id }));
+                if (master && r.Members.Count > 0) Master(r);
+            }
             r.Ready.Remove(p.Id);
             if (r.Members.Count == 0)
                 m_Rooms.Remove(r);
@@ -152,11 +173,12 @@ namespace GameServer
                 Update(r);
         }
 
-        // The agora is one room that anyone enters; it is no match (nobody readies or starts there), so it sends no room updates.
+        // The agora, and each field dungeon, is one room that anyone enters; it is no match (nobody readies or starts there), so
+        // it sends no room updates.
         public void EnterAgora(PlayerRecord p, int stageId)
         {
             Leave(p);
-            Room r = m_Rooms.FirstOrDefault(x => x.StageId == stageId && _TABLE_STAGE.IsAgora((uint)stageId));
+            Room r = m_Rooms.FirstOrDefault(x => x.StageId == stageId && x.Size == int.MaxValue);
             if (r == null) m_Rooms.Add(r = new Room { StageId = stageId, Size = int.MaxValue, Started = true });
             r.Members.Add(p);
         }
@@ -174,6 +196,54 @@ namespace GameServer
             var join = new _PACKET_SERVER_CLIENT_AGORA_JOIN { nReturnCode = common.SUCCESS, ChannelPlayer = ChannelPlayer(p) };
             foreach (PlayerRecord m in others) Out.Add(new KeyValuePair<PlayerRecord, object>(m, join));
             return true;
+        }
+
+        // Each field-dungeon player's character as his load gave it.
+        readonly Dictionary<uint, _DUNGEON_PLAYER> DungeonPlayers = new Dictionary<uint, _DUNGEON_PLAYER>();
+
+        // A player whose field dungeon is loaded gets its other players in the reply, and they are told that he joined; its
+        // first player is its master (whose client keeps the master beat).
+        public bool LoadDungeon(PlayerRecord p, _DUNGEON_PLAYER player, _PACKET_SERVER_CLIENT_DUNGEON_LOAD reply)
+        {
+            Room r = Of(p);
+            if (r == null || !_TABLE_STAGE.IsFieldStage((uint)r.StageId)) return false;
+            reply.nDungeonID = r.StageId;
+            player.dwPlayerID = p.Id;
+            DungeonPlayers[p.Id] = player;
+            PlayerRecord[] others = r.Members.Where(m => m.Id != p.Id && DungeonPlayers.ContainsKey(m.Id)).Take(reply.DungeonPlayer.Length).ToArray();
+            for (int i = 0; i < others.Length; i++)
+            {
+                reply.DungeonPlayer[i] = DungeonPlayers[others[i].Id];
+                reply.MultiPlayerData[i] = PlayerData(others[i]);
+            }
+            var join = new _PACKET_SERVER_CLIENT_DUNGEON_JOIN { DungeonPlayer = player, MultiPlayerData = PlayerData(p) };
+            foreach (PlayerRecord m in others) Out.Add(new KeyValuePair<PlayerRecord, object>(m, join));
+            if (r.Members[0].Id == p.Id) Master(r);
+            return true;
+        }
+
+        // The master of the player's field dungeon, told to the one who sends its beat when that is not he.
+        public void MasterBeat(PlayerRecord p)
+        {
+            Room r = Of(p);
+            if (r != null && _TABLE_STAGE.IsFieldStage((uint)r.StageId) && r.Members[0].Id != p.Id)
+                Out.Add(new KeyValuePair<PlayerRecord, object>(p, new _PACKET_SERVER_CLIENT_DUNGEON_MASTER { dwPlayerID = r.Members[0].Id }));
+        }
+
+        // Every player of the room learns that its first player is its master.
+        void Master(Room r)
+        {
+            foreach (PlayerRecord m in r.Members)
+                Out.Add(new KeyValuePair<PlayerRecord, object>(m, new _PACKET_SERVER_CLIENT_DUNGEON_MASTER { dwPlayerID = r.Members[0].Id }));
+        }
+
+        // A player's character as the others load him: his current team's character.
+        static _MULTIPLAY_PLAYER_DATA PlayerData(PlayerRecord m)
+        {
+            var data = new _MULTIPLAY_PLAYER_DATA { dwPlayerID = m.Id, nTeam = m.Data.nTeam, TeamData = m.Data.TeamData[m.Data.nTeam] };
+            StringMng.StringToByte(m.Nickname, ref data.szNickName);
+            data.AvatarData = Sockets.CurrentAvatar(m.Data) ?? data.AvatarData;
+            return data;
         }
 
         _CHANNEL_PLAYER ChannelPlayer(PlayerRecord m)

@@ -343,10 +343,11 @@ namespace GameServer
                     if (q.nClear != 0 && dealt.Length == 8)
                         foreach (int item in dealt.Take(1 + Math.Clamp(q.nDropCount, 0, 4)).Concat(dealt.Skip(5).Take(Math.Clamp(q.nRewardCount, 0, 3))).Where(i => i != 0))
                             GiveItem(p, item, null);
-                    // An arena match goes to the arena's record: a win or a loss, and one match more.
+                    // An arena match goes to the arena's record: a win or a loss, and one match more. A match that the clock ends
+                    // (the client then reports no clear) is won by the side still standing.
                     if (_TABLE_STAGE.IsPvPStage((uint)q.nStageID) && Arena(d, q.nStageID) is _ARENA_DATA arena)
                     {
-                        if (q.nClear != 0) arena.AttackRateRecord.nWin++;
+                        if (q.nClear != 0 || m_Rooms.Stands(p)) arena.AttackRateRecord.nWin++;
                         else arena.AttackRateRecord.nLose++;
                         arena.nJoinCount++;
                     }
@@ -747,6 +748,7 @@ namespace GameServer
                     break;
                 // A kill in a match goes to the log of every member of the room.
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_KILL_ID:
+                    m_Rooms.Of(p)?.Fallen.Add(((_PACKET_CLIENT_SERVER_MULTIPLAY_KILL)request).dwDeadPlayerID);
                     m_Rooms.Relay(p, reply);
                     break;
                 case _PACKET_CLIENT_SERVER_MULTIPLAY_LOAD_ID:
@@ -763,6 +765,22 @@ namespace GameServer
                     m_Rooms.EnterAgora(p, (int)agora["dwID"]);
                     break;
                 }
+                case _PACKET_CLIENT_SERVER_DUNGEON_ENTER_ID:
+                {
+                    // A field dungeon of the stage table, entered as the agora is; the reply names it.
+                    int dungeonId = ((_PACKET_CLIENT_SERVER_DUNGEON_ENTER)request).nDungeonID;
+                    if (!_TABLE_STAGE.IsFieldStage((uint)dungeonId) || m_Server.Catalogue.Stage(dungeonId) == null) { SetField(reply, "nReturnCode", ErrorCode.ERROR_TABLE); return; }
+                    m_Rooms.EnterAgora(p, dungeonId);
+                    ((_PACKET_SERVER_CLIENT_DUNGEON_ENTER)reply).nDungeonID = (uint)dungeonId;
+                    ((_PACKET_SERVER_CLIENT_DUNGEON_ENTER)reply).nBattleID = 1;
+                    break;
+                }
+                case _PACKET_CLIENT_SERVER_DUNGEON_LOAD_ID:
+                    if (!m_Rooms.LoadDungeon(p, ((_PACKET_CLIENT_SERVER_DUNGEON_LOAD)request).DungeonPlayer, (_PACKET_SERVER_CLIENT_DUNGEON_LOAD)reply)) SetField(reply, "nReturnCode", common.FAIL);
+                    break;
+                case _PACKET_CLIENT_SERVER_MASTER_BEAT_ID:
+                    m_Rooms.MasterBeat(p);
+                    break;
                 case _PACKET_CLIENT_SERVER_LOAD_AGORA_ID:
                     if (!m_Rooms.LoadAgora(p, (_PACKET_SERVER_CLIENT_LOAD_AGORA)reply)) SetField(reply, "nReturnCode", common.FAIL);
                     break;

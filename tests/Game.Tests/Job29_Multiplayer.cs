@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using System.Reflection;
 using GameServer;
 using JalbeRix.Struct;
 using UnityEngine;
@@ -166,8 +167,9 @@ namespace Game.Tests
                 UIArena_PVP_Log log = UIMng.Inst.GetUI<UIArena_PVP_Log>(UIMng.UIID.ARENA_PVP_LOG);
                 Assert.True(TdLogin.Pump(() => log.GetComponentsInChildren<UIArena_PVP_LogInfo>().Any(i => i.img_kill.gameObject.activeSelf)));
 
-                // the other's win and the player's fall end the match for both: each result goes to his arena record, and
-                // back in the lobby the arena screen shows the player's loss
+                // the other's kill and win, and the player's fall, end the match for both: each result goes to his arena
+                // record, and back in the lobby the arena screen shows the player's loss
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_KILL { dwPlayerID = pal.Id, dwDeadPlayerID = me.Id });
                 peer.Send(new _PACKET_CLIENT_SERVER_GAME_END { nStageID = ArenaStage, nClear = 1 });
                 mine.InstantlyDieWithAttacker(other);
                 Assert.True(TdLogin.Pump(() => me.Data.ArenaData[0].AttackRateRecord.nLose == 1, 900));
@@ -197,6 +199,25 @@ namespace Game.Tests
                 Character mine = PlayerRegister.Inst.GetPlayer(me.Id, GameDataMng.Inst.cur_team_id, 0).character;
                 WalksAreRelayed(peer, mine, other);
             }
+            World.NoErrors();
+        }
+
+        // The agora's field-dungeon NPC enters its dungeon: the enter reply names it, its stage loads, and its first player is its
+        // master, whose client then keeps the master beat.
+        [Fact]
+        public void TheFieldDungeonLoadsFromTheAgoraWithItsMasterBeat()
+        {
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).OnClickAgora();
+            GameObject npc = null;
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Agora_01" && (npc = GameObject.Find("FIELD_DUNGEON_1")) != null, 600));
+            Assert.True(TdLogin.Pump(() => PlayerRegister.Inst.GetPlayer(me.Id, GameDataMng.Inst.cur_team_id, 0) != null, 600));
+            npc.GetComponent<Npc>().NpcFunction();
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Field_01" && GameDataMng.Inst.field_in, 900), Application.loadedLevelName);
+            Assert.Equal(800101u, (uint)GameDataMng.Inst.stage_table_index);
+            FieldInfo beat = typeof(SocketMng).GetField("master_beat_enable", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(TdLogin.Pump(() => PlayerSyncMng.Inst.is_room_master && (bool)beat.GetValue(SocketMng.Inst), 600));
             World.NoErrors();
         }
 
