@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using System.Reflection;
 using GameServer;
 using JalbeRix.Struct;
 using UnityEngine;
@@ -110,21 +111,29 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // The arena list's hero battle: its rank screen, from the arena list in the lobby.
+        static UIArenaRankDetail ArenaScreen()
+        {
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
+            UIArenaList list = null;
+            Assert.True(TdLogin.Pump(() => (list = Shown<UIArenaList>(UIMng.UIID.ARENA_LIST)) != null));
+            list.OnClickPVP();
+            UIArenaRankDetail detail = null;
+            Assert.True(TdLogin.Pump(() => (detail = Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL)) != null));
+            return detail;
+        }
+
         // The arena list asks for the hero battle; two players matched there are on opposite sides, each his own party.
         [Fact]
         public void ArenaPlayersAreOnOppositeSides()
         {
             PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; p.Data.nGold = 1000; Teams(p); });
-            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
             PlayerRecord pal = Pal();
             GameDataMng data = GameDataMng.Inst;
             using (World.GamePeer peer = Peer(pal))
             {
-                UILobbyTop.OnClickLobbyTopUI(UILobbyTop.LOBBY_STATE.ARENA_LIST);
-                UIArenaList list = Shown<UIArenaList>(UIMng.UIID.ARENA_LIST);
-                list.OnClickPVP();
-                UIArenaRankDetail detail = null;
-                Assert.True(TdLogin.Pump(() => (detail = Shown<UIArenaRankDetail>(UIMng.UIID.ARENA_RANK_DETAIL)) != null));
+                UIArenaRankDetail detail = ArenaScreen();
                 Assert.Equal(ArenaStage, (int)(uint)data.multi_play_stage_table_index);
                 Assert.Equal(JalbeRix.Define.MAX_ARENA_TICKET, data.cur_player.cur_arena_ticket);
                 detail.OnClickStart();
@@ -139,6 +148,9 @@ namespace Game.Tests
                 Assert.True(TdLogin.Pump(() => shop.btn_start.isEnabled));
                 shop.OnClickStart();
                 Play(data, "Stage_Arena_01");
+                // the start took an arena ticket; the stage tickets stay
+                Assert.Equal(JalbeRix.Define.MAX_ARENA_TICKET - 1, me.Data.ArenaData[0].nTicket);
+                Assert.Equal(5, me.Data.nTicket);
                 Assert.Equal(1, (int)data.cur_party_id);
                 var players = PlayerRegister.Inst.GetPlayers();
                 Character mine = players.First(p => p != null && p.character.info.player_id == me.Id).character;
@@ -154,6 +166,16 @@ namespace Game.Tests
                 Assert.True(TdLogin.Pump(() => peer.Got(_PACKET_SERVER_CLIENT_MULTIPLAY_KILL_ID)));
                 UIArena_PVP_Log log = UIMng.Inst.GetUI<UIArena_PVP_Log>(UIMng.UIID.ARENA_PVP_LOG);
                 Assert.True(TdLogin.Pump(() => log.GetComponentsInChildren<UIArena_PVP_LogInfo>().Any(i => i.img_kill.gameObject.activeSelf)));
+
+                // the other's kill and win, and the player's fall, end the match for both: each result goes to his arena
+                // record, and back in the lobby the arena screen shows the player's loss
+                peer.Send(new _PACKET_CLIENT_SERVER_MULTIPLAY_KILL { dwPlayerID = pal.Id, dwDeadPlayerID = me.Id });
+                peer.Send(new _PACKET_CLIENT_SERVER_GAME_END { nStageID = ArenaStage, nClear = 1 });
+                mine.InstantlyDieWithAttacker(other);
+                Assert.True(TdLogin.Pump(() => me.Data.ArenaData[0].AttackRateRecord.nLose == 1, 900));
+                Assert.Equal(1, pal.Data.ArenaData[0].AttackRateRecord.nWin);
+                UIMng.Inst.GetUI<UIAdventureResult>(UIMng.UIID.ADVECTURE_RESULT).OnClickLobby();
+                Assert.Equal("1", ArenaScreen().txt_lose.label_text);
             }
             World.NoErrors();
         }
@@ -177,6 +199,25 @@ namespace Game.Tests
                 Character mine = PlayerRegister.Inst.GetPlayer(me.Id, GameDataMng.Inst.cur_team_id, 0).character;
                 WalksAreRelayed(peer, mine, other);
             }
+            World.NoErrors();
+        }
+
+        // The agora's field-dungeon NPC enters its dungeon: the enter reply names it, its stage loads, and its first player is its
+        // master, whose client then keeps the master beat.
+        [Fact]
+        public void TheFieldDungeonLoadsFromTheAgoraWithItsMasterBeat()
+        {
+            PlayerRecord me = TdLogin.LogIn(p => { p.Data.nTicket = 5; p.Data.nTicketMax = 10; });
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Lobby" && UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP) != null));
+            UIMng.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).OnClickAgora();
+            GameObject npc = null;
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Agora_01" && (npc = GameObject.Find("FIELD_DUNGEON_1")) != null, 600));
+            Assert.True(TdLogin.Pump(() => PlayerRegister.Inst.GetPlayer(me.Id, GameDataMng.Inst.cur_team_id, 0) != null, 600));
+            npc.GetComponent<Npc>().NpcFunction();
+            Assert.True(TdLogin.Pump(() => Application.loadedLevelName == "Stage_Field_01" && GameDataMng.Inst.field_in, 900), Application.loadedLevelName);
+            Assert.Equal(800101u, (uint)GameDataMng.Inst.stage_table_index);
+            FieldInfo beat = typeof(SocketMng).GetField("master_beat_enable", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(TdLogin.Pump(() => PlayerSyncMng.Inst.is_room_master && (bool)beat.GetValue(SocketMng.Inst), 600));
             World.NoErrors();
         }
 
