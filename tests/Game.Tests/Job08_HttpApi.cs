@@ -56,7 +56,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("UNITY_STANDIN_ACCOUNT_ID", account);
             try
             {
-                GameDataMng.Inst.mSocialMng.Logout(JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, null); // signed in afresh, as that account
+                FB.Logout(); // an earlier test's sign-in dropped: signed in afresh, as that account
                 World.Server.Store.Register(GameServer.Store.AccountKey((int)JalbeRix.Enum.eAUTHTYPE.AUTHTYPE_FACEBOOK, account), "Other" + account.Substring(7, 8), out _);
                 UIMng.Inst.OpenUI<UISetting>(UIMng.UIID.SETTING, true, true);
                 GameObject.Find("Account_Facebook").GetComponent<UIAccountBtn>().OnClickLogin();
