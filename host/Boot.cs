@@ -408,7 +408,8 @@ namespace Host
         static readonly Dictionary<Character, Vector3> s_Characters = new Dictionary<Character, Vector3>();
         static readonly Dictionary<Character, string> s_CharacterNames = new Dictionary<Character, string>();
         static int s_ErrorsSeen;
-        // The last toggle group that the host's layout gave a field's toggles (above the groups that the code names).
+        // The last toggle group that the host's layout gave a field's or a toggle tab's toggles (above the groups that the code
+        // names).
         static int s_Groups = 1000;
         static string s_SocketState;
         static bool s_Story;
@@ -663,11 +664,12 @@ namespace Host
                 if (tab != null && tab.ui_toggle.Length == 0 && ToggleTabs.TryGetValue(screen.GetType().Name + "." + f.Name, out count))
                 {
                     tab.ui_toggle = new UIToggle[count];
+                    int group = ++s_Groups;
                     for (int i = 0; i < count; i++)
                     {
                         tab.ui_toggle[i] = (UIToggle)Widget(null, tab.gameObject, "ui_toggle[" + i + "]", typeof(UIToggle), 1);
                         tab.ui_toggle[i].startsActive = i == 0;
-                        tab.ui_toggle[i].group = tab.GetHashCode();
+                        tab.ui_toggle[i].group = group;
                     }
                 }
             }
