@@ -118,8 +118,9 @@ namespace GameServer
             if (r.Members.Count >= 2 && r.Members.All(m => r.Ready.Contains(m.Id)))
             {
                 r.Started = true;
-                for (int i = 0; i < r.Members.Count && _TABLE_STAGE.IsPvPStage((uint)r.StageId); i++)
-                    r.Sides[r.Members[i].Id] = i / _TABLE_STAGE.GetPersonMax((uint)r.StageId);
+                if (_TABLE_STAGE.IsPvPStage((uint)r.StageId))
+                    for (int i = 0; i < r.Members.Count; i++)
+                        r.Sides[r.Members[i].Id] = i / _TABLE_STAGE.GetPersonMax((uint)r.StageId);
                 var start = new _PACKET_SERVER_CLIENT_MULTIPLAY_START { nReturnCode = common.SUCCESS, nStageID = r.StageId };
                 Slots(r, start.MultiPlayer);
                 foreach (PlayerRecord m in r.Members) Out.Add(new KeyValuePair<PlayerRecord, object>(m, start));
@@ -164,7 +165,7 @@ namespace GameServer
             if (_TABLE_STAGE.IsFieldStage((uint)r.StageId))
             {
                 foreach (PlayerRecord m in r.Members) Out.Add(new KeyValuePair<PlayerRecord, object>(m, new _PACKET_SERVER_CLIENT_DUNGEON_OUT { dwPlayerID = p.Id }));
-                if (master && r.Members.Count > 0) Master(r);
+                if (master && r.Members.Count > 0) Master(r, r.Members);
             }
             r.Ready.Remove(p.Id);
             if (r.Members.Count == 0)
@@ -218,7 +219,7 @@ namespace GameServer
             }
             var join = new _PACKET_SERVER_CLIENT_DUNGEON_JOIN { DungeonPlayer = player, MultiPlayerData = PlayerData(p) };
             foreach (PlayerRecord m in others) Out.Add(new KeyValuePair<PlayerRecord, object>(m, join));
-            if (r.Members[0].Id == p.Id) Master(r);
+            if (r.Members[0].Id == p.Id) Master(r, r.Members);
             return true;
         }
 
@@ -227,13 +228,13 @@ namespace GameServer
         {
             Room r = Of(p);
             if (r != null && _TABLE_STAGE.IsFieldStage((uint)r.StageId) && r.Members[0].Id != p.Id)
-                Out.Add(new KeyValuePair<PlayerRecord, object>(p, new _PACKET_SERVER_CLIENT_DUNGEON_MASTER { dwPlayerID = r.Members[0].Id }));
+                Master(r, new[] { p });
         }
 
-        // Every player of the room learns that its first player is its master.
-        void Master(Room r)
+        // The players named learn that the room's first player is its master.
+        void Master(Room r, IEnumerable<PlayerRecord> to)
         {
-            foreach (PlayerRecord m in r.Members)
+            foreach (PlayerRecord m in to)
                 Out.Add(new KeyValuePair<PlayerRecord, object>(m, new _PACKET_SERVER_CLIENT_DUNGEON_MASTER { dwPlayerID = r.Members[0].Id }));
         }
 
