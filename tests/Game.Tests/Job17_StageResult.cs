@@ -60,14 +60,20 @@ namespace Game.Tests
             return result;
         }
 
+        // The result's lobby button, until the lobby's top bar is up.
+        static void BackToLobby(UIAdventureResult result)
+        {
+            result.OnClickLobby();
+            Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Lobby" && SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP), 900));
+        }
+
         // What GAME_START dealt (stage 100101's items 10001, a Blade, and 9302, a material, in turn) is the player's as far as
         // GAME_END counts it: the boss drop (a Blade), the two goblins' drops (a material and a Blade) and the box picked (a
         // material); back in the lobby the inventory holds them.
         [Fact]
         public void AWonStagesItemsAreInTheInventory()
         {
-            PickAndEnd(WinAndDealBoxes(0)).OnClickLobby();
-            Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Lobby" && SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP), 900));
+            BackToLobby(PickAndEnd(WinAndDealBoxes(0)));
             uint id = SingletonBase<GameDataMng>.Inst.my_player_id;
             Assert.Equal(2, SingletonBase<ItemMng>.Inst.UnEquipItemCount(id));
             Assert.Equal(2, SingletonBase<ItemMng>.Inst.GetMaterialCount(id, 9302));
@@ -80,8 +86,7 @@ namespace Game.Tests
         {
             UIAdventureResult result = PickAndEnd(WinAndDealBoxes(0, 90));
             Assert.True(StagePlay.Wait(() => result.character_info[0].txt_level.text == "Lv.2", 120), "level " + result.character_info[0].txt_level.text);
-            result.OnClickLobby();
-            Assert.True(StagePlay.Wait(() => Application.loadedLevelName == "Lobby" && SingletonBase<UIMng>.Inst.IsOpenUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP), 900));
+            BackToLobby(result);
             Assert.Equal("Lv.2", SingletonBase<UIMng>.Inst.GetUI<UILobbyTop>(UIMng.UIID.LOBBY_TOP).txt_level.text);
         }
 
