@@ -37,6 +37,7 @@ public class AIPatrol : AIBase
     override public void StartDeferred()
     {
         base.StartDeferred();
+        CreateRandomPointIndex();
         // Picks a starting index now. If enabled, it picks again each time sight drops a target.
         NearWaypointSearch(null);
         if (character != null && near_waypoint_search && sight != null)
