@@ -151,10 +151,10 @@ public class AchievementsManager : SingletonBase<AchievementsManager>
             {
                 progress = acheteveData.CurrentSteps + Point;
             }
-            // Gives a ratio from 0 to 1, e.g. 3/10 = 0.3, and the int cast turns it into 0. The
-            // value passed is therefore 0 until progress reaches TotalSteps.
-            double progressPercentage = (double)progress / (double)acheteveData.TotalSteps;
-            PlayGamesPlatform.Instance.IncrementAchievement(achID, (int)progressPercentage, (success) =>
+            // IncrementAchievement adds steps, so the steps between CurrentSteps and progress are
+            // passed.
+            int stepsToAdd = progress - acheteveData.CurrentSteps;
+            PlayGamesPlatform.Instance.IncrementAchievement(achID, stepsToAdd, (success) =>
             {
                 if (success == true)
                 {
