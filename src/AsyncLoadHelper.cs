@@ -34,20 +34,22 @@ public class AsyncLoadHelper : SingletonBase<AsyncLoadHelper>
 		public Dictionary<string, UnityEngine.Object>	loaded_objects = new Dictionary<string, UnityEngine.Object>();
 
 		/// <summary>
-		/// Empty or already loaded paths are skipped and not counted. Only stored results raise
-		/// load_complete_count.
+		/// Empty or already loaded paths are skipped but still counted, so every path raises
+		/// load_complete_count once.
 		/// </summary>
 		public void	LoadPart(bool is_instantiate, string path, UnityEngine.Object result, Transform parent)
 		{
 			if( StringMng.IsEmpty( path ) )
 			{
 				result = null;
+				++load_complete_count;
 				return;
 			}
 
 			if( loaded_objects.ContainsKey( path ) )
 			{
 				result = null;
+				++load_complete_count;
 				return;
 			}
 
@@ -82,7 +84,7 @@ public class AsyncLoadHelper : SingletonBase<AsyncLoadHelper>
 
 		public bool	IsLoadComplete()
 		{
-			// Loading is done once the count of stored results reaches the number of paths to
+			// Loading is done once the count of finished parts reaches the number of paths to
 			// load.
 			return load_infos.Count <= load_complete_count;
 		}
