@@ -17,6 +17,8 @@ public class AttackBox : MonoBehaviour
 	void Awake()
 	{
 		if(Info == null)
+			Info = GetComponent<AttackBoxInfo>();
+		if(Info == null)
 			Info = gameObject.AddComponent<AttackBoxInfo>();
 	}
 	
@@ -34,7 +36,8 @@ public class AttackBox : MonoBehaviour
 			box_collider.isTrigger = true;
 			
 	        // The box starts hidden and inactive until SetAttackBoxInfo arms it.
-	        SetAttackBoxDisable();
+	        if (Info == null || Info.StartTime == Info.EndTime)
+	            SetAttackBoxDisable();
 		}
 		
         if (rigidbody)
@@ -117,6 +120,9 @@ public class AttackBox : MonoBehaviour
 			Character defender = SingletonBase<CharacterMng>.Inst.GetCharacter(other);
 
 			if (defender == null || !defender.IsHitPossible())
+				return;
+
+			if (Damaged_List.Contains(defender.gameObject))
 				return;
 
 			if (!defender.IsHitPossible(Info.damage_target_type, (int)attacker.info.party_id))
