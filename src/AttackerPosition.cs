@@ -104,8 +104,8 @@ public class AttackerPosition : MonoBehaviour
         }
         list_update_attacker.Clear();
 
-        // The centre is updated last, so this pass measured slots from the previous centre. Before
-        // the first refresh the centre is Vector3.zero.
+        // The stored centre is updated last; slot searches and target points measure from the
+        // character's current position.
         position = character.cached_transform.position;
     }
     //===============================================================================
@@ -133,7 +133,7 @@ public class AttackerPosition : MonoBehaviour
     /// </summary>
     int     FindNearSlot(Character other_character , Dictionary<int, bool> dic_pool_temp)
     {
-        Vector3 center = position;
+        Vector3 center = character != null ? character.cached_transform.position : position;
         Vector3 near_position = Vector3.zero;
         Vector3 other_Pos = other_character.cached_transform.position;
         float near_distance = Mathf.Infinity;
@@ -241,7 +241,7 @@ public class AttackerPosition : MonoBehaviour
     public Vector3   GetPosition(Character other_character, float distance)
     {
         int slot = GetSlot(other_character, other_character.IsMissileAttacker());// 내가 있는 슬롯 위치
-        Vector3 center = position;
+        Vector3 center = character != null ? character.cached_transform.position : position;
         Vector3 to = other_character.cached_transform.position;
 
         // Without a slot, the point lies on the line from the centre toward the attacker, at the
