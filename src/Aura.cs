@@ -858,11 +858,10 @@ public class Aura
                 break;
             case Aura_List.Type.HP_RECOVERY_PER_SECOND_BREAK_TIME   :
                                             applied_value = character.info.ability.hp_max * Util.BasisPoint(applied_value);
-                                            // Removal resets slot 12 to zero instead of
-                                            // subtracting this aura's share, so it also clears
-                                            // whatever any other aura added to that slot.
+                                            // Removal subtracts this aura's share from slot 12,
+                                            // leaving whatever any other aura added to that slot.
                                             if (ability.aura_ability_info != null)
-                                            {   ability.aura_ability_info.value[12] = 0.0f;  }
+                                            {   ability.aura_ability_info.value[12] -= applied_value;  }
                                             ability.CalcTotalAbility();
                                             ability.ChangeAbilityCall();
                                             break;
