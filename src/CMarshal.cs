@@ -15,6 +15,10 @@ public static class CMarshal
 	public static byte[] getByteFromObject(object obj)
 	{
 		byte[] result = null;
+		if (obj == null)
+		{
+			return result;
+		}
 		
 		foreach (FieldInfo fieldInfo in obj.GetType().GetFields())
 		{
@@ -120,12 +124,28 @@ public static class CMarshal
 					else
 					{
 						System.Array field = (System.Array)fieldInfo.GetValue(obj);
-						// Unlike the allocating overload this walks Length only, so
-						// multi-dimensional arrays go through GetValue(i) with one index.
-						for (int i = 0; i < field.Length; ++ i)
+						// As in the allocating overload, only rank 1 and 2 arrays are packed.
+						if (field.Rank == 1)
 						{
-							byte[] ini = getSizeOfByte(field.GetValue(i));
-							sub = Util.getMergePacket(sub, ini);
+							for (int i = 0; i < field.Length; ++ i)
+							{
+								byte[] ini = getSizeOfByte(field.GetValue(i));
+								sub = Util.getMergePacket(sub, ini);
+							}
+						}
+						else if (field.Rank == 2)
+						{
+							int wight = field.GetLength(0);
+							int height = field.GetLength(1);
+
+							for (int i = 0; i < wight; ++i)
+							{
+								for (int j = 0; j < height; ++ j)
+								{
+									byte[] ini = getSizeOfByte(field.GetValue(i, j));
+									sub = Util.getMergePacket(sub, ini);
+								}
+							}
 						}
 					}
 				}
@@ -141,6 +161,10 @@ public static class CMarshal
 					// 먼저 사이즈를 맞춰준다.
 					sub = getSizeOfByte(fieldInfo.GetValue(obj));
 					
+				}
+				if (sub == null)
+				{
+					continue;
 				}
 				int nSize = sub.Length;
 				// Written as nSize + offset against Length so the check holds before any copy; a
@@ -371,6 +395,10 @@ public static class CMarshal
 	/// </summary>
 	public static object ByteToStructure(byte[] data, Type type)
 	{
+		if (Marshal.SizeOf(type) != data.Length)
+		{
+			return null;
+		}
 		IntPtr buffer = Marshal.AllocHGlobal(data.Length);
 		Marshal.Copy(data, 0, buffer, data.Length);
 		object result = Marshal.PtrToStructure(buffer, type);
