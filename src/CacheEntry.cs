@@ -80,7 +80,7 @@ public class CacheEntry : PriorityQueueNode {
 					assetType = AssetType.Texture;
 				} else if(mainAsset.GetType().IsSubclassOf(typeof(Motion))) {
 					assetType = AssetType.AnimationClip;
-				} else if(mainAsset.GetType().IsSubclassOf(typeof(AudioClip))) {
+				} else if(mainAsset is AudioClip) {
 					assetType = AssetType.AudioClip;
 				} else { 
 					assetType = AssetType.None;
