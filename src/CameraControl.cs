@@ -209,7 +209,7 @@ public class CameraControl : MonoBehaviour {
             return;
 
         // 플레이어 캐릭터를 설정
-        if (Target != null && Input.touchCount <= 1)
+        if (Target != null && Input.touchCount == 1)
         {
             // The touch position is scaled by Screen_Weight before the ray is cast, the same as in
             // PlayerMoveProcess.
@@ -846,6 +846,13 @@ public class CameraControl : MonoBehaviour {
 
     void FieldOfViewUpdate(float deltaTime)
     {
+        if (m_FieldOfView_Trans.IsValid)
+        {
+            m_fFieldOfView_Target = m_FieldOfView_Trans.Value;
+            if (!spring_camera_info.enabled)
+                fieldOfView = m_fFieldOfView_Target;
+        }
+
         // Spring Field of View 계산
         if (spring_camera_info.enabled && fieldOfView != m_fFieldOfView_Target)
         {
@@ -1180,11 +1187,11 @@ public class CameraControl : MonoBehaviour {
         if (Target != null)
             Target_Character = Target.GetComponent<Character>();
         else
-            Target = null;
+            Target_Character = null;
         if (Target_2 != null)
             Target_Character_2 = Target_2.GetComponent<Character>();
         else
-            Target_2 = null;
+            Target_Character_2 = null;
     }
 
     /// <summary> 스프링 카메라 적용 해제 </summary>
