@@ -110,6 +110,8 @@ public class CharacterPart : MonoBehaviour
 			SingletonBase<FXMng>.Get.FirePackDeferredCancel(this);
 		}
 
+		FxCollection();
+
 		// Whatever the renderer holds now is destroyed only where it differs from the owned
 		// originals, and then the originals are destroyed, so no material is destroyed twice.
 		DestroyIfNotOriginalMaterial(skinned_mesh_renderer);
@@ -122,7 +124,8 @@ public class CharacterPart : MonoBehaviour
 
 	void DestroyIfNotOriginalMaterial (SkinnedMeshRenderer other_renderer)
 	{
-		if (other_renderer)
+		// Without originals (edit mode) nothing is destroyed, like every other material method.
+		if (other_renderer && materials_original != null)
 		{
 			DestroyIfNotOriginalMaterial(other_renderer.materials);
 		}
