@@ -104,7 +104,14 @@ public class China360Mng : ChinaSocial
 			if (string.IsNullOrEmpty(www.error))
 			{
 				Debug.Log("China360Mng GetUserInfo " + www.text);
-				user_info = JsonConvert.DeserializeObject<China360UserInfo>(www.text);
+				try
+				{
+					user_info = JsonConvert.DeserializeObject<China360UserInfo>(www.text);
+				}
+				catch (JsonException)
+				{
+					user_info = null;
+				}
 				if (user_info == null)
 				{
 					LoginResultFail();
