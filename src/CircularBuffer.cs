@@ -59,15 +59,15 @@ public class CircularBuffer {
                 int first_len = capacity - tailPos;
                 int second_len = len - first_len;
                 
-                System.Buffer.BlockCopy(data, 0, buffer, tailPos, first_len);
+                System.Buffer.BlockCopy(data, offset, buffer, tailPos, first_len);
                 if (second_len > 0) {
-                    System.Buffer.BlockCopy(data, first_len, buffer, 0, second_len);
+                    System.Buffer.BlockCopy(data, offset + first_len, buffer, 0, second_len);
                     tailPos = second_len;
                 }else {
                     tailPos = 0;
                 }
             }else {
-                System.Buffer.BlockCopy(data, 0, buffer, tailPos, len);
+                System.Buffer.BlockCopy(data, offset, buffer, tailPos, len);
                 tailPos += len;
             }
         }
