@@ -27,7 +27,8 @@ public class FrustumCullingAABBObject : MonoBehaviour
             cachedChild.Add(child.gameObject);
         }
 
-        // isVisible starts false, so this call activates the children.
+        // Resets isVisible so this call activates the children.
+        isVisible = false;
         SetVisible(true);
     }
 
