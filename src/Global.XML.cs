@@ -358,9 +358,9 @@ public class _TABLE_CAMERA_SHAKE
 
     public void Fire(UnityEngine.Quaternion rotation, UnityEngine.Vector3 position)
     {
-        // The shake component is read before the manager is checked. A missing manager therefore
-        // fails on this line, not in the test below.
-        CameraShake shake = CameraMng.Get.shake;
+        // The shake component is read only when the manager exists; otherwise the test below
+        // skips the shake.
+        CameraShake shake = (bool)CameraMng.Get ? CameraMng.Get.shake : null;
 
         if ((bool)CameraMng.Get && (bool)shake)
         {
@@ -842,15 +842,15 @@ public class _TABLE_ENCHANT_MONSTER
 		float fSuccessRate = 0f;
 		switch(nGrade)
 		{
-		// Both operands are uint, so the division truncates before the cast: a stored 7550 gives
-		// 75, not 75.5, and any value under 100 gives 0. Grades outside 1 to 7 also return 0.
-		case 1:	fSuccessRate = (float)(dwSuccessRate1 / 100);	break;
-		case 2:	fSuccessRate = (float)(dwSuccessRate2 / 100);	break;
-		case 3:	fSuccessRate = (float)(dwSuccessRate3 / 100);	break;
-		case 4:	fSuccessRate = (float)(dwSuccessRate4 / 100);	break;
-		case 5:	fSuccessRate = (float)(dwSuccessRate5 / 100);	break;
-		case 6:	fSuccessRate = (float)(dwSuccessRate6 / 100);	break;
-		case 7:	fSuccessRate = (float)(dwSuccessRate7 / 100);	break;
+		// The division is done in float, so a stored 7550 gives 75.5 and values under 100 keep
+		// their fraction. Grades outside 1 to 7 return 0.
+		case 1:	fSuccessRate = (float)(dwSuccessRate1 / 100f);	break;
+		case 2:	fSuccessRate = (float)(dwSuccessRate2 / 100f);	break;
+		case 3:	fSuccessRate = (float)(dwSuccessRate3 / 100f);	break;
+		case 4:	fSuccessRate = (float)(dwSuccessRate4 / 100f);	break;
+		case 5:	fSuccessRate = (float)(dwSuccessRate5 / 100f);	break;
+		case 6:	fSuccessRate = (float)(dwSuccessRate6 / 100f);	break;
+		case 7:	fSuccessRate = (float)(dwSuccessRate7 / 100f);	break;
 		}
 
 		return fSuccessRate;
