@@ -180,6 +180,7 @@ public class GooglePlusMng : MgSocial {
         string parameter = JsonConvert.SerializeObject(share);
         //friends null일 경우 전체, 선택된 친구는 스트링으로 변환 하지 않고 배열로 보낸다.
         if (mGooglePlus != null) mGooglePlus.Call("FriendsSharePost", new object[] { "GooglePlusResultShare", parameter });
+        else SingletonBase<UILoading>.Inst.EndLoading(string.Empty);
 
     }
 
