@@ -661,6 +661,7 @@ public class GuildWarInfoMng : MonoBehaviour
         {
             this.enermymemberdata.Clear();
         }
+        this.bAttack = false;
         if (this.m_guildwarmatchingInfo != null)
         {
             if ((this.m_guildwarmatchingInfo.alience == null ? false : this.m_guildwarmatchingInfo.alience.guildmember != null))
@@ -668,8 +669,8 @@ public class GuildWarInfoMng : MonoBehaviour
                 for (int i = 0; i < this.m_guildwarmatchingInfo.alience.guildmember.Count; i++)
                 {
                     // The roster walk sets the attack flag only when the local player is listed;
-                    // it is never reset to false here, so it keeps the value from an earlier
-                    // matchup.
+                    // it is reset to false at the start of this method, so an earlier matchup
+                    // does not carry over.
                     if (this.m_guildwarmatchingInfo.alience.guildmember[i] == (uint)SingletonBase<GameDataMng>.Inst.my_player_id)
                     {
                         this.bAttack = true;
