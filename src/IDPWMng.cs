@@ -21,13 +21,15 @@ public class IDPWMng : MgSocial {
             return;
         }
         helper.gameObject.SetActive(true);
-        // The helper result is reported as given, but the login fields are set even when that
-        // result is false.
+        // The helper result is reported as given, and the login fields are set only when that
+        // result is true.
         helper.m_Linster = (result, account) => {
-            isInit = true;
-            IsLogin = true;
-            AccountID = account;
-            Name = SystemInfo.deviceName;
+            if (result) {
+                isInit = true;
+                IsLogin = true;
+                AccountID = account;
+                Name = SystemInfo.deviceName;
+            }
             if (listner != null) {
                 listner(result);
             }
@@ -44,10 +46,12 @@ public class IDPWMng : MgSocial {
         }
         helper.gameObject.SetActive(true);
         helper.m_Linster = (result, account) => {
-            isInit = true;
-            IsLogin = true;
-            AccountID = account;
-            Name = SystemInfo.deviceName;
+            if (result) {
+                isInit = true;
+                IsLogin = true;
+                AccountID = account;
+                Name = SystemInfo.deviceName;
+            }
             if (listner != null) {
                 listner(result);
             }
