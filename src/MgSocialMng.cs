@@ -604,9 +604,10 @@ public class MgSocialMng : MonoBehaviour
 			if (social)
 			{
 				// Accounts are initialised one at a time. Each wait lasts until IsLogin turns
-				// true, so an account that never logs in holds up every later one.
-				social.InitSocial(null);
-				while (social.IsLogin == false)
+				// true or InitSocial reports its result, whether it succeeded or failed.
+				bool initDone = false;
+				social.InitSocial(result => initDone = true);
+				while (initDone == false && social.IsLogin == false)
 					yield return null;
 			}
 		}
