@@ -102,9 +102,9 @@ public class Missile : MonoBehaviour
 
     private void ParentRevert()
     {
-        // deferred_end_parent is cleared in OnEnable, so this only puts back shots that were
-        // parented to a character and have been reused.
-        if (gameObject.activeSelf && deferred_end_parent != null &&  MissileMng.Get != null)
+        // Runs after disable, so this only puts back shots that were parented to a character
+        // at end. deferred_end_parent is cleared in OnEnable.
+        if (deferred_end_parent != null &&  MissileMng.Get != null)
         {
             transform.parent = MissileMng.Get.Missiles.transform;
         }
