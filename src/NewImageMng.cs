@@ -452,6 +452,7 @@ public class NewImageMng : SingletonBase<NewImageMng> {
 		{
 			int combine = SingletonBase<GameDataMng>.Inst.my_player.user_data.nCombineList[i];
 			_TABLE_COMBINE combineTable 	= TableManager.Inst.m_TABLE_COMBINE.Find (combine);
+			if(combineTable == null) continue;
 		
 			
 			
