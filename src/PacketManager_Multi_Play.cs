@@ -492,9 +492,9 @@ public sealed partial class PacketManager
 
 			UIMessagebox.MessageBox box = new UIMessagebox.MessageBox();
 			box.strTitle = ScriptLocalization.Get("Error");
-			// The lookup result is used with no null check, so every negative close code other
-			// than -203 and -204 needs an entry in the error message table.
-			box.strMessage = ScriptLocalization.Get(table.szText);
+			// A negative close code with no entry in the error message table shows the generic
+			// error text.
+			box.strMessage = table != null ? ScriptLocalization.Get(table.szText) : ScriptLocalization.Get("Error");
 			box.Type = UIMessagebox.TYPE.BASIC;
 			box.ButtonType = UIMessagebox.BUTTON_TYPE.OK;
 			box.strOkFuncName = "OnQuit";
