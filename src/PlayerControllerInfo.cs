@@ -475,7 +475,7 @@ public class PlayerControllerInfo : MonoBehaviour
         UIArena_PVP_Log pvp_log = SingletonBase<UIMng>.Inst.GetUI<UIArena_PVP_Log>(UIMng.UIID.ARENA_PVP_LOG);
         if (pvp_log)
         {
-            pvp_log.gameObject.SetActive(observer);
+            pvp_log.gameObject.SetActive(bObserver);
         }
     }
 
