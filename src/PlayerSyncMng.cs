@@ -754,9 +754,9 @@ public class PlayerSyncMng : SingletonBase<PlayerSyncMng>
             SingletonBase<UIMng>.Inst.OpenUI<UIStageStart>(UIMng.UIID.STAGE_START, true, true);
         }
 
-        // Unlike the check above, this reads tb_stage without a null check, so a stage table must
-        // be loaded before the match starts.
-        if (SingletonBase<StageMng>.Inst.tb_stage.is_siege_stage
+        // Like the check above, tb_stage is null-checked, so the person count alone decides when
+        // no stage table is loaded.
+        if ((SingletonBase<StageMng>.Inst.tb_stage != null && SingletonBase<StageMng>.Inst.tb_stage.is_siege_stage)
             || _TABLE_STAGE.GetPersonMax((uint)SingletonBase<GameDataMng>.Inst.stage_table_index) > 1)
         {
             UIPlayerOthers ui_player_others = SingletonBase<UIMng>.Inst.GetUI<UIPlayerOthers>(UIMng.UIID.PLAYER_OTHERS);
