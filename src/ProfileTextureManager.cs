@@ -25,7 +25,7 @@ public class ProfileTextureManager : SingletonBase<ProfileTextureManager> {
 	public void AddTexture(uint playerID,Texture2D texture)
 	{
 		/* 이미 존재하니?*/
-		if(GetTexture(playerID) != null)
+		if(m_DicProfileTexture.ContainsKey(playerID))
 			m_DicProfileTexture[playerID] = texture;
 		else 
 			m_DicProfileTexture.Add(playerID,texture);
@@ -38,7 +38,7 @@ public class ProfileTextureManager : SingletonBase<ProfileTextureManager> {
 	public Texture2D GetTexture(uint playerID)
 	{
 		
-		// Absent IDs return null, which AddTexture uses to choose between overwrite and Add.
+		// Absent IDs return null.
 		if(m_DicProfileTexture.ContainsKey(playerID))
 		{
 			return m_DicProfileTexture[playerID];
