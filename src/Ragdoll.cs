@@ -81,7 +81,7 @@ public class Ragdoll {
             rigidbodys[i].gameObject.layer = SingletonBase<LayerMaskNumber>.Inst.Character;
 
             if (rigidbodys[i].collider != null) {
-                rigidbodys[i].collider.material = Resources.Load<PhysicMaterial>("Entity/PhysicMaterial/Charactermaterial.physicMaterial");
+                rigidbodys[i].collider.material = Resources.Load<PhysicMaterial>("Entity/PhysicMaterial/Charactermaterial");
             }
         }
 
