@@ -408,8 +408,8 @@ public class ReactionInfo {
                 }
             }
             if (is_send) {
-                // Defender must be set when is_send is true, because this call has no null check.
-                if (Defender.IsHitPossible()) {
+                // Defender may be unset or already collected, so it is checked before use.
+                if (Defender && Defender.IsHitPossible()) {
                     RESULT result = SingletonBase<ObjectPoolsMng>.Inst.reaction_info_result.GetObject();
                     Defender.CalcDamage(this, result);
                     Defender.DefenderReaction(this, result, false);
