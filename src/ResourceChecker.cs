@@ -74,7 +74,7 @@ public class ResourceChecker :MonoBehaviour
 	
 	/// <summary>
 	/// Coroutine that re-downloads every file whose size or CRC differs from the table. Unlike
-	/// Check, this reads rows from every version.
+	/// Check, this looks up the current version itself and reads only its rows.
 	/// </summary>
 	public IEnumerator CheckAndRecovery(string libraryPath, string databasePath, string url, Action<float, aFile, int, int> listener)
 	{
@@ -82,10 +82,12 @@ public class ResourceChecker :MonoBehaviour
 		// separator.
 		url = !url.EndsWith("/") ? url + "/" : url;
 		
+		int versionId = GetVersionId(libraryPath, databasePath);
 		SqliteDatabase db = new SqliteDatabase(databasePath);
 		db.Open();
 		
-		object[] files = db.ExecuteQueryArray(string.Format("SELECT * FROM `{0}` WHERE `State` <> 4", SourceFileTable), typeof(aFile), SourceFileTable);
+		object[] files = db.ExecuteQueryArray(string.Format("SELECT * FROM `{0}` WHERE `VersionId` = {1} and `State` <> 4",
+			SourceFileTable, versionId), typeof(aFile), SourceFileTable);
 		db.Close();
 		
 		int WaitIndex = 0;
