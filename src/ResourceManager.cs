@@ -86,6 +86,7 @@ public class ResourceManager : SingletonBase<ResourceManager>
 	public Coroutine GC_coroutine;
 	public IEnumerator GC_enumerator;
 	bool m_IsGarbageCollectionProcess = false;
+	IEnumerator m_GarbageCollectionEnumerator;
 
 	#endregion
 
@@ -312,7 +313,10 @@ public class ResourceManager : SingletonBase<ResourceManager>
 			accum += Time.timeScale / Time.deltaTime;
 
 			if (timeleft <= 0.0f)
-				StartCoroutine(GarbageCollection());
+			{
+				m_GarbageCollectionEnumerator = GarbageCollection();
+				StartCoroutine(m_GarbageCollectionEnumerator);
+			}
 		}
 
 		// tickOfPriority is cleared at the end of the frame, so the tie-break offsets only
@@ -509,7 +513,8 @@ public class ResourceManager : SingletonBase<ResourceManager>
 	{
 		OnSceneChange();
 		//! -add- 2014/03/07 --------------------------------------------------------------------------------
-		StopCoroutine(GarbageCollection(false));
+		if (m_GarbageCollectionEnumerator != null)
+			StopCoroutine(m_GarbageCollectionEnumerator);
 		ResetGarbageCollection();
 		//! ------------------------------------------------------------------------------------------------
 
@@ -1062,7 +1067,8 @@ public class ResourceManager : SingletonBase<ResourceManager>
 	CacheEntry LoadAsyncScene(string name, aFile file, bool additive, Action<AsyncOperation> listener)
 	{
 		//! -modified- 2014/03/06 CacheEntry를 반환하면서 Loading중이 아닌 완료상태의 항목에 대한 ticks 변경이 잘못되어 그부분 수정하면서 GC로직 호출을 로딩 시작 전으로 수정
-		StopCoroutine(GarbageCollection(false));
+		if (m_GarbageCollectionEnumerator != null)
+			StopCoroutine(m_GarbageCollectionEnumerator);
 		ResetGarbageCollection();
 
 		// 씬로딩 시점은 가장 우선순위가 높음
@@ -1218,7 +1224,8 @@ public class ResourceManager : SingletonBase<ResourceManager>
 
 		// Check until garbage collect progress
 		//! -add- 2014/03/07 -----------------------------------------------
-		StopCoroutine(GarbageCollection(false));	// 이미 Garbage 중이라면 중지하고 새로 시작
+		if (m_GarbageCollectionEnumerator != null)
+			StopCoroutine(m_GarbageCollectionEnumerator);	// 이미 Garbage 중이라면 중지하고 새로 시작
 		ResetGarbageCollection();
 		//! ----------------------------------------------------------------
 
