@@ -431,6 +431,11 @@ public class Scope : MonoBehaviour
 
 		RemoveAuraAll();
 
+		if (info.is_scope_aura && info.reactionInfo.Attacker != null)
+		{
+			info.reactionInfo.Attacker.On_Enable -= On_EnableAttacker;
+		}
+
 		HitInfo.PutObjects(dictionary_hit_info);
 
 		// The object is hidden at once, but goes back to the pool only after a 0.1 second delay.
