@@ -169,7 +169,7 @@ public class Sight : MonoBehaviour
 
         Character tempCharacter = SingletonBase<CharacterMng>.Inst.GetCharacter(other);
 
-        if (tempCharacter == null || tempCharacter.IsDie() || tempCharacter.IsTrap())
+        if (tempCharacter == null || tempCharacter.IsDie() || tempCharacter.IsTrap() || targets.ContainsKey(tempCharacter.gameObject))
             return;
 
         if (!tempCharacter.IsHitPossible(_TABLE_SKILL.TARGET_TYPE.TARGET, character.info.party_id))
@@ -179,7 +179,7 @@ public class Sight : MonoBehaviour
         // sphere.
         tempCharacter.On_Die += On_Die_Target;
 
-        targets.Add(other.gameObject, tempCharacter);
+        targets.Add(tempCharacter.gameObject, tempCharacter);
 
         if (On_TriggerEnter != null) {
             On_TriggerEnter(tempCharacter);
@@ -188,7 +188,7 @@ public class Sight : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (!targets.ContainsKey(other.gameObject))
+        if (targets.Count == 0)
             return;
 
         if (character == null || character.gameObject == other.transform.gameObject)
@@ -196,7 +196,7 @@ public class Sight : MonoBehaviour
 
         Character tempCharacter = SingletonBase<CharacterMng>.Inst.GetCharacter(other);
 
-        if (tempCharacter == null || tempCharacter.IsTrap())
+        if (tempCharacter == null || tempCharacter.IsTrap() || !targets.ContainsKey(tempCharacter.gameObject))
             return;
 
         if (!tempCharacter.IsHitPossible(_TABLE_SKILL.TARGET_TYPE.TARGET, character.info.party_id))
