@@ -288,7 +288,7 @@ public class Skill_Option_List
     //아이템 장착시
     public void On_EquipItemAvatar(uint dwPlayerID, int nAvatarSerial, int nEquip_slot, int nSerial)
     {
-        if (character == null || orig_player_id != dwPlayerID || avatar_serial != nAvatarSerial)
+        if (character != null && orig_player_id == dwPlayerID && avatar_serial == nAvatarSerial)
         {
             Add(nSerial);
         }
@@ -297,7 +297,7 @@ public class Skill_Option_List
     //아이템 해제시
     public void On_UnEquipItemAvatar(uint dwPlayerID, int nAvatarSerial, int nEquip_slot, int nSerial)
     {
-        if (character == null || orig_player_id != dwPlayerID || avatar_serial != nAvatarSerial)
+        if (character != null && orig_player_id == dwPlayerID && avatar_serial == nAvatarSerial)
         {
             Del(nSerial);
         }
