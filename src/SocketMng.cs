@@ -345,14 +345,14 @@ public class SocketMng : SingletonBase<SocketMng>
 		}
 		catch
 		{
-			// The OK button runs OnErrorRelogin whatever phase failed. Button handlers are given
+			// The OK button runs the relogin that matches the phase that failed. Button handlers are given
 			// as method-name strings, so renaming a method silently breaks its button.
 			UIMessagebox.MessageBox messageBox = new UIMessagebox.MessageBox();
 			messageBox.strTitle = ScriptLocalization.Get("Error", false);
 			messageBox.strMessage = ScriptLocalization.Get("FailConnectServer", false);
 			messageBox.Type = UIMessagebox.TYPE.BASIC;
 			messageBox.ButtonType = UIMessagebox.BUTTON_TYPE.OK_CANCEL;
-			messageBox.strOkFuncName = "OnErrorRelogin";
+			messageBox.strOkFuncName = (this.behaviorState == SocketMng.BehaviorState.OpenSession) ? "OnSessionRelogin" : ((this.behaviorState == SocketMng.BehaviorState.OpenGame) ? "OnGameRelogin" : "OnErrorRelogin");
 			messageBox.strCancelFuncName = "OnSoftReboot";
 			messageBox.goTarget = base.gameObject;
 			SingletonBase<UIMessageboxMng>.Inst.AddMessageBox(messageBox);
