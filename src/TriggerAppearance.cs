@@ -94,7 +94,10 @@ public class TriggerAppearance : TriggerControlledBase
             yield return new WaitForSeconds(2.0f);
             // The nav agent is only re-enabled after the rise, and normal gravity of -9.8 is
             // restored with it.
-            character.nav_agent.enabled = true;
+            if (character.nav_agent)
+            {
+                character.nav_agent.enabled = true;
+            }
             character.controller_move_info.gravity.y = -9.8f;
         }
 
