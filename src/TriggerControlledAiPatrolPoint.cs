@@ -23,7 +23,7 @@ public class TriggerControlledAiPatrolPoint : TriggerControlledBase
     {
         // patrolWayPoints must be non-empty here even when patrolWayMultiPoints is the list being
         // used.
-        if (false == IsPossible(other) || 0 == patrolWayPoints.Length)
+        if (false == IsPossible(other) || null == patrolWayPoints || 0 == patrolWayPoints.Length)
         {
             return;
         }
