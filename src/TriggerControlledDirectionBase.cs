@@ -58,9 +58,8 @@ public class TriggerControlledDirectionBase : TriggerControlledBase
 			return;
 		}
 
-		// The box center is offset in world axes, not by the transform's rotation, so a rotated
-		// box with a nonzero center is placed off its local center.
-		Vector3 center = transform.position + box_collider.center;
+		// The box center is given in local space, so it is transformed by the full transform.
+		Vector3 center = transform.TransformPoint(box_collider.center);
 		switch (direction_type)
 		{
 		case Direction.RIGHT:
