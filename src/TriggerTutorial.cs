@@ -576,7 +576,10 @@ public class TriggerTutorial : MonoBehaviour
             {
                 target = next_func.target_object;
             }
-            target.SendMessage(next_func.func_name, SendMessageOptions.DontRequireReceiver);
+            if (target != null)
+            {
+                target.SendMessage(next_func.func_name, SendMessageOptions.DontRequireReceiver);
+            }
 
             // When a timer is set, the next trigger is run directly after the delay and skips the
             // lobby pool. Without a timer, it is queued under its own lobby state and waits for
@@ -834,7 +837,7 @@ public class TriggerTutorial : MonoBehaviour
         if (send_packet)
         {
             send_packet = false;
-            SingletonBase<TutorialMng>.Inst.SetTutorialPacket((int)play_tutorial_state, cur_state_index, Apply);
+            SingletonBase<TutorialMng>.Inst.SetTutorialPacket((int)play_tutorial_state, cur_state_index, ApplyPopup);
             
 
             return;
@@ -1165,9 +1168,11 @@ public class TriggerTutorial : MonoBehaviour
                 }
                 else
                 {   // <- 기본처리
-                    // This path has no bounds check. An index at or past childCount makes GetChild
-                    // throw.
-                    target_transform = target.transform.GetChild(parent_index);
+                    // An index at or past childCount leaves the target unset.
+                    if (parent_index < target.transform.childCount)
+                    {
+                        target_transform = target.transform.GetChild(parent_index);
+                    }
                 }
 
                 // <- 하위가 존재하는 경우 처리(if-1. 오브젝트이름을 지정, if-2. 인덱스로 찾기)
