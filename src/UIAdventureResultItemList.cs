@@ -203,7 +203,10 @@ public class UIAdventureResultItemList : MonoBehaviour
 		item_count = 0;
 
 		list_reward_info.Sort( RewardSort );
-		ui_sequential_activer.list_active.Clear();
+		if( ui_sequential_activer )
+		{
+			ui_sequential_activer.list_active.Clear();
+		}
 
 		for( int i = 0; i < list_reward_info.Count; ++i )
 		{
