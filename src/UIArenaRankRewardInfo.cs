@@ -10,8 +10,7 @@ public class UIArenaRankRewardInfo : UIBase {
 	public UILabel txt_item_count;
 
 	/// <summary>
-	/// Both lookups may miss; the item paths allow for null, but the title reads the match row
-	/// directly.
+	/// Both lookups may miss; the item paths and the title allow for null.
 	/// </summary>
 	public void Set(_TABLE_ARENA_RANK_REWARD.INFO tb_rank_reward_info) {
         _TABLE_ITEM tb_item = TableManager.Inst.m_TABLE_ITEM.Find(tb_rank_reward_info.dwItem_index);
@@ -26,7 +25,9 @@ public class UIArenaRankRewardInfo : UIBase {
 		if ( txt_title ) {
 			// A row with both rank limits set is labelled as a rank range; otherwise it is
 			// labelled by its minimum point.
-			if( tb_arena_match.dwRank_Min > 0 && tb_arena_match.dwRank_Max > 0 ){
+			if( tb_arena_match == null ){
+				txt_title.text = string.Empty;
+			}else if( tb_arena_match.dwRank_Min > 0 && tb_arena_match.dwRank_Max > 0 ){
 				txt_title.text = StringMng.GetRankString((int)tb_arena_match.dwRank_Min,(int)tb_arena_match.dwRank_Max);
 			}else{
 				txt_title.text = StringMng.GetPointGreaterString(tb_arena_match.dwGrade_Point_Min);
