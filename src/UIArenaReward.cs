@@ -122,9 +122,8 @@ public class UIArenaReward : MonoBehaviour {
 		int cur_count = 0;
 		int max_count = 0;
 		UIArenaReward.GetQuestCount (tb_arena_quest, type_index, out cur_count, out max_count);
-		// Needs the current count strictly above the clear count; an exact match does not count as
-		// claimable.
-		return cur_count > max_count;
+		// Needs the current count to reach the clear count; an exact match counts as claimable.
+		return cur_count >= max_count;
 	}
 	#endregion
 }
