@@ -138,7 +138,7 @@ public class UIArrow : UIBase
 	{		
         if(fx_pack_custom != null)
         {
-            Destroy(fx_pack_custom);
+            Destroy(fx_pack_custom.gameObject);
             fx_pack_custom = null;
         }
 
@@ -231,7 +231,7 @@ public class UIArrow : UIBase
 				arrow_direction_value = -1.0f;
 				tween_arrow_1.SetActive(false);
 				tween_arrow_2.SetActive(true);
-				tween_arrow_1.transform.localRotation = Quaternion.Euler(0,0,90);
+				tween_arrow_2.transform.localRotation = Quaternion.Euler(0,0,90);
 				arrow = tween_arrow_2;
 				arrow_widget = tween_widget_2;
 				arrow_widget.pivot = UIWidget.Pivot.Left;	
@@ -243,7 +243,7 @@ public class UIArrow : UIBase
 				arrow_direction_value = 1.0f;
 				tween_arrow_1.SetActive(false);
 				tween_arrow_2.SetActive(true);
-				tween_arrow_1.transform.localRotation = Quaternion.Euler(0,0,-90);
+				tween_arrow_2.transform.localRotation = Quaternion.Euler(0,0,-90);
 				arrow = tween_arrow_2;
 				arrow_widget = tween_widget_2;
 				arrow_widget.pivot = UIWidget.Pivot.Right;
