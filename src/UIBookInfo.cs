@@ -301,6 +301,9 @@ public class UIBookInfo : MonoBehaviour
 
 		string	[] arr	= {"UI_star_01", "UI_star_02", "UI_star_03", "UI_star_04"};
 
+		if(index >= arr.Length)
+			return null;
+
 		return arr[index];
 	}
 
