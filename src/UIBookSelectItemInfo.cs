@@ -100,6 +100,12 @@ public class UIBookSelectItemInfo : MonoBehaviour
 			if (icon_skills[i])
 				icon_skills[i].Init(true);
 		}
+
+		for (int i = 0; i < txt_skill_command.Length; ++i)
+		{
+			if (txt_skill_command[i])
+				txt_skill_command[i].Set(string.Empty);
+		}
 	}
 	
 	public void SetMonsterAbility(_TABLE_CREATURE _tb_creature, Ability _ability)
