@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Scrolling credits built from the Credit XML resource; the scroll distance grows with the total
@@ -44,7 +45,7 @@ public class UICredits : UIBase {
         XMLNode node = parser.Parse(data);
 
         XMLNode creditRoot = node.GetNode("CreditRoot>0");
-        tween_pos.duration = float.Parse(creditRoot.GetValue("@delay"));
+        tween_pos.duration = float.Parse(creditRoot.GetValue("@delay"), CultureInfo.InvariantCulture);
 
         XMLNodeList creditNodeList = creditRoot.GetNodeList("creditDatas>0>creditData");
 
@@ -76,10 +77,10 @@ public class UICredits : UIBase {
     {
         float[] result = new float[4];
 
-        result[0] = float.Parse(str.Substring(0, 5));
-        result[1] = float.Parse(str.Substring(7, 5));
-        result[2] = float.Parse(str.Substring(14, 5));
-        result[3] = float.Parse(str.Substring(21, 5));
+        result[0] = float.Parse(str.Substring(0, 5), CultureInfo.InvariantCulture);
+        result[1] = float.Parse(str.Substring(7, 5), CultureInfo.InvariantCulture);
+        result[2] = float.Parse(str.Substring(14, 5), CultureInfo.InvariantCulture);
+        result[3] = float.Parse(str.Substring(21, 5), CultureInfo.InvariantCulture);
 
         return result;
     }
