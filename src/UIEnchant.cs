@@ -485,6 +485,7 @@ public class UIEnchant : UIBase
 		// panel in place of the enchant gauge.
 		if(item.Is_Item || item.Is_Monster_Item || item.Is_Costume)
 		{
+			bIsCompose = false;
 			if(obj_item){ obj_item.SetActive(true); }
 			if(obj_monster){ obj_monster.SetActive(false); }
 			if(obj_item_compose){ obj_item_compose.SetActive(false); }
