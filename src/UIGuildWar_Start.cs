@@ -55,7 +55,8 @@ public class UIGuildWar_Start : UIBase
 	{
 		// With no matched enemy, only our team can be shown. The stored choice is reused only if
 		// the same player made it; otherwise isMyTeamMember decides.
-		if(SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.m_guildwarmatchingInfo.enermy == null)
+		if(SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.m_guildwarmatchingInfo == null ||
+			SingletonBase<GameDataMng>.Inst.mGuildWarInfoMng.m_guildwarmatchingInfo.enermy == null)
 			return true;
 
 		// 내가 마지막에 설정한 유저의 uid가 정상적인 값이면
