@@ -45,7 +45,7 @@ public class UIHelpWindow : UIMessagebox
 		if(nPage-1 >= 0)
 		{
 			nPage--;
-			img_main = list_img_tutorial[nPage];
+			ShowPage();
 			SetPageIndex();
 		}
 	}
@@ -55,7 +55,7 @@ public class UIHelpWindow : UIMessagebox
 		if(list_img_tutorial.Count > nPage+1)
 		{
 			nPage++;
-			img_main = list_img_tutorial[nPage];
+			ShowPage();
 			SetPageIndex();
 		}
 	}
@@ -74,13 +74,22 @@ public class UIHelpWindow : UIMessagebox
 				
 		for(int ii=0; user_data.Length>ii; ii++)
 		{
-			UISprite spr = new UISprite();							
+			GameObject go = new GameObject("tutorial_sprite");
+			go.SetActive(false);
+			go.transform.parent = transform;
+			UISprite spr = go.AddComponent<UISprite>();
 			spr.atlas = SingletonBase<ResourceManager>.Inst.Load<UIAtlas>(user_data[ii].path, false);
 			spr.spriteName = user_data[ii].name;			
 			list_img_tutorial.Add(spr);
 		}
 
 		// An empty user_data leaves the list empty, and this indexing throws.
-		img_main = list_img_tutorial[nPage];
+		ShowPage();
+	}
+
+	private void ShowPage()
+	{
+		img_main.atlas = list_img_tutorial[nPage].atlas;
+		img_main.spriteName = list_img_tutorial[nPage].spriteName;
 	}
 }
