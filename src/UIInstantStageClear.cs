@@ -62,9 +62,9 @@ public class UIInstantStageClear : UIBase {
         count_limit = SingletonBase<GameDataMng>.Inst.cur_player.clear_limit;
         // The count is the smallest of 10, the VIP cap, the clear limit, the stored clear tickets,
         // and how many runs both ticket stocks afford. Example: 7 clear tickets at 2 each and 20
-        // leader tickets at 5 each give floor(min(3.5, 4)) = 3. A zero cost divides to infinity or
-        // NaN before the floor.
-        count_possible = Mathf.Min(new int[] { 10, (int)SingletonBase<GameDataMng>.Inst.cur_vip_info.dwMaxClearTicketLimit, count_limit, Instant_cur, (int)Mathf.Floor(Mathf.Min( (float)Instant_cur /instant_use, (float)ticket_cur /ticket_use) ) });
+        // leader tickets at 5 each give floor(min(3.5, 4)) = 3. A zero leader ticket cost does not
+        // limit the count; a zero clear ticket cost divides to infinity or NaN before the floor.
+        count_possible = Mathf.Min(new int[] { 10, (int)SingletonBase<GameDataMng>.Inst.cur_vip_info.dwMaxClearTicketLimit, count_limit, Instant_cur, (int)Mathf.Floor(Mathf.Min( (float)Instant_cur /instant_use, (ticket_use > 0 ? (float)ticket_cur /ticket_use : 10f)) ) });
         count = count_possible;
         
         if (sld_count)
