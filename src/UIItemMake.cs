@@ -331,6 +331,10 @@ public class UIItemMake : UIBase
 					is_lack_material = true;
 				}
 			}
+			else if (tb_recipe.dwMaterialCount[i] > 0)
+			{
+				is_lack_material = true;
+			}
 			txt_material_items_count[i].text = StringMng.Format("{0}/{1}", text, tb_recipe.dwMaterialCount[i]);
 		}
 		for (int j = 0; j < ui_items_skill.Length; j++)
