@@ -435,7 +435,7 @@ public class UIItemMix : UIBase
         {
             string strHaveCount = string.Empty;
             // If the player holds none of the material, the owned text stays empty and the lock
-            // keeps its previous state.
+            // is shown whenever any amount is needed.
             Item item = SingletonBase<ItemMng>.Inst.GetMaterial((uint)SingletonBase<GameDataMng>.Inst.cur_player_id, (int)_tb_item.dwID);
             if (item != null)
             {
@@ -450,6 +450,10 @@ public class UIItemMix : UIBase
                 {
                     slot_data[nSlotIndex].spr_lock.SetActive(false);
                 }
+            }
+            else
+            {
+                slot_data[nSlotIndex].spr_lock.SetActive(nCount > 0);
             }
             slot_data[nSlotIndex].txt_name.text = StringMng.Format("{0}/{1}", strHaveCount, nCount);
         }
@@ -633,8 +637,8 @@ public class UIItemMix : UIBase
     /// <summary>
     /// The quantity is the smallest owned / needed across the materials, capped by the recipe's max
     /// count. Example: max 10; material 1 needs 3 with 10 owned, giving 3; material 2 needs 2 with
-    /// 9 owned, giving 4. The result is 3. A material with no table row, a count of 0 or no
-    /// inventory entry sets no limit. A null recipe gives 1.
+    /// 9 owned, giving 4. The result is 3. A material with no table row or a count of 0 sets no
+    /// limit; one with no inventory entry gives 0. A null recipe gives 1.
     /// </summary>
     private int GetMaxMixNumber(_TABLE_ITEM_MIX _tb_maxitem)
     {
@@ -679,6 +683,10 @@ public class UIItemMix : UIBase
                 int mixNumber = item.material_data.nCount / nMaterialCount;
                 if (mixNumber < maxCount)
                     maxCount = mixNumber;
+            }
+            else
+            {
+                maxCount = 0;
             }
         }
     }
