@@ -128,9 +128,9 @@ public class UIItemMixInfo : MonoBehaviour
             return;
 
         // 아이콘 설정
+        tb_item = TableManager.Inst.m_TABLE_ITEM.Find(tb_item_mix.dwOutputID);
         if (ui_icon != null)
         {
-            tb_item = TableManager.Inst.m_TABLE_ITEM.Find(tb_item_mix.dwOutputID);
             if (tb_item != null)
             {
                 ui_icon.SetTextureFromItemIndex(tb_item.dwID);
@@ -142,7 +142,7 @@ public class UIItemMixInfo : MonoBehaviour
         {
             // Category 3 recipes are listed for every class (see AddRecipe), so they show which
             // class can use the output.
-            if (tb_item_mix.dwCategoryID == 3u)
+            if (tb_item_mix.dwCategoryID == 3u && tb_item != null)
             {
                 txt_equip_type.gameObject.SetActive(true);
                 txt_equip_type.Set("OnlyUseClass", true, true, SingletonBase<ItemMng>.Inst.class_names[tb_item.dwReqClass]);
