@@ -100,7 +100,7 @@ public class UIItemSkillInit : MonoBehaviour
     {
         // Nothing is sent unless at least one skill is selected. Any reset type outside the three
         // cases is sent without a currency check.
-        if (1 > m_Count) return;
+        if (1 > m_Count || null == tb_recipe) return;
         int useCashCount = (int)(tb_recipe.dwResetCost * m_Count);
         switch (tb_recipe.dwResetType)
         {
