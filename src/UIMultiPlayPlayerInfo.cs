@@ -42,10 +42,15 @@ public class UIMultiPlayPlayerInfo : MonoBehaviour
         state = _state;
 
         // The enum value is used as an index into activer_state, so the array order must follow
-        // WAIT, INVITE, OPEN, CLOSE. Here only the new state's object is switched on; the others
-        // are left as they are.
+        // WAIT, INVITE, OPEN, CLOSE. Here the new state's object is switched on and the others
+        // are switched off.
         if  (activer_state == null || activer_state.Length <= (int)state)
             return;
+
+        for (int i = 0; i < activer_state.Length; ++i) {
+            if (i != (int)state && activer_state[i] != null)
+                activer_state[i].gameObject.SetActive(false);
+        }
 
         if  (activer_state[(int)state] == null)
             return;
