@@ -35,6 +35,15 @@ public class UINavigation : MonoBehaviour
 
     void LateUpdate()
     {
+        if (target == null)
+        {
+            if (img_arrow.gameObject.activeSelf)
+            {
+                img_arrow.gameObject.SetActive(false);
+            }
+            return;
+        }
+
         if (target == null || 
             SingletonBase<UINavigationMng>.Get == null ||
             SingletonBase<CameraMng>.Get == null ||
