@@ -93,10 +93,16 @@ public class UINewStageButton : MonoBehaviour
 			if(type_open) {
 				type_open.SetActive(true);
 			}
+			if(type_close) {
+				type_close.SetActive(false);
+			}
 		}
 		else {
 			if(type_close) {
 				type_close.SetActive(true);
+			}
+			if(type_open) {
+				type_open.SetActive(false);
 			}
 		}
 	}
