@@ -162,9 +162,9 @@ public class UINpcTalk : UIBase
         SetButton(m_start_index);
         SetNpcImg();
         SetTitle(string.Empty);
+        base.gameObject.SetActive(true);
         if (!m_script_pause)
             Pause(false);
-        base.gameObject.SetActive(true);
     }
 
     public void SetTitle(string title)
@@ -209,7 +209,7 @@ public class UINpcTalk : UIBase
             return false;
         }
 
-        SetCreaturePause(true);
+        SetCreaturePause(false);
 
 
         m_tbl_talk = tbl_talk;
