@@ -150,6 +150,8 @@ public class UIRoulette : UIBase {
 	{
 		if(this != null && code > 0)
 			RoulletteStart(index, count);
+		else if(this != null)
+			stateRoulette = STATE.READY;
 		return code;
 	}
 
@@ -308,6 +310,8 @@ public class UIRoulette : UIBase {
 				});
 				SingletonBase<SocketMng>.Inst.PacketManager.Send_RouletteStart2();
 			}
+
+			stateRoulette = STATE.NETWORK;
 		}
 	}
 
