@@ -139,6 +139,8 @@ public class UIScreenShotToTexture : UIBase
             Util.FileWriteAllBytes(filePath, bytes, "ScreenShotSaveFail");
             Debug.Log("ScreenShot File : " + filePath);
 
+           if (Application.platform == RuntimePlatform.Android)
+           {
             string phoneScreenShotDir = "/storage/emulated/0/DCIM/CrazyDragon";
             string phoneImagePath = phoneScreenShotDir + "/" + filename;
 
@@ -155,6 +157,7 @@ public class UIScreenShotToTexture : UIBase
 		   // Asks the Android media scanner to index the new file so it appears in the gallery.
 		   AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", "android.intent.action.MEDIA_SCANNER_SCAN_FILE", uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + phoneImagePath));
 		   activity.Call("sendBroadcast", intent);
+           }
 
 		}
 
