@@ -104,9 +104,11 @@ public class UISkillButton : MonoBehaviour
 			
 			
 			// 잠깐 이팩트 출력
-			float scale = icon_next_skill.transform.localScale.x;
-			Transform trans = icon_next_skill.transform;
-			SingletonBase<FXMng>.Inst.FirePack("Fx/FxPacks/UI_NGUI/Common/fxPack_NGUI_Btn_SkillAppear_01", trans, null, Vector3.zero, Vector3.zero, scale, 2.0F,1.0f, true);
+			if (icon_next_skill) {
+				float scale = icon_next_skill.transform.localScale.x;
+				Transform trans = icon_next_skill.transform;
+				SingletonBase<FXMng>.Inst.FirePack("Fx/FxPacks/UI_NGUI/Common/fxPack_NGUI_Btn_SkillAppear_01", trans, null, Vector3.zero, Vector3.zero, scale, 2.0F,1.0f, true);
+			}
 			
 		}
 	}
