@@ -224,6 +224,7 @@ public class UITalk : UIBase {
 		f_invoke_time = 0.0f;
 		is_quest_alarm = false;
 		is_communion_alarm = false;
+		m_tbl_talk = null;
 
 		dic_npc_texture.Clear();
 	}
@@ -328,11 +329,11 @@ public class UITalk : UIBase {
 		SetButton (m_start_index);
 		SetTitle (string.Empty);
 
+		this.gameObject.SetActive (true);
+
 		if(!m_script_pause){
 			Pause (false);
 		}
-
-		this.gameObject.SetActive (true);
 	}
 
 	public void SetNpc(int nStartIndex ,int nEndIndex, NpcMng.TYPE _npc_type){
@@ -439,7 +440,7 @@ public class UITalk : UIBase {
 						UIButton pos_target_btn = NGUITools.AddMissingComponent<UIButton>(pos_target_object);
 						EventDelegate evt = new EventDelegate();
 						evt.Set(this, "OnClickClose");
-						pos_target_btn.onClick.Add(evt);
+						EventDelegate.Add(pos_target_btn.onClick, evt, true);
 
 						touch_block.transform.parent = pos_target_object.transform.parent;
 						NGUITools.SetChild(pos_target_object, show_tween[4]);
@@ -475,7 +476,7 @@ public class UITalk : UIBase {
 						UIButton pos_target_btn = NGUITools.AddMissingComponent<UIButton>(pos_target_object);
 						EventDelegate evt = new EventDelegate();
 						evt.Set(this, "OnClickClose");
-						pos_target_btn.onClick.Add(evt);
+						EventDelegate.Add(pos_target_btn.onClick, evt, true);
 						NGUITools.SetChild(pos_target_object, show_tween[4]);
 					}
 					else{

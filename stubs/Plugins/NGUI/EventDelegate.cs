@@ -219,4 +219,10 @@ public class EventDelegate
             if (d != null && d.Equals(ev)) return;
         list.Add(ev);
     }
+
+    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    {
+        if (ev != null) ev.oneShot = oneShot;
+        Add(list, ev);
+    }
 }
