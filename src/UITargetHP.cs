@@ -138,7 +138,7 @@ public class UITargetHP : MonoBehaviour {
 
 	void On_LevelUp(Character defender){
 		if (this.target == defender) {
-			int diff = (int)UnityEngine.Mathf.Ceil(uiProgressSupport.to_value)-defender.info.ability.hp;
+			int diff = defender.info.ability.hp-(int)UnityEngine.Mathf.Ceil(uiProgressSupport.to_value);
 			uiProgressSupport.AddValue(diff);
 		}
 	}
