@@ -24,8 +24,15 @@ public class UITimeActive : MonoBehaviour
 		if(disable_execute)
 		{
 			StopCoroutine("Execute");
-			// On disable, targets receive the opposite of active after the delay.
-			StartCoroutine("Execute", !active);
+			// On disable, targets receive the opposite of active after the delay,
+			// or at once when the object itself is inactive and cannot run a coroutine.
+			if(gameObject.activeInHierarchy)
+				StartCoroutine("Execute", !active);
+			else if(targets != null)
+			{
+				for(int i = 0; i < targets.Length; i++)
+					targets[i].SetActive(!active);
+			}
 		}
 	}
 
