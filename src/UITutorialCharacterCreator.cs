@@ -463,6 +463,10 @@ public class UITutorialCharacterCreator : UIBase {
 			return;
 		}
 
+		if ( character[toggle_index] == null ) {
+			return;
+		}
+
 		// Sends the previous choice back to the waiting point, hidden, before the new one is
 		// shown.
 		if ( select_character ) {
