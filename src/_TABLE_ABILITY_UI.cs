@@ -77,9 +77,8 @@ public class _TABLE_ABILITY_UI
 			return;
 		}
 		int num = 0;
-		// With bVisible, zero values are shown too and the limit is at least 3, so arrays shorter
-		// than 3 can be indexed past their end.
-		int num2 = (!bVisible) ? Mathf.Min(_name.Length, 4) : Mathf.Max(_name.Length, 3);
+		// With bVisible, zero values are shown too and the limit is the full label count.
+		int num2 = (!bVisible) ? Mathf.Min(_name.Length, 4) : _name.Length;
 		for (int i = 0; i < 26; i++)
 		{
 			if (this.dwValue[i] == 1u && (_info.value[i] > 0f || bVisible))
@@ -108,7 +107,7 @@ public class _TABLE_ABILITY_UI
 			return;
 		}
 		int num = 0;
-		int num2 = (!bVisible) ? Mathf.Min(_name.Length, 4) : Mathf.Max(_name.Length, 3);
+		int num2 = (!bVisible) ? Mathf.Min(_name.Length, 4) : _name.Length;
 		for (int i = 0; i < 26; i++)
 		{
 			if (this.dwValue[i] == 1u && (_info.value[i] > 0f || bVisible))
