@@ -225,8 +225,8 @@ public class csFxPack : MonoBehaviour, iCsFxInterface {
 	{
 		if(STATE == FxSTATE.PLAY)
 		{
-			// Time advances at playback speed, but the delay below is also divided by speed. As a
-			// result, the speed factor affects delays twice.
+			// Time advances at playback speed, so the delay below is compared without further
+			// scaling.
 			_fTimeElapsed += Time.deltaTime*FxPlaybackSpeed;
 			
 			if(!REUSABLE)
@@ -249,7 +249,7 @@ public class csFxPack : MonoBehaviour, iCsFxInterface {
 				if(fx == null || fx.FxUnit == null || fx.bFired)
 				{	continue;	}
 				
-				if(_fTimeElapsed >= fx.StartDelay*(1f/FxPlaybackSpeed))
+				if(_fTimeElapsed >= fx.StartDelay)
 				{
 					if(fx.bInstantiated)
 					{
