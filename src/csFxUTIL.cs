@@ -68,7 +68,7 @@ public class csFxUTIL
 		
 		Mesh mesh;
         // 에디터 모드에서만 동작
-		if(Application.isEditor)
+		if(Application.isEditor && !Application.isPlaying)
 		{	mesh = filter.sharedMesh;}
 		else
 		{	mesh = filter.mesh;	}
