@@ -83,6 +83,8 @@ namespace Game.Tests
             Assert.True(Pump(() => World.Find<UIHotTime>() != null));
             UnityEngine.Engine.RunFrames(2);
             Assert.True(Pump(() => pm.IsEmptySendPackets()));
+            // its next hot time request (due after 300 game seconds, which the wait below may pass) would go unanswered too
+            World.Find<UIHotTime>().CancelInvoke("RequestHotTimeInfo");
             using var server = new SilentServer();
             var socket = new CommonSocket(new[] { server.EndPoint }, pm);
             bool open = false;
