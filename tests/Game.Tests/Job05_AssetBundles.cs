@@ -70,6 +70,20 @@ namespace Game.Tests
             Assert.True(Pump(() => ResourceManager.Inst.IsCache("test/async.bytes"), 5));
         }
 
+        // A load request that names one asset twice still completes, so the loads queued behind it go on.
+        [Fact]
+        public void AQueuedLoadNamingAnAssetTwiceCompletes()
+        {
+            Job10_PlayerData.LogIn();
+            AsyncLoadHelper.Inst.enabled = true;
+            bool done = false;
+            var info = new AsyncLoadHelper.INFO { On_LoadComplete = (data, loaded) => done = true };
+            info.load_infos.Add(new AsyncLoadHelper.LOAD_INFO(false, "Table/TABLE_ITEM.json"));
+            info.load_infos.Add(new AsyncLoadHelper.LOAD_INFO(false, "Table/TABLE_ITEM.json"));
+            AsyncLoadHelper.Inst.Add(info);
+            Assert.True(Pump(() => done, 600));
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
