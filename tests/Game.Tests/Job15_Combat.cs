@@ -47,6 +47,11 @@ namespace Game.Tests
             Assert.Equal(hp - damage, goblin.info.ability.hp);
             hero.attackbox.SendMessage("OnTriggerStay", body);
             Assert.Equal(hp - damage, goblin.info.ability.hp);
+            // a collider on a child of the goblin (a model's hit box) belongs to the goblin already hit this swing
+            Collider child = new GameObject("HitBox", typeof(BoxCollider)).GetComponent<Collider>();
+            child.transform.parent = goblin.transform;
+            hero.attackbox.SendMessage("OnTriggerStay", child);
+            Assert.Equal(hp - damage, goblin.info.ability.hp);
             World.NoErrors();
         }
 
