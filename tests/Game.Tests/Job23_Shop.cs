@@ -119,6 +119,24 @@ namespace Game.Tests
             }
         }
 
+        // Two quick taps on the wheel before the server answers spend one spin, not two.
+        [Fact]
+        public void TwoTapsBeforeTheReplySpinTheRouletteOnce()
+        {
+            PlayerRecord me = Job11_UIFramework.SignIn(d => d.nGold = 1000);
+            UIRoulette wheel = UIMng.Inst.OpenUI<UIRoulette>(UIMng.UIID.ROULETTE, true, true);
+            Job11_UIFramework.Replies();
+            wheel.RoulletteClick();
+            wheel.RoulletteClick();
+            Job11_UIFramework.Replies();
+            Assert.Equal("2", wheel.m_LabelremainCount.text);
+            lock (World.Server.Store.Lock)
+            {
+                Assert.Equal(900, me.Data.nGold);
+                Assert.Single(me.Mails);
+            }
+        }
+
         // An in-app purchase goes to the store, which answers unpaid: the player is told, no purchase packet, no gems.
         [Fact]
         public void InAppPurchaseIsAnsweredUnpaid()
