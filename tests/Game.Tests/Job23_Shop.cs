@@ -137,6 +137,19 @@ namespace Game.Tests
             }
         }
 
+        // A spin the server refuses (too little gold) leaves the wheel ready to tap again.
+        [Fact]
+        public void ARefusedSpinLeavesTheRouletteReady()
+        {
+            Job11_UIFramework.SignIn(d => d.nGold = 50);
+            UIRoulette wheel = UIMng.Inst.OpenUI<UIRoulette>(UIMng.UIID.ROULETTE, true, true);
+            Job11_UIFramework.Replies();
+            wheel.RoulletteClick();
+            Job11_UIFramework.Replies();
+            Assert.Equal(UIRoulette.STATE.READY, wheel.stateRoulette);
+            Assert.Equal("3", wheel.m_LabelremainCount.text);
+        }
+
         // An in-app purchase goes to the store, which answers unpaid: the player is told, no purchase packet, no gems.
         [Fact]
         public void InAppPurchaseIsAnsweredUnpaid()
