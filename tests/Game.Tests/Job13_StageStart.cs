@@ -198,6 +198,16 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A stage that costs no tickets (1000101) can be swept with no tickets left: three clear tickets allow three runs.
+        [Fact]
+        public void ASweepOfAStageWithoutTicketCostIsLimitedByClearTicketsOnly()
+        {
+            StagePlay.Login(0, d => { d.MaterialData[0].nItemID = 9001; d.MaterialData[0].nCount = 3; });
+            UIInstantStageClear sweep = SingletonBase<UIMng>.Inst.OpenUI<UIInstantStageClear>(UIMng.UIID.INSTANT_STAGE_CLEAR, false, true);
+            sweep.Set(1000101);
+            Assert.Equal("3", sweep.txt_count_possible.text);
+        }
+
         // The stage's ranking lists the players' best clear times, fastest first, one row each.
         [Fact]
         public void TheStageRankingListsTheClears()
