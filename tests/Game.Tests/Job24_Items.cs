@@ -141,6 +141,29 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A monster's compose chosen first, then the blade: an enchanted spare (+2) clicked as material still asks first and
+        // stays unchosen.
+        [Fact]
+        public void AnEnchantedMaterialAsksFirstAfterAMonsterCompose()
+        {
+            Job11_UIFramework.SignIn(d =>
+            {
+                d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1;
+                d.ItemData[1].nSerial = Spare; d.ItemData[1].nItemID = 10004; d.ItemData[1].nCount = 1; d.ItemData[1].nEnchant = 2;
+                d.MonsterData[0].nSerial = 901; d.MonsterData[0].nMonsterID = 2011; d.MonsterData[0].nLevel = 1; d.MonsterData[0].nEnchant = 5;
+            });
+            UIEnchant enchant = UIMng.Inst.OpenUI<UIEnchant>(UIMng.UIID.ENCHANT, true, true);
+            Engine.RunFrames(2);
+            uint pid = (uint)GameDataMng.Inst.cur_player_id;
+            enchant.ReSet(ItemMng.Inst.GetMonster(pid, 901));
+            enchant.ReSet(ItemMng.Inst.GetItem(pid, Blade));
+            UIItem cell = ItemMng.Inst.GetItem(pid, Spare).GetUI(UIMng.UIID.ENCHANT);
+            cell.On_Click(cell);
+            Engine.RunFrames(2);
+            Assert.True(UIMessageboxMng.Inst.IsOpen());
+            Assert.False(cell.toggle_select.value);
+        }
+
         // Too little gold for the materials: the screen says so and sends nothing.
         [Fact]
         public void TooLittleGoldSendsNothing()
