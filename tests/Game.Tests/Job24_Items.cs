@@ -164,6 +164,22 @@ namespace Game.Tests
             Assert.False(cell.toggle_select.value);
         }
 
+        // In a stage, equipping the blade with a skill option (1101) gives the hero that option, and unequipping it takes it away.
+        [Fact]
+        public void EquippingAnItemWithASkillOptionGivesItToTheHero()
+        {
+            StagePlay.StartStage(d => { d.ItemData[0].nSerial = Blade; d.ItemData[0].nItemID = 10001; d.ItemData[0].nCount = 1; d.ItemData[0].nRandomSkill[0] = 1101; });
+            Skill_Option_List options = PlayerControllerMng.Inst.cur.player.character.info.skill_option_list;
+            Assert.False(options.IsIn(101, 1));
+            PacketManager pm = SocketMng.Inst.PacketManager;
+            pm.Send_Equip_Item(0, GameDataMng.Inst.cur_avatar_serial, Blade);
+            Job11_UIFramework.Replies();
+            Assert.Single(options.Get(101, 1));
+            pm.Send_UnEquip_Item(0, GameDataMng.Inst.cur_avatar_serial, Blade);
+            Job11_UIFramework.Replies();
+            Assert.Empty(options.Get(101, 1));
+        }
+
         // Too little gold for the materials: the screen says so and sends nothing.
         [Fact]
         public void TooLittleGoldSendsNothing()
