@@ -254,7 +254,7 @@ public sealed partial class PacketManager
 		StringMng.StringToByte(NativeManager.Inst.SecurityKey, ref sendPacket.szSignedKey);
 
 		// 수신 대기
-		AddEventOnce(120002, action);
+		AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_VERSION_2_ID, action);
 
 		SendDirect(sendPacket.nID, sendPacket);
 	}
@@ -297,7 +297,7 @@ public sealed partial class PacketManager
 		StringMng.StringToByte(NativeManager.Inst.SecurityKey, ref sendPacket.szSignedKey);
 
 		// 수신 대기
-		AddEventOnce(120012, action);
+		AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_LOGIN_2_ID, action);
 
 		SendDirect(sendPacket.nID, sendPacket);
 	}
@@ -317,7 +317,7 @@ public sealed partial class PacketManager
 		StringMng.StringToByte(name, ref sendPacket.szNickName);
 
 		// 수신 대기
-		AddEventOnce(10014, action);
+		AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_REGIST_ID, action);
 
 		SendDirect(sendPacket.nID, sendPacket);
 	}

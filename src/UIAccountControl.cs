@@ -155,7 +155,7 @@ public class UIAccountControl : MonoBehaviour
             {
                 // The handler is registered before the request is sent so that the reply cannot
                 // arrive without it; it fires once and returns the code to the packet manager.
-                SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(10020, (o) =>
+                SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(Protocol._PACKET_SERVER_CLIENT_REENTRANCE_ID, (o) =>
                 {
                     Protocol._PACKET_SERVER_CLIENT_REENTRANCE packet = (Protocol._PACKET_SERVER_CLIENT_REENTRANCE)o;
 

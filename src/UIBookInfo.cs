@@ -357,9 +357,9 @@ public class UIBookInfo : MonoBehaviour
 			break;
 
 		case BUTTON_TYPE.RECEIVE:
-			// The handler is registered before sending so the reply to 16002 is not missed; it
+			// The handler is registered before sending so the reply is not missed; it
 			// fires once.
-			SocketMng.Inst.PacketManager.AddEventOnce(16002, (object o) =>
+			SocketMng.Inst.PacketManager.AddEventOnce(_PACKET_SERVER_CLIENT_BOOK_ID, (object o) =>
 			{
 				_PACKET_SERVER_CLIENT_BOOK p = (_PACKET_SERVER_CLIENT_BOOK)o;
 				// The row may have been destroyed by the time the reply arrives; Unity's

@@ -175,7 +175,7 @@ public class UIDayStageEnter : UIBase
     {
         // The one-shot reply handler is registered before the request is sent, so the reply cannot
         // arrive unhandled.
-        SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(10809, new System.Func<object, int>(o =>
+        SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(_PACKET_SERVER_CLIENT_TERRITORY_CHANGE_ID, new System.Func<object, int>(o =>
         {
             _PACKET_SERVER_CLIENT_TERRITORY_CHANGE packet_result = (_PACKET_SERVER_CLIENT_TERRITORY_CHANGE)o;
             // The screen may be destroyed before the reply arrives. In that case only the result

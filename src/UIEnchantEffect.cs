@@ -2279,7 +2279,7 @@ public class UIEnchantEffect : UIBase
 			// The reply handler is registered before the request goes out, so the reply cannot
 			// arrive unhandled. It fires once and only refreshes the points on a positive return
 			// code.
-			SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(10096, delegate(object o)
+			SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(_PACKET_SERVER_CLIENT_RECOMPOSE_MONSTER_ID, delegate(object o)
 			{
 				_PACKET_SERVER_CLIENT_RECOMPOSE_MONSTER packet = (_PACKET_SERVER_CLIENT_RECOMPOSE_MONSTER)o;
 				// Unity's overloaded equality reports a destroyed component as null, so a reply

@@ -62,7 +62,7 @@ public class UIEventWishPond : MonoBehaviour
         BlockUI();
              
         // The handler is registered before the request is sent, so the reply always finds it.
-        SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(10154, delegate (System.Object o)
+        SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(_PACKET_SERVER_CLIENT_EVENT_CASH_ID, delegate (System.Object o)
         {
             _PACKET_SERVER_CLIENT_EVENT_CASH cashEvent = (_PACKET_SERVER_CLIENT_EVENT_CASH)o;
 

@@ -60,7 +60,7 @@ public class UIHotTime : MonoBehaviour
 	{
 		// The handler is registered once before sending, so the reply for this request is caught.
 		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(
-		120016,
+		JalbeRix.Protocol._PACKET_SERVER_CLIENT_EVENT_TIME_ID,
 		(object o) => 
 		{
 			JalbeRix.Protocol._PACKET_SERVER_CLIENT_EVENT_TIME data = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_EVENT_TIME)o;

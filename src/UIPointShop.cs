@@ -22,7 +22,7 @@ public class UIPointShop : UIBase
 
 		AddVIPShop();
 
-		SingletonBase<SocketMng>.Inst.PacketManager.AddEvent(10048, (object o) =>
+		SingletonBase<SocketMng>.Inst.PacketManager.AddEvent(_PACKET_SERVER_CLIENT_BUY_ITEM_ID, (object o) =>
 		{
 			_PACKET_SERVER_CLIENT_BUY_ITEM payload	= (_PACKET_SERVER_CLIENT_BUY_ITEM)o;
 
@@ -52,7 +52,7 @@ public class UIPointShop : UIBase
 		
 		if(SingletonBase<SocketMng>.Get)
 		{
-			SingletonBase<SocketMng>.Get.PacketManager.RemoveEvent(10048, (object o) => { return	0; });
+			SingletonBase<SocketMng>.Get.PacketManager.RemoveEvent(_PACKET_SERVER_CLIENT_BUY_ITEM_ID, (object o) => { return	0; });
 		}
 	}
 

@@ -81,7 +81,7 @@ public class UITimeCompensation : MonoBehaviour
 			return;
 		
 		// The one-shot reply handler is registered before sending so the reply is not missed.
-		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(10164, o =>
+		SingletonBase<SocketMng>.Inst.PacketManager.AddEventOnce(JalbeRix.Protocol._PACKET_SERVER_CLIENT_TIME_COMPENSATION_REQUEST_ID, o =>
 		{
 			var data = (JalbeRix.Protocol._PACKET_SERVER_CLIENT_TIME_COMPENSATION_REQUEST)o;
 			// A destroyed screen compares equal to null in Unity; the reply is then only passed
