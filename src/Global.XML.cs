@@ -844,13 +844,13 @@ public class _TABLE_ENCHANT_MONSTER
 		{
 		// The division is done in float, so a stored 7550 gives 75.5 and values under 100 keep
 		// their fraction. Grades outside 1 to 7 return 0.
-		case 1:	fSuccessRate = (float)(dwSuccessRate1 / 100f);	break;
-		case 2:	fSuccessRate = (float)(dwSuccessRate2 / 100f);	break;
-		case 3:	fSuccessRate = (float)(dwSuccessRate3 / 100f);	break;
-		case 4:	fSuccessRate = (float)(dwSuccessRate4 / 100f);	break;
-		case 5:	fSuccessRate = (float)(dwSuccessRate5 / 100f);	break;
-		case 6:	fSuccessRate = (float)(dwSuccessRate6 / 100f);	break;
-		case 7:	fSuccessRate = (float)(dwSuccessRate7 / 100f);	break;
+		case 1:	fSuccessRate = dwSuccessRate1 / 100f;	break;
+		case 2:	fSuccessRate = dwSuccessRate2 / 100f;	break;
+		case 3:	fSuccessRate = dwSuccessRate3 / 100f;	break;
+		case 4:	fSuccessRate = dwSuccessRate4 / 100f;	break;
+		case 5:	fSuccessRate = dwSuccessRate5 / 100f;	break;
+		case 6:	fSuccessRate = dwSuccessRate6 / 100f;	break;
+		case 7:	fSuccessRate = dwSuccessRate7 / 100f;	break;
 		}
 
 		return fSuccessRate;
