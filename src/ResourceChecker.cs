@@ -29,13 +29,19 @@ public class ResourceChecker :MonoBehaviour
 		return version.Id;
 	}
 	
+	// The source rows of one version, as both checks read them.
+	static object[] ReadSourceFiles(SqliteDatabase db, int versionId)
+	{
+		return db.ExecuteQueryArray(string.Format("SELECT * FROM `{0}` WHERE `VersionId` = {1} and `State` <> 4",
+			SourceFileTable, versionId), typeof(aFile), SourceFileTable);
+	}
+	
 	public static void Check(string libraryPath, string databasePath, int versionId, Action<float, aFile, int> listener)
 	{
 		SqliteDatabase db = new SqliteDatabase(databasePath);
 		db.Open();
 		
-		object[] files = db.ExecuteQueryArray(string.Format("SELECT * FROM `{0}` WHERE `VersionId` = {1} and `State` <> 4",
-			SourceFileTable, versionId), typeof(aFile), SourceFileTable);
+		object[] files = ReadSourceFiles(db, versionId);
 		
 		db.Close();
 		
@@ -86,8 +92,7 @@ public class ResourceChecker :MonoBehaviour
 		SqliteDatabase db = new SqliteDatabase(databasePath);
 		db.Open();
 		
-		object[] files = db.ExecuteQueryArray(string.Format("SELECT * FROM `{0}` WHERE `VersionId` = {1} and `State` <> 4",
-			SourceFileTable, versionId), typeof(aFile), SourceFileTable);
+		object[] files = ReadSourceFiles(db, versionId);
 		db.Close();
 		
 		int WaitIndex = 0;
