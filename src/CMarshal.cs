@@ -41,33 +41,7 @@ public static class CMarshal
 					}
 					else
 					{
-						System.Array field = (System.Array)fieldInfo.GetValue(obj);
-						// Only rank 1 and 2 arrays are packed; any higher rank leaves sub null.
-						if (field.Rank == 1)
-						{
-							for (int i = 0; i < field.Length; ++ i)
-							{
-								byte[] ini = getSizeOfByte(field.GetValue(i));
-								sub = Util.getMergePacket(sub, ini);
-							}
-						}
-                        else if (field.Rank == 2)
-                        {
-                            int wight = field.GetLength(0);
-                            int height = field.GetLength(1);
-
-                            // Row-major order, for example a 2x3 array writes
-                            // [0,0],[0,1],[0,2],[1,0] and so on, matching the reader in
-                            // getClassFromByte.
-                            for (int i = 0; i < wight; ++i)
-                            {
-                                for (int j = 0; j < height; ++ j)
-                                {
-                                    byte[] ini = getSizeOfByte(field.GetValue(i, j));
-                                    sub = Util.getMergePacket(sub, ini);
-                                }
-                            }
-                        }
+						sub = getByteFromValueArray((System.Array)fieldInfo.GetValue(obj));
 					}
 				}
 				else if (fieldInfo.FieldType.IsClass)
@@ -99,6 +73,41 @@ public static class CMarshal
 	}
 
 	/// <summary>
+	/// The elements of an array of values, packed in order. Only rank 1 and 2 arrays are packed;
+	/// any higher rank gives null.
+	/// </summary>
+	static byte[] getByteFromValueArray(System.Array field)
+	{
+		byte[] sub = null;
+		if (field.Rank == 1)
+		{
+			for (int i = 0; i < field.Length; ++ i)
+			{
+				byte[] ini = getSizeOfByte(field.GetValue(i));
+				sub = Util.getMergePacket(sub, ini);
+			}
+		}
+        else if (field.Rank == 2)
+        {
+            int wight = field.GetLength(0);
+            int height = field.GetLength(1);
+
+            // Row-major order, for example a 2x3 array writes
+            // [0,0],[0,1],[0,2],[1,0] and so on, matching the reader in
+            // getClassFromByte.
+            for (int i = 0; i < wight; ++i)
+            {
+                for (int j = 0; j < height; ++ j)
+                {
+                    byte[] ini = getSizeOfByte(field.GetValue(i, j));
+                    sub = Util.getMergePacket(sub, ini);
+                }
+            }
+        }
+		return sub;
+	}
+
+	/// <summary>
 	/// Writes into a caller buffer at offset and advances offset; a field that does not fit is
 	/// skipped silently and offset stays put.
 	/// </summary>
@@ -123,30 +132,7 @@ public static class CMarshal
 					}
 					else
 					{
-						System.Array field = (System.Array)fieldInfo.GetValue(obj);
-						// As in the allocating overload, only rank 1 and 2 arrays are packed.
-						if (field.Rank == 1)
-						{
-							for (int i = 0; i < field.Length; ++ i)
-							{
-								byte[] ini = getSizeOfByte(field.GetValue(i));
-								sub = Util.getMergePacket(sub, ini);
-							}
-						}
-						else if (field.Rank == 2)
-						{
-							int wight = field.GetLength(0);
-							int height = field.GetLength(1);
-
-							for (int i = 0; i < wight; ++i)
-							{
-								for (int j = 0; j < height; ++ j)
-								{
-									byte[] ini = getSizeOfByte(field.GetValue(i, j));
-									sub = Util.getMergePacket(sub, ini);
-								}
-							}
-						}
+						sub = getByteFromValueArray((System.Array)fieldInfo.GetValue(obj));
 					}
 				}
 				else if (fieldInfo.FieldType.IsClass)
