@@ -274,15 +274,15 @@ public class Patch : MonoBehaviour
 				if(var != null){
 					GameObject go = (GameObject)var;
 					LocalizationManager.AddSource(go.GetComponent<LanguageSource>());
-					LoadAsyncComplete();
 				}
+				LoadAsyncComplete();
 			}, 5000L);
 			SingletonBase<ResourceManager>.Inst.LoadAsync("Translate/TableSources.prefab", (var)=>{
 				if(var != null){
 					GameObject go = (GameObject)var;
 					LocalizationManager.AddSource(go.GetComponent<LanguageSource>());
-					LoadAsyncComplete();
 				}
+				LoadAsyncComplete();
 			}, 5000L);
 
 			aFile[] background_list = SingletonBase<ResourceManager>.Inst.GetGroupInAssets(7);
@@ -325,7 +325,7 @@ public class Patch : MonoBehaviour
 		SetProgress(progress, ScriptLocalization.Get("GameDataPreparation"));
 
 		// Completion is detected by exact equality, so each callback must fire exactly once. A
-		// localization load that returns null never counts, and preparation then never finishes.
+		// localization load that returns null still counts, so preparation finishes without it.
 		if( load_async_request == load_async_complete)
 		{
 			Util.EndTick("Patch PreLoading Time");

@@ -121,6 +121,26 @@ namespace Game.Tests
             }
         }
 
+        // A player who has the game data, but the Library file of one term source that the catalogue lists is gone: its load
+        // comes back empty, and the preparation counts it all the same and hands on to the session login.
+        [Fact]
+        public void ATermSourceThatLoadsAsNothingStillEndsThePreparation()
+        {
+            string dir = World.Fresh();
+            World.StoreCatalogue(dir);
+            using (var c = new SqliteConnection("Data Source=" + Path.Combine(dir, "Resources", "AssetDataBase.db") + ";Pooling=False"))
+            {
+                c.Open();
+                SqliteCommand cmd = c.CreateCommand();
+                cmd.CommandText = "SELECT `UUID` FROM `aSource` WHERE `FileName` = 'translate/uisources.prefab'";
+                string uuid = (string)cmd.ExecuteScalar();
+                File.Delete(Path.Combine(dir, "Resources", "Library", uuid.Substring(0, 2), uuid));
+            }
+            Host.Boot.Start();
+            Assert.True(Run(Actions(SignIn), () => SocketMng.Get != null && SocketMng.Get.behaviorState == SocketMng.BehaviorState.OpenSession),
+                Application.loadedLevelName + " " + string.Join("\n", Engine.Errors));
+        }
+
         // The catalogue lists its pack at a size that its body (from a CDN of the test's) does not have: after the player
         // accepts the download, the patch fails with -4 and the data-mismatch dialog comes up.
         [Fact]
