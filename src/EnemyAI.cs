@@ -69,20 +69,20 @@ public class EnemyAI : BaseAI
             return;
         }
 
-        // Waits patrolWaitTime while stopped or at its goal, then moves on. The index wraps, so
-        // with 3 points index 2 goes back to 0.
+        // Waits patrolWaitTime while stopped or at its goal, then moves on to the next point, the
+        // one that the moving branch keeps. The index wraps, so with 3 points index 2 goes back to 0.
         if (!character.IsMove() || character.IsGoal()) //wait타임 동안 멈춤
         {
 			patrolTimer += Time.deltaTime;
 			
 			if( patrolTimer >= patrolWaitTime )
 			{
-				Move(patrolWayPoints[wayPointIndex].position, patrolSpeed);
-				
 				if( wayPointIndex == patrolWayPoints.Length -1 )
 					wayPointIndex = 0;
 				else
 					wayPointIndex++;
+				
+				Move(patrolWayPoints[wayPointIndex].position, patrolSpeed);
 				
 				patrolTimer = 0;
 			}

@@ -46,6 +46,35 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A monster given a scene's patrol instead (EnemyAI with three points, a short wait; the first is where it stands)
+        // walks to each of the other points in turn and back to the first.
+        [Fact]
+        public void APatrollingMonsterWalksToEachWaypointInTurn()
+        {
+            Character hero;
+            Character goblin = Goblin(10f, out hero);
+            goblin.ai_controller.enabled = false;
+            EnemyAI ai = goblin.gameObject.AddComponent<EnemyAI>();
+            ai.sight = goblin.sight;
+            ai.patrolWaitTime = 0.1f;
+            ai.patrolWayPoints = new Transform[3];
+            Vector3[] at = { Vector3.zero, new Vector3(4f, 0, 0), new Vector3(0, 0, 4f) };
+            for (int i = 0; i < 3; i++)
+            {
+                ai.patrolWayPoints[i] = new GameObject("point" + i).transform;
+                ai.patrolWayPoints[i].position = goblin.cached_transform.position + at[i];
+            }
+            var reached = new System.Collections.Generic.List<int>();
+            StagePlay.Wait(() =>
+            {
+                for (int i = 0; i < 3; i++)
+                    if (Vector3.Distance(goblin.cached_transform.position, ai.patrolWayPoints[i].position) < 0.3f && (reached.Count == 0 || reached[reached.Count - 1] != i))
+                        reached.Add(i);
+                return reached.Count >= 4;
+            }, 900);
+            Assert.Equal(new[] { 0, 1, 2, 0 }, reached);
+        }
+
         // A skill set to hp 50% is kept until the monster's own hp falls to half.
         [Fact]
         public void ASkillHeldForLowHpWaitsUntilTheMonsterIsHurt()
