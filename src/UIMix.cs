@@ -618,16 +618,17 @@ public class UIMix : UIBase
 
 	public void OnToggleChange()
 	{
-		// Index must be set before SetCostText and InitList, which both read cur_tab_index.
+		// InitList empties the tab being left, so it runs before the index changes; SetCostText
+		// reads the new cur_tab_index.
 		int nIndex = toggle_tab.GetUIToggleChecked(false);
 		
 		if(!Util.IsOutOfIndex(toggle_tab.ui_toggle.Length, nIndex))
 		{
+			InitList();
+
 			cur_tab_index = nIndex;
 			
 			SetCostText();
-
-			InitList();
 
 			ClearTable();
 

@@ -96,6 +96,31 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A monster put in a slot of the first of two offers, then the second offer's tab: the offer left is emptied, its monster out
+        // of the slot, so that it is free to be put in again.
+        [Fact]
+        public void ChangingTheOfferEmptiesTheSlotsOfTheOneLeft()
+        {
+            Job11_UIFramework.SignIn(d =>
+            {
+                d.nCombineList[0] = d.nCombineList[1] = 1;
+                d.MonsterData[0].nSerial = 901; d.MonsterData[0].nMonsterID = 2011; d.MonsterData[0].nLevel = 1;
+            });
+            UIMix mix = UIMng.Inst.OpenUI<UIMix>(UIMng.UIID.MONSTER_MIX, true, true);
+            Engine.RunFrames(2);
+            mix.OnClickSlot_01();
+            UIItem cell = null;
+            Assert.True(Job11_UIFramework.Pump(() => (cell = mix.ui_table_monsters.GetComponentInChildren<UIItem>()) != null, 60));
+            cell.OnClick();
+            Assert.Same(cell, mix.slot_list[0].slots[1].ui_item);
+            Assert.NotNull(cell.transform.parent);
+
+            mix.toggle_tab.ui_toggle[0].value = false;
+            mix.toggle_tab.ui_toggle[1].value = true;
+            mix.OnToggleChange();
+            Assert.Null(cell.transform.parent);
+        }
+
         // "All rewards" claims every finished set of the open book at once.
         [Fact]
         public void AllRewardsClaimsTheFinishedSets()
