@@ -20,7 +20,7 @@ public class csFxCamera : MonoBehaviour
     void Awake()
     {
         _transform = transform;
-        // A target assigned after Awake is never cached.
+        // A target assigned after Awake is cached by the first Update that finds it.
         if (target != null) 
         {
             _transformTarget = target.transform;
@@ -29,6 +29,9 @@ public class csFxCamera : MonoBehaviour
 
     void Start() 
     {
+        if (_transformTarget == null)
+            return;
+
         INIT_SET_OFFSET_POSITION();
         INI_SET_LOOKAT_TARGET();
     }
@@ -38,6 +41,13 @@ public class csFxCamera : MonoBehaviour
         // Early out if we don't have a target
         if (!target)
             return;
+
+        if (_transformTarget == null)
+        {
+            _transformTarget = target.transform;
+            INIT_SET_OFFSET_POSITION();
+            INI_SET_LOOKAT_TARGET();
+        }
 
         Vector3 wantedPosition = _transformTarget.TransformPoint(_offset_position);
 
