@@ -70,9 +70,9 @@ public class csFxShurikenEffector : MonoBehaviour, iCsFxInterface
     public void PLAY()
     {
         STATE = csFxDefinition.FxSTATE.PLAY;
-        // The particles are started before the object is activated.
-        particleSystem.Play();
+        // The object is activated first: an inactive particle system does not play.
         gameObject.SetActive(true);
+        particleSystem.Play();
     }
 
     public void STOP()

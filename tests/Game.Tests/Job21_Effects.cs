@@ -73,6 +73,54 @@ namespace Game.Tests
             World.NoErrors();
         }
 
+        // A particle unit of a reusable pack plays its particles each time the pack is fired, also after its collection
+        // stopped it and turned it off.
+        [Fact]
+        public void AParticleUnitPlaysAgainWhenItsPackIsFiredAgain()
+        {
+            World.StoreCatalogue(World.Fresh(false));
+            const string path = "Fx/FxPacks/Test/fxPack_ps";
+            Resources.RegisterPrefab(path, () =>
+            {
+                var unit = new GameObject("particles");
+                unit.AddComponent<ParticleSystem>();
+                unit.AddComponent<csFxShurikenEffector>();
+                var go = new GameObject("fxPack_ps");
+                csFxPack pack = go.AddComponent<csFxPack>();
+                pack.REUSABLE = true;
+                pack.FxDuration = 1f;
+                pack.FXLIST = new[] { new csFxUnit { FxUnit = unit, StartDelay = 0.1f } };
+                return go;
+            });
+            for (int fire = 0; fire < 2; fire++)
+            {
+                csFxPack pack = FXMng.Inst.FirePack(path, Vector3.zero, Vector3.zero, 1f);
+                csFxUnit unit = pack.FXLIST[0];
+                Assert.True(Frames(() => unit.bFired));
+                Assert.True(unit.FxUnitInstantiated.GetComponent<ParticleSystem>().isPlaying, "fire " + fire);
+                Assert.True(Frames(() => !pack.gameObject.activeSelf));
+            }
+            World.NoErrors();
+        }
+
+        // An effect's follow camera placed with no target waits for one; given its target later, it follows it, 3 m above
+        // and 3 m behind.
+        [Fact]
+        public void AFollowCameraGivenItsTargetLaterFollowsIt()
+        {
+            World.Fresh(false);
+            var go = new GameObject("fx camera");
+            go.AddComponent<Camera>();
+            csFxCamera follow = go.AddComponent<csFxCamera>();
+            Engine.RunFrames(2);
+            Transform target = new GameObject("target").transform;
+            target.position = new Vector3(10, 0, 0);
+            follow.target = target;
+            Engine.RunFrames(150);
+            Assert.True(Vector3.Distance(new Vector3(10, 3, -3), go.transform.position) < 0.01f, go.transform.position.ToString());
+            World.NoErrors();
+        }
+
         // A mesh unit's colour ramp, held in the pack's prefab, colours the unit that the pack plays.
         [Fact]
         public void ColourRampOfThePrefabColoursTheUnit()

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: ParticleSystem. Plain: no particles are made; the system keeps its
-// settings and whether it plays, and a non-looping one stops when its duration has passed.
+// settings and whether it plays (Play on an inactive object does nothing), and a non-looping one stops
+// when its duration has passed.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
@@ -28,6 +29,7 @@ namespace UnityEngine
         {
             foreach (ParticleSystem p in Family(withChildren))
             {
+                if (!p.gameObject.activeInHierarchy) continue;
                 if (p.m_Paused) { p.m_Paused = false; p.m_Start = Time.time; }
                 else if (!p.isPlaying) { p.m_Offset = 0f; p.m_Start = Time.time; p.m_Playing = true; }
             }
