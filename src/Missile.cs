@@ -734,6 +734,9 @@ public class Missile : MonoBehaviour
 
         Scope scope = SingletonBase<ScopeMng>.Inst.GetScope(ref Info.reactioninfo_param, Info, tb_scope);
 
+        // The scope row's rate is scaled by the caller's: a skill option's rate, or 1.
+        scope.info.reactionInfo.damageInfo.damage_rate *= damage_rate;
+
         SingletonBase<ScopeMng>.Inst.Fire(scope, cached_transform.position, Quaternion.Euler(deg));
     }
 

@@ -117,6 +117,14 @@ namespace Game.Tests
 
             // The hero's hp after one hit of the magician's at the rate.
             public int HpAfterHit(float rate) { return hp - Damage(magician, hero, rate, critical); }
+
+            // The missile of the magician's basic skill, in flight.
+            public Missile Shoot()
+            {
+                Missile[] before = Object.FindObjectsOfType<Missile>();
+                Assert.True(magician.Attack_E(true));
+                return Assert.Single(Object.FindObjectsOfType<Missile>(), m => System.Array.IndexOf(before, m) < 0 && m.IsShoot());
+            }
         }
 
         // The magician's basic skill names a missile shooter: its missile flies, and when the engine reports the hero's
@@ -125,14 +133,30 @@ namespace Game.Tests
         public void ASkillsMissileHitsWhatItTouches()
         {
             Duel duel = new Duel();
-            Missile[] before = Object.FindObjectsOfType<Missile>();
-            Assert.True(duel.magician.Attack_E(true));
-            Missile missile = Assert.Single(Object.FindObjectsOfType<Missile>(), m => System.Array.IndexOf(before, m) < 0 && m.IsShoot());
+            Missile missile = duel.Shoot();
             StagePlay.Wait(() => false, 3);
             Assert.Equal(duel.hp, duel.hero.info.ability.hp);
             missile.SendMessage("OnTriggerEnter", duel.body);
             Assert.Equal(duel.HpAfterHit(TableManager.Inst.m_TABLE_MISSILE_SHOOTER.Find(1).fDamageRate), duel.hero.info.ability.hp);
             Assert.False(missile.IsShoot());
+            World.NoErrors();
+        }
+
+        // A skill option's damage scope (its scope row 1 at half rate, as the missile's skill options carry it) opens where
+        // the missile hits, and the hero inside it is hit at the row's rate times the option's.
+        [Fact]
+        public void AMissilesSkillOptionScopeHitsAtTheOptionsRate()
+        {
+            Duel duel = new Duel();
+            Missile missile = duel.Shoot();
+            missile.Info.skill_option.add_damage_scope_index = 1;
+            missile.Info.skill_option.add_damage_scope_damate_rate = 0.5f;
+            Scope[] scopes = Object.FindObjectsOfType<Scope>();
+            missile.SendMessage("OnTriggerEnter", duel.body);
+            duel.hp = duel.hero.info.ability.hp;
+            Scope scope = Assert.Single(Object.FindObjectsOfType<Scope>(), s => System.Array.IndexOf(scopes, s) < 0 && s.enabled);
+            scope.SendMessage("OnTriggerEnter", duel.body);
+            Assert.Equal(duel.HpAfterHit(TableManager.Inst.m_TABLE_SCOPE.Find(1).fDamageRate * 0.5f), duel.hero.info.ability.hp);
             World.NoErrors();
         }
 
