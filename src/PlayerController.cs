@@ -154,9 +154,8 @@ public class PlayerController : PlayerControllerBase
                 prev_player.character.On_AttackerReaction -= On_AttackerReaction;
                 prev_player.character.On_DefenderReaction -= On_DefenderReaction;
                 prev_player.character.On_SkillStop -= On_SkillStop;
+                prev_player.character.On_Damage -= On_Damage;
             }
-
-            prev_player.character.On_Damage -= On_Damage;
 
             if (prev_player.ai_controller != null && prev_player.ai_controller.AI_Patrol != null)
             {
@@ -177,15 +176,14 @@ public class PlayerController : PlayerControllerBase
                 new_player.character.On_AttackerReaction += On_AttackerReaction;
                 new_player.character.On_DefenderReaction += On_DefenderReaction;
                 new_player.character.On_SkillStop += On_SkillStop;
+                new_player.character.On_Damage += On_Damage;
             }
-
-            new_player.character.On_Damage += On_Damage;
 
             if (new_player.ai_controller != null && new_player.ai_controller.AI_Patrol != null)
             {
                 new_player.ai_controller.AI_Patrol.On_End += AutoPatrolEnable;
-                // Both handlers are added on patrol end. Removing them at line 157 keeps the two
-                // in balance across changes.
+                // Both handlers are added on patrol end. Removing both from the old player above
+                // keeps the two in balance across changes.
                 new_player.ai_controller.AI_Patrol.On_End += SetPatrolFromSubStage;
             }
         }
