@@ -29,9 +29,19 @@ public class UIControlStop : UIBase {
         is_control_stop = true;
     }
 
+    /// <summary>
+    /// Stays open instead of hiding while reparented objects or callers remain, so is_control_stop
+    /// stays true until everything is reverted.
+    /// </summary>
+    public override void OnClickClose() {
+        if( dic_child_parent.Count != 0 || list_called_class.Count != 0 )
+            return;
+        base.OnClickClose();
+    }
+
     protected override void OnDisable() { //숨을때 UI 원상복귀
-        // Re-enables itself instead of hiding while reparented objects or callers remain, so
-        // is_control_stop stays true until everything is reverted.
+        // Hidden with its parent while objects or callers remain: it stays open itself (the
+        // activation below changes nothing), and is_control_stop stays true.
         if( dic_child_parent.Count != 0 || list_called_class.Count != 0 ){
             gameObject.SetActive(true);
             return;

@@ -166,6 +166,30 @@ namespace Game.Tests
             }
         }
 
+        // The overlay that holds the player's control (a step that calls it and the button it keeps usable on top) stays open
+        // when it is closed from outside while the step holds it; once the step has its button back, it closes.
+        [Fact]
+        public void TheControlStopStaysOpenWhileAStepHoldsIt()
+        {
+            Fresh();
+            var button = new GameObject("button");
+            button.transform.parent = new GameObject("lobby").transform;
+            UIControlStop stop = UIMng.Inst.OpenUI<UIControlStop>(UIMng.UIID.CONTROL_STOP, true, true);
+            stop.CallControlStop("Step");
+            stop.AddChild(button, "Step");
+            UIMng.Inst.CloseUI<UIControlStop>(UIMng.UIID.CONTROL_STOP);
+            Assert.True(stop.gameObject.activeSelf);
+            Assert.True(button.activeInHierarchy);
+            Assert.True(UIControlStop.is_control_stop);
+
+            Assert.True(stop.RevertChild("Step"));
+            stop.OnClickClose();
+            Assert.False(stop.gameObject.activeSelf);
+            Assert.False(UIControlStop.is_control_stop);
+            Assert.Equal("lobby", button.transform.parent.name);
+            World.NoErrors();
+        }
+
         // The screens the lobby opens come up with what their prefabs hold: the shop on each of its tabs, the costume shop,
         // the inventory, enchant, item mix and key settings, each taken by the player's actions from the lobby.
         [Fact]

@@ -43,11 +43,16 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity, an object being deactivated cannot be turned back on from its OnDisable: the change is refused.
+        bool m_Deactivating;
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
+            if (m_Deactivating) { Debug.LogError("GameObject is already being activated or deactivated."); return; }
             m_ActiveSelf = value;
-            Engine.RefreshTree(this);
+            m_Deactivating = !value;
+            try { Engine.RefreshTree(this); }
+            finally { m_Deactivating = false; }
         }
         public void SetActiveRecursively(bool state)
         {
